@@ -1,0 +1,98 @@
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+using System.Xml.XPath;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Holders
+{
+	public static partial class ArrayLayoutSolver
+	{
+		/// <summary>
+		/// Routes one node by kind. The result replaces the node only for text and for keys that go
+		/// through FindAndMergeChild or MergeNodeSequence. Other nodes come back as given.
+		/// </summary>
+		private static XmlNode TransformNode(XmlElement _document_element, XmlNode _node, Hashtable _extension_namespace_dict, XmlSettings _extension_namespace, List<XmlElement> _reference_details)
+		{
+			if (_node is XmlComment)
+			{
+				TrackLeadingComment((XmlComment)_node, null);
+			}
+			else
+			{
+				if (_node is XmlText)
+				{
+					_node = MergeNodeSequence(_document_element, _node, _extension_namespace_dict, _extension_namespace, _reference_details);
+				}
+				else
+				{
+					if (_node is XmlElement)
+					{
+						XmlElement _element = (XmlElement)_node;
+						string _key = StaticHolder034.Invoke(_element);
+						if (DefaultHolder118.AreEqual(ElementValueReader.Invoke(_element), Messages.Get(8182)))
+						{
+							return _element;
+						}
+						SingletonHolder113.Invoke(_reference_details, _element);
+						// The key is rewritten before matching, so the lists below compare against
+						// the rewritten form. The first list that matches wins.
+						_key = SharedHolder104.Invoke(_key);
+						if (KeyMatchesAny(_key, 8173, 9766, 9806, 9818, 9862, 9745, 9775, 5573, 9790))
+						{
+							MergeElement2(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+						}
+						else if (KeyMatchesAny(_key, 9491, 9827, 9832, 9837, 9842, 9847, 9852, 12778, 9880, 9476, 9813, 9481, 9897))
+						{
+							MergeUnmatchedElement(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+						}
+						else if (KeyMatchesAny(_key, 9857, 9902, 9799, 4597))
+						{
+							MergeChildren(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+						}
+						else if (KeyMatchesAny(_key, 9486))
+						{
+							_node = FindAndMergeChild(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+						}
+						else if (KeyMatchesAny(_key, 9970))
+						{
+							MergeElement(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+						}
+						else if (!KeyMatchesAny(_key, 9869, 16, 10003, 10070, 10202, 10176))
+						{
+							_node = MergeNodeSequence(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+						}
+						ListRemover.Invoke(_reference_details, InstanceHolder121.Invoke(_reference_details) - KeyFactory.Get(4324));
+					}
+				}
+			}
+			return _node;
+		}
+		private static bool KeyMatchesAny(string _key, params int[] _message_ids)
+		{
+			foreach (int _message_id in _message_ids)
+			{
+				if (StringEqualityChecker.AreEqual(_key, Messages.Get(_message_id)))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+		private static void AppendOptionalTextChild(XmlElement _document_element, string _string)
+		{
+			XmlElement _element = XmlElementFactory.Invoke(InstanceHolder95.Invoke(_document_element), null, Messages.Get(12795), namespaceUri);
+			SharedHolder102.Invoke(_document_element, _element);
+			// Only on this match are a text node and a second element of the same name appended.
+			// Otherwise just the one element is added.
+			if (StringEqualityChecker.AreEqual(_string, Messages.Get(9965)))
+			{
+				XmlText _text = Marker060.Invoke(InstanceHolder95.Invoke(_document_element), Messages.Get(12814));
+				SharedHolder102.Invoke(_document_element, _text);
+				_element = XmlElementFactory.Invoke(InstanceHolder95.Invoke(_document_element), null, Messages.Get(12795), namespaceUri);
+				SharedHolder102.Invoke(_document_element, _element);
+			}
+		}
+	}
+}

@@ -1,0 +1,282 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace Holders
+{
+   public static partial class ArrayLayoutSolver
+   {
+      private static void MergeElement2(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      {
+         // Only direct element children are checked; text and comments never decide which path is
+         // taken.
+         bool hasElement = KeyFactory.GetInt(4328) != 0;
+         XmlNode currentChild;
+         for (currentChild = StaticHolder094.Invoke(source); currentChild != null; currentChild = currentChild.NextSibling)
+         {
+            if (currentChild is XmlElement)
+            {
+               // The scan stops at the first child element whose name IsSecondary accepts.
+               if (ReservedNameChecks.IsSecondary(SharedHolder104.Invoke(StaticHolder034.Invoke((XmlElement)currentChild))))
+               {
+                  hasElement = KeyFactory.GetInt(4332) != 0;
+                  break;
+               }
+            }
+         }
+
+         // Without such a child, the whole source goes through the plain wrapper path instead.
+         if (!hasElement)
+         {
+            MergeUnmatchedElement(parent, source, settings, xmlSettings, elementStack);
+            return;
+         }
+
+         Hashtable elementSettings;
+         // The wrapper gets elementSettings, while its children are merged with the returned
+         // childSettings.
+         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
+         XmlElement target = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, Messages.Get(7234), ArrayLayoutSolver.namespaceUri);
+         ApplySettings(target, elementSettings, KeyFactory.GetInt(4336) != 0);
+         // If the wrapper fails validation, the children are written straight into parent and no
+         // wrapper is added.
+         if (!ElementValidator.Invoke(target))
+         {
+            target = parent;
+         }
+
+         XmlNode currentChild2;
+         // TransformNode returns the last sibling it consumed, so it can take a run of siblings in
+         // one call. The loop resumes after that node and ends on null.
+         for (currentChild2 = StaticHolder094.Invoke(source); currentChild2 != null; currentChild2 = currentChild2 != null ? currentChild2.NextSibling : null)
+         {
+            currentChild2 = TransformNode(target, currentChild2, childSettings, xmlSettings, elementStack);
+         }
+
+         // The wrapper is attached only after it has been filled, and only when it is distinct
+         // from parent.
+         if (target != parent)
+         {
+            parent.AppendChild(target);
+         }
+
+      }
+      private static void MergeUnmatchedElement(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      {
+         Hashtable elementSettings;
+         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
+         XmlElement xmlElement = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, Messages.Get(7182), ArrayLayoutSolver.namespaceUri);
+         ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4340) != 0);
+         XmlNode currentChild;
+         for (currentChild = StaticHolder094.Invoke(source); currentChild != null; currentChild = currentChild.NextSibling)
+         {
+            MergeNode(xmlElement, currentChild, childSettings, xmlSettings, elementStack);
+         }
+
+         parent.AppendChild(xmlElement);
+      }
+      private static XmlNode MergeNodeSequence(XmlElement parent, XmlNode node, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      {
+         XmlElement xmlElement = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, Messages.Get(7182), ArrayLayoutSolver.namespaceUri);
+         XmlNode xmlNode = null;
+         XmlNode nextSibling;
+         // Walks siblings from node until an element that IsSecondary accepts, which is left for
+         // the caller.
+         for (; node != null; node = nextSibling)
+         {
+            if (node is XmlComment)
+            {
+               // Comments here are tracked with a null parent, so they can clear the cached
+               // element but never set it.
+               TrackLeadingComment((XmlComment)node, null);
+            }
+            else if (node is XmlText)
+            {
+               // Text whose processed length does not exceed the threshold is dropped.
+               if (LengthAccess.Invoke(SharedHolder332.Invoke(InstanceHolder63.Invoke(node))) > KeyFactory.GetInt(4344))
+               {
+                  AppendTrimmedText(xmlElement, InstanceHolder63.Invoke(node));
+               }
+            }
+            else if (node is XmlElement)
+            {
+               if (ReservedNameChecks.IsSecondary(SharedHolder104.Invoke(StaticHolder034.Invoke((XmlElement)node))))
+               {
+                  break;
+               }
+
+               MergeNode(xmlElement, (XmlElement)node, settings, xmlSettings, elementStack);
+            }
+
+            xmlNode = node;
+            nextSibling = NextSiblingAccessor.Invoke(node);
+         }
+
+         // An empty wrapper is never appended.
+         if (StaticHolder094.Invoke(xmlElement) != null)
+         {
+            parent.AppendChild(xmlElement);
+         }
+
+         // This is the last node handled before the stop, or null if the first node stopped the
+         // walk. The caller continues from its next sibling.
+         return xmlNode;
+      }
+      private static void MergeNode(XmlElement parent, XmlNode node, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      {
+         if (node is XmlComment)
+         {
+            TrackLeadingComment((XmlComment)node, parent);
+            return;
+         }
+
+         if (node is XmlText)
+         {
+            AppendTrimmedText(parent, InstanceHolder63.Invoke(node));
+            return;
+         }
+
+         if (node is XmlElement)
+         {
+            XmlElement xmlElement = (XmlElement)node;
+            // Skipped elements return before the stack push, so no pop is needed for them.
+            if (DefaultHolder118.Test(ElementValueReader.Invoke(xmlElement), Messages.Get(8182)))
+            {
+               return;
+            }
+
+            string elementName = SharedHolder104.Invoke(StaticHolder034.Invoke(xmlElement));
+            // The element stays on the stack while its subtree is merged, and is removed again at
+            // the end of this block.
+            SingletonHolder113.Invoke(elementStack, xmlElement);
+            if (StringEqualityChecker.Test(elementName, Messages.Get(9542)))
+            {
+               AppendMergedElement(parent, xmlElement, settings, xmlSettings, elementStack);
+            }
+            else if (StringEqualityChecker.Test(elementName, Messages.Get(9970)))
+            {
+               MergeElement(parent, xmlElement, settings, xmlSettings, elementStack);
+            }
+            else if (StringEqualityChecker.Test(elementName, Messages.Get(9942)) || StringEqualityChecker.Test(elementName, Messages.Get(9965)))
+            {
+               AppendOptionalTextChild(parent, elementName);
+            }
+            else if (ReservedNameChecks.IsPrimary(elementName) || ReservedNameChecks.IsSecondary(elementName))
+            {
+               AppendMergedElement(parent, xmlElement, settings, xmlSettings, elementStack);
+            }
+
+            ListRemover.Invoke(elementStack, InstanceHolder121.Invoke(elementStack) - KeyFactory.GetInt(4348));
+         }
+      }
+      private static void AppendMergedElement(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      {
+         bool flag = KeyFactory.GetInt(4352) != 0;
+         for (XmlNode xmlNode = StaticHolder094.Invoke(source); xmlNode != null; xmlNode = xmlNode.NextSibling)
+         {
+            if (xmlNode is XmlElement)
+            {
+               string xmlNodeElementName = SharedHolder104.Invoke(StaticHolder034.Invoke((XmlElement)xmlNode));
+               // Any structural child (primary, secondary or one of the three named elements)
+               // selects the other wrapper name.
+               if (!ReservedNameChecks.IsPrimary(xmlNodeElementName) && !ReservedNameChecks.IsSecondary(xmlNodeElementName) && !StringEqualityChecker.Test(xmlNodeElementName, Messages.Get(9970)) && !StringEqualityChecker.Test(xmlNodeElementName, Messages.Get(9942)) && !StringEqualityChecker.Test(xmlNodeElementName, Messages.Get(9965)))
+               {
+                  continue;
+               }
+
+               flag = KeyFactory.GetInt(4356) != 0;
+               break;
+            }
+         }
+
+         string text = flag ? Messages.Get(7116) : Messages.Get(7109);
+         Hashtable elementSettings;
+         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
+         XmlElement xmlElement = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, text, ArrayLayoutSolver.namespaceUri);
+         ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4360) != 0);
+         for (XmlNode xmlNode2 = StaticHolder094.Invoke(source); xmlNode2 != null; xmlNode2 = xmlNode2.NextSibling)
+         {
+            MergeNode(xmlElement, xmlNode2, childSettings, xmlSettings, elementStack);
+         }
+
+         parent.AppendChild(xmlElement);
+      }
+      private static void AppendTrimmedText(XmlElement target, string text)
+      {
+         for (int i = KeyFactory.GetInt(4364); i < LengthAccess.Invoke(text); i += KeyFactory.GetInt(4376))
+         {
+            // A matching character causes text to be rebuilt from a slice. The index is moved back
+            // because positions after it no longer line up with the old string.
+            if (DefaultHolder442.Test(StaticHolder071.Invoke(text, i)))
+            {
+               string originalText = text;
+               int index = i;
+               i = index - KeyFactory.GetInt(4368);
+               text = StringSlicer.Invoke(originalText, index, KeyFactory.GetInt(4372));
+            }
+         }
+
+         text = Marker072.Invoke(text, (char)KeyFactory.GetInt(4380), (char)KeyFactory.GetInt(4384));
+         // Only text longer than the threshold is added as a child node.
+         if (LengthAccess.Invoke(text) > KeyFactory.GetInt(4388))
+         {
+            SharedHolder102.Invoke(target, Marker060.Invoke(InstanceHolder95.Invoke(target), text));
+         }
+
+      }
+      private static void MergeDelimitedElement(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      {
+         string text = FindNodeValue(source, Messages.Get(12859));
+         // Without the delimited value, the element is merged as an ordinary element.
+         if (text == null)
+         {
+            AppendMergedElement(parent, source, settings, xmlSettings, elementStack);
+            return;
+         }
+
+         Hashtable elementSettings;
+         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
+         XmlElement xmlElement = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, Messages.Get(12868), ArrayLayoutSolver.namespaceUri);
+         ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4392) != 0);
+         char[] separators = new char[KeyFactory.GetInt(4396)];
+         separators[KeyFactory.GetInt(4400)] = (char)KeyFactory.GetInt(4404);
+         string[] pHolderList = SharedHolder04.Invoke(text, separators);
+         // The first part is written only if it is non-empty after processing.
+         if (pHolderList.Length != 0 && LengthAccess.Invoke(SharedHolder332.Invoke(pHolderList[KeyFactory.GetInt(4408)])) > KeyFactory.GetInt(4412))
+         {
+            SharedHolder1042.Invoke(xmlElement, Messages.Get(12887), SharedHolder332.Invoke(pHolderList[KeyFactory.GetInt(4416)]));
+         }
+
+         // The second part is written only when the split yields exactly the expected number of
+         // parts.
+         if (pHolderList.Length == KeyFactory.GetInt(4420) && LengthAccess.Invoke(SharedHolder332.Invoke(pHolderList[KeyFactory.GetInt(4424)])) > KeyFactory.GetInt(4428))
+         {
+            SharedHolder1042.Invoke(xmlElement, Messages.Get(12910), SharedHolder332.Invoke(pHolderList[KeyFactory.GetInt(4432)]));
+         }
+
+         for (XmlNode xmlNode = StaticHolder094.Invoke(source); xmlNode != null; xmlNode = xmlNode.NextSibling)
+         {
+            MergeNode(xmlElement, xmlNode, childSettings, xmlSettings, elementStack);
+         }
+
+         parent.AppendChild(xmlElement);
+      }
+      private static void TrackLeadingComment(XmlComment comment, XmlElement parent)
+      {
+         // This marker always replaces the cached element, even with null.
+         if (StringEqualityChecker.Test(InstanceHolder63.Invoke(comment), Messages.Get(12931)))
+         {
+            cachedElement = parent;
+            return;
+         }
+
+         // This marker records only the first non-null parent and never overwrites an existing
+         // one.
+         if (StringEqualityChecker.Test(InstanceHolder63.Invoke(comment), Messages.Get(12958)) && cachedElement == null && parent != null)
+         {
+            cachedElement = parent;
+         }
+
+      }
+   }
+}

@@ -1,0 +1,186 @@
+using System.Collections.Generic;
+using System.Xml;
+
+namespace Holders
+{
+    public static partial class ArrayLayoutSolver
+    {
+        private static string FindKeyValue(string text, string key)
+        {
+            if (text != null)
+            {
+                // The key is transformed once here so that it matches entry names, which get the
+                // same transform before comparison.
+                key = SharedHolder104.Invoke(key);
+                string entriesText = text;
+                char[] entrySeparators = new char[KeyFactory.GetInt32(5356)];
+                entrySeparators[KeyFactory.GetInt32(5360)] = (char) KeyFactory.GetInt32(5364);
+                string[] entries = SharedHolder04.Invoke(entriesText, entrySeparators);
+                for (int index = KeyFactory.GetInt32(5368); index < entries.Length; index += KeyFactory.GetInt32(5396))
+                {
+                    string entry = entries[index];
+                    char[] pairSeparators = new char[KeyFactory.GetInt32(5372)];
+                    pairSeparators[KeyFactory.GetInt32(5376)] = (char) KeyFactory.GetInt32(5380);
+                    string[] parts = SharedHolder04.Invoke(entry, pairSeparators);
+                    if (parts.Length == KeyFactory.GetInt32(5384))
+                    {
+                        // Only entries that split into exactly the expected number of parts are
+                        // considered. The first matching entry wins, and later duplicates are
+                        // never reached.
+                        if (StringEqualityChecker.Execute(SharedHolder104.Invoke(SharedHolder332.Invoke(parts[KeyFactory.GetInt32(5388)])), key))
+                        {
+                            return SharedHolder332.Invoke(parts[KeyFactory.GetInt32(5392)]);
+                        }
+                    }
+                }
+            }
+
+            // Null text and a missing key both yield null.
+            return null;
+        }
+
+        private static bool TryParseSeconds(string text, out double seconds)
+        {
+            // A default is set up front so the out parameter is assigned even when text is null.
+            seconds = KeyFactory.GetDouble(5400);
+            if (text != null)
+            {
+                // The same SharedHolder104 transform is applied to the lookup key and to entry
+                // names, so comparisons are made on transformed forms on both sides.
+                text = SharedHolder104.Invoke(SharedHolder332.Invoke(text));
+                if (InstanceHolder62.Invoke(text, Messages.Get(5229)))
+                {
+                    // The matched suffix is cut off by length before the numeric part is parsed.
+                    text = SingletonHolder81.Invoke(text, KeyFactory.GetInt32(5408), LengthAccess.Invoke(text) - KeyFactory.GetInt32(5412));
+                    if (DoubleParser.Execute(text, ref seconds))
+                    {
+                        seconds = seconds * KeyFactory.GetDouble(5416) / KeyFactory.GetDouble(5424);
+                    }
+                    else
+                    {
+                        seconds = KeyFactory.GetDouble(5432);
+                    }
+                }
+                else if (InstanceHolder62.Invoke(text, Messages.Get(1330)))
+                {
+                    text = SingletonHolder81.Invoke(text, KeyFactory.GetInt32(5440), LengthAccess.Invoke(text) - KeyFactory.GetInt32(5444));
+                    if (!DoubleParser.Execute(text, ref seconds))
+                    {
+                        seconds = KeyFactory.GetDouble(5448);
+                    }
+                }
+                else if (InstanceHolder62.Invoke(text, Messages.Get(5249)))
+                {
+                    text = SingletonHolder81.Invoke(text, KeyFactory.GetInt32(5456), LengthAccess.Invoke(text) - KeyFactory.GetInt32(5460));
+                    if (!DoubleParser.Execute(text, ref seconds))
+                    {
+                        seconds = KeyFactory.GetDouble(5464);
+                    }
+                    double factor = KeyFactory.GetDouble(5472);
+                    // factor is always overwritten by parsing a fixed text through this same
+                    // method, so this branch scales the parsed magnitude by whatever that text
+                    // yields. Its success flag is not consulted.
+                    bool parsed = TryParseSeconds(Messages.Get(14004), out factor);
+                    seconds = factor * (seconds / KeyFactory.GetDouble(5480));
+                }
+                else if (!DoubleParser.Execute(text, ref seconds))
+                {
+                    seconds = KeyFactory.GetDouble(5488);
+                }
+            }
+
+            // Success depends only on the final seconds value passed through StaticHolder055.
+            // Fallback values assigned after failed parses therefore also decide the result.
+            return (StaticHolder055.Execute(seconds) ? 1 : 0) == KeyFactory.GetInt32(5496);
+        }
+
+        private static string PassThrough(string value)
+        {
+            return value;
+        }
+
+        private static void CopyElementAttributes(XmlElement source, XmlElement target)
+        {
+            SharedHolder1042.Invoke(target, Messages.Get(6268), Messages.Get(14031));
+            SharedHolder1042.Invoke(target, Messages.Get(6299), Messages.Get(14046));
+            // The first two attributes are always written. This one is copied only when the source
+            // has a value.
+            string value = FindNodeValue(source, Messages.Get(13085));
+            if (value != null)
+            {
+                SharedHolder1042.Invoke(target, Messages.Get(6574), value);
+            }
+        }
+    }
+
+    internal class EventReporter
+    {
+        private static bool enabled;
+
+        static EventReporter()
+        {
+        }
+
+        public static void Report(string message)
+        {
+            // When disabled, no message parts are built and nothing is written.
+            if (enabled)
+            {
+                object[] parts = new object[KeyFactory.GetInt32(5500)];
+                object[] target = parts;
+                int slot = KeyFactory.GetInt32(5504);
+                int tick = SharedHolder01.Invoke(Marker012.Execute());
+                target[slot] = StaticHolder092.Execute(ref tick);
+                // The same text from Messages.Get(5878) separates the fields on both sides of the
+                // middle part.
+                parts[KeyFactory.GetInt32(5508)] = Messages.Get(5878);
+                parts[KeyFactory.GetInt32(5512)] = InstanceHolder252.Execute();
+                parts[KeyFactory.GetInt32(5516)] = Messages.Get(5878);
+                parts[KeyFactory.GetInt32(5520)] = message;
+                TraceWriter.Execute(SharedHolder55.Execute(parts));
+            }
+        }
+    }
+
+    internal class QueryStringParser
+    {
+        private static void AddPair(Dictionary<string, string> result, string pair)
+        {
+            string pairText = pair;
+            char[] separators = new char[KeyFactory.GetInt32(5524)];
+            separators[KeyFactory.GetInt32(5528)] = (char) KeyFactory.GetInt32(5532);
+            string[] parts = SharedHolder04.Invoke(pairText, separators);
+            // Pairs that do not split into exactly the expected count are dropped silently.
+            if (parts.Length == KeyFactory.GetInt32(5536))
+            {
+                // A pair is added only when IconCatalog.Execute returns false for both parts.
+                if (!IconCatalog.Execute(parts[KeyFactory.GetInt32(5540)]))
+                {
+                    if (!IconCatalog.Execute(parts[KeyFactory.GetInt32(5544)]))
+                    {
+                        ErrorCatalog.Invoke(result, parts[KeyFactory.GetInt32(5548)], parts[KeyFactory.GetInt32(5552)]);
+                    }
+                }
+            }
+        }
+
+        internal static Dictionary<string, string> Parse(string query)
+        {
+            Dictionary<string, string> result = SingletonHolder12.Execute();
+            // These three texts are removed from the whole query before splitting, so they never
+            // reach any key or value.
+            query = StringReplacer.Invoke(StringReplacer.Invoke(StringReplacer.Invoke(query, Messages.Get(1365), ""), Messages.Get(14172), ""), Messages.Get(14175), "");
+            string queryText = query;
+            char[] separators = new char[KeyFactory.GetInt32(5556)];
+            separators[KeyFactory.GetInt32(5560)] = (char) KeyFactory.GetInt32(5564);
+            string[] pairs = SharedHolder04.Invoke(queryText, separators);
+            for (int index = KeyFactory.GetInt32(5568); index < pairs.Length; index += KeyFactory.GetInt32(5572))
+            {
+                string pair = pairs[index];
+                AddPair(result, pair);
+            }
+
+            return result;
+        }
+    }
+}

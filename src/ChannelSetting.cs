@@ -1,0 +1,13 @@
+using EvbeRo;
+
+namespace Holders
+{
+    /// <summary>
+    /// The layer is nullable, so a channel can be recorded without one.
+    /// </summary>
+    internal class ChannelSetting
+    {
+        public ControladorVirtual.CapasCanalesEnum? ChannelLayer;
+        public ControladorVirtual.CanalesEnum Channel;
+    }
+}

@@ -1,0 +1,214 @@
+using System.Collections.Generic;
+using EvbeRo.ControladorVirtual;
+using Core.Modelo;
+
+namespace Holders {
+    internal partial class ChannelSync {
+        int GetLayerPosition( CapasCanalesEnum layer ) { 
+            int retVal;
+            if (channelRules.IsSpecialLayerA(layer) || channelRules.IsSpecialLayerB(layer) || (int)layer == KeyFactory.GetInt(25420))
+            {
+                // Special layers divide a count taken from channelBindings by a widened step size;
+                // other layers use the ChannelOrder count less a fixed amount. The double casts
+                // keep the fraction for the outer calls, and a zero divisor gives infinity or NaN
+                // rather than throwing.
+                retVal = RepositorySingleton.Call(SingletonHolder06.Call((double)StaticHolder110.Invoke(SingletonHolder165.Invoke(channelBindings, layer)) / (double)(stepCount + KeyFactory.GetInt(25424))));
+            }
+            else
+            {
+                retVal = RepositorySingleton.Call(SingletonHolder06.Call((double)(LogoCatalog.Invoke(channelRules.ChannelOrder) - KeyFactory.GetInt(25428)) / (double)stepCount));
+            }
+            return retVal;
+        }
+        void BuildEntries() { 
+            // Both label tables are recreated on every build, so a rebuild never mixes old control
+            // paths with new ones.
+            channelSettingsByLabel = InstanceHolderOne.Call();
+            globalControls = DictionaryCreator.Call();
+            LayerEntry entry;
+            int i = KeyFactory.GetInt(25432);
+            while (i < channelRules.EffectSlotCount) {
+                AutomixGroup slot = (AutomixGroup)(KeyFactory.GetInt(25436) + i);
+                entry = LayerEntry.CreateForAutomixNumber(channelRules, slot);
+                // Every entry goes into entryIndex under its Label and into channelSettingsByLabel
+                // under its control path; the last pass relies on the second table.
+                InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
+                string gainOscPath = SharedHolder26.Call(Messages.Get(43338), (object)((int)slot + KeyFactory.GetInt(25440)));
+                InstanceHolder042.Invoke(channelSettingsByLabel, gainOscPath, entry);
+                i += KeyFactory.GetInt(25444);
+            }
+            for (AutomixGroupsEnum automixGroup = (AutomixGroupsEnum)KeyFactory.GetInt(25448); (int)automixGroup <= KeyFactory.GetInt(25456); automixGroup = (AutomixGroupsEnum)((int)automixGroup + KeyFactory.GetInt(25452))) {
+                entry = LayerEntry.CreateForAutomixGroup(channelRules, automixGroup);
+                InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
+                string automixAliveOscPath = SharedHolder26.Call(Messages.Get(43361), automixGroup.ToString());
+                InstanceHolder042.Invoke(channelSettingsByLabel, automixAliveOscPath, entry);
+            }
+            entry = LayerEntry.CreateDefault(channelRules);
+            InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
+            InstanceHolder042.Invoke(channelSettingsByLabel, Messages.Get(44056), entry);
+            int j = KeyFactory.GetInt(25460);
+            while (j < channelRules.BusCount) {
+                entry = LayerEntry.CreateWithIndex(channelRules, j + KeyFactory.GetInt(25464), (ChannelParameterKind)KeyFactory.GetInt(25468), null);
+                InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
+                string mixGaindOscPath = SharedHolder26.Call(Messages.Get(43384), (object)(j + KeyFactory.GetInt(25472)));
+                InstanceHolder042.Invoke(channelSettingsByLabel, mixGaindOscPath, entry);
+                j += KeyFactory.GetInt(25476);
+            }
+            int n;
+            // Bank paths exist only for mixer model 0 and are numbered by position in
+            // activeChannels, not by channel value.
+            if ((int)channelRules.MixerModel == 0) {
+                n = KeyFactory.GetInt(25480);
+                List<CanalesEnum>.Enumerator com0 = ListEnumeratorFactory.Invoke(InstanceHolderEight2.Invoke(activeChannels));
+                try {
+                    while (com0.MoveNext()) {
+                        CanalesEnum channel = com0.Current;
+                        entry = LayerEntry.CreateForChannel(channelRules, channel);
+                        InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
+                        string bankOscPath = SharedHolder26.Call(Messages.Get(110906), (object)(n + KeyFactory.GetInt(25484)));
+                        InstanceHolder042.Invoke(channelSettingsByLabel, bankOscPath, entry);
+                        n += KeyFactory.GetInt(25488);
+                    }
+                } finally {
+                    com0.Dispose();
+                }
+            }
+            List<CanalesEnum>.Enumerator com1 = ListEnumeratorFactory.Invoke(channelRules.ActiveChannels);
+            try {
+                while (com1.MoveNext()) {
+                    CanalesEnum channel = com1.Current;
+                    // n2 is the channel's offset from a base value, and n1 sits a fixed step above
+                    // it.
+                    int n2 = (int)channel - KeyFactory.GetInt(25492);
+                    int n1 = n2 + KeyFactory.GetInt(25496);
+                    // femOscIndex stays null for mixer models other than the two handled below, so
+                    // no entry is stored by id for them.
+                    int? femOscIndex = null;
+                    if ((int)channelRules.MixerModel == KeyFactory.GetInt(25500)) {
+                        // On this model, channels in this range shift n2 and n1 back so they
+                        // continue the numbering of the channels before them.
+                        if ((int)channel >= KeyFactory.GetInt(25504) && (int)channel <= KeyFactory.GetInt(25508)) {
+                            n2 -= KeyFactory.GetInt(25512);
+                            n1 -= KeyFactory.GetInt(25516);
+                        }
+                        DefaultHolder36.Call(ref femOscIndex, n1 - KeyFactory.GetInt(25520));
+                    } else if ((int)channelRules.MixerModel == 0) {
+                        if (n1 <= InstanceHolder702.Invoke(activeChannels)) {
+                            DefaultHolder36.Call(ref femOscIndex, n1);
+                        } else {
+                            // Indices past the active channel count wrap round. For example, with
+                            // 16 active channels, n1 = 18 gives 2 plus a fixed offset.
+                            DefaultHolder36.Call(ref femOscIndex, n1 - InstanceHolder702.Invoke(activeChannels) + KeyFactory.GetInt(25524));
+                        }
+                    }
+                    // The by-id entry is built only when this check on femOscIndex passes.
+                    if (InstanceHolder292.Call(ref femOscIndex)) {
+                        entry = new LayerEntry(channelRules, (CapasCanalesEnum)KeyFactory.GetInt(25528), channel, null, (ChannelParameterKind)KeyFactory.GetInt(25532), femOscIndex, null, null);
+                        entry = PrepareEntry(entry);
+                        SingletonHolder175.Invoke(channelSettingsById, n2, entry);
+                    }
+                    entry = LayerEntry.CreateForChannelLayer(channelRules, channel);
+                    InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
+                    string nameOscPath = SharedHolder26.Call(Messages.Get(110949), (object)(n2 + KeyFactory.GetInt(25536)));
+                    InstanceHolder042.Invoke(channelSettingsByLabel, nameOscPath, entry);
+                }
+            } finally {
+                com1.Dispose();
+            }
+            outputEntries = InstanceHolderFourteen.Call();
+            AuxEntries = InstanceHolderFourteen.Call();
+            // Output channels are gathered from the channel order, one layer's map and, if
+            // present, a second layer's map, in that order.
+            List<CanalesEnum> media = SharedHolder44.Call();
+            Marker023.Invoke(media, channelRules.ChannelOrder);
+            Marker023.Invoke(media, SingletonHolder054.Invoke(channelRules.LayerChannelMap, (CapasCanalesEnum)KeyFactory.GetInt(25540)));
+            if (Marker018.Invoke(channelRules.LayerChannelMap, (CapasCanalesEnum)KeyFactory.GetInt(25544))) {
+                Marker023.Invoke(media, SingletonHolder054.Invoke(channelRules.LayerChannelMap, (CapasCanalesEnum)KeyFactory.GetInt(25548)));
+            }
+            com1 = ListEnumeratorFactory.Invoke(media);
+            try {
+                while (com1.MoveNext()) {
+                    CanalesEnum channel = com1.Current;
+                    // Channel 0 gets no output entries; every other gathered channel gets two.
+                    if ((int)channel != 0) {
+                        entry = new LayerEntry(channelRules, (CapasCanalesEnum)KeyFactory.GetInt(25552), channel, null, (ChannelParameterKind)KeyFactory.GetInt(25556), null, null, null);
+                        InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
+                        SingletonHolder110.Invoke(outputEntries, entry);
+                        entry = new LayerEntry(channelRules, (CapasCanalesEnum)KeyFactory.GetInt(25560), channel, null, (ChannelParameterKind)KeyFactory.GetInt(25564), null, null, null);
+                        InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
+                        SingletonHolder110.Invoke(outputEntries, entry);
+                    }
+                }
+            } finally {
+                com1.Dispose();
+            }
+            List<CapasCanalesEnum>.Enumerator com2 = SingletonHolder53.Invoke(channelRules.VisibleLayers);
+            try {
+                while (com2.MoveNext()) {
+                    CapasCanalesEnum layer = com2.Current;
+                    // Each visible layer gets two aux entries, both with a fixed channel value.
+                    entry = new LayerEntry(channelRules, layer, (CanalesEnum)KeyFactory.GetInt(25568), null, (ChannelParameterKind)KeyFactory.GetInt(25572), null, null, null);
+                    InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
+                    SingletonHolder110.Invoke(AuxEntries, entry);
+                    entry = new LayerEntry(channelRules, layer, (CanalesEnum)KeyFactory.GetInt(25576), null, (ChannelParameterKind)KeyFactory.GetInt(25580), null, null, null);
+                    InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
+                    SingletonHolder110.Invoke(AuxEntries, entry);
+                }
+            } finally {
+                com2.Dispose();
+            }
+            // This must run after all control paths are registered. Paths with no entry, or with
+            // no control in channelControls, are left out of globalControls, which is keyed by
+            // entry label.
+            Dictionary<string, LayerEntry>.Enumerator com3 = Marker100.Invoke(channelSettingsByLabel);
+            Mapeado control = default(Mapeado);
+            try {
+                while (com3.MoveNext()) {
+                    KeyValuePair<string, LayerEntry> pair = com3.Current;
+                    if (pair.Value != null) {
+                        if (Marker080.Invoke(channelControls, pair.Key, ref control)) {
+                            LegendCatalog.Invoke(globalControls, pair.Value.Label, control);
+                        }
+                    }
+                }
+            } finally {
+                com3.Dispose();
+            }
+        }
+        CapasCanalesEnum ResolveCurrentLayer() { 
+            // Outside the primary and secondary modes, every layer except one falls back to a
+            // single fixed layer.
+            if (!IsPrimaryLayerMode()) {
+                if (!IsSecondaryLayerMode() && (int)channelLayer != KeyFactory.GetInt(25584)) {
+                    return (CapasCanalesEnum)KeyFactory.GetInt(25588);
+                }
+            }
+            return channelLayer;
+        }
+        int GetCurrentLayerIndex() { 
+            CapasCanalesEnum layer;
+            return GetCurrentLayerIndex(out layer);
+        }
+        int GetCurrentLayerIndex( out CapasCanalesEnum layer ) { 
+            // A layer with no stored offset reports this starting value.
+            int index = KeyFactory.GetInt(25592);
+            layer = ResolveCurrentLayer();
+            if (Marker038.Invoke(channelOffsets, layer)) {
+                index = DictionaryIndexer.Invoke(channelOffsets, layer);
+            }
+            return index;
+        }
+        void IncrementLayerValue() { 
+            CapasCanalesEnum layer;
+            // The new offset is stored under the resolved layer, not channelLayer. Outside the
+            // primary and secondary modes, the redirected layers therefore share one offset.
+            int j = GetCurrentLayerIndex(out layer) + KeyFactory.GetInt(25596);
+            InstanceHolderNine2.Invoke(channelOffsets, layer, j);
+        }
+        void DecrementLayerValue() { 
+            CapasCanalesEnum layer;
+            int j = GetCurrentLayerIndex(out layer) - KeyFactory.GetInt(25600);
+            InstanceHolderNine2.Invoke(channelOffsets, layer, j);
+        }
+    }
+}

@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using EvbeRo;
+using EvbeRo.ControladorVirtual;
+
+namespace Holders
+{
+    internal partial class ChannelSync
+    {
+        /// <summary>
+        /// Fills the channel and layer lookup tables and entryIndex from the three enums, and
+        /// computes a weight and offset per effect. Weight is the number of rows of num (stepCount
+        /// + 1) slots that the effect's controls need.
+        /// </summary>
+        private void BuildLayers()
+        {
+            this.channelEffectLayers = new Dictionary<CanalesEnum, Dictionary<CapasEfectosEnum, List<LayerEntry>>>();
+            this.channelLayerEffects = new Dictionary<CapasCanalesEnum, Dictionary<CapasEfectosEnum, List<LayerEntry>>>();
+            this.layerWeights = new Dictionary<CapasEfectosEnum, int>();
+            this.layerOffsets = new Dictionary<CapasEfectosEnum, int>();
+            LayerEntry canalMIDIIN;
+            ControlMIDIXR[] controlesTodos = LayerEntry.AllControls;
+            ControlMIDIXR[] controlesDato = LayerEntry.DataControls;
+            ControlMIDIXR[] controlesPosicion = LayerEntry.PositionControls;
+            ControlMIDIXR[] controlesPower = LayerEntry.PowerControls;
+            // One more slot than stepCount per row. With stepCount 3, num is 4.
+            int num = this.stepCount + 1;
+            // Rounds up so a partial last row still counts. For example, 10 controls with num 4
+            // gives ceil(2.5) = 3.
+            this.layerWeights[CapasEfectosEnum.TODOS] = Convert.ToInt32(Math.Ceiling((double)controlesTodos.Length / (double)num));
+            this.layerOffsets[CapasEfectosEnum.TODOS] = 0;
+            this.layerWeights[CapasEfectosEnum.AUTO_TIEMPO_tope] = Convert.ToInt32(Math.Ceiling((double)controlesDato.Length / (double)num));
+            this.layerOffsets[CapasEfectosEnum.AUTO_TIEMPO_tope] = this.layerWeights[CapasEfectosEnum.AUTO_TIEMPO_tope];
+            this.layerWeights[CapasEfectosEnum.AUTO_ONOFF] = Convert.ToInt32(Math.Ceiling((double)controlesPower.Length / (double)num));
+            this.layerOffsets[CapasEfectosEnum.AUTO_ONOFF] = 0;
+            foreach (CapasEfectosEnum capasEfectosEnum in Enum.GetValues(typeof(CapasEfectosEnum)))
+            {
+                foreach (CapasCanalesEnum capasCanalesEnum in Enum.GetValues(typeof(CapasCanalesEnum)))
+                {
+                    foreach (CanalesEnum canalesEnum in Enum.GetValues(typeof(CanalesEnum)))
+                    {
+                        // Keys are created for every channel, layer and effect before any
+                        // filtering. The lists exist even when the rules add no entries, so the
+                        // indexing below and at the end does not hit a missing key.
+                        if (!this.channelEffectLayers.ContainsKey(canalesEnum))
+                        {
+                            this.channelEffectLayers.Add(canalesEnum, new Dictionary<CapasEfectosEnum, List<LayerEntry>>());
+                        }
+                        if (!this.channelEffectLayers[canalesEnum].ContainsKey(capasEfectosEnum))
+                        {
+                            this.channelEffectLayers[canalesEnum].Add(capasEfectosEnum, new List<LayerEntry>());
+                        }
+                        if (!this.channelLayerEffects.ContainsKey(capasCanalesEnum))
+                        {
+                            this.channelLayerEffects.Add(capasCanalesEnum, new Dictionary<CapasEfectosEnum, List<LayerEntry>>());
+                        }
+                        if (!this.channelLayerEffects[capasCanalesEnum].ContainsKey(capasEfectosEnum))
+                        {
+                            this.channelLayerEffects[capasCanalesEnum].Add(capasEfectosEnum, new List<LayerEntry>());
+                        }
+                        if (capasEfectosEnum == CapasEfectosEnum.TODOS)
+                        {
+                            if (this.channelRules.UsesAllControls(capasCanalesEnum, canalesEnum))
+                            {
+                                foreach (ControlMIDIXR controlMIDIXR in controlesTodos)
+                                {
+                                    canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, controlMIDIXR, null, null, null);
+                                    // Dictionary.Add throws if an ID_UNICO_CONTROL_MIDI repeats.
+                                    // Every entry built here must get a distinct ID.
+                                    this.entryIndex.Add(canalMIDIIN.ID_UNICO_CONTROL_MIDI, canalMIDIIN);
+                                    this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                }
+                            }
+                        }
+                        else if (capasEfectosEnum == CapasEfectosEnum.AUTO_ONOFF)
+                        {
+                            if (this.channelRules.UsesPowerControls(capasCanalesEnum, canalesEnum))
+                            {
+                                foreach (ControlMIDIXR controlMIDIXR2 in controlesPower)
+                                {
+                                    canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, controlMIDIXR2, null, null, null);
+                                    this.entryIndex.Add(canalMIDIIN.ID_UNICO_CONTROL_MIDI, canalMIDIIN);
+                                    this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                }
+                            }
+                        }
+                        else if (capasEfectosEnum == CapasEfectosEnum.AUTO_TIEMPO_tope)
+                        {
+                            if (this.channelRules.UsesDataControls(capasCanalesEnum, canalesEnum))
+                            {
+                                foreach (ControlMIDIXR controlMIDIXR3 in controlesDato)
+                                {
+                                    canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, controlMIDIXR3, null, null, null);
+                                    this.entryIndex.Add(canalMIDIIN.ID_UNICO_CONTROL_MIDI, canalMIDIIN);
+                                    // VENTANAS entries are stored per layer in
+                                    // channelLayerEffects, not per channel. Every other channel
+                                    // goes into channelEffectLayers.
+                                    if (canalesEnum == CanalesEnum.VENTANAS)
+                                    {
+                                        this.channelLayerEffects[capasCanalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                    }
+                                    else
+                                    {
+                                        this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                    }
+                                }
+                            }
+                        }
+                        else if (capasEfectosEnum == CapasEfectosEnum.AUTO_VALOR_PORCENTAJE)
+                        {
+                            // The GENERAL layer always gets position entries. Other layers get
+                            // them only for VENTANAS, and only when their rules allow position
+                            // controls.
+                            if (capasCanalesEnum == CapasCanalesEnum.GENERAL || (canalesEnum == CanalesEnum.VENTANAS && this.channelRules.UsesPositionControls(capasCanalesEnum)))
+                            {
+                                // Position rows are numbered from 1. Ordinary channels get 8 of
+                                // them, VENTANAS only 1.
+                                int ultimaPosicion = 8;
+                                if (canalesEnum == CanalesEnum.VENTANAS)
+                                {
+                                    ultimaPosicion = 1;
+                                }
+                                int l = 0;
+                                for (int i = 1; i <= ultimaPosicion; i++)
+                                {
+                                    foreach (ControlMIDIXR controlVirtualMIDI in controlesPosicion)
+                                    {
+                                        canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, new int?(i), controlVirtualMIDI, null, null, null);
+                                        this.entryIndex.Add(canalMIDIIN.ID_UNICO_CONTROL_MIDI, canalMIDIIN);
+                                        if (canalesEnum == CanalesEnum.VENTANAS)
+                                        {
+                                            this.channelLayerEffects[capasCanalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                        }
+                                        else
+                                        {
+                                            this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                        }
+                                    }
+                                    // l counts how many slots have been filled since the last
+                                    // padding.
+                                    l += controlesPosicion.Length;
+                                    // Pads with null only when a row of position controls fits in
+                                    // num and adding one more row would go past num. For example,
+                                    // with 3 position controls and num 5, after the first row l is
+                                    // 3. Since 5 >= 3 and 5 < 6, m runs over 3 and 4, so two nulls
+                                    // are added and every row takes exactly num slots. If num is
+                                    // smaller than the number of position controls, no padding is
+                                    // ever added.
+                                    if (num >= controlesPosicion.Length && num < l + controlesPosicion.Length)
+                                    {
+                                        for (int m = l; m < num; m++)
+                                        {
+                                            if (canalesEnum == CanalesEnum.VENTANAS)
+                                            {
+                                                this.channelLayerEffects[capasCanalesEnum][capasEfectosEnum].Add(null);
+                                            }
+                                            else
+                                            {
+                                                this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(null);
+                                            }
+                                        }
+                                        // The count restarts so the next position row is measured
+                                        // on its own.
+                                        l = 0;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            // Canal1's padded position list gives the row count for all ordinary channels. This
+            // must run after the loop so the padding is already included.
+            this.layerWeights[CapasEfectosEnum.AUTO_VALOR_PORCENTAJE] = Convert.ToInt32(Math.Ceiling((double)this.channelEffectLayers[CanalesEnum.Canal1][CapasEfectosEnum.AUTO_VALOR_PORCENTAJE].Count / (double)num));
+            // The offset comes from the GENERAL layer's list, the same list the VENTANAS position
+            // entries are stored in.
+            this.layerOffsets[CapasEfectosEnum.AUTO_VALOR_PORCENTAJE] = Convert.ToInt32(Math.Ceiling((double)this.channelLayerEffects[CapasCanalesEnum.GENERAL][CapasEfectosEnum.AUTO_VALOR_PORCENTAJE].Count / (double)num));
+        }
+
+        /// <summary>
+        /// Records, for each binding set in the configuration, the keys whose state is true. Keys
+        /// are only ever added, never removed, and each key is stored at most once per name.
+        /// </summary>
+        private void PruneBindings()
+        {
+            // Everything is done under syncRoot so other code that locks syncRoot does not see
+            // bindingsByName half-updated.
+            object obj = this.syncRoot;
+            lock (obj)
+            {
+                foreach (var item in this.configuration.Items)
+                {
+                    IMidiBindings bindings = item as IMidiBindings;
+                    if (bindings != null)
+                    {
+                        if (!this.bindingsByName.ContainsKey(bindings.Name))
+                        {
+                            this.bindingsByName.Add(bindings.Name, new List<ChoiceKind>());
+                        }
+                        // The loop walks a copy of KeyStates, so changes to the source dictionary
+                        // during the loop do not break the enumeration.
+                        foreach (KeyValuePair<ChoiceKind, bool> estado in new Dictionary<ChoiceKind, bool>(bindings.KeyStates))
+                        {
+                            if (estado.Value)
+                            {
+                                if (!this.bindingsByName[bindings.Name].Contains(estado.Key))
+                                {
+                                    this.bindingsByName[bindings.Name].Add(estado.Key);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

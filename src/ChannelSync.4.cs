@@ -1,0 +1,227 @@
+using Core.Modelo;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Holders {
+    internal partial class ChannelSync
+    {
+        /// <summary>
+        /// Under syncRoot, walks every named binding list and collects the cached channel entries
+        /// of the mapped controls. Controls whose mapping has no cached entry are registered again.
+        /// The collected entries are applied before the lock is released.
+        /// </summary>
+        private void RefreshMappings()
+        {
+            object backup = this.syncRoot;
+			bool flag2 = (KeyFactory.Get(25828) != 0);
+			try
+			{
+				// The finally releases the lock only when flag2 reports it was taken, so a failed
+				// Enter never leads to an Exit.
+				System.Threading.Monitor.Enter(backup, ref flag2);
+                List<LayerEntry> list = InstanceHolderFourteen.Invoke();
+                
+                using (Dictionary<string, List<ChoiceKind>>.Enumerator enumerator = this.bindingsByName.GetEnumerator())
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        KeyValuePair<string, List<ChoiceKind>> keyValuePair = enumerator.Current;
+                        IMidiBindings bindings = SourceLookup.Call(this.configuration.SourcesByName, EncoderHolder.Invoke(ref keyValuePair)) as IMidiBindings;
+                        if (bindings != null)
+                        {
+                            for (int i = CountHolder.Call(SingletonHolder063.Invoke(ref keyValuePair)) - KeyFactory.Get(25832); i >= KeyFactory.Get(25840); i -= KeyFactory.Get(25836))
+                            {
+                                ChoiceKind choice = SharedHolder79.Call(SingletonHolder063.Invoke(ref keyValuePair), i);
+                                // A choice passing both key-state checks is skipped before any
+                                // control is read for it.
+                                if (SharedHolder432.Call(bindings.KeyStates, choice))
+                                {
+                                    if (Marker003.Call(bindings.KeyStates, choice))
+                                    {
+                                        continue;
+                                    }
+
+                                }
+
+                                bool isBroadcast = InstanceHolder32.Call(SingletonHolder063.Invoke(ref keyValuePair), choice);
+                                ControlMIDI controlMIDI = bindings.GetControl(choice);
+                                Core.Modelo.Mapeado mapped = default(Core.Modelo.Mapeado);
+                                // Controls whose device key is not in controlMidiByName are
+                                // neither collected nor registered.
+                                if (Marker080.Call(this.controlMidiByName, controlMIDI.GetDeviceKey(), ref mapped))
+                                {
+                                    string text = Marker016.Call(Marker052.Call(mapped));
+                                    LayerEntry entry = null;
+                                    // A cached entry is collected instead of registering the
+                                    // control. If adding it throws, the choice is still skipped
+                                    // without registering.
+                                    if (ImageCatalog.Call(this.channelSettingsCache, text, ref entry))
+                                    {
+                                        try
+                                        {
+                                            SingletonHolder110.Call(list, entry);
+                                            continue;
+                                        }
+                                        catch (Exception)
+                                        {
+                                            continue;
+                                        }
+                                    }
+
+                                    // Reached only when the mapped name has no entry in
+                                    // channelSettingsCache.
+                                    bindings.Register(controlMIDI);
+
+                                }
+                            }
+                        }
+                    }
+                }
+                // Applied while the lock is still held, so the list matches the bindings it was
+                // built from.
+                this.ApplyEntries(list);
+			}
+			finally
+			{
+                if (flag2)
+                {
+                    DefaultHolder092.Invoke(backup);
+                }
+			}
+        }
+
+        /// <summary>
+        /// Resolves the console entry for a route and caches it under key. The route's index is
+        /// kept in controlIndexLists under the resolved entry's label only. Returns null when
+        /// nothing resolves.
+        /// </summary>
+        private LayerEntry ResolveChannel(ChannelSync.ChannelRoute route, string key, int index)
+        {
+            bool flag = (byte)KeyFactory.Get(25844) != 0;
+            LayerEntry entry = null;
+            // Only channels present in channelIndices get a send mode or an id-based entry.
+            if (InstanceHolder46.Call(this.channelIndices, SingletonHolder76.Invoke(ref route.Channel)))
+            {
+                int num = InstanceHolder85.Call(this.channelIndices, SingletonHolder76.Invoke(ref route.Channel));
+                if ((int)this.channelRules.MixerModel == KeyFactory.Get(25848))
+                {
+                    if (DefaultHolder722.Invoke(ref route.Channel))
+                    {
+                        // The send mode depends on whether the channel's index is below the
+                        // KeyFactory threshold.
+                        SingletonHolder24.Call(this.channelModes, SingletonHolder76.Invoke(ref route.Channel), (LayerEntry.ModoCanalADUSBEnum)((num < KeyFactory.Get(25852)) ? KeyFactory.Get(25860) : KeyFactory.Get(25856)));
+                    }
+                }
+                // Reusing the entry stored by id keeps one entry per channel id.
+                if (SingletonHolder065.Call(this.channelSettingsById, num))
+                {
+                    // Estaba incluido, entonces no es necesario crear otro
+                    entry = SingletonHolder083.Call(this.channelSettingsById, num);
+                }
+                else if ((int)this.channelRules.MixerModel == KeyFactory.Get(25864))
+                {
+                    // No estaba incluido, es necesario crear y añadir
+                    entry = new LayerEntry(this.channelRules, (EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25868), new System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum>(SingletonHolder76.Invoke(ref route.Channel)), default(System.Nullable<int>), (ChannelParameterKind)KeyFactory.Get(25872), new System.Nullable<int>(num), default(System.Nullable<AutomixGroup>), default(System.Nullable<EvbeRo.ControladorVirtual.AutomixGroupsEnum>));
+                    // RegisterEntry's result is what gets stored, which need not be the object
+                    // just built.
+                    entry = this.RegisterEntry(entry);
+                    SingletonHolder175.Call(this.channelSettingsById, num, entry);
+                }
+            }
+            // When this holds it replaces any entry picked above.
+            if ((int)this.channelRules.MixerModel == 0 && InstanceHolder702.Call(this.activeChannels) >= KeyFactory.Get(25876))
+            {
+                System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum> rc1 = route.Channel;
+                EvbeRo.ControladorVirtual.CanalesEnum rc2 = (EvbeRo.ControladorVirtual.CanalesEnum)KeyFactory.Get(25880);
+                if (SharedHolder48.Invoke(ref rc1) == rc2 & DefaultHolder722.Invoke(ref rc1))
+                {
+                    entry = SharedHolder712.Call(SingletonHolder165.Call(this.channelBindings, (EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25884)), KeyFactory.Get(25888)).PitchBend;
+                }
+            }
+            // This mode check can replace the entry with route.Aftertouch. It also clears flag,
+            // and then route.PitchBend is left unchanged.
+            if (DefaultHolder722.Invoke(ref route.Channel))
+            {
+                if (SingletonHolder194.Call(this.channelModes, SingletonHolder76.Invoke(ref route.Channel)))
+                {
+                    if ((int)YonderHolder.Call(this.channelModes, SingletonHolder76.Invoke(ref route.Channel)) == KeyFactory.Get(25892))
+                    {
+                        entry = route.Aftertouch;
+                        flag = (byte)KeyFactory.Get(25896) != 0;
+                    }
+                }
+            }
+            // The index is dropped from the labels of both current slots before it is added under
+            // the resolved label. This keeps it from appearing under a stale label.
+            if (this.controlIndexLists != null)
+            {
+                if (route.PitchBend != null)
+                {
+                    if (SharedHolder73.Call(this.controlIndexLists, route.PitchBend.Label))
+                    {
+                        IndexRemover.Call(IndexListLookup.Call(this.controlIndexLists, route.PitchBend.Label), index);
+                    }
+                }
+                if (route.Aftertouch != null)
+                {
+                    if (SharedHolder73.Call(this.controlIndexLists, route.Aftertouch.Label))
+                    {
+                        bool removed = IndexRemover.Call(IndexListLookup.Call(this.controlIndexLists, route.Aftertouch.Label), index);
+                    }
+                }
+            }
+            if (entry != null)
+            {
+                InstanceHolder042.Call(this.channelSettingsCache, key, entry);
+                if (!SharedHolder73.Call(this.controlIndexLists, entry.Label))
+                {
+                    SectionCatalog.Call(this.controlIndexLists, entry.Label, Marker011.Invoke());
+                }
+                IndexAppender.Call(IndexListLookup.Call(this.controlIndexLists, entry.Label), index);
+            }
+            // route.PitchBend takes the resolved entry, even when that entry is null.
+            if (flag)
+            {
+                route.PitchBend = entry;
+            }
+            return entry;
+        }
+
+        /// <summary>
+        /// The offset is stepCount, plus an extra amount when the rules lack the layer.
+        /// </summary>
+        private int GetLayerOffset(EvbeRo.ControladorVirtual.CapasCanalesEnum layer)
+        {
+            int num = this.stepCount;
+            if (!this.channelRules.HasLayer(layer))
+            {
+                num += KeyFactory.Get(25900);
+            }
+            return num;
+        }
+
+        // Valida si existe en la lista de layouts, la conexion solicitada y devuelve el layout correspondiente
+        private ChannelSync.ChannelRoute FindMatchingGroup(ChannelSync.ChannelRoute route)
+        {
+            ChannelSync.ChannelMatcher matcher = new ChannelSync.ChannelMatcher();
+            matcher.ExpectedSlots = route;
+            ChannelSync.ChannelRoute result = null;
+            List<ChannelSync.ChannelRoute> list = SingletonHolder165.Call(
+                                                                                                                                this.channelBindings, 
+                                                                                                                                (EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25904));
+            // Gives null when the note-on layer or the channel check excludes the route. Otherwise
+            // gives the first route accepted by MatchesChannel, or null if none is.
+            if ((int)matcher.ExpectedSlots.NoteOn.Layer != KeyFactory.Get(25908))
+            {
+                System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum> rc1 = matcher.ExpectedSlots.Channel;
+                EvbeRo.ControladorVirtual.CanalesEnum rc2 = (EvbeRo.ControladorVirtual.CanalesEnum)KeyFactory.Get(25912);
+                if (!(SharedHolder48.Invoke(ref rc1) == rc2 & DefaultHolder722.Invoke(ref rc1)))
+                {
+                    result = System.Linq.Enumerable.FirstOrDefault<ChannelSync.ChannelRoute>(System.Linq.Enumerable.Where<ChannelSync.ChannelRoute>(list, new System.Func<ChannelSync.ChannelRoute, bool>(matcher.MatchesChannel)));
+                }
+            }
+            return result;
+        }
+    }
+}

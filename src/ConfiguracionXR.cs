@@ -1,0 +1,325 @@
+namespace Holders {
+    using Core.Modelo;
+    using EvbeRo.ControladorVirtual;
+    using EvbeRo.Modelo;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Xml.Serialization;
+    
+    
+    /// <summary>
+    /// Fixes the XML type name regardless of the CLR namespace.
+    /// </summary>
+    [XmlTypeAttribute("ConfiguracionXR")]
+    public class ConfiguracionXR : Configuracion {
+        
+        private ModeloMezcladorDigitalEnum modeloMezclador;
+        
+        private CapasCanalesEnum capaFadersInicial;
+        
+        private CapasEfectosEnum funcionKnobsInicial;
+        
+        private List<CanalesEnum> customLayout1;
+        
+        private List<CanalesEnum> customLayout2;
+        
+        /// <summary>
+        /// Both layouts start empty, so they are only null if the setter assigns null.
+        /// </summary>
+        public ConfiguracionXR() {
+            this.customLayout1 = new List<CanalesEnum>();
+            this.customLayout2 = new List<CanalesEnum>();
+        }
+        
+        public ModeloMezcladorDigitalEnum ModeloMezclador {
+            get {
+                return this.modeloMezclador;
+            }
+            set {
+                this.modeloMezclador = value;
+            }
+        }
+        
+        public CapasCanalesEnum CapaFadersInicial {
+            get {
+                return this.capaFadersInicial;
+            }
+            set {
+                this.capaFadersInicial = value;
+            }
+        }
+        
+        public CapasEfectosEnum FuncionKnobsInicial {
+            get {
+                return this.funcionKnobsInicial;
+            }
+            set {
+                this.funcionKnobsInicial = value;
+            }
+        }
+        
+        public List<CanalesEnum> CustomLayout1 {
+            get {
+                return this.customLayout1;
+            }
+            set {
+                this.customLayout1 = value;
+            }
+        }
+        
+        public List<CanalesEnum> CustomLayout2 {
+            get {
+                return this.customLayout2;
+            }
+            set {
+                this.customLayout2 = value;
+            }
+        }
+
+        public override string NombreExtendido {
+            get {
+                // Produces the model's enum name, a space, then Nombre.
+                return String.Format("{0} {1}", this.ModeloMezclador.ToString(), this.Nombre);
+
+            }
+        }
+
+        /// <summary>
+        /// Sums the Ids of the virtual controllers and subtracts one. Ids 8 and 4 give 11, and no
+        /// virtual controllers gives -1. The hard cast throws InvalidCastException on any entry
+        /// that is not MidiControllerSettings.
+        /// </summary>
+        public int CalculateChannelTotal() {
+            int total = 0;
+            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+                MidiControllerSettings settings = ((MidiControllerSettings)(controller));
+                if ((settings.TipoControlador == TipoControladorMIDIEnum.ControladorVirtual)) {
+                    total = (total 
+                                + settings.Id);
+                }
+            }
+            total = (total - 1);
+            return total;
+        }
+        
+        public List<int> GetControllerChannelIds() {
+            List<int> ids = new List<int>();
+            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+                // Entries of other types are skipped rather than throwing. The order follows
+                // CodigosControladoresMIDI.
+                MidiControllerSettings settings = controller as MidiControllerSettings;
+                if ((settings != null)) {
+                    if ((controller.TipoControlador == TipoControladorMIDIEnum.ControladorVirtual)) {
+                        ids.Add(settings.Id);
+                    }
+                }
+            }
+            return ids;
+        }
+        
+        public List<ModelosControladoresMIDIEnum> GetControllerModels() {
+            List<ModelosControladoresMIDIEnum> models = new List<ModelosControladoresMIDIEnum>();
+            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+                MidiControllerSettings settings = controller as MidiControllerSettings;
+                if ((settings != null)) {
+                    if ((controller.TipoControlador == TipoControladorMIDIEnum.ControladorVirtual)) {
+                        models.Add(settings.Modelo);
+                    }
+                }
+            }
+            return models;
+        }
+        
+        /// <summary>
+        /// Aliases are collected from every controller type, plus "DEFAULT". A mapping that points
+        /// at any other alias keeps its action but loses its controller, and the string match is
+        /// case-sensitive.
+        /// </summary>
+        public void PruneInvalidMappings() {
+            List<string> aliases = new List<string>();
+            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+                MidiControllerSettings settings = ((MidiControllerSettings)(controller));
+                aliases.Add(settings.Alias);
+            }
+            aliases.Add("DEFAULT");
+            foreach (Mapeado mapping in this.Mapeados.ToList()) {
+                // Mappings that have no controller are left untouched.
+                if ((mapping.ControladorMIDI != null) 
+                            && (aliases.Contains(mapping.ControladorMIDI.Alias) 
+                            == false)) {
+                    mapping.ControladorMIDI = null;
+                }
+            }
+        }
+        
+        public bool HasFreeMappingSlot() {
+            int actionIndex = 0;
+            ControllerProfileBase profile = AppConfig.Profile;
+            Dictionary<string, Mapeado> mappingsByAlias = new Dictionary<string, Mapeado>();
+            foreach (Mapeado mapping in this.Mapeados.ToList()) {
+                mappingsByAlias.Add(mapping.Accion.Alias, mapping);
+            }
+            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+                MidiControllerSettings settings = ((MidiControllerSettings)(controller));
+                if ((settings.TipoControlador == TipoControladorMIDIEnum.ControladorVirtual)) {
+                    // Positions run from 0 to Id-1, which is Id steps per controller.
+                    for (int position = 0; (position 
+                                < settings.Id); position++) {
+                        if ((settings.TipoEventoControlador == TiposMensajesMIDIEnum.NoteOn)) {
+                            // The key is the resource text with actionIndex appended, one set of
+                            // rec, mute and solo per index.
+                            Accion recAction = profile.Actions[(EvbeRo.Resources.Estrings.ControlRec + actionIndex)];
+                            Accion muteAction = profile.Actions[(EvbeRo.Resources.Estrings.ControlMute + actionIndex)];
+                            Accion soloAction = profile.Actions[(EvbeRo.Resources.Estrings.ControlSolo + actionIndex)];
+                            Accion[] actions = new Accion[] {
+                                    recAction,
+                                    muteAction,
+                                    soloAction};
+                            // Actions whose mapping already has a controller are skipped. The
+                            // first free one decides the result.
+                            foreach (Accion action in actions) {
+                                if (mappingsByAlias.ContainsKey(action.Alias)) {
+                                    if ((mappingsByAlias[action.Alias].ControladorMIDI != null)) {
+                                        continue;
+                                    }
+                                }
+                                // On TrackOn, a free action returns true only at the last
+                                // position; earlier positions move on to the next action. Any
+                                // other model returns false on its first free action.
+                                if ((settings.Modelo == ModelosControladoresMIDIEnum.TrackOn)) {
+                                    if ((position 
+                                                != (settings.Id - 1))) {
+                                        continue;
+                                    }
+                                    return true;
+                                }
+                                return false;
+                            }
+                        }
+                        // actionIndex advances on every position, even when the event type is not
+                        // NoteOn, so action names stay tied to position.
+                        actionIndex = (actionIndex + 1);
+                    }
+                }
+            }
+            return true;
+        }
+        
+        public void AssignDefaultMappings() {
+            int actionIndex = 0;
+            int channel;
+            ControllerProfileBase profile = AppConfig.Profile;
+            ControlMIDI control;
+            Dictionary<string, Mapeado> mappingsByAlias = new Dictionary<string, Mapeado>();
+            Mapeado mapping;
+            // Add throws ArgumentException if two mappings share an action alias. Mappings created
+            // below are not added to this dictionary.
+            foreach (Mapeado existing in this.Mapeados.ToList()) {
+                mappingsByAlias.Add(existing.Accion.Alias, existing);
+            }
+            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+                MidiControllerSettings settings = ((MidiControllerSettings)(controller));
+                if ((settings.TipoControlador == TipoControladorMIDIEnum.ControladorVirtual)) {
+                    // The strip channel restarts at 1 for each virtual controller, while
+                    // actionIndex keeps counting across controllers. With two virtual controllers
+                    // of Id 5, the first gets actions 0–3 on channels 1–4 and the second gets
+                    // actions 4–7, again on channels 1–4.
+                    channel = (0 + 1);
+                    // Positions run from 1 to Id-1, so a controller with Id n gets n-1 strips, and
+                    // an Id of 1 or less gets none.
+                    int position = 1;
+                    while ((position 
+                                < settings.Id)) {
+                        if ((settings.TipoEventoControlador == TiposMensajesMIDIEnum.NoteOn)) {
+                            bool assignRec = false;
+                            int recChannel = channel;
+                            // Rec is only assigned on TrackOn controllers at the last position
+                            // (Id-1), and it goes on the event channel one above the strip
+                            // channel. Rec controls get no note value.
+                            if ((settings.Modelo == ModelosControladoresMIDIEnum.TrackOn)) {
+                                assignRec = (position 
+                                            == (settings.Id - 1));
+                                recChannel = (channel + 1);
+                            }
+                            Accion action;
+                            if (assignRec) {
+                                action = profile.Actions[(EvbeRo.Resources.Estrings.ControlRec + actionIndex)];
+                                mappingsByAlias.TryGetValue(action.Alias, out mapping);
+                                // Only missing mappings, or mappings whose controller was cleared,
+                                // are filled in, so an existing assignment is never overwritten.
+                                if ((mapping == null) 
+                                            || (mapping.ControladorMIDI == null)) {
+                                    control = new ControlMIDI();
+                                    control.Alias = settings.Alias;
+                                    control.TipoEventoControlador = TiposMensajesMIDIEnum.NoteOn;
+                                    control.CanalEvento = recChannel;
+                                    control.ValorMinimoControlador = new Nullable<int>(14);
+                                    control.ValorMaximoControlador = new Nullable<int>(127);
+                                    if ((mapping == null)) {
+                                        mapping = new Mapeado(action, control);
+                                        this.Mapeados.Add(mapping);
+                                    }
+                                    else {
+                                        mapping.ControladorMIDI = control;
+                                    }
+                                }
+                            }
+                            action = profile.Actions[(EvbeRo.Resources.Estrings.ControlMute + actionIndex)];
+                            mappingsByAlias.TryGetValue(action.Alias, out mapping);
+                            if ((mapping == null) 
+                                        || (mapping.ControladorMIDI == null)) {
+                                control = new ControlMIDI();
+                                control.Alias = settings.Alias;
+                                control.TipoEventoControlador = TiposMensajesMIDIEnum.NoteOn;
+                                control.CanalEvento = 1;
+                                // Mute notes start at 16 on event channel 1: strip channel 1 gives
+                                // note 16, and channel 8 gives note 23.
+                                control.ValorNota = new Nullable<int>(16 
+                                                + (channel - 1));
+                                // The minimum is stored as 127 and the maximum as 0, the reverse
+                                // of the rec control's 14 to 127.
+                                control.ValorMinimoControlador = new Nullable<int>(127);
+                                control.ValorMaximoControlador = new Nullable<int>(0);
+                                if ((mapping == null)) {
+                                    mapping = new Mapeado(action, control);
+                                    this.Mapeados.Add(mapping);
+                                }
+                                else {
+                                    mapping.ControladorMIDI = control;
+                                }
+                            }
+                            action = profile.Actions[(EvbeRo.Resources.Estrings.ControlSolo + actionIndex)];
+                            mappingsByAlias.TryGetValue(action.Alias, out mapping);
+                            if ((mapping == null) 
+                                        || (mapping.ControladorMIDI == null)) {
+                                control = new ControlMIDI();
+                                control.Alias = settings.Alias;
+                                control.TipoEventoControlador = TiposMensajesMIDIEnum.NoteOn;
+                                control.CanalEvento = 2;
+                                // Solo uses event channel 2 and notes from 24, so strip channel 3
+                                // gives note 26.
+                                control.ValorNota = new Nullable<int>(24 
+                                                + (channel - 1));
+                                control.ValorMinimoControlador = new Nullable<int>(127);
+                                control.ValorMaximoControlador = new Nullable<int>(0);
+                                if ((mapping == null)) {
+                                    mapping = new Mapeado(action, control);
+                                    this.Mapeados.Add(mapping);
+                                }
+                                else {
+                                    mapping.ControladorMIDI = control;
+                                }
+                            }
+                        }
+                        // This advances for non-NoteOn controllers as well, keeping action numbers
+                        // aligned with strip positions.
+                        actionIndex = (actionIndex + 1);
+                        channel = (channel + 1);
+                        position = (position + 1);
+                    }
+                }
+            }
+        }
+    }
+}

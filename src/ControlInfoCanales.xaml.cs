@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using Core;
+using EvbeRo;
+using Core.Utilidades;
+using Core.Modelo;
+
+namespace Holders
+{
+    public partial class MappingView2 : UserControl
+    {
+        /// <summary>
+        /// Both fields stay null in design mode, because the constructor returns before filling
+        /// them.
+        /// </summary>
+        private List<ControlItem> _controles;
+        private ControlItem[] _slots;
+
+        public MappingView2()
+        {
+            InitializeComponent();
+            if (DesignerProperties.GetIsInDesignMode(this))
+                return;
+
+            _controles = new List<ControlItem>();
+            // Array order sets the action names: channelSlot1 is index 0 and gets
+            // "toggleInputInfo1".
+            _slots = new ControlItem[] { this.channelSlot1, this.channelSlot2, this.channelSlot3,
+                                         this.channelSlot4, this.channelSlot5, this.channelSlot6 };
+            _controles.AddRange(_slots);
+
+            ControllerProfileBase profile = AppConfig.Profile;
+
+            // With six slots, i runs 0 to 5 and builds "toggleInputInfo1" through
+            // "toggleInputInfo6".
+            for (int i = 0; i < _slots.Length; i++)
+            {
+                string nombre = "toggleInputInfo" + (i + 1);
+                _slots[i].Mapeado = new Mapeado(profile.Actions[nombre], (Core.Modelo.Control)null);
+            }
+
+            this.Loaded += new RoutedEventHandler(MappingView2_Loaded);
+        }
+
+        public List<ControlItem> Controles
+        {
+            get
+            {
+                return _controles;
+            }
+        }
+        void MappingView2_Loaded(object sender, RoutedEventArgs e)
+        {
+            ActionCollection.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
+            // Fills the status text once on load, so it shows before the first configuration
+            // change.
+            OiluminarLabels();
+        }
+
+        private void ActionCollection_ConfigChanged(object sender, ConfigChangedEventArgs e)
+        {
+            OiluminarLabels();
+        }
+
+        void OiluminarLabels()
+        {
+            // CONTROL LABEL estado
+           statusText.Text = VirtualControllerMap.Actions2.Labels[0];
+        }
+
+        public void HandleSettingsChanged(ConfiguracionXR configuracion)
+        {
+        }
+    }
+}

@@ -1,0 +1,180 @@
+using System.Windows.Controls;
+using Core.Modelo;
+
+namespace Holders
+{
+    /// <summary>
+    /// Base for mapping displays. It owns no labels itself: a subclass must assign all six label
+    /// fields before Mapeado is set or UpdateView runs, since UpdateView writes to every one of
+    /// them.
+    /// </summary>
+    public class MappedDisplay : UserControl
+    {
+        protected Label ChannelLabel;
+        protected Label MessageTypeLabel;
+        protected Label FlagsLabel;
+        protected Label KeyLabel;
+        protected Label ValueLabel;
+        protected Label SecondaryValueLabel;
+
+        /// <summary>
+        /// AddOwner shares ControlSurface's property and metadata instead of registering a separate
+        /// one.
+        /// </summary>
+        public static readonly System.Windows.DependencyProperty ModoCompactoProperty =
+        ControlSurface.ModoCompactoProperty.AddOwner(typeof(MappedDisplay));
+
+        public virtual
+        bool ModoCompacto { get { return (bool)GetValue(ModoCompactoProperty); } set { SetValue(ModoCompactoProperty, value); } }
+
+        public MappedDisplay()
+        {
+        }
+
+        private Mapeado mapeado = null;
+
+        public Mapeado Mapeado
+        {
+            get
+            {
+                return this.mapeado;
+            }
+
+            set
+            {
+                this.mapeado = value;
+                // Every assignment repaints, even when the same mapping is assigned again.
+                UpdateView();
+            }
+        }
+
+        protected void UpdateView()
+        {
+            ControlMIDI controlorigen = null;
+            ControlTeclado controlteclado = null;
+
+            if (mapeado != null)
+            {
+                controlorigen = mapeado.Origen as ControlMIDI;
+                controlteclado = mapeado.Origen as ControlTeclado;
+            }
+
+            // The channel label starts collapsed on each refresh and is shown again only for a
+            // MIDI source whose NumeroData1 is set.
+            ChannelLabel.Content = null;
+            ChannelLabel.Visibility = System.Windows.Visibility.Collapsed;
+
+            // This clears text only. The visibility of the other labels stays as the last refresh
+            // left it.
+            if (mapeado == null || mapeado.Origen == null)
+            {
+                MessageTypeLabel.Content = null;
+                FlagsLabel.Content = null;
+                KeyLabel.Content = null;
+                ValueLabel.Content = null;
+                SecondaryValueLabel.Content = null;
+            }
+
+            if (controlorigen != null)
+            {
+                int? c = controlorigen.NumeroData1;
+                
+                if (c != null)
+                {
+                    ChannelLabel.Content = "CC: " + controlorigen.NumeroData1.ToString();
+                    ChannelLabel.Visibility = System.Windows.Visibility.Visible;
+                }
+
+                MessageTypeLabel.Content = GetMessageTypeName(controlorigen.TipoMensaje);
+                // For a MIDI source, the flags label holds the channel number.
+                int num = controlorigen.Canal;
+                FlagsLabel.Content = num.ToString();
+                SetLabelValue(KeyLabel, controlorigen.ValorData1);
+                SetLabelValue(ValueLabel, controlorigen.NumeroData2);
+                SetLabelValue(SecondaryValueLabel, controlorigen.ValorData2);
+            }
+            else if (controlteclado != null)
+            {
+                MessageTypeLabel.Content = "Pitch";
+
+                // This starts empty, so with no flag set the flags label is blank.
+                string n = "";
+                if (controlteclado.MapData1)
+                {
+                    n = n + "Note";
+                }
+                if (controlteclado.MapData2)
+                {
+                    n = n + " Velocity";
+                }
+                if (controlteclado.IsAftertouch)
+                {
+                    n = n + " Aftertouch";
+                }
+
+                if (!string.IsNullOrEmpty(n))
+                {
+                    n = n + "Any";
+                }
+
+                string num = controlteclado.Pitch.ToString();
+
+                FlagsLabel.Content = n;
+                KeyLabel.Content = num;
+                SetLabelValue(ValueLabel, null);
+                SetLabelValue(SecondaryValueLabel, null);
+            }
+
+            // This must run after the SetLabelValue calls. A discrete destination then shows the
+            // value label even when a null value collapsed it. Destino is read without a null
+            // check.
+            if (mapeado != null)
+            {
+                if (mapeado.Destino.EsDiscreto())
+                {
+                    ValueLabel.Visibility = System.Windows.Visibility.Visible;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A null value collapses the label and leaves its previous content in place. A value is
+        /// zero-padded to three digits, e.g. 7 becomes "007" and 127 stays "127".
+        /// </summary>
+        protected void SetLabelValue(Label l, int? v)
+        {
+            if (v != null)
+            {
+                int v3 = v ?? 0;
+                l.Content = v3.ToString("d3");
+            }
+
+            l.Visibility = (v != null) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// Only these three types have names. Any other type yields null, which leaves the label
+        /// empty.
+        /// </summary>
+        protected string GetMessageTypeName(TiposMensajesMIDIEnum tipo)
+        {
+            string resultado = null;
+            if (tipo == TiposMensajesMIDIEnum.ControlChange)
+            {
+                resultado = "CC";
+            }
+            else if (tipo == TiposMensajesMIDIEnum.NoteOn)
+            {
+                resultado = "Note On";
+            }
+            else if (tipo == TiposMensajesMIDIEnum.NoteOff)
+            {
+                resultado = "Note Off";
+            }
+
+            return resultado;
+        }
+
+
+    }
+}

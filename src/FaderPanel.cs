@@ -1,0 +1,320 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Threading;
+using System.Windows.Markup;
+using System.ComponentModel;
+using Core.Modelo;
+
+namespace Holders
+{
+    /// <summary>
+    /// Interaction logic for FaderPanel.xaml
+    /// </summary>
+    public partial class FaderPanel : UserControl
+    {
+        public FaderPanel()
+        {
+            // In the designer the static lists and text tables are not loaded, so setup stops
+            // after the XAML is built.
+            this.InitializeComponent();
+            if (DesignerProperties.GetIsInDesignMode(this))
+                return;
+
+            this.panelBorder.Visibility = Visibility.Hidden;
+
+            // The colorBorder background binds to Color through this DataContext.
+            DataContext = this;
+            this.faderCountUpDown.ValueChanged += this.OnFaderValueChanged;
+
+            this.firstComboBox.ItemsSource = MidiOption.FirstOptions;
+            this.secondComboBox.ItemsSource = MidiOption.SecondOptions;
+            this.settingsComboBox.ItemsSource = MidiControllerPreset.Presets;
+            this.settingsComboBox.SelectionChanged += new SelectionChangedEventHandler(settingsComboBox_SelectionChanged);
+
+            // The settings handler is already attached here, but clearing the selection gives it a
+            // null preset, so it returns early.
+            ResetControls();
+            this.faderCountUpDown.Value = 2;
+
+            ActionCollection.ConfigChanged += new ConfigChangedHandler(MIDIConfig_ConfigCargada);
+
+            LoadLabels();
+
+            this.firstComboBox.SelectionChanged += new SelectionChangedEventHandler(OnFirstComboBoxSelectionChanged);
+        }
+
+        /// <summary>
+        /// AddOwner shares the property and its metadata with MidiMappingView.
+        /// </summary>
+        public static DependencyProperty OrdenProperty = MidiMappingView.OrdenProperty.AddOwner(typeof(FaderPanel));
+
+        public static DependencyProperty ColorProperty = MidiMappingView.ColorProperty.AddOwner(typeof(FaderPanel));
+
+        internal event EventHandler ValueChanged;
+
+        public int Orden
+        {
+            set { this.SetValue(OrdenProperty, value); }
+            get { return (int)this.GetValue(OrdenProperty); }
+        }
+
+        public Brush Color
+        {
+            set { this.SetValue(ColorProperty, value); }
+            get { return (Brush)this.GetValue(ColorProperty); }
+        }
+
+        /// <summary>
+        /// Returns 0 when the spinner is empty.
+        /// </summary>
+        public int NumeroFaders
+        {
+            get { return this.faderCountUpDown.Value ?? 0; }
+        }
+
+        public void ResetControls()
+        {
+            this.nameTextBox.Text = String.Empty;
+            this.settingsComboBox.SelectedItem = null;
+            this.firstComboBox.SelectedItem = null;
+            this.secondComboBox.SelectedItem = null;
+            this.faderCountUpDown.Value = 2;
+            this.invertCheckBox.IsChecked = false;
+            this.pitchCheckBox.IsChecked = false;
+            this.resetCheckBox.IsChecked = false;
+            this.lockCheckBox.IsChecked = false;
+            this.muteCheckBox.IsChecked = false;
+            this.soloCheckBox.IsChecked = false;
+            this.onRadioButton.IsChecked = false;
+            this.offRadioButton.IsChecked = false;
+
+            this.firstBorder.Visibility = Visibility.Collapsed;
+            this.secondBorder.Visibility = Visibility.Collapsed;
+            this.panelBorder.Visibility = Visibility.Hidden;
+            // Dropping the stored settings makes the next getter call build a new object.
+            controladorMIDI = null;
+        }
+
+        internal MidiControllerSettings ControladorMIDI
+        {
+            set
+            {
+                controladorMIDI = value;
+
+                // Selecting the preset runs CambiarConfiguracionEstaticaControlador, which
+                // overwrites the switches, radios and fader count. The lines below then restore
+                // the saved values, so they must stay after this one.
+                MidiControllerPreset preset = MidiControllerPreset.FindByModel(value.ControladorID);
+                this.settingsComboBox.SelectedItem = preset;
+
+                this.onRadioButton.IsChecked = value.Aftertouch;
+                this.offRadioButton.IsChecked = !value.Aftertouch;
+                this.nameTextBox.Text = value.LeftControl;
+                this.faderCountUpDown.Value = value.CanalesEnUso;
+
+                this.firstComboBox.SelectedItem = MidiOption.FirstOptions.FirstOrDefault(item => item.Code == value.LeftTio);
+                this.secondComboBox.SelectedItem = MidiOption.SecondOptions.FirstOrDefault(item => item.Code == value.RightTio);
+
+                this.invertCheckBox.IsChecked = value.Invertido;
+                this.pitchCheckBox.IsChecked = value.PitchBend;
+                this.resetCheckBox.IsChecked = value.UsarComReset;
+                this.lockCheckBox.IsChecked = value.Bloqueado;
+                this.muteCheckBox.IsChecked = value.Mute;
+                this.soloCheckBox.IsChecked = value.Solo;
+
+                // value.Color must be a string that ColorConverter can parse, such as "#FFFF0000".
+                // The getter writes it back in that "#AARRGGBB" form.
+                System.Windows.Media.Color color = (System.Windows.Media.Color)ColorConverter.ConvertFromString(value.Color);
+                this.Color = new SolidColorBrush(color);
+            }
+            get
+            {
+                // The existing object is reused, so settings fields that this panel does not show
+                // keep their stored values.
+                if (controladorMIDI == null)
+                    controladorMIDI = new MidiControllerSettings();
+
+                MidiControllerSettings settings = controladorMIDI;
+                settings.RightZona = ZonasControladoresEnum.NoSoportado;
+                settings.LeftControl = this.nameTextBox.Text;
+                // The casts need a selection in all three combo boxes, so ValidateInput should
+                // return null before this getter is read.
+                settings.LeftTio = ((MidiOption)this.firstComboBox.SelectedItem).Code;
+                settings.RightTio = ((MidiOption)this.secondComboBox.SelectedItem).Code;
+
+                MidiControllerPreset preset = (MidiControllerPreset)this.settingsComboBox.SelectedItem;
+                settings.ControladorID = preset.Model;
+                settings.TipoControlador = preset.ControllerType;
+
+                // Aftertouch comes only from onRadioButton. When neither radio is checked, it is
+                // stored as false.
+                settings.Aftertouch = this.onRadioButton.IsChecked ?? false;
+                settings.CanalesEnUso = this.faderCountUpDown.Value ?? 0;
+                settings.Invertido = this.invertCheckBox.IsChecked ?? false;
+                settings.PitchBend = this.pitchCheckBox.IsChecked ?? false;
+                settings.UsarComReset = this.resetCheckBox.IsChecked ?? false;
+                settings.Bloqueado = this.lockCheckBox.IsChecked ?? false;
+                settings.Mute = this.muteCheckBox.IsChecked ?? false;
+                settings.Solo = this.soloCheckBox.IsChecked ?? false;
+
+                // Color must hold a SolidColorBrush by now, because the bound background is read
+                // back through this cast.
+                System.Windows.Media.Color color = ((SolidColorBrush)this.colorBorder.Background).Color;
+                settings.Color = color.ToString();
+
+                return settings;
+            }
+        }
+
+        private void OnFirstComboBoxSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            MidiOption selectedOption = this.firstComboBox.SelectedItem as MidiOption;
+            if (selectedOption != null)
+            {
+                // If the second list has no matching Code, FirstOrDefault yields null and the
+                // second selection is cleared.
+                this.secondComboBox.SelectedItem = MidiOption.SecondOptions.FirstOrDefault(item => item.Code == selectedOption.Code);
+            }
+        }
+
+        private void MIDIConfig_ConfigCargada(object sender, ConfigChangedEventArgs e)
+        {
+            LoadLabels();
+        }
+
+        /// <summary>
+        /// Textos entries 0 to 12 are labels. ValidateInput uses entries 13 to 18, so the table
+        /// needs at least 19 entries.
+        /// </summary>
+        public void LoadLabels()
+        {
+            this.captionLabel.Content = VirtualControllerMap.Actions2.Textos[0];
+            this.typeLabel.Content = VirtualControllerMap.Actions2.Textos[1];
+            this.firstComboLabel.Content = VirtualControllerMap.Actions2.Textos[2];
+            this.nameLabel.Content = VirtualControllerMap.Actions2.Textos[3];
+            this.colorLabel.Content = VirtualControllerMap.Actions2.Textos[4];
+            this.faderCountLabel.Content = VirtualControllerMap.Actions2.Textos[5];
+            this.invertLabel.Content = VirtualControllerMap.Actions2.Textos[6];
+            this.soloLabel.Content = VirtualControllerMap.Actions2.Textos[7];
+            this.zoneLabel.Content = VirtualControllerMap.Actions2.Textos[8];
+            this.onRadioButton.Content = VirtualControllerMap.Actions2.Textos[9];
+            this.offRadioButton.Content = VirtualControllerMap.Actions2.Textos[10];
+            this.descriptionLabel.Content = VirtualControllerMap.Actions2.Textos[11];
+            this.descriptionTextBlock.Text = VirtualControllerMap.Actions2.Textos[12];
+        }
+
+        private void settingsComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            CambiarConfiguracionEstaticaControlador();
+        }
+
+        /// <summary>
+        /// Re-raises spinner changes as a panel event, with the panel as sender.
+        /// </summary>
+        internal void OnFaderValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (this.ValueChanged != null)
+                this.ValueChanged((object)this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Returns the first failing message, formatted with Orden, or null when every entry is
+        /// valid. The order of the checks decides which message is shown.
+        /// </summary>
+        internal string ValidateInput()
+        {
+            string texto = null;
+
+            if (string.IsNullOrEmpty(this.nameTextBox.Text))
+                texto = string.Format(VirtualControllerMap.Actions2.Textos[13], (object)this.Orden);
+
+            if (texto == null && this.settingsComboBox.SelectedIndex < 0)
+                texto = string.Format(VirtualControllerMap.Actions2.Textos[14], (object)this.Orden);
+
+            // The aftertouch choice is required only while onRadioButton is enabled.
+            if (texto == null && this.onRadioButton.IsEnabled)
+            {
+                if (this.onRadioButton.IsChecked != true && this.offRadioButton.IsChecked != true)
+                    texto = string.Format(VirtualControllerMap.Actions2.Textos[15], (object)this.Orden);
+            }
+
+            if (texto == null && this.firstComboBox.SelectedIndex < 0)
+                texto = string.Format(VirtualControllerMap.Actions2.Textos[16], (object)this.Orden);
+
+            if (texto == null && this.secondComboBox.SelectedIndex < 0)
+                texto = string.Format(VirtualControllerMap.Actions2.Textos[17], (object)this.Orden);
+
+            if (texto == null)
+            {
+                // An empty spinner or a count below 2 is rejected, whatever Minimum the preset
+                // set.
+                if (this.faderCountUpDown.Value == null || this.faderCountUpDown.Value < 2)
+                    texto = string.Format(VirtualControllerMap.Actions2.Textos[18], (object)this.Orden);
+            }
+
+            return texto;
+        }
+
+        private void CambiarConfiguracionEstaticaControlador()
+        {
+            MidiControllerPreset preset = (MidiControllerPreset)this.settingsComboBox.SelectedItem;
+            // The preset is null when the selection is cleared, for example by ResetControls.
+            if (preset == null)
+                return;
+
+            // Each switch takes its checked and enabled state from the preset, replacing what the
+            // user chose.
+            this.invertCheckBox.IsChecked = preset.IsEnabled;
+            this.invertCheckBox.IsEnabled = preset.IsInverted;
+            this.pitchCheckBox.IsChecked = preset.IsRelative;
+            this.pitchCheckBox.IsEnabled = preset.IsLocked;
+            this.resetCheckBox.IsChecked = preset.IsToggle;
+            this.resetCheckBox.IsEnabled = preset.IsMuted;
+            this.lockCheckBox.IsChecked = preset.IsAbsolute;
+            this.lockCheckBox.IsEnabled = preset.IsSmoothed;
+            this.muteCheckBox.IsChecked = preset.IsHidden;
+            this.muteCheckBox.IsEnabled = preset.IsVisible;
+            this.soloCheckBox.IsChecked = preset.IsPolyphonic;
+            this.soloCheckBox.IsEnabled = preset.IsActive;
+
+            // Without preset limits the range is 1 to 8. A preset with Value 4 fixes the spinner
+            // at 4 and disables it.
+            this.faderCountUpDown.Minimum = preset.MinValue ?? 1;
+            this.faderCountUpDown.Maximum = preset.MaxValue ?? 8;
+            if (preset.Value.HasValue)
+                this.faderCountUpDown.Value = preset.Value;
+            this.faderCountUpDown.IsEnabled = !preset.Value.HasValue;
+
+            this.firstBorder.Visibility = preset.UsesAftertouch ? Visibility.Visible : Visibility.Collapsed;
+            this.secondBorder.Visibility = preset.UsesAftertouch ? Visibility.Visible : Visibility.Collapsed;
+            this.onRadioButton.IsChecked = preset.UsesAftertouch;
+            this.offRadioButton.IsChecked = !preset.UsesAftertouch;
+
+            // The description panel shows only for MCUXTPOWERED.
+            this.panelBorder.Visibility = preset.Model == ModelosControladoresMIDIEnum.MCUXTPOWERED ? Visibility.Visible : Visibility.Hidden;
+        }
+
+        private MidiControllerSettings controladorMIDI;
+
+        private void addImage_Clicked(object sender, MouseButtonEventArgs e)
+        {
+            // The dialog result is not used; the owner window keeps the dialog on top of the
+            // panel's window.
+            bool? b = new DocumentWindow(Window.GetWindow(this)).ShowDialog();
+        }
+
+        private void configImage_Clicked(object sender, MouseButtonEventArgs e)
+        {
+            bool? b = new InfoWindow(Window.GetWindow(this)).ShowDialog();
+        }
+
+        private void deleteImage_Clicked(object sender, MouseButtonEventArgs e)
+        {
+            bool? b = new ControllerInfoWindow(Window.GetWindow(this), ModelosControladoresMIDIEnum.MCUXTPOWERED).ShowDialog();
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.IO;
+using System.Text;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Markup;
+
+namespace Holders
+{
+    public class FlowDocumentLoader
+    {
+        /// <summary>
+        /// The text passes through ArrayLayoutSolver.TransformXml before parsing. It must then be
+        /// XAML with a FlowDocument root, otherwise the cast yields null.
+        /// </summary>
+        public static void LoadRichText(RichTextBox richTextBox,
+            string text)
+        {
+            text = ArrayLayoutSolver.TransformXml(text,
+                KeyFactory.GetValue(5576) != 0);
+            MemoryStream memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(text));
+
+            try
+            {
+                FlowDocument document = XamlReader.Load(memoryStream) as FlowDocument;
+                richTextBox.Document = document;
+                Marker007.Invoke(richTextBox);
+            }
+            finally
+            {
+                if (memoryStream != null)
+                {
+                    memoryStream.Close();
+                }
+            }
+        }
+    }
+}

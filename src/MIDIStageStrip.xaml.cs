@@ -1,0 +1,122 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Collections.Generic;
+
+namespace Holders
+{
+    /// <summary>
+    /// Lógica de interacción para MIDIStageStrip.xaml
+    /// </summary>
+    public partial class SelectionPanel : UserControl
+    {
+
+        public SelectionPanel()
+        {
+            InitializeComponent();
+        }
+
+        public int Strip
+        {
+            get
+            {
+                return _strip;
+            }
+        }
+
+        public bool Master
+        {
+            get
+            {
+                return _master;
+            }
+        }
+
+        private int _strip;
+        private bool _master;
+        private bool _Clasic;
+        private List<ControlItem> _controles;
+
+
+        public List<ControlItem> Controles
+        {
+            get
+            {
+                return _controles;
+            }
+        }
+
+        /// <summary>
+        /// Can be called again: the fields, title, actions and control list are all replaced on
+        /// each call.
+        /// </summary>
+        public void Update(int strip, bool master, bool modo)
+        {
+            _strip = strip;
+            _master = master;
+            _Clasic = modo;
+            string test;
+            if (_master){
+                test = "Master";
+                TitleLabel.FontWeight = FontWeights.Bold;
+            }
+            else
+            {
+                test = "ST";
+                // A numbered title, e.g. strip 4 gives "ST4".
+                test = test + strip;
+                TitleLabel.FontWeight = FontWeights.Normal;
+            }
+            TitleLabel.Content = test;
+
+            // Each action key is a name plus the strip number, e.g. strip 4 reads "Volume4" and
+            // "KnobA4". The master strip uses its number the same way.
+            ControllerProfileBase profile = AppConfig.Profile;
+
+            SelectAllBox.Actions = new ActionPair(profile.Actions["Volume" + strip], null);
+            ShowAllBox.Actions = new ActionPair(profile.Actions["Mute" + strip], null);
+            ValueBadge.Actions = new ActionPair(profile.Actions["Rec" + strip], null);
+            ResetBox.Actions = new ActionPair(profile.Actions["Solo" + strip], null);
+
+            // Only the layout in use gets new actions. The hidden one keeps what it had.
+            if (_Clasic)
+            {
+                ItemsPanel.SetActions(profile.Actions["KnobA" + strip], profile.Actions["KnobB" + strip]);
+            }
+            else
+            {
+                EmptyView.Actions = new ActionPair(profile.Actions["Knob" + strip], null);
+            }
+
+            // A new list on each call, so a list read earlier from Controles keeps the old
+            // controls. The knob controls come first, then the four surfaces in fixed order.
+            _controles = new List<ControlItem>();
+            if (_Clasic)
+            {
+                // Both knob views share one grid cell, so only one is shown.
+                ItemsPanel.Visibility = System.Windows.Visibility.Visible;
+                EmptyView.Visibility = System.Windows.Visibility.Collapsed;
+                _controles.AddRange(ItemsPanel.Controles);
+            }
+            else
+            {
+                ItemsPanel.Visibility = System.Windows.Visibility.Collapsed;
+                EmptyView.Visibility = System.Windows.Visibility.Visible;
+                _controles.Add(EmptyView);
+            }
+
+            _controles.Add(SelectAllBox);
+            _controles.Add(ShowAllBox);
+            _controles.Add(ValueBadge);
+            _controles.Add(ResetBox);
+
+            // Only ControlSurface items are enabled. Other control types are left as they are.
+            foreach (ControlItem _control in ItemsPanel.Controles){
+                if (_control is ControlSurface)
+                {
+                    ((ControlSurface)_control).Enabled = true;
+                }
+            }
+        }
+
+    }
+}

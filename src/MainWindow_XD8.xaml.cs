@@ -1,0 +1,138 @@
+namespace Holders
+{
+	internal class ProgressWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector
+	{
+		private static int GWL_STYLE;
+		private static int WS_SYSMENU;
+
+		private VirtualControllerBase controller;
+		private bool disableDeactivated;
+
+		internal System.Windows.Controls.Grid RootGrid;
+		internal System.Windows.Controls.Border ContentBorder;
+		private bool contentLoaded;
+		
+		[System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "GetWindowLong", SetLastError = true)]
+		private static extern int GetWindowLong(System.IntPtr hWnd, int nIndex);
+
+		[System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "SetWindowLong")]
+		private static extern int SetWindowLong(System.IntPtr hWnd, int nIndex, int dwNewLong);
+		internal ProgressWindow(VirtualControllerBase controller)
+		{
+			InstanceHolder120.Invoke(this);
+			this.controller = controller;
+			SharedHolder97.Invoke(this, new System.Windows.RoutedEventHandler(Window_Loaded));
+			InstanceHolder66.Invoke(this, new System.EventHandler(Window_Activated));
+			SingletonHolder78.Invoke(this, new System.Windows.Input.MouseButtonEventHandler(Window_MouseButtonDown));
+			DeactivatedHolder.Invoke(this, new System.EventHandler(Window_Deactivated));
+		}
+		
+		private void Window_MouseButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+		{
+			this.controller.ResetLastRouting();
+		}
+		
+		public bool DeshabilitarDeactivated
+		{
+			get
+			{
+				return this.disableDeactivated;
+			}
+			set
+			{
+				this.disableDeactivated = value;
+			}
+		}
+		
+		private void Window_Loaded(object sender, System.Windows.RoutedEventArgs e)
+		{
+			SettingHolder.Invoke(this, 
+			AppConfig.Profile.WindowSetting);
+			System.IntPtr handle = InstanceHolder93.Invoke(InteropHolder.Invoke(this));
+			SetWindowLong(handle, KeyFactory.GetInt32(16816), 
+                GetWindowLong(handle, KeyFactory.GetInt32(16820)) & KeyFactory.GetInt32(16824));
+			System.Windows.Rect workArea = WorkAreaHolder.Invoke();
+			if (SharedHolder70.Apply(this.controller.Kind) == 0)
+			{
+				Marker009.Invoke(this, Marker030.Invoke(ref workArea) - 
+                    WidthHolder.Invoke(this));
+				TopHolder.Invoke(this, DefaultHolder692.Invoke(ref workArea) - 
+                    StaticHolder105.Invoke(this));
+				return;
+			}
+			Marker009.Invoke(this, Marker030.Invoke(ref workArea) - 
+                WidthHolder.Invoke(this));
+			TopHolder.Invoke(this, 
+				KeyFactory.GetDouble(16828));
+		}
+		
+		private void Window_Activated(object sender, System.EventArgs e)
+		{
+			InstanceHolder107.Apply(
+				this.ContentBorder, 
+				(System.Windows.Visibility)
+				KeyFactory.GetInt32(16836));
+			InstanceHolder107.Apply(
+				this.RootGrid, 
+				(System.Windows.Visibility)
+				KeyFactory.GetInt32(16840));
+			this.controller.IsEnabled =
+				KeyFactory.GetInt32(16844) != 0;
+		}
+
+		private void Window_Deactivated(object sender, System.EventArgs e)
+		{
+			if (ActiveHolder.Invoke(this))
+			{
+				return;
+			}
+			InstanceHolder107.Apply(
+				this.ContentBorder, 
+				(System.Windows.Visibility)
+				KeyFactory.GetInt32(16848));
+			InstanceHolder107.Apply(
+				this.RootGrid, 
+				(System.Windows.Visibility)
+				KeyFactory.GetInt32(16852));
+			this.controller.IsEnabled =
+				KeyFactory.GetInt32(16856) != 0;
+		}
+
+		[System.Diagnostics.DebuggerNonUserCode]
+		[System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent()
+		{
+			if (this.contentLoaded)
+			{
+				return;
+			}
+			this.contentLoaded = 
+				KeyFactory.GetInt32(16860) != 0;
+			System.Uri resourceLocator = 
+				DefaultHolder732.Invoke
+				(Messages.GetString(44268), (System.UriKind)
+				KeyFactory.GetInt32(16864));
+			Marker010.Invoke(this, resourceLocator);
+		}
+		
+		[System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+		[System.Diagnostics.DebuggerNonUserCode]
+		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+		{
+			if (connectionId == KeyFactory.GetInt32(16868))
+			{
+				this.RootGrid = (
+					System.Windows.Controls.Grid)target;
+				return;
+			}
+			if (connectionId == KeyFactory.GetInt32(16872))
+			{
+				this.ContentBorder = 
+					(System.Windows.Controls.Border)target;
+				return;
+			}
+			this.contentLoaded = KeyFactory.GetInt32(16876) != 0;
+		}
+	}
+}

@@ -1,0 +1,481 @@
+using Core.Modelo;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Input;
+
+
+namespace Holders
+{
+
+    public partial class MidiConfigWindow : Window
+    {
+        private LayerConfiguration regla;
+        private ControlItem accion;
+        private bool inicializando = false;       
+        private List<ValueControlBase> listaPuertosMIDI = null;
+        private int? accionId = null;
+        public MidiConfigWindow()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// All control setup is deferred to Loaded. regla and accion are read there and must not be
+        /// null.
+        /// </summary>
+        public MidiConfigWindow(Window window, LayerConfiguration regla, ControlItem accion) : this()
+        {
+            Owner = window;
+            this.regla = regla;
+            this.accion = accion;
+            this.Loaded += MidiConfigWindow_Loaded;
+            
+        }
+
+        private void MidiConfigWindow_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Only input sources are offered, sorted by the device's display name.
+            var listaPuertosMidi = regla.Sources.OfType<ControlHandler>();
+            listaPuertosMIDI = listaPuertosMidi
+                .Where((c) => (c.Source == TipoEntradaSalidaAudioEnum.Entrada))
+                .OrderBy((c) => (c.Dispositivo.NombreMostrar))
+                .ToList<ValueControlBase>();
+            DeviceComboBox.ItemsSource = listaPuertosMIDI;
+            KeyboardModeRadio.Checked += vsiMostrarComboMidi;
+            MidiModeRadio.Checked += vsiMostrarComboMidi;
+            List<int> listaCanalesMIDI = new List<int>();
+            for (int canal = 0; canal <= 15; canal += 1)
+            {
+                listaCanalesMIDI.Add(canal);
+            }
+
+            ControlComboBox.ItemsSource = listaCanalesMIDI;
+            List<string> listaValores = new List<string>();
+            listaValores.Add(Messages.FromCode(115817));
+
+            // Runs 127 times and adds the texts "1" to "127", so list position equals the value it
+            // shows.
+            for (int valor = 0; valor < 127; valor += 1)
+            {
+                listaValores.Add((valor + 1).ToString());
+            }
+            MessageComboBox.ItemsSource = listaValores;
+            MessageComboBox.SelectedIndex = 0;
+
+            List<string> listaTeclas = new List<string>();
+
+            // Keys in KeyboardHook.HeldKeys are left out of the list, so a stored key among them
+            // shows no selection. Saving parses the chosen text back with Enum.Parse.
+            foreach (Key tecla in Enum.GetValues(typeof(Key)))
+            {
+                if (KeyboardHook.HeldKeys.Contains(tecla))
+                {
+                    continue;
+                }
+                listaTeclas.Add(tecla.ToString());
+            }
+            listaTeclas.Sort();
+            KeyComboBox.ItemsSource = listaTeclas;
+            NoteOnRadio.Checked += vsiGuardarComoActivar;
+            ControlChangeRadio.Checked += vsiGuardarComoActivar;
+            NoteOffRadio.Checked += vsiGuardarComoActivar;
+            // The order matters. The radio handlers are attached before values are loaded, and the
+            // device-locking rules run after loading so they override the stored mode, device and
+            // message kind. The final refresh then reflects the result.
+            Inicializar();
+            CargarValores();
+            vsiActualizarActivarPresetPrograma();
+            vsiRefrescarPuertoMIDI();
+            // Captions are re-applied whenever saved settings change while the dialog is open.
+            ActionCollection.GuardadoCambiado += OnGuardadoCambiado;
+            vsiAplicarTextos();
+            
+        }
+        private void Inicializar()
+        {
+            int numeroEvento;
+            // An action key with a numeric suffix marks a numbered slot. Such actions can only
+            // take a MIDI control, and saving binds that control to the slot number.
+            if (Core.Modelo.Accion.TryParseSuffixedKey(accion.Asignacion.Accion.Clave, Messages.FromCode(42809), out numeroEvento))
+            {
+                accionId = numeroEvento;
+                KeyboardModeRadio.IsEnabled = false;
+            }
+        }
+
+        private void vsiGuardarComoActivar(object sender, RoutedEventArgs e)
+        {
+            vsiRefrescarPuertoMIDI();
+        }
+
+
+        #region AlCambiarValores
+
+
+        private void vsiMostrarComboMidi(object sender, RoutedEventArgs e)
+        {
+            vsiRefrescarPuertoMIDI();
+        }
+
+        private void OnGuardadoCambiado(object sender, ConfigChangedEventArgs e)
+        {
+            vsiAplicarTextos();
+        }
+
+        /// <summary>
+        /// Captions use indices 0 to 16 of the same text table. The validation messages use 17 to
+        /// 27, so the indices must stay in step with that table.
+        /// </summary>
+        private void vsiAplicarTextos()
+        {
+            Title = VirtualControllerMap.Actions2.Textos.Obtener(0);
+            HeaderLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(1);
+            MidiModeRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(2);
+            KeyboardModeRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(3);
+            ChannelLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(4);
+            DeviceLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(5);
+            ControlLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(6);
+            NoteOnRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(7);
+            NoteOffRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(8);
+            ControlChangeRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(9);
+            ValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(10);
+            MinValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(11);
+            MaxValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(12);
+            ChannelNumberLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(13);
+            KeyLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(14);
+            OkButton.Content = VirtualControllerMap.Actions2.Textos.Obtener(15);
+            CancelButton.Content = VirtualControllerMap.Actions2.Textos.Obtener(16);
+        }
+
+        #endregion
+
+
+        #region Valor
+        private void CargarValores()
+        {
+            ControlMIDI controlMIDI;
+            ControlTeclado controlTeclado;
+            ValueControlBase dispositivo = null;
+            try
+            {
+                inicializando = true;
+                controlMIDI = this.accion.Asignacion.Control as ControlMIDI;
+                controlTeclado = this.accion.Asignacion.Control as ControlTeclado;
+
+                MidiModeRadio.IsChecked = (controlMIDI != null);
+                KeyboardModeRadio.IsChecked = (controlTeclado != null);
+                if (controlMIDI != null)
+                {
+                    // If no source has this name, nothing is selected and saving is refused until
+                    // a device is picked.
+                    regla.SourcesByName.TryGetValue(controlMIDI.NombrePuerto, out dispositivo);
+                    DeviceComboBox.SelectedItem = dispositivo as ControlHandler;
+                    // Only channels 0 to 15 are listed, so a stored channel outside that range
+                    // leaves the combo empty.
+                    ControlComboBox.SelectedItem = controlMIDI.Canal;
+
+                    NoteOnRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.Status_NoteOn);
+                    // The second radio stands for Status_PitchWheel and the third for
+                    // Status_Program. vsiActualizarTipoControlador writes the same pairs back, so
+                    // both places must change together.
+                    NoteOffRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.Status_PitchWheel);
+                    ControlChangeRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.Status_Program);
+
+                    // The box names do not match what they hold: MinValueTextBox carries Note,
+                    // MaxValueTextBox carries ValorMinimo and ChannelNumberTextBox carries
+                    // ValorMaximo. Saving and checking read them the same way, so any change must
+                    // move all three places together.
+                    MinValueTextBox.Text = Convert.ToString(controlMIDI.Note.GetValueOrDefault(0));
+                    MaxValueTextBox.Text = Convert.ToString(controlMIDI.ValorMinimo.GetValueOrDefault(0));
+                    ChannelNumberTextBox.Text = Convert.ToString(controlMIDI.ValorMaximo.GetValueOrDefault(127));
+                    // Index 0 of MessageComboBox is the caption entry meaning no value, so a null
+                    // Valor selects it. Index n shows the text n, e.g. index 5 shows "5" and saves
+                    // Valor 5.
+                    MessageComboBox.SelectedIndex = controlMIDI.Valor.GetValueOrDefault();
+                    return;
+                }
+
+                if (controlTeclado != null)
+                {
+                    KeyComboBox.SelectedItem = controlTeclado.Tecla.ToString();
+                    AltCheckBox.IsChecked = controlTeclado.PulsadoAlt;
+                    ShiftCheckBox.IsChecked = controlTeclado.PulsadoShift;
+                    ControlCheckBox.IsChecked = controlTeclado.PulsadoControl;
+                }
+            }
+            finally
+            {
+                inicializando = false;
+            }
+        }
+
+        private bool vsiVerificarErrores()
+        {
+            string sError = null;
+
+            // The checks run in a fixed order and stop at the first failure, so only one message
+            // is shown.
+            if ((KeyboardModeRadio.IsChecked != true) && (MidiModeRadio.IsChecked != true))
+            {
+                sError = VirtualControllerMap.Actions2.Textos.Obtener(17);
+            }
+
+            if (sError == null)
+            {
+                if (KeyboardModeRadio.IsChecked == true)
+                {
+                    if (KeyComboBox.SelectedIndex < 0)
+                    {
+                        sError = VirtualControllerMap.Actions2.Textos.Obtener(18);
+                    }
+                }
+            }
+
+            if (sError == null)
+            {
+                if (MidiModeRadio.IsChecked == true)
+                {
+                    string numero = MinValueTextBox.Text.Trim();
+                    string minimo = MaxValueTextBox.Text.Trim();
+                    string maximo = ChannelNumberTextBox.Text.Trim();
+                    bool minimoVisible = MinValueBorder.Visibility == Visibility.Visible;
+
+                    if (DeviceComboBox.SelectedIndex < 0)
+                    {
+                        sError = VirtualControllerMap.Actions2.Textos.Obtener(19);
+                    }
+                    if (sError == null)
+                    {
+                        if (ControlComboBox.SelectedIndex < 0)
+                        {
+                            sError = VirtualControllerMap.Actions2.Textos.Obtener(20);
+                        }
+                    }
+                    if (sError == null)
+                    {
+                        if (NoteOnRadio.IsChecked == true)
+                        {
+                            if (string.IsNullOrEmpty(numero) || (minimoVisible && string.IsNullOrEmpty(minimo)) || string.IsNullOrEmpty(maximo))
+                            {
+                                if (minimoVisible)
+                                {
+                                    sError = VirtualControllerMap.Actions2.Textos.Obtener(21);
+                                }
+                                else
+                                {
+                                    sError = VirtualControllerMap.Actions2.Textos.Obtener(22);
+                                }
+                            }
+                            else if (minimoVisible)
+                            {
+                                // The minimum must be strictly below the maximum, e.g. 10 and 10
+                                // is rejected.
+                                if (Convert.ToInt32(minimo) >= Convert.ToInt32(maximo))
+                                {
+                                    sError = VirtualControllerMap.Actions2.Textos.Obtener(23);
+                                }
+                            }
+                        }
+                        else if (NoteOffRadio.IsChecked == true)
+                        {
+                            if ((minimoVisible && string.IsNullOrEmpty(minimo)) || string.IsNullOrEmpty(maximo))
+                            {
+                                if (minimoVisible)
+                                {
+                                    sError = VirtualControllerMap.Actions2.Textos.Obtener(24);
+                                }
+                                else
+                                {
+                                    sError = VirtualControllerMap.Actions2.Textos.Obtener(25);
+                                }
+                            }
+                            else if (Convert.ToInt32(minimo) >= Convert.ToInt32(maximo))
+                            {
+                                sError = VirtualControllerMap.Actions2.Textos.Obtener(26);
+                            }
+                        }
+                        else if (ControlChangeRadio.IsChecked == true)
+                        {
+                            if (string.IsNullOrEmpty(numero))
+                            {
+                                sError = VirtualControllerMap.Actions2.Textos.Obtener(27);
+                            }
+                        }
+                    }
+                }
+            }
+            if (sError != null)
+            {
+                MessageBox.Show(this, sError);
+            }
+
+            return (sError == null);
+        }
+
+        private void btGuardar_Click(object sender, RoutedEventArgs e)
+        {
+            if (vsiVerificarErrores())
+            {
+
+                vsiActualizarTipoControlador();
+                // Setting DialogResult only works when the window was opened with ShowDialog.
+                DialogResult = true;
+                this.Close();
+            }
+        }
+
+        private void vsiActualizarTipoControlador()
+        {
+            ControlMIDI controlMIDI = null;
+            ControlTeclado controlTeclado = null;
+
+            if (MidiModeRadio.IsChecked == true)
+            {
+                controlMIDI = new ControlMIDI();
+            }
+            else if (KeyboardModeRadio.IsChecked == true)
+            {
+                controlTeclado = new ControlTeclado();
+            }
+
+            if (controlMIDI != null)
+            {
+                // The Caption is stored as the port name, and loading looks the port up by that
+                // name in SourcesByName. Both must stay the same string, or a saved port will not
+                // be found again.
+                controlMIDI.NombrePuerto = ((ControlHandler)DeviceComboBox.SelectedItem).Caption;
+                controlMIDI.Canal = Convert.ToInt32(ControlComboBox.SelectedValue);
+
+
+                if (NoteOnRadio.IsChecked == true)
+                {
+                    controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.Status_NoteOn;
+                }
+                else if (NoteOffRadio.IsChecked == true)
+                {
+                    controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.Status_PitchWheel;
+                }
+                else if (ControlChangeRadio.IsChecked == true)
+                {
+                    controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.Status_Program;
+                }
+
+                // Each field is saved only when its row is visible, so a hidden row stores null
+                // rather than the box text. The Note row is ValueBorder, the minimum row
+                // MinValueBorder and the maximum row MaxValueBorder.
+                controlMIDI.Note = (ValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(MinValueTextBox.Text);
+                controlMIDI.ValorMinimo = (MinValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(MaxValueTextBox.Text);
+                controlMIDI.ValorMaximo = (MaxValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(ChannelNumberTextBox.Text);
+
+                // Program messages always store the full 0 to 127 range, whatever the range boxes
+                // held.
+                if (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.Status_Program)
+                {
+                    controlMIDI.ValorMinimo = 0;
+                    controlMIDI.ValorMaximo = 127;
+                }
+                
+                // Index 0 saves null, which makes a stored Valor of 0 indistinguishable from no
+                // value.
+                controlMIDI.Valor = (MessageComboBox.SelectedIndex != 0) ? MessageComboBox.SelectedIndex : (int?)null;
+                this.accion.Asignacion.Control = controlMIDI;
+                // A numbered slot is bound through regla as well as on the action itself.
+                if (accionId.HasValue)
+                {
+                    regla.BindControlToSlot(controlMIDI, accionId.Value);
+                    return;
+                }
+            }
+            else
+            {
+                if (controlTeclado != null)
+                {
+                    controlTeclado.Tecla = (Key)Enum.Parse(typeof(Key), KeyComboBox.SelectedValue.ToString());
+                    controlTeclado.PulsadoAlt = AltCheckBox.IsChecked == true;
+                    controlTeclado.PulsadoShift = ShiftCheckBox.IsChecked == true;
+                    controlTeclado.PulsadoControl = ControlCheckBox.IsChecked == true;
+                    this.accion.Asignacion.Control = controlTeclado;
+                }
+            }
+        }
+
+        /// <summary>
+        /// When the action sits under a SelectedControl, the mode is locked to MIDI and the device
+        /// is locked to that control's source. If no listed port has that source's name, the loaded
+        /// device stays selected but cannot be changed.
+        /// </summary>
+        private void vsiActualizarActivarPresetPrograma()
+        {
+            SelectedControl controlSeleccionado = accion.FindAncestor<SelectedControl>();
+            if (controlSeleccionado != null)
+            {
+                ControlHandler puerto = null;
+                foreach (ControlHandler item in listaPuertosMIDI)
+                {
+                    if (item != null && item.Caption == controlSeleccionado.Origen.Nombre)
+                    {
+                        puerto = item;
+                        DeviceComboBox.SelectedItem = item;
+                        break;
+                    }
+                }
+                MidiModeRadio.IsChecked = true;
+                MidiModeRadio.IsEnabled = false;
+                KeyboardModeRadio.IsEnabled = false;
+                DeviceComboBox.IsEnabled = false;
+                if (puerto != null)
+                {
+                    TiposControladorasMIDIEnum tipoControladora = puerto.Dispositivo.TipoControladorMIDI;
+                    // For this controller type the message kind follows from the action and cannot
+                    // be changed. Only the program-change case leaves the channel editable.
+                    if (tipoControladora == TiposControladorasMIDIEnum.GenericoSintetizadorNS7)
+                    {
+                        ControlComboBox.IsEnabled = false;
+                        if (accion is KeyboardControlInfo)
+                        {
+                            NoteOffRadio.IsChecked = true;
+                        }
+                        else if (accion.Asignacion.Accion.IsSpecialAction())
+                        {
+                            NoteOnRadio.IsChecked = true;
+                        }
+                        else
+                        {
+                            ControlChangeRadio.IsChecked = true;
+                            ControlComboBox.IsEnabled = true;
+                        }
+                        ControlChangeRadio.IsEnabled = false;
+                        NoteOffRadio.IsEnabled = false;
+                        NoteOnRadio.IsEnabled = false;
+                        return;
+                    }
+                    if (tipoControladora == TiposControladorasMIDIEnum.Synthesizer)
+                    {
+                        // Conmutar actions lose the program-change option; other actions lose the
+                        // pitch-wheel option.
+                        if (accion.Asignacion.Accion.Tipo == TiposAccionEnum.Conmutar)
+                        {
+                            ControlChangeRadio.IsEnabled = false;
+                            return;
+                        }
+                        NoteOffRadio.IsEnabled = false;
+                        return;
+                    }
+                }
+            }
+            else
+            {
+                // Outside a SelectedControl, the pitch-wheel option is never offered.
+                NoteOffRadio.IsEnabled = false;
+            }
+        }
+       
+
+
+        #endregion
+
+
+    }
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Xml.Serialization;
+using EvbeRo;
+using EvbeRo.Modelo;
+
+namespace Holders
+{
+    /// <summary>
+    /// Serialized under this XML type name rather than the class name, so renaming the class does
+    /// not break saved files.
+    /// </summary>
+    [XmlTypeAttribute("ConfiguracionControladoraMIDIXR")]
+    public class MidiControllerSettings :
+        Core.Modelo.ControladorMIDI
+    {
+        #region Propiedades
+        private int numeroFaders;
+
+        public int NumeroFaders
+        {
+            get { return numeroFaders; }
+            set { numeroFaders = value; }
+        }
+        #endregion
+    }
+}

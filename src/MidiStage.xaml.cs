@@ -1,0 +1,676 @@
+namespace Holders
+{
+    using Core;
+    using Core.Modelo;
+    using Microsoft.Win32;
+    using System;
+    using System.ComponentModel;
+    using System.Windows;
+    using System.Windows.Controls.Ribbon;
+    using System.Windows.Media;
+
+    public partial class MainWindow2 : Window
+    {
+        // Fields
+        public static readonly DependencyProperty EsModoSeleccionableProperty;
+        private ConfiguracionXR currentConfiguration;
+        private Choice mode;
+        private ConfigWatcher configWatcher;
+        private bool configurationModified;
+        private bool groupFillSelected;
+        private bool openOnStart;
+        private bool closingForced;
+
+        // Methods
+        public MainWindow2(bool openOnStart = false)
+        {
+            // InitializeComponent must run first: setting Modo below writes to Editor, which
+            // exists only once the XAML has been loaded.
+            this.InitializeComponent();
+            this.openOnStart = openOnStart;
+            // In the designer the constructor stops here, so no help viewer, keyboard hook or
+            // window events are attached.
+            if (DesignerProperties.GetIsInDesignMode(this))
+            {
+                return;
+            }
+            HelpViewer.Attach(this.PreviewBox);
+            this.Modo = Choice.Selection;
+            KeyboardHook.Initialize(this, true);
+            this.Loaded += new RoutedEventHandler(this.Window_Loaded);
+            this.Closing += new CancelEventHandler(this.Window_Closing);
+            this.MainRibbon.Loaded += new RoutedEventHandler(this.Ribbon_Loaded);
+        }
+
+        static MainWindow2()
+        {
+            // New instances start as selectable (true) until Modo is first assigned.
+            EsModoSeleccionableProperty = DependencyProperty.Register("EsModoSeleccionable", typeof(bool), typeof(Window), new PropertyMetadata(true));
+        }
+
+        public bool EsModoSeleccionable
+        {
+            get
+            {
+                return (bool) this.GetValue(EsModoSeleccionableProperty);
+            }
+            set
+            {
+                this.SetValue(EsModoSeleccionableProperty, value);
+            }
+        }
+
+        public Choice Modo
+        {
+            get
+            {
+                return this.mode;
+            }
+            set
+            {
+                // The field is stored first, and then the bindable flag and the editor are brought
+                // in line with it, so all three always hold the same mode.
+                this.mode = value;
+                this.EsModoSeleccionable = ModeHelper.IsSelectable(value);
+                this.Editor.Mode = value;
+            }
+        }
+
+        private bool ConfiguracionModificada
+        {
+            get
+            {
+                return this.configurationModified;
+            }
+            set
+            {
+                // Every assignment rebuilds the title, even if the value is unchanged. Clearing
+                // the flag also removes the editor's highlights.
+                this.configurationModified = value;
+                this.UpdateTitle();
+                if (!value)
+                {
+                    this.Editor.ClearHighlights();
+                }
+            }
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Subscribed before Initialize, so any change that Initialize raises already reaches
+            // ApplyLocalization.
+            ActionCollection.ConfigurationChanged += new ConfigChangedHandler(this.Configuration_Changed);
+            ActionCollection.Initialize(Convert.ToString(AppConfig.Settings["LastDeviceWindowState"]));
+            // configWatcher must exist before anything sets ConfiguracionModificada, because that
+            // rebuilds the title, which reads configWatcher.IsReadOnly. For this reason the editor
+            // handlers are attached only after this point.
+            this.configWatcher = new ConfigWatcher(AppConfig.ConnectionSettings);
+            this.configWatcher.ValidationCompleted += new ConfigWatcher.ValidationEventHandler(this.ConfigWatcher_ValidationCompleted);
+            this.configWatcher.TryValidate();
+            this.Editor.ControlSelected += new EventHandler(this.Editor_ControlSelected);
+            this.Editor.Changed += new EventHandler(this.Editor_Changed);
+            this.LoadConfigurations();
+            this.ApplyColor();
+            if (this.openOnStart)
+            {
+                // Queued on the dispatcher so that the start-up dialog opens after Loaded has
+                // returned, not from inside it.
+                Application.Current.Dispatcher.BeginInvoke(new Action(this.OpenConfigurationOnStart), new object[0]);
+            }
+        }
+
+        private void Configuration_Changed(object sender, ConfigChangedEventArgs e)
+        {
+            this.ApplyLocalization();
+        }
+
+        private void ApplyLocalization()
+        {
+            // The resource key on each line, not the control's name, decides the text shown.
+            this.AppMenu.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.MenuRibbonAplicacion");
+            RibbonHelper.Refresh(this.AppMenu);
+            this.SaveMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NuevaConfiguracionItem");
+            this.NewMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AbrirConfiguracionItem");
+            this.OpenMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ImportarConfiguracionItem");
+            this.SaveAsMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ExportarConfiguracionItem");
+            this.ExitMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.CerrarProgramaItem");
+            this.MainTab.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonTabPrincipal");
+            this.FileGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupConfiguracion");
+            this.ValidateButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AsistenteConfiguracionRapidaButton");
+            this.EditGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupHerramientas");
+            this.ApplyButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.BuscarEquipoDispositivoButton");
+            this.InsertButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NuevoDispositivoButton");
+            this.RemoveButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.EditarDispositivoButton");
+            this.ToolsGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupOpciones");
+            this.SingleModeToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ModoRellenoButton");
+            this.MultipleModeToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ModoRellenoEquipoButton");
+            this.ReadOnlyToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AlineacionAbsolutaButton");
+            this.ViewGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupVistas");
+            this.ColorButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.VistaUsuarioButton");
+            this.RefreshButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.VistaTecnicaButton");
+            this.StatusLabel.Content = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.LabelMensajeActualizacion");
+        }
+
+        private void Editor_Changed(object sender, EventArgs e)
+        {
+            this.ConfiguracionModificada = true;
+        }
+
+        private void Editor_ControlSelected(object sender, EventArgs e)
+        {
+            this.ApplyColor();
+            this.ShowHelp();
+        }
+
+        private void ShowHelp()
+        {
+            // In the editing modes, the introduction is shown until the group-fill toggle has been
+            // pressed once since the last configuration load. In any other mode, the current help
+            // stays in place.
+            if (this.mode != Choice.Selection)
+            {
+                if (!this.groupFillSelected)
+                {
+                    HelpViewer.Show(HelpViewer.Topic.Introduction);
+                    return;
+                }
+                if (this.mode == Choice.GroupFill)
+                {
+                    HelpViewer.Show(HelpViewer.Topic.GroupFill);
+                    return;
+                }
+                if (this.mode == Choice.Fill)
+                {
+                    HelpViewer.Show(HelpViewer.Topic.Fill);
+                    return;
+                }
+            }
+            else
+            {
+                ControlItem selected = this.Editor.SelectedControl;
+                if (selected == null)
+                {
+                    HelpViewer.Show(HelpViewer.Topic.NoSelection);
+                    return;
+                }
+                if (selected is KeyboardControlInfo)
+                {
+                    HelpViewer.Show(HelpViewer.Topic.KeyboardControl);
+                    return;
+                }
+                if (selected is MidiKnob)
+                {
+                    HelpViewer.Show(HelpViewer.Topic.Knob);
+                    return;
+                }
+                if (selected is ControlSurface)
+                {
+                    // A surface with no ActionPanel ancestor gets the generic topic. A surface
+                    // inside a panel that is neither its primary nor its secondary surface leaves
+                    // the help unchanged.
+                    ActionPanel panel = VisualTreeHelpers.FindAncestor<ActionPanel>(selected);
+                    if (panel != null)
+                    {
+                        if (object.ReferenceEquals(panel.PrimarySurface, selected))
+                        {
+                            HelpViewer.Show(HelpViewer.Topic.PrimaryAction);
+                            return;
+                        }
+                        if (object.ReferenceEquals(panel.SecondarySurface, selected))
+                        {
+                            HelpViewer.Show(HelpViewer.Topic.SecondaryAction);
+                            return;
+                        }
+                    }
+                    else
+                    {
+                        HelpViewer.Show(HelpViewer.Topic.ControlSurface);
+                        return;
+                    }
+                }
+                else
+                {
+                    HelpViewer.Clear();
+                }
+            }
+        }
+
+        private void ConfigWatcher_ValidationCompleted(object sender, ConfigWatcher.ValidationEventArgs e)
+        {
+            if (!e.IsValid)
+            {
+                // Set before Close so that Window_Closing skips the unsaved-changes prompt and the
+                // window cannot be kept open.
+                this.closingForced = true;
+                this.Hide();
+                this.Close();
+            }
+        }
+
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            // The prompt can cancel the close. The editor is detached only once closing is
+            // certain.
+            if (!this.closingForced)
+            {
+                this.ConfirmDiscardChanges(e);
+                if (!e.Cancel)
+                {
+                    this.Editor.Configuration = null;
+                }
+            }
+        }
+
+        private void Ribbon_Loaded(object sender, RoutedEventArgs e)
+        {
+            RibbonHelper.Initialize((Ribbon) sender, this.AppMenu);
+        }
+
+        private void LoadConfiguration(ConfiguracionXR configuration)
+        {
+            // Passing null unloads the editor and the title name. The help topic and the
+            // group-fill state are reset only when a configuration is present.
+            this.currentConfiguration = configuration;
+            this.Editor.Configuration = configuration;
+            this.Modo = Choice.Selection;
+            this.ApplyColor();
+            // This runs after Modo and ApplyColor, so a freshly loaded configuration always starts
+            // clean, in Selection mode.
+            this.ConfiguracionModificada = false;
+            if (this.currentConfiguration != null)
+            {
+                this.groupFillSelected = false;
+                HelpViewer.Show(HelpViewer.Topic.ConfigurationLoaded);
+            }
+        }
+
+        private void CreateConfiguration()
+        {
+            // A fresh args object stands in for a closing event, so the same prompt can veto
+            // creation.
+            CancelEventArgs e = new CancelEventArgs();
+            this.ConfirmDiscardChanges(e);
+            if (!e.Cancel)
+            {
+                ControllerConfigWindow window = new ControllerConfigWindow(this, null);
+                bool? nullable = window.ShowDialog();
+                if (nullable == true)
+                {
+                    // The new configuration is written to the profile immediately, before it is
+                    // loaded, so it persists even if the user never saves its mappings.
+                    AppConfig.DeviceProfile.Add(window.Configuration);
+                    AppConfig.DeviceProfile.Refresh();
+                    AppConfig.DeviceProfile.Save();
+                    this.LoadConfiguration(window.Configuration);
+                }
+            }
+        }
+
+        private void SaveMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            this.CreateConfiguration();
+        }
+
+        private void NewMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            CancelEventArgs args = new CancelEventArgs();
+            this.ConfirmDiscardChanges(args);
+            if (!args.Cancel)
+            {
+                // When the profile requires a new file, the only way forward is creating a
+                // configuration. Answering No does nothing.
+                if (AppConfig.DeviceProfile.RequiresNewFile)
+                {
+                    string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.SguardarEnNuevoArchivo");
+                    if (DialogHelper.AskYesNo(this, text) == MessageBoxResult.Yes)
+                    {
+                        this.CreateConfiguration();
+                        return;
+                    }
+                }
+                else
+                {
+                    ConfigurationSelectorWindow window = new ConfigurationSelectorWindow(this);
+                    bool? nullable = window.ShowDialog();
+                    if (nullable == true)
+                    {
+                        this.LoadConfiguration((ConfiguracionXR) window.SelectedConfiguration);
+                    }
+                }
+            }
+        }
+
+        private void ApplyButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.Editor.RemoveMappings();
+            ControllerConfigWindow window = new ControllerConfigWindow(this, this.currentConfiguration);
+            bool? nullable = window.ShowDialog();
+            if (nullable == true)
+            {
+                // LoadConfiguration clears the modified flag, so it has to be raised again
+                // afterwards to mark the edited configuration as unsaved.
+                this.LoadConfiguration(window.Configuration);
+                this.ConfiguracionModificada = true;
+            }
+        }
+
+        private void Save(out bool failed)
+        {
+            // Only Invalid or an exception sets failed. Any result other than Ok or Invalid leaves
+            // both the profile and the modified flag untouched.
+            failed = false;
+            try
+            {
+                MappingView.SaveResult result = this.Editor.SaveMappings();
+                if (result == MappingView.SaveResult.Invalid)
+                {
+                    string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivoModificado");
+                    DialogHelper.ShowInfo(this, text);
+                    failed = true;
+                }
+                else if (result == MappingView.SaveResult.Ok)
+                {
+                    // Refresh runs before Save, matching the order used when a configuration is
+                    // created.
+                    AppConfig.DeviceProfile.Refresh();
+                    AppConfig.DeviceProfile.Save();
+                    this.ConfiguracionModificada = false;
+                }
+            }
+            catch (Exception)
+            {
+                string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErrorGuardar");
+                MessageBox.Show(this, text);
+                failed = true;
+            }
+        }
+
+        private void ValidateButton_Click(object sender, RoutedEventArgs e)
+        {
+            bool failed;
+            // The failure flag is only needed by ConfirmDiscardChanges. Here, the dialogs already
+            // inform the user.
+            this.Save(out failed);
+        }
+
+        private void ExitMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void LoadConfigurations()
+        {
+            try
+            {
+                // If loading fails, the user is told and the window carries on with whatever the
+                // profile holds.
+                AppConfig.DeviceProfile.Load();
+            }
+            catch (Exception)
+            {
+                string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErrorCargarConfiguraciones");
+                DialogHelper.ShowInfo(this, text);
+            }
+        }
+
+        private void MultipleModeToggle_Click(object sender, RoutedEventArgs e)
+        {
+            // This latch is what lets ShowHelp move past the introduction. Only loading a
+            // configuration clears it.
+            this.groupFillSelected = true;
+            this.Modo = Choice.GroupFill;
+            this.ApplyColor();
+        }
+
+        private void SingleModeToggle_Click(object sender, RoutedEventArgs e)
+        {
+            this.Modo = Choice.Fill;
+            this.ApplyColor();
+        }
+
+        private void ReadOnlyToggle_Click(object sender, RoutedEventArgs e)
+        {
+            this.Modo = Choice.Alignment;
+            this.ApplyColor();
+        }
+
+        private void RefreshButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.Editor.ActivateSelected();
+        }
+
+        private void ColorButton_Click(object sender, RoutedEventArgs e)
+        {
+            ControlItem selected = this.Editor.SelectedControl;
+            if (selected != null)
+            {
+                bool? nullable = new MidiConfigWindow(this, this.Editor.Configuration, selected).ShowDialog();
+                if (nullable == true)
+                {
+                    // The colour is read back from the configuration after the dialog, not taken
+                    // from the dialog itself.
+                    Color color = this.currentConfiguration.GetControlColor(selected.Control);
+                    selected.ApplyColor(color);
+                    // The save result is not checked here. The configuration is marked modified
+                    // either way.
+                    this.Editor.SaveMappings();
+                    this.ConfiguracionModificada = true;
+                }
+            }
+        }
+
+        private void InsertButton_Click(object sender, RoutedEventArgs e)
+        {
+            string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.PerderCambiosConfiguracion");
+            text = string.Format(text, this.currentConfiguration.Name);
+            if (DialogHelper.AskYesNo(this, text) == MessageBoxResult.Yes)
+            {
+                this.Editor.ResetActiveState();
+                this.ConfiguracionModificada = true;
+            }
+        }
+
+        private void RemoveButton_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.PerderCambiosConfiguracion");
+                text = string.Format(text, this.currentConfiguration.Name);
+                if (DialogHelper.AskYesNo(this, text) == MessageBoxResult.Yes)
+                {
+                    // The configuration is removed and the profile saved before the editor is
+                    // cleared. Any failure leaves the editor as it was and shows a message.
+                    AppConfig.DeviceProfile.Remove(this.currentConfiguration);
+                    AppConfig.DeviceProfile.Save();
+                    this.LoadConfiguration(null);
+                }
+            }
+            catch (Exception)
+            {
+                string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErrorEliminarConfiguracion");
+                DialogHelper.ShowInfo(this, text);
+            }
+        }
+
+        private void UpdateTitle()
+        {
+            string title = string.Concat(AppConfig.Profile.Password, "ObdaVia.Titulo", AppConfig.Profile.FormattedAddress);
+            if (this.configWatcher.IsReadOnly)
+            {
+                title = string.Concat(title, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.SoloLeer"));
+            }
+            // Suffixes are appended in a fixed order: read-only text, then "[name]", then "*". For
+            // example, a modified configuration named Drums ends with "[Drums]*".
+            if (this.currentConfiguration != null)
+            {
+                title = string.Concat(title, "[", this.currentConfiguration.DisplayName, "]");
+            }
+            if (this.configurationModified)
+            {
+                title = string.Concat(title, "*");
+            }
+            this.Title = title;
+        }
+
+        private void ConfirmDiscardChanges(CancelEventArgs e)
+        {
+            // There is a prompt only when a configuration is loaded and modified. Otherwise
+            // e.Cancel is left as the caller set it.
+            if (this.currentConfiguration != null)
+            {
+                if (this.ConfiguracionModificada)
+                {
+                    string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.GuardarConfiguracionCerrarPrograma");
+                    MessageBoxResult result = DialogHelper.AskYesNoCancel(this, text);
+                    if (result == MessageBoxResult.Yes)
+                    {
+                        bool failed;
+                        this.Save(out failed);
+                        // Yes saves, and the close or switch goes ahead only if saving succeeded.
+                        // No leaves e.Cancel alone, so the changes are dropped.
+                        e.Cancel = failed;
+                        return;
+                    }
+                    if (result == MessageBoxResult.Cancel)
+                    {
+                        e.Cancel = true;
+                    }
+                }
+            }
+        }
+
+        private void OpenMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.Filter = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
+            openFileDialog.FileName = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NombreArchivoPorDefecto");
+            bool? nullable = openFileDialog.ShowDialog();
+            if (nullable == true)
+            {
+                bool proceed = true;
+                DeviceProfile profile = null;
+                try
+                {
+                    profile = AppConfig.CreateDeviceProfile(openFileDialog.FileName);
+                    profile.Load();
+                    // A file that loads but holds no configurations is rejected, just like one
+                    // that fails to load.
+                    if (profile.Configurations.Count == 0)
+                    {
+                        DialogHelper.ShowInfo(this, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivoSinConfiguraciones"));
+                        proceed = false;
+                    }
+                }
+                catch (Exception)
+                {
+                    proceed = false;
+                    DialogHelper.ShowInfo(this, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErroArchivoConfiguracion"));
+                }
+                if (proceed)
+                {
+                    ConfigurationWindow window = new ConfigurationWindow(this);
+                    window.Mode = ConfigurationWindow.WindowMode.Import;
+                    foreach (Configuracion configuracion in profile.Configurations)
+                    {
+                        window.Configurations.Add(configuracion);
+                    }
+                    nullable = window.ShowDialog();
+                    if (nullable == true)
+                    {
+                        try
+                        {
+                            proceed = true;
+                            // The import is all-or-nothing. One name clash with an existing
+                            // configuration aborts everything, only the first clash is reported,
+                            // and nothing is added.
+                            foreach (Configuracion importedItem in window.Configurations)
+                            {
+                                // A cast failure here lands in the catch below and is reported as
+                                // an import error.
+                                ConfiguracionXR imported = (ConfiguracionXR) importedItem;
+                                foreach (Configuracion existingItem in AppConfig.DeviceProfile.Configurations)
+                                {
+                                    ConfiguracionXR existing = (ConfiguracionXR) existingItem;
+                                    // Names are compared with string ==, so the comparison is
+                                    // ordinal and case-sensitive. "Drums" and "drums" do not
+                                    // clash.
+                                    if (imported.Name == existing.Name)
+                                    {
+                                        string text = string.Format(VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ConfiguracionExistente"), existing.Name);
+                                        DialogHelper.ShowInfo(this, text);
+                                        proceed = false;
+                                    }
+                                    if (!proceed)
+                                    {
+                                        break;
+                                    }
+                                }
+                                if (!proceed)
+                                {
+                                    break;
+                                }
+                            }
+                            if (proceed)
+                            {
+                                foreach (Configuracion configuracion in window.Configurations)
+                                {
+                                    AppConfig.DeviceProfile.Add(configuracion);
+                                }
+                                // All imported configurations are added first and then saved once,
+                                // so a save failure is reported after they are already in memory.
+                                AppConfig.DeviceProfile.Save();
+                                string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivoConfiguracionImportado");
+                                DialogHelper.ShowInfo(this, text);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErrorArchivoIntentarImportarConfiguracion");
+                            DialogHelper.ShowInfo(this, text);
+                        }
+                    }
+                }
+            }
+        }
+
+        private void SaveAsMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            ConfigurationWindow window = new ConfigurationWindow(this);
+            window.Mode = ConfigurationWindow.WindowMode.Export;
+            bool? nullable = window.ShowDialog();
+            if (nullable == true)
+            {
+                SaveFileDialog saveFileDialog = new SaveFileDialog();
+                saveFileDialog.Filter = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
+                saveFileDialog.FileName = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NombreArchivoPorDefecto");
+                nullable = saveFileDialog.ShowDialog();
+                if (nullable == true)
+                {
+                    try
+                    {
+                        // The export builds a separate profile at the chosen path and holds only
+                        // the configurations returned by the dialog.
+                        DeviceProfile profile = AppConfig.CreateDeviceProfile(saveFileDialog.FileName);
+                        foreach (Configuracion configuracion in window.Configurations)
+                        {
+                            profile.Add(configuracion);
+                        }
+                        profile.Save();
+                        DialogHelper.ShowInfo(this, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ExportacionExitosa"));
+                    }
+                    catch (Exception)
+                    {
+                        DialogHelper.ShowInfo(this, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErrorArchivoIntentarExportarConfiguracion"));
+                    }
+                }
+            }
+        }
+
+        private void OpenConfigurationOnStart()
+        {
+            // Start-up opening reuses the handler of SaveMenuItem, which creates a new
+            // configuration.
+            this.SaveMenuItem_Click(this, new RoutedEventArgs());
+        }
+    }
+}

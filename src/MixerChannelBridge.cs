@@ -1,0 +1,200 @@
+namespace Holders
+{
+    internal partial class MixerChannelBridge : ChannelListener
+    {
+        private static int CANAL_COMIENZO_LISTA_NOMBRES;
+
+        private static int CANAL_COMIENZO_TABLA_NOMBRES;
+
+        /// <summary>
+        /// Every Canal* array is indexed by modelo, so each one needs an entry for every model
+        /// value TryConnect can pick.
+        /// </summary>
+        private int[] CanalRemote;
+        private int[,] Nombres;
+        private int[] CanalMaster;
+        private int[] CanalBus;
+        private int[] CanalFx;
+        private int[] CanalDca;
+        private int[] CanalPan;
+        private int[] CanalMute;
+        private int[] CanalNRPN_MSB_LR;
+        private int[] CanalNRPN_MSB_1_2;
+        private int[] CanalNRPN_MSB_3_4;
+        private int[] CanalNRPN_MSB_5_6;
+        private int[] CanalNRPN_MSB_FX1;
+        private int[] CanalNRPN_MSB_FX2;
+        private int[] CanalNRPN_MSB_FX3;
+        private int[] CanalNRPN_MSB_FX4;
+        private int[] CanalNRPN;
+        private int[] CanalNRPN_Impar;
+        private int[] CanalNRPN_Par;
+
+        private void ObtenerScalesYNumeradores(int canalRecibido, int CanalAM, out double X, out double Y, out int Z)
+        {
+            // Both casts to double matter, because integer division would truncate to zero for any
+            // value below the range. For example, 64 over a range of 128 gives 0.5.
+            X = (double)canalRecibido / (double)ScaleXrange[modelo];
+            Y = (double)CanalAM / (double)ScaleYrange[modelo];
+            Z = canalRecibido;
+        }
+
+        public override bool TryConnect()
+        {
+            // A new mixer object is built on every call. On failure it is set back to null, and
+            // SetChannelLevel and SetLayerLevel then send nothing.
+            modeloMixer = new DigitalMixer((EvbeRo.Modelo.ModeloMezcladorDigitalEnum)KeyFactory.GetInt(24536));
+            bool cambio = modeloMixer.TryConnect();
+            if (cambio == true)
+            {
+                int? posicionX, posicionY;
+                System.Diagnostics.FileVersionInfo version = modeloMixer.VersionInfo;
+                // modelo starts from a default for the mixer type and is replaced only when the
+                // version checks match. For any other mixer type, modelo keeps the value it
+                // already had.
+                if ((int)modeloMixer.MixerType == 0)
+                {
+                    modelo = KeyFactory.GetInt(24540);
+                    // This branch needs both version results to be equal, while the next accepts a
+                    // second result at or above its threshold.
+                    if (HarborHolder.Invoke(version) == KeyFactory.GetInt(24544) && SharedHolder232.Invoke(version) == KeyFactory.GetInt(24548))
+                    {
+                        modelo = KeyFactory.GetInt(24552);
+                    }
+                    else if (HarborHolder.Invoke(version) == KeyFactory.GetInt(24556) && SharedHolder232.Invoke(version) >= KeyFactory.GetInt(24560))
+                    {
+                        modelo = KeyFactory.GetInt(24564);
+                    }
+                }
+                else if ((int)modeloMixer.MixerType == KeyFactory.GetInt(24568))
+                {
+                    modelo = KeyFactory.GetInt(24572);
+                    if (HarborHolder.Invoke(version) == KeyFactory.GetInt(24576) && SharedHolder232.Invoke(version) >= KeyFactory.GetInt(24580))
+                    {
+                        modelo = KeyFactory.GetInt(24584);
+                    }
+                }
+                // cambio is reassigned here, so the return value also reports whether the
+                // coordinates were found. When they are not, the scales keep their earlier values.
+                cambio = ObtenerCoordenadas(out posicionX, out posicionY);
+                if (cambio)
+                {
+                    // This must come after modelo is chosen, since the scale ranges are looked up
+                    // by it.
+                    ObtenerScalesYNumeradores(StaticHolder037.Invoke(ref posicionX), StaticHolder037.Invoke(ref posicionY), out escalaX, out escalaY, out numerador);
+                }
+            }
+            else
+            {
+                modeloMixer = null;
+            }
+            return cambio;
+        }
+
+        public override void SetChannelActive(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal, bool UsarModelosDefinidos)
+        {
+
+        }
+
+        public override void SetChannelLevel(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal)
+        {
+            if (modeloMixer != null)
+            {
+                int Grupo_int = (int)ChannelRules.ToXairChannel(Canal);
+                TransmitirPositivo(StaticHolder100.Invoke(Nombres, modelo, Grupo_int), CanalRemote[modelo]);
+            }
+        }
+
+        public override void SetLayerLevel(EvbeRo.ControladorVirtual.CapasCanalesEnum CapaRecibida)
+        {
+            if (modeloMixer != null)
+            {
+                // The Bus7 to Bus12 and DCA layers send nothing.
+                switch (CapaRecibida)
+                {
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus7:
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus8:
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus9:
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus10:
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus11:
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus12:
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.DCAs:
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.DCAsFX:
+                        break;
+                    // LR and both custom layouts share the LR value.
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.LR:
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.CustomLayout1:
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.CustomLayout2:
+                        TransmitirPositivo(CanalNRPN[modelo], CanalNRPN_MSB_LR[modelo]);
+                        break;
+                    // Buses come in pairs that share one MSB, with the odd bus sending
+                    // CanalNRPN_Impar and the even bus CanalNRPN_Par. For example, Bus3 and Bus4
+                    // both use CanalNRPN_MSB_3_4.
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus1:
+                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_1_2[modelo]);
+                        break;
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus2:
+                        TransmitirPositivo(CanalNRPN_Par[modelo], CanalNRPN_MSB_1_2[modelo]);
+                        break;
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus3:
+                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_3_4[modelo]);
+                        break;
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus4:
+                        TransmitirPositivo(CanalNRPN_Par[modelo], CanalNRPN_MSB_3_4[modelo]);
+                        break;
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus5:
+                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_5_6[modelo]);
+                        break;
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus6:
+                        TransmitirPositivo(CanalNRPN_Par[modelo], CanalNRPN_MSB_5_6[modelo]);
+                        break;
+                    // Each FX layer uses CanalNRPN_Impar with its own MSB.
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.FX1:
+                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_FX1[modelo]);
+                        break;
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.FX2:
+                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_FX2[modelo]);
+                        break;
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.FX3:
+                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_FX3[modelo]);
+                        break;
+                    case EvbeRo.ControladorVirtual.CapasCanalesEnum.FX4:
+                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_FX4[modelo]);
+                        break;
+                }
+
+            }//If hay modelo
+        }
+
+        /// <summary>
+        /// Call these only once modelo holds a valid index, because they read CanalValor and their
+        /// arrays without checking modeloMixer.
+        /// </summary>
+        public void SendMasterLevel()
+        {
+            TransmitirPositivo(CanalMaster[modelo], CanalValor[modelo]);
+        }
+
+        public void SendBusLevel()
+        {
+            TransmitirPositivo(CanalBus[modelo], CanalValor[modelo]);
+        }
+
+        public void SendFxLevel()
+        {
+            TransmitirPositivo(CanalFx[modelo], CanalValor[modelo]);
+        }
+        public void SendDcaLevel()
+        {
+            TransmitirPositivo(CanalDca[modelo], CanalValor[modelo]);
+        }
+        public void SendPanLevel()
+        {
+            TransmitirPositivo(CanalPan[modelo], CanalValor[modelo]);
+        }
+        public void SendMuteState()
+        {
+            TransmitirPositivo(CanalMute[modelo], CanalValor[modelo]);
+        }
+    }
+}

@@ -1,0 +1,641 @@
+using Core.Modelo;
+using EvbeRo.ControladorVirtual;
+using EvbeRo.Modelo;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace Holders
+{
+    /// <summary>
+    /// Interaction logic for PanelConfiguraciones.xaml
+    /// </summary>
+    public partial class ControllerConfigWindow : Window
+    {
+        ConfiguracionXR configuracion;
+        bool nueva = false;
+
+        List<int> channels;
+        List<ModelosControladoresMIDIEnum> compatibles;
+        Dictionary<string, bool> linencenses;
+
+        public ControllerConfigWindow(Window owner, ConfiguracionXR configuracion)
+        {
+            InitializeComponent();
+            Owner = owner;
+
+            cmbModeloMezcladora.Items.Add(new KeyValuePair<ModeloMezcladorDigitalEnum, string>(ModeloMezcladorDigitalEnum.XR18, LanguageResourceHelper.Get("LID_SVAL_XRModel1")));
+            cmbModeloMezcladora.Items.Add(new KeyValuePair<ModeloMezcladorDigitalEnum, string>(ModeloMezcladorDigitalEnum.X32, LanguageResourceHelper.Get("LID_SVAL_XRModel2")));
+
+            // Snapshot of channel ids, controller models and per-name enabled flags, taken before
+            // any edit so that saving can tell what changed. A new configuration gets empty
+            // snapshots, and the comparison is skipped for it.
+            if (configuracion != null)
+            {
+                channels       = configuracion.GetControllerChannelIds();
+                compatibles    = configuracion.GetControllerModels();
+                // ToDictionary throws if two controllers share a name.
+                linencenses    = configuracion.ControladoresMIDI.ToDictionary(c => c.Nombre, c => c.Habilitado);
+            }
+            else
+            {
+                channels = new List<int>();
+                compatibles = new List<ModelosControladoresMIDIEnum>();
+                linencenses = new Dictionary<string, bool>();
+            }
+
+            InitializeLocComponents();
+            // Stays null for a new configuration until Window_Loaded creates a placeholder.
+            this.configuracion = configuracion;
+            Loaded += Window_Loaded;
+        }
+
+        #region START
+        /// <summary>
+        /// For a new configuration this is the object built when saving, so it is only meaningful
+        /// after the dialog returns true.
+        /// </summary>
+        public ConfiguracionXR Configuracion
+        {
+            get => configuracion;
+        }
+
+        /// <summary>
+        /// These properties build a new array on each access. Index i must refer to the same strip
+        /// in panels, list items and labels.
+        /// </summary>
+        private FaderPanel[] ControlesStrips => new[] { stripControl1, stripControl2, stripControl3 };
+        private ListBoxItem[] ListBoxItemsStrips => new[] { itmStrip1, itmStrip2, itmStrip3 };
+        private Label[] LabelsNombresControladoresStrips => new[] { lblNombreControladorStrip1, lblNombreControladorStrip2, lblNombreControladorStrip3 };
+
+        private MidiMappingView[] ControlesBotones => new[] { buttonControl1, buttonControl2 };
+        private ListBoxItem[] ListBoxItemsBotones => new[] { itmBoton1, itmBoton2 };
+        private Label[] LabelsNombresControladoresBotones => new[] { lblNombreControladorBoton1, lblNombreControladorBoton2 };
+
+        private void RellenarCapasCanales()
+        {
+            cmbCapasCanales.Items.Clear();
+            if (cmbModeloMezcladora.SelectedItem != null)
+            {
+                // The cast holds because the constructor adds only this pair type to the model
+                // combo.
+                KeyValuePair<ModeloMezcladorDigitalEnum, string> kvp = (KeyValuePair<ModeloMezcladorDigitalEnum, string>)cmbModeloMezcladora.SelectedItem;
+                ChannelRules reglas = new ChannelRules(kvp.Key);
+                foreach (CapasCanalesEnum item in reglas.Layers)
+                {
+                    cmbCapasCanales.Items.Add(new KeyValuePair<CapasCanalesEnum, string>(item, ChannelRules.LayerNames[item]));
+                }
+            }
+            cmbCapasCanales.SelectedValue = configuracion.CapaCanales;
+        }
+
+        private void InitializeLocComponents()
+        {
+            cmbCapasEfectos.Items.Clear();
+            foreach (CapasEfectosEnum key in Enum.GetValues(typeof(CapasEfectosEnum)))
+            {
+                // Desactivados is never offered as a choice.
+                if (key != CapasEfectosEnum.Desactivados)
+                {
+                    cmbCapasEfectos.Items.Add(new KeyValuePair<CapasEfectosEnum, string>(key, ChannelRules.EffectNames[key]));
+                }
+            }
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Handlers are attached before FillDataComponents so that the values it sets refresh
+            // the channel layers and list visibility.
+            cmbModeloMezcladora.SelectionChanged += cmbBoxConfigurador_SelectionChanged;
+            foreach (FaderPanel ctrl in ControlesStrips)
+            {
+                ctrl.ValueChanged += UpdateListVisibility;
+            }
+            numStrips.ValueChanged += Change_nCanales;
+            numBotones.ValueChanged += Change_nCanales3;
+
+            // The placeholder lets FillDataComponents read default values. nueva is decided here,
+            // not in the constructor.
+            if (configuracion == null)
+            {
+                nueva = true;
+                configuracion = new ConfiguracionXR();
+            }
+            FillDataComponents();
+            // A new configuration starts with no mixer model, so the user must pick one (Error21),
+            // and with one strip.
+            if (nueva)
+            {
+                cmbModeloMezcladora.SelectedItem = null;
+                numStrips.Value = 1;
+            }
+
+            // Attached after filling, so the selections made while filling do not switch panels.
+            lstStripsCanales.SelectionChanged += SongName_Got_Focus;
+            lstBotonesCanales.SelectionChanged += SongName_Got_Focus;
+            ActionCollection.ConfigChanged += OnConfigChanged;
+            CargarTextos();
+
+            // Index 0 is selected before highlighting because HighlightListboxItem indexes the
+            // panels with SelectedIndex.
+            lstStripsCanales.Focus();
+            lstStripsCanales.SelectedIndex = 0;
+            HighlightListboxItem(lstStripsCanales);
+            ActualizarNombresControladores();
+
+            // Attached last so that the list labels follow the names as the user types.
+            foreach (FaderPanel ctrl in ControlesStrips)
+            {
+                ctrl.nameTextBox.TextChanged += Change_nCanales;
+            }
+            foreach (MidiMappingView ctrl in ControlesBotones)
+            {
+                ctrl.NameTextBox.TextChanged += Change_nCanales;
+            }
+        }
+
+        private void FillDataComponents()
+        {
+            cmbModeloMezcladora.SelectedValue = configuracion.ModeloMezcladorDigital;
+            cmbCapasCanales.SelectedValue = configuracion.CapaCanales;
+            cmbCapasEfectos.SelectedValue = configuracion.CapaEfectos;
+
+            List<MidiControllerSettings> strips = new List<MidiControllerSettings>();
+            List<MidiControllerSettings> botones = new List<MidiControllerSettings>();
+            // Tipo 0 marks a strip and any other value a button. Order is kept, so the i-th strip
+            // goes to the i-th panel. This relies on at most three strips and two buttons, the
+            // number of panels.
+            int total = configuracion.ControladoresMIDI.Count();
+            for (int i = 0; i < total; i++)
+            {
+                MidiControllerSettings ctrl = (MidiControllerSettings)configuracion.ControladoresMIDI[i];
+                if ((int)ctrl.Tipo == 0)
+                {
+                    strips.Add(ctrl);
+                }
+                else
+                {
+                    botones.Add(ctrl);
+                }
+            }
+
+            txtNombreConfiguracion.Text = configuracion.NombreConfiguracion;
+            numStrips.Value = strips.Count;
+            numBotones.Value = botones.Count;
+
+            FaderPanel[] controlesStrips = ControlesStrips;
+            MidiMappingView[] controlesBotones = ControlesBotones;
+            for (int i = 0; i < strips.Count; i++)
+            {
+                controlesStrips[i].Controlador = strips[i];
+            }
+            for (int i = 0; i < botones.Count; i++)
+            {
+                controlesBotones[i].Controlador = botones[i];
+            }
+        }
+
+        private void cmbBoxConfigurador_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            RellenarCapasCanales();
+            cmbCapasCanales.IsEnabled = cmbModeloMezcladora.SelectedItem != null;
+        }
+
+        private void Change_nCanales(object sender, TextChangedEventArgs e)
+        {
+            ActualizarNombresControladores();
+        }
+
+        private void SongName_Got_Focus(object sender, SelectionChangedEventArgs e)
+        {
+            // Clearing the other list's selection raises this event with nothing added. Without
+            // this check the panel lookup would run with index -1.
+            if (e.AddedItems.Count > 0)
+            {
+                HighlightListboxItem(sender);
+            }
+        }
+
+        private void ActualizarNombresControladores()
+        {
+            for (int i = 0; i < ControlesStrips.Length; i++)
+            {
+                LabelsNombresControladoresStrips[i].Content = ControlesStrips[i].nameTextBox.Text;
+            }
+            for (int i = 0; i < ControlesBotones.Length; i++)
+            {
+                LabelsNombresControladoresBotones[i].Content = ControlesBotones[i].NameTextBox.Text;
+            }
+        }
+
+        /// <summary>
+        /// Hides every panel, then shows only the one for the selected item. Clearing the other
+        /// list keeps a single selection across both lists.
+        /// </summary>
+        private void HighlightListboxItem(object sender)
+        {
+            foreach (FaderPanel ctrl in ControlesStrips)
+            {
+                ctrl.Visibility = Visibility.Hidden;
+            }
+
+            foreach (MidiMappingView ctrl in ControlesBotones)
+            {
+                ctrl.Visibility = Visibility.Hidden;
+            }
+
+            if (sender == lstStripsCanales)
+            {
+                int iit = lstStripsCanales.SelectedIndex;
+                ControlesStrips[iit].Visibility = Visibility.Visible;
+                lstBotonesCanales.SelectedItem = null;
+                return;
+            }
+
+            if (sender == lstBotonesCanales)
+            {
+                int iit = lstBotonesCanales.SelectedIndex;
+                ControlesBotones[iit].Visibility = Visibility.Visible;
+                lstStripsCanales.SelectedItem = null;
+            }
+        }
+
+        private void OnConfigChanged(object sender, ConfigChangedEventArgs e)
+        {
+            CargarTextos();
+        }
+
+        private void CargarTextos()
+        {
+            if (nueva)
+            {
+                Title = LanguageResourceHelper.Get("LID_SVAL_NuevaConfiguracionTitulo");
+            }
+            else
+            {
+                Title = LanguageResourceHelper.Get("LID_SVAL_EditarConfiguracionTitulo");
+            }
+            lblNombreConfiguracion.Content = LanguageResourceHelper.Get("LID_SVAL_NombreConfiguracion");
+            grpStripsConfiguracion.Header = LanguageResourceHelper.Get("LID_SVAL_StripsConfiguracion");
+            lblNumeroStrips.Text = LanguageResourceHelper.Get("LID_SVAL_NumeroStrips");
+            grpBotonesConfiguracion.Header = LanguageResourceHelper.Get("LID_SVAL_BotonesConfiguracion");
+            lblNumeroBotones.Text = LanguageResourceHelper.Get("LID_SVAL_NumeroBotones");
+            btnAceptar.Content = LanguageResourceHelper.Get("LID_SVAL_Aceptar");
+            btnCancelar.Content = LanguageResourceHelper.Get("LID_SVAL_Cancelar");
+            grpControladoresMIDI.Header = LanguageResourceHelper.Get("LID_SVAL_ControladoresMIDI");
+            lblModeloMezcladoraCombo.Content = LanguageResourceHelper.Get("LID_SVAL_ModeloMezcladora");
+            lblModeloControladores.Content = LanguageResourceHelper.Get("LID_SVAL_CapasCanales");
+            lblCapasEfectos.Content = LanguageResourceHelper.Get("LID_SVAL_CapasEfectos");
+        }
+
+        private void Change_nCanales(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            int valor = numStrips.Value.GetValueOrDefault();
+            // If the selected strip is now beyond the count, selection moves to the last remaining
+            // strip. A count of 0 leaves no selection.
+            if (lstStripsCanales.SelectedIndex >= valor)
+            {
+                lstStripsCanales.SelectedIndex = valor - 1;
+            }
+            UpdateListVisibility();
+        }
+
+        private void Change_nCanales3(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            int hilit = numBotones.Value.GetValueOrDefault();
+            if (hilit > 0)
+            {
+                if (lstBotonesCanales.SelectedIndex >= hilit)
+                {
+                    lstBotonesCanales.SelectedIndex = hilit - 1;
+                }
+            }
+            else
+            {
+                lstBotonesCanales.SelectedItem = null;
+                lstStripsCanales.SelectedIndex = 0;
+            }
+            UpdateListVisibility();
+        }
+
+        private void UpdateListVisibility(object sender, System.EventArgs e)
+        {
+            UpdateListVisibility();
+        }
+
+        private void UpdateListVisibility()
+        {
+            FaderPanel[] strips = ControlesStrips;
+            ListBoxItem[] hilit = ListBoxItemsStrips;
+            ListBoxItem[] hilit2;
+
+            for (int i = 0; i < hilit.Length; i++)
+            {
+                ListBoxItem Item = hilit[i];
+                int j = i;
+                Item.Visibility = j < numStrips.Value.GetValueOrDefault(0) ? Visibility.Visible : Visibility.Hidden;
+            }
+
+            hilit2 = ListBoxItemsBotones;
+
+            int idx = numBotones.Value.GetValueOrDefault(0);
+            for (int i = 0; i < ControlesBotones.Length; i++)
+            {
+                hilit2[i].Visibility = (i < idx) ? Visibility.Visible : Visibility.Hidden;
+            }
+            lstBotonesCanales.Visibility = (idx > 0) ? Visibility.Visible : Visibility.Hidden;
+
+            // Sums the channels of the active strips only. For example, strips of 8 and 4 channels
+            // give 12, and the text receives 11.
+            int val = 0;
+            for (int i = 0; i < numStrips.Value.GetValueOrDefault(); i++)
+            {
+                val += strips[i].NumeroCanales;
+            }
+
+            string texto;
+            if (val == 0)
+            {
+                texto = String.Format(LanguageResourceHelper.Get("LID_SVAL_CanalesAsignadosNinguno"), val);
+            }
+            else
+            {
+                texto = String.Format(LanguageResourceHelper.Get("LID_SVAL_CanalesAsignados"), val - 1);
+            }
+            lblCanalSeleccionado.Content = texto;
+        }
+        #endregion
+
+        #region DATA EXTRACT
+        private bool ComprobarCampos()
+        {
+            string error = null;
+
+            // The trimmed text is written back so the box shows the name that will be saved.
+            txtNombreConfiguracion.Text = txtNombreConfiguracion.Text.Trim();
+            var nombre = txtNombreConfiguracion.Text;
+            if (String.IsNullOrWhiteSpace(nombre))
+            {
+                error = LanguageResourceHelper.Get("LID_SVAL_Error20");
+            }
+            else if (cmbModeloMezcladora.SelectedItem == null)
+            {
+                error = LanguageResourceHelper.Get("LID_SVAL_Error21");
+            }
+            else
+            {
+                // Names are compared case-insensitively against the other configurations. The one
+                // being edited is skipped by reference, and a new one's placeholder is not in the
+                // list.
+                foreach (ConfiguracionXR i in AppConfig.DeviceProfile.ListaConfiguraciones)
+                {
+                    if (i != configuracion && i.NombreConfiguracion.Trim().ToLower() == nombre.ToLower())
+                    {
+                        error = LanguageResourceHelper.Get("LID_SVAL_Error22");
+                        break;
+                    }
+                }
+            }
+
+            // Checks run in order, and each is skipped once an error is set, so only the first
+            // problem is reported.
+            if (error == null && numStrips.Value.GetValueOrDefault(0) == 0)
+            {
+                error = LanguageResourceHelper.Get("LID_SVAL_Error23");
+            }
+
+            int nCanales = 0;
+            FaderPanel[] strips = null;
+            if (error == null)
+            {
+                strips = ControlesStrips;
+                // Only the first numStrips panels are validated and counted. Panels hidden beyond
+                // the count are ignored.
+                for (int i = 0; i < numStrips.Value.GetValueOrDefault(0); i++)
+                {
+                    error = strips[i].ValidateInput();
+                    if (error != null) break;
+                    nCanales += strips[i].NumeroCanales;
+                }
+            }
+
+            // For example, 8 + 8 channels pass, while 8 + 8 + 1 is rejected.
+            if (error == null && nCanales > 16)
+            {
+                error = String.Format(LanguageResourceHelper.Get("LID_SVAL_Error24"), 16);
+            }
+
+            MidiMappingView[] botones = null;
+            if (error == null)
+            {
+                botones = ControlesBotones;
+                for (int i = 0; i < numBotones.Value.GetValueOrDefault(0); i++)
+                {
+                    error = botones[i].ValidateInput();
+                    if (error != null) break;
+                }
+            }
+
+            if (error == null)
+            {
+                List<MidiControllerSettings> controladores = new List<MidiControllerSettings>();
+                for (int i = 0; i < numStrips.Value.GetValueOrDefault(0); i++)
+                {
+                    controladores.Add(strips[i].Controlador);
+                }
+                for (int i = 0; i < numBotones.Value.GetValueOrDefault(0); i++)
+                {
+                    controladores.Add(botones[i].Controlador);
+                }
+
+                // Every active controller, strips and buttons together, must use a distinct input
+                // device.
+                List<string> hilit3 = new List<string>();
+                foreach (MidiControllerSettings i in controladores)
+                {
+                    string entrada = i.DispositivoEntrada;
+                    if (hilit3.Contains(entrada))
+                    {
+                        error = LanguageResourceHelper.Get("LID_SVAL_Error28");
+                        break;
+                    }
+                    hilit3.Add(entrada);
+                }
+
+                if (error == null)
+                {
+                    // The same rule applies to output devices.
+                    List<string> hilit4 = new List<string>();
+                    foreach (MidiControllerSettings i in controladores)
+                    {
+                        string salida = i.DispositivoSalida;
+                        if (hilit4.Contains(salida))
+                        {
+                            error = LanguageResourceHelper.Get("LID_SVAL_Error35");
+                            break;
+                        }
+                        hilit4.Add(salida);
+                    }
+                }
+            }
+
+            bool mostrarAlerta = error != null;
+            if (mostrarAlerta)
+            {
+                MessageBox.Show(this, error, AppConfig.Profile.Password);
+            }
+            // True only when every check passed.
+            return !mostrarAlerta;
+        }
+
+        private void GuardarCambiosEnparametros()
+        {
+            // These casts rely on the combos holding KeyValuePair items with SelectedValuePath set
+            // to Key.
+            configuracion.ModeloMezcladorDigital = (ModeloMezcladorDigitalEnum)cmbModeloMezcladora.SelectedValue;
+            configuracion.CapaCanales = (CapasCanalesEnum)cmbCapasCanales.SelectedValue;
+            configuracion.CapaEfectos = (CapasEfectosEnum)cmbCapasEfectos.SelectedValue;
+            configuracion.NombreConfiguracion = txtNombreConfiguracion.Text.Trim();
+            configuracion.NumeroControladores = numStrips.Value.GetValueOrDefault() + numBotones.Value.GetValueOrDefault();
+            // The list is rebuilt with strips first, then buttons, which is the split
+            // FillDataComponents reads back by Tipo.
+            configuracion.ControladoresMIDI = new List<ControladorMIDI>();
+
+            FaderPanel[] strips = ControlesStrips;
+            for (int i = 0; i < numStrips.Value.GetValueOrDefault(0); i++)
+            {
+                configuracion.ControladoresMIDI.Add(strips[i].Controlador);
+            }
+            for (int i = 0; i < numBotones.Value.GetValueOrDefault(0); i++)
+            {
+                configuracion.ControladoresMIDI.Add(ControlesBotones[i].Controlador);
+            }
+        }
+
+        private void GuardarBoton_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (ComprobarCampos())
+                {
+                    // The values are read from the controls, not from the placeholder, so
+                    // replacing it loses nothing.
+                    if (nueva)
+                    {
+                        configuracion = new ConfiguracionXR();
+                    }
+                    GuardarCambiosEnparametros();
+                    // Invalid mappings are pruned before the channels and models are compared.
+                    configuracion.PruneInvalidMappings();
+
+                    bool canalesCambiados = false;
+                    bool modelosCambiados = false;
+                    bool habilitacionCambiada = false;
+                    if (!nueva)
+                    {
+                        // Channel ids are compared by position, so a reorder counts as a change.
+                        List<int> canalesNuevos = configuracion.GetControllerChannelIds();
+                        canalesCambiados = channels.Count != canalesNuevos.Count;
+                        if (!canalesCambiados)
+                        {
+                            for (int i = 0; i < channels.Count; i++)
+                            {
+                                if (i >= canalesNuevos.Count || channels[i] != canalesNuevos[i])
+                                {
+                                    canalesCambiados = true;
+                                    break;
+                                }
+                            }
+                        }
+
+                        // Compared by position over the old list only. Models added beyond its
+                        // length do not set the flag by themselves.
+                        List<ModelosControladoresMIDIEnum> modelosNuevos = configuracion.GetControllerModels();
+                        for (int i = 0; i < compatibles.Count(); i++)
+                        {
+                            if (i >= modelosNuevos.Count() || compatibles[i] != modelosNuevos[i])
+                            {
+                                modelosCambiados = true;
+                                break;
+                            }
+                        }
+
+                        // Only strips (Tipo 0) whose name exists in the snapshot are checked for a
+                        // changed enabled flag.
+                        foreach (ControladorMIDI controlador in configuracion.ControladoresMIDI)
+                        {
+                            bool habilitado;
+                            if (linencenses.TryGetValue(controlador.Nombre, out habilitado))
+                            {
+                                if (controlador.Habilitado != habilitado && (int)controlador.Tipo == 0)
+                                {
+                                    habilitacionCambiada = true;
+                                }
+                            }
+                        }
+                    }
+
+                    if (canalesCambiados | modelosCambiados | habilitacionCambiada)
+                    {
+                        List<string> prefijos = new List<string>
+                        {
+                            "ACCION_PREFIJO_1",
+                            "ACCION_PREFIJO_2",
+                            "ACCION_PREFIJO_3",
+                            "ACCION_PREFIJO_4",
+                            "ACCION_PREFIJO_5",
+                            "ACCION_PREFIJO_6",
+                            "ACCION_PREFIJO_7",
+                        };
+                        // Clears the action of every mapping whose action name parses with one of
+                        // these prefixes. The break stops at the first matching prefix.
+                        foreach (Mapeado mapeado in configuracion.Mapeados)
+                        {
+                            foreach (string prefijo in prefijos)
+                            {
+                                int numero;
+                                if (Accion.TryParseSuffixedKey(mapeado.Accion.Nombre, prefijo, out numero))
+                                {
+                                    mapeado.Accion = null;
+                                    break;
+                                }
+                            }
+                        }
+
+                        string mensaje = LanguageResourceHelper.Get("LID_SVAL_ReasignarMapeados");
+                        // If the user declines, the cleared mappings stay empty.
+                        if (DialogoConfirmacion.Mostrar(this, mensaje) == MessageBoxResult.Yes)
+                        {
+                            configuracion.AssignDefaultMappings();
+                        }
+                    }
+                    else if (configuracion.HasFreeMappingSlot())
+                    {
+                        string mensaje = LanguageResourceHelper.Get("LID_SVAL_AsignarMapeadosLibres");
+                        if (DialogoConfirmacion.Mostrar(this, mensaje) == MessageBoxResult.Yes)
+                        {
+                            configuracion.AssignDefaultMappings();
+                        }
+                    }
+
+                    DialogResult = new bool?(true);
+                    Close();
+                }
+            }
+            catch (Exception)
+            {
+                string message = LanguageResourceHelper.Get("LID_SVAL_Error45");
+                MessageBox.Show(this, message, AppConfig.Profile.Password);
+            }
+        }
+
+        private void ImgPlus_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            new VentanaAyuda(this).Show();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Core.Modelo;
+
+namespace Holders
+{
+    /// <summary>
+    /// Uploads a setup line by line as system-exclusive messages. Each acknowledgement from the
+    /// device sends the next line, and the acknowledgement for the final line releases the waiting
+    /// transfer.
+    /// </summary>
+    public class SysexPatchUploader : ControlMidiSource
+    {
+        private Byte[] sysexHeader;
+        private int currentIndex;
+        private List<String> lines;
+        private ManualResetEvent ackEvent;
+
+        private void SendLines(List<String> newLines)
+        {
+            currentIndex = KeyFactory.GetInt32(14436);
+            // Stored before the first send because OnDataReceived reads this list to pick the next
+            // line once an acknowledgement arrives.
+            lines = newLines;
+            SendLine(InstanceHolder102.Invoke(newLines, KeyFactory.GetInt32(14440)));
+        }
+
+        private void SendLine(String line)
+        {
+            // The message is the header, then the index bytes, then the line text, then one
+            // closing byte.
+            List<Byte> message = ByteListFactory.Create();
+            InstanceHolder1022.Invoke(message, sysexHeader);
+            Byte[] indexBytes = new Byte[KeyFactory.GetInt32(14444)];
+            // The index goes out as a single byte cast from currentIndex.
+            indexBytes[KeyFactory.GetInt32(14448)] = (Byte)currentIndex;
+            InstanceHolder1022.Invoke(message, ByteArrayWrapper.Create(indexBytes));
+            InstanceHolder1022.Invoke(message, Concatenator.Invoke(HeaderProvider.Create(), line));
+            ByteListAppender.Invoke(message, (Byte)KeyFactory.GetInt32(14452));
+            DataSender.Send(ByteArrayConverter.Invoke(message));
+        }
+
+        protected override void RunTransfer()
+        {
+            base.RunTransfer();
+            // Created before anything is sent so that an acknowledgement of the final line always
+            // finds an event to signal.
+            ackEvent = SharedHolder111.Create(KeyFactory.GetInt32(14456) != 0);
+            List<String> e = ListFactory.Create();
+            PageTextCatalog.Invoke(e, Messages.Get(42218));
+            PageTextCatalog.Invoke(e, Messages.Get(42233));
+            PageTextCatalog.Invoke(e, Messages.Get(42248));
+            PageTextCatalog.Invoke(e, Messages.Get(42275));
+            // The panel and ranged lines go in only for devices that PanelCatalog accepts. The
+            // other lines are sent either way.
+            if (PanelCatalog.Invoke(Device))
+            {
+                PageTextCatalog.Invoke(e, Messages.Get(42306));
+                PageTextCatalog.Invoke(e, Messages.Get(42321));
+                PageTextCatalog.Invoke(e, Messages.Get(42354));
+                PageTextCatalog.Invoke(e, Messages.Get(42385));
+                PageTextCatalog.Invoke(e, Messages.Get(42414));
+                PageTextCatalog.Invoke(e, Messages.Get(42439));
+                PageTextCatalog.Invoke(e, Messages.Get(42464));
+                PageTextCatalog.Invoke(e, Messages.Get(42485));
+                for (int am = KeyFactory.GetInt32(14460); am <= KeyFactory.GetInt32(14492); am += KeyFactory.GetInt32(14488))
+                {
+                    bool an = am <= KeyFactory.GetInt32(14464) ? KeyFactory.GetInt32(14476) != 0 : (am < KeyFactory.GetInt32(14468) ? 1 : 0) == KeyFactory.GetInt32(14472);
+                    if (am == KeyFactory.GetInt32(14480))
+                    {
+                        an = KeyFactory.GetInt32(14484) != 0;
+                    }
+                    if (an)
+                    {
+                        PageTextCatalog.Invoke(e, SharedHolder26.Create(Messages.Get(42500), am));
+                        PageTextCatalog.Invoke(e, SharedHolder26.Create(Messages.Get(42523), am));
+                    }
+                }
+                for (int ao = KeyFactory.GetInt32(14496); ao <= KeyFactory.GetInt32(14552); ao += KeyFactory.GetInt32(14548))
+                {
+                    bool ap = ao <= KeyFactory.GetInt32(14500) ? KeyFactory.GetInt32(14512) != 0 : (ao < KeyFactory.GetInt32(14504) ? 1 : 0) == KeyFactory.GetInt32(14508);
+                    if (ao >= KeyFactory.GetInt32(14516))
+                    {
+                        ap = KeyFactory.GetInt32(14520) != 0;
+                    }
+                    if (ap)
+                    {
+                        PageTextCatalog.Invoke(e, SharedHolder26.Create(Messages.Get(42594), ao));
+                        PageTextCatalog.Invoke(e, TemplateFormatter.Create(Messages.Get(42657), KeyFactory.GetInt32(14524) + ao, ao >= KeyFactory.GetInt32(14528) && ao <= KeyFactory.GetInt32(14532) || ao >= KeyFactory.GetInt32(14536) && ao <= KeyFactory.GetInt32(14540) ? Messages.Get(42640) : Messages.Get(42619)));
+                        PageTextCatalog.Invoke(e, SharedHolder26.Create(Messages.Get(42732), ao <= KeyFactory.GetInt32(14544) ? Messages.Get(42716) : Messages.Get(42723)));
+                    }
+                }
+            }
+            // Added after the conditional blocks, so this text is always the last line in the
+            // list.
+            PageTextCatalog.Invoke(e, Messages.Get(42755));
+            SendLines(e);
+            // Blocks until the final acknowledgement or the wait ends, whichever comes first.
+            InstanceHolder54.Invoke(ackEvent, KeyFactory.GetInt32(14556));
+            SingletonHolderTen.Invoke(ackEvent);
+            // Cleared so that an acknowledgement arriving after the upload signals nothing.
+            ackEvent = null;
+        }
+
+        protected override void OnDataReceived(ReceivedMessageArgs args)
+        {
+            // Only messages long enough and carrying the expected byte count as acknowledgements.
+            // All other input is ignored.
+            if (args.Data.Length > KeyFactory.GetInt32(14560))
+            {
+                if (args.Data[KeyFactory.GetInt32(14564)] == KeyFactory.GetInt32(14568))
+                {
+                    if (currentIndex < Marker006.Invoke(lines) - KeyFactory.GetInt32(14572))
+                    {
+                        currentIndex += KeyFactory.GetInt32(14576);
+                        SendLine(InstanceHolder102.Invoke(lines, currentIndex));
+                    }
+                    else
+                    {
+                        try
+                        {
+                            if (ackEvent != null)
+                            {
+                                SharedHolder152.Invoke(ackEvent);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                }
+            }
+        }
+
+        public override void OnControlTouched(ControlMIDI control)
+        {
+            SendControlValue(control, KeyFactory.GetInt32(14588));
+        }
+
+        public override void OnControlValueChanged(ControlMIDI control, Single value)
+        {
+            if ((int)SharedHolder83.Invoke(control) == 0)
+            {
+                // The incoming value is scaled by a fixed factor before it is turned into a whole
+                // MIDI value.
+                int e = DefaultHolder12.Create(value * KeyFactory.GetSingle(14592));
+                SendControlValue(control, e);
+            }
+        }
+    }
+}

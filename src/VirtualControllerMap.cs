@@ -1,0 +1,438 @@
+using System;
+using System.Collections.Generic;
+
+using EvbeRo.ControladorVirtual;
+using EvbeRo.Modelo;
+using Core.Modelo;
+
+namespace Holders
+{
+    /// <summary>
+    /// The whole profile is built in the constructor. The getters return the same list and
+    /// dictionaries held in the fields, so a change made through them alters this profile.
+    /// </summary>
+    internal class VirtualControllerMap : ControllerProfileBase
+    {
+        private List<MixerDevice> m_Equipos;
+        private Dictionary<ModeloMezcladorDigitalEnum, ChannelRules> m_RutasVirtualesMezcladores;
+        private Dictionary<string, Accion> m_AccionesPorId;
+        private Dictionary<CapasCanalesEnum, Accion> m_AccionesPorCapa;
+        private Dictionary<string, Accion> m_AccionesPorEfecto;
+        private Dictionary<CapasEfectosEnum, Accion> m_AccionesPorCapaEfectos;
+        /// <summary>
+        /// This field is static but assigned in the instance constructor, so each new
+        /// VirtualControllerMap replaces the collection every caller sees through Actions2.
+        /// </summary>
+        private static ActionCollection s_Tablas;
+
+        public VirtualControllerMap()
+        {
+            password = "<password>";
+            database = "<database>";
+            host = "<host>";
+            address = "<address>";
+            userName = "<user>";
+            path = "<password>";
+
+            mappings = new List<Priority>();
+            mappings.Add(Priority.Normal);
+
+            Dictionary<ActionKey, ITextTable> tablas = new Dictionary<ActionKey, ITextTable>();
+            tablas.Add(ActionKey.Catalog, new TextCatalog2());
+            tablas.Add(ActionKey.Table, new TextTable());
+            s_Tablas = new ActionCollection(tablas);
+
+            InicializarRutas();
+            InicializarAcciones();
+        }
+
+        public List<MixerDevice> Bindings
+        {
+            get { return m_Equipos; }
+        }
+
+        public Dictionary<ModeloMezcladorDigitalEnum, ChannelRules> MixerModelActions
+        {
+            get { return m_RutasVirtualesMezcladores; }
+        }
+
+        public Dictionary<string, Accion> NamedActions
+        {
+            get { return m_AccionesPorId; }
+        }
+
+        public Dictionary<CapasCanalesEnum, Accion> ChannelLayerActions
+        {
+            get { return m_AccionesPorCapa; }
+        }
+
+        public Dictionary<string, Accion> NamedEffectActions
+        {
+            get { return m_AccionesPorEfecto; }
+        }
+
+        public Dictionary<CapasEfectosEnum, Accion> EffectLayerActions
+        {
+            get { return m_AccionesPorCapaEfectos; }
+        }
+
+        internal static ActionCollection Actions2
+        {
+            get { return s_Tablas; }
+        }
+
+        //**********************************************************
+        // Rutas
+        //**********************************************************
+        private void InicializarRutas()
+        {
+            m_Equipos = new List<MixerDevice>();
+
+            var canalesEstereo = new List<CanalesEnum>();
+            // Relies on LEFT through RIGHT being consecutive enum values; every value in between
+            // joins the stereo list.
+            for (CanalesEnum canal = CanalesEnum.LEFT; canal <= CanalesEnum.RIGHT; canal++)
+            {
+                canalesEstereo.Add(canal);
+            }
+
+            var canalesBases = new List<CanalesEnum>();
+            for (CanalesEnum canal = CanalesEnum.FRONT; canal <= CanalesEnum.REAR; canal++)
+            {
+                canalesBases.Add(canal);
+            }
+
+            // This is a copy, so adding CENTER leaves canalesBases unchanged for units 2 and 6.
+            var canalesBasesCentro = new List<CanalesEnum>(canalesBases);
+            canalesBasesCentro.Add(CanalesEnum.CENTER);
+
+            // Units share list instances. Units 1 and 5 hold the same stereo list, and units 3, 4
+            // and 7 use one list for both input and output channels, so editing one unit's list
+            // changes the others.
+            m_Equipos.Add(new MixerDevice
+            {
+                Nombre = "<equipo 1>",
+                Etiqueta = "<equipo 1>",
+                Modelo = ModeloMezcladorDigitalEnum.MASTER,
+                Indice = 1,
+                Canales = canalesEstereo
+            });
+
+            m_Equipos.Add(new MixerDevice
+            {
+                Nombre = "<equipo 2>",
+                Etiqueta = "<equipo 2>",
+                Modelo = ModeloMezcladorDigitalEnum.SOLO_SUB_GROUP,
+                Indice = 2,
+                Canales = canalesBases
+            });
+
+            m_Equipos.Add(new MixerDevice
+            {
+                Nombre = "<equipo 3>",
+                Etiqueta = "<equipo 3>",
+                Modelo = ModeloMezcladorDigitalEnum.BASES_SUB_GROUP,
+                Indice = 3,
+                Canales = canalesBasesCentro,
+                CanalesSalida = canalesBasesCentro
+            });
+
+            m_Equipos.Add(new MixerDevice
+            {
+                Nombre = "<equipo 4>",
+                Etiqueta = "<equipo 4>",
+                Modelo = ModeloMezcladorDigitalEnum.AUXILIAR,
+                Indice = 4,
+                Canales = canalesBasesCentro,
+                CanalesSalida = canalesBasesCentro
+            });
+
+            m_Equipos.Add(new MixerDevice
+            {
+                Nombre = "<equipo 5>",
+                Etiqueta = "<equipo 5>",
+                Modelo = ModeloMezcladorDigitalEnum.SOBREMESA,
+                Indice = 5,
+                Canales = canalesEstereo
+            });
+
+            m_Equipos.Add(new MixerDevice
+            {
+                Nombre = "<equipo 6>",
+                Etiqueta = "<equipo 6>",
+                Modelo = ModeloMezcladorDigitalEnum.EXTRA,
+                Indice = 6,
+                Canales = canalesBases
+            });
+
+            m_Equipos.Add(new MixerDevice
+            {
+                Nombre = "<equipo 7>",
+                Etiqueta = "<equipo 7>",
+                Modelo = ModeloMezcladorDigitalEnum.DIGITAL,
+                Indice = 7,
+                Canales = canalesBasesCentro,
+                CanalesSalida = canalesBasesCentro
+            });
+
+            // Equipos sin canales asignados
+            string[] nombres = new string[] {
+                "<equipo 8>",
+                "<equipo 9>",
+                "<equipo 10>",
+                "<equipo 11>",
+                "<equipo 12>",
+                "<equipo 13>",
+                "<equipo 14>",
+                "<equipo 15>"
+            };
+
+            // These units get only a name, a label and model NINGUNO; no index or channel lists
+            // are set here.
+            foreach (string nombre in nombres)
+            {
+                m_Equipos.Add(new MixerDevice
+                {
+                    Nombre = nombre,
+                    Etiqueta = nombre,
+                    Modelo = ModeloMezcladorDigitalEnum.NINGUNO
+                });
+            }
+
+            // Only MASTER and SOLO_SUB_GROUP have rules. A lookup for any other model finds no
+            // entry, and the indexer throws KeyNotFoundException.
+            m_RutasVirtualesMezcladores = new Dictionary<ModeloMezcladorDigitalEnum, ChannelRules>
+            {
+                { ModeloMezcladorDigitalEnum.MASTER, new ChannelRules(ModeloMezcladorDigitalEnum.MASTER) },
+                { ModeloMezcladorDigitalEnum.SOLO_SUB_GROUP, new ChannelRules(ModeloMezcladorDigitalEnum.SOLO_SUB_GROUP) }
+            };
+        }
+
+        //**********************************************************
+        // Acciones
+        //**********************************************************
+        private void InicializarAcciones()
+        {
+            m_AccionesPorId = new Dictionary<string, Accion>();
+            m_AccionesPorCapa = new Dictionary<CapasCanalesEnum, Accion>();
+            m_AccionesPorEfecto = new Dictionary<string, Accion>();
+            m_AccionesPorCapaEfectos = new Dictionary<CapasEfectosEnum, Accion>();
+
+            // Acciones de cada pista
+            string[] formatosPista = new string[] {
+                "<pista 1 {0}>",
+                "<pista 2 {0}>",
+                "<pista 3 {0}>",
+                "<pista 4 {0}>",
+                "<pista 5 {0}>",
+                "<pista 6 {0}>",
+                "<pista 7 {0}>"
+            };
+
+            // Two tracks times seven formats gives 14 actions. Numbers are 1-based, so idPista 0
+            // with "<pista 1 {0}>" yields "<pista 1 1>".
+            for (int idPista = 0; idPista < 2; idPista++)
+            {
+                foreach (string formato in formatosPista)
+                {
+                    Accion accion = NuevaAccion(string.Format(formato, idPista + 1));
+                    // Add throws ArgumentException on a repeated key, so every name added with Add
+                    // in this method must be unique across all sections.
+                    actions.Add(accion.Mensaje, accion);
+                }
+            }
+
+            string[] ids = new string[] {
+                "<accion 1>",
+                "<accion 2>",
+                "<accion 3>",
+                "<accion 4>"
+            };
+
+            foreach (string mensaje in ids)
+            {
+                actions.Add(mensaje, NuevaAccion(mensaje));
+            }
+
+            string opcion;
+            for (int idPad = 0; idPad < 8; idPad++)
+            {
+                opcion = string.Format("<pad {0}>", idPad + 1);
+                actions.Add(opcion, NuevaAccion(opcion));
+            }
+
+            // Grupos del automix
+            foreach (AutomixGroupsEnum id in Enum.GetValues(typeof(AutomixGroupsEnum)))
+            {
+                // Adds one action per AutomixGroupsEnum value, named by its ToString.
+                opcion = string.Format("<automix {0}>", id.ToString());
+                actions.Add(opcion, NuevaAccion(opcion));
+            }
+
+            // This gives sixteen actions: pads 1 to 8 for each of the two groups.
+            for (int idPad = 0; idPad < 8; idPad++)
+            {
+                opcion = string.Format("<pad grupo 1 {0}>", idPad + 1);
+                actions.Add(opcion, NuevaAccion(opcion));
+
+                // Group 2
+                opcion = string.Format("<pad grupo 2 {0}>", idPad + 1);
+                actions.Add(opcion, NuevaAccion(opcion));
+            }
+
+            for (int idSoftkey = 0; idSoftkey < 6; idSoftkey++)
+            {
+                opcion = string.Format("<softkey {0}>", idSoftkey + 1);
+                actions.Add(opcion, NuevaAccion(opcion));
+            }
+
+            // Acciones de efectos
+            string[] efectos = new string[] {
+                "<efecto 1>",
+                "<efecto 2>",
+                "<efecto 3>",
+                "<efecto 4>",
+                "<efecto 5>",
+                "<efecto 6>",
+                "<efecto 7>",
+                "<efecto 8>"
+            };
+
+            foreach (string efecto in efectos)
+            {
+                Accion accion = NuevaAccion(efecto);
+                actions.Add(efecto, accion);
+                m_AccionesPorEfecto[accion.Mensaje] = accion;
+
+                // Every effect needs a case below. Otherwise capaEfecto stays null, and .Value
+                // throws InvalidOperationException unless the effect is also excluded from the
+                // layer map.
+                CapasEfectosEnum? capaEfecto = null;
+                switch (efecto)
+                {
+                    case "<efecto 2>":
+                        capaEfecto = CapasEfectosEnum.EFECTO_1;
+                        break;
+                    case "<efecto 3>":
+                        capaEfecto = CapasEfectosEnum.EFECTO_2;
+                        break;
+                    case "<efecto 4>":
+                        capaEfecto = CapasEfectosEnum.EFECTO_3;
+                        break;
+                    case "<efecto 5>":
+                        capaEfecto = CapasEfectosEnum.EFECTO_4;
+                        break;
+                    case "<efecto 6>":
+                    // Effects 1 and 6 both map to EFECTO_5.
+                    case "<efecto 1>":
+                        capaEfecto = CapasEfectosEnum.EFECTO_5;
+                        break;
+                    case "<efecto 7>":
+                        capaEfecto = CapasEfectosEnum.EFECTO_6;
+                        break;
+                    case "<efecto 8>":
+                        capaEfecto = CapasEfectosEnum.EFECTO_7;
+                        break;
+                }
+
+                // Effect 1 comes first and takes EFECTO_5, so adding effect 6 would repeat that
+                // key and Add would throw. EFECTO_5 therefore stays bound to effect 1, and effect
+                // 6 is registered below as the MASTER layer action.
+                if (efecto != "<efecto 6>")
+                {
+                    m_AccionesPorCapaEfectos.Add(capaEfecto.Value, accion);
+                }
+            }
+
+            // Acciones por capa
+            RegistraAccionCapa(NuevaAccion("<efecto 6>"), CapasCanalesEnum.MASTER);
+
+            for (int idCapa = 0; idCapa < 2; idCapa++)
+            {
+                // Relies on GROUP_SOLIST and the value after it being consecutive. For example,
+                // idCapa 1 gives GROUP_SOLIST + 1 with "<solista 2>".
+                RegistraAccionCapa(NuevaAccion(string.Format("<solista {0}>", idCapa + 1)),
+                                   (CapasCanalesEnum)((int)CapasCanalesEnum.GROUP_SOLIST + idCapa));
+            }
+
+            for (int idCapa = 0; idCapa < 2; idCapa++)
+            {
+                // Relies on GROUP_BASE and the value after it being consecutive. For example,
+                // "<bases 2>" maps to GROUP_BASE + 1.
+                RegistraAccionCapa(NuevaAccion(string.Format("<bases {0}>", idCapa + 1)),
+                                   (CapasCanalesEnum)((int)CapasCanalesEnum.GROUP_BASE + idCapa));
+            }
+
+            RegistraAccionCapa(NuevaAccion("<comunicaciones>"), CapasCanalesEnum.GROUP_COMM);
+            RegistraAccionCapa(NuevaAccion("<alarmas>"), CapasCanalesEnum.GROUP_ALARMS);
+            RegistraAccionCapa(NuevaAccion("<reloj>"), CapasCanalesEnum.CLOCK);
+
+            Dictionary<string, CapasCanalesEnum> capasPorNombre = new Dictionary<string, CapasCanalesEnum>();
+            capasPorNombre.Add("<portatil>", CapasCanalesEnum.LAPTOP1);
+            capasPorNombre.Add("<mpx>", CapasCanalesEnum.MPX);
+            for (int idCapa = 0; idCapa < 2; idCapa++)
+            {
+                // Relies on MACHINE and the value after it being consecutive, so "<salida 1>" and
+                // "<salida 2>" map to MACHINE and MACHINE + 1.
+                capasPorNombre.Add(string.Format("<salida {0}>", idCapa + 1),
+                                   (CapasCanalesEnum)((int)CapasCanalesEnum.MACHINE + idCapa));
+            }
+
+            foreach (var param in capasPorNombre)
+            {
+                RegistraAccionCapa(NuevaAccion(param.Key), param.Value);
+            }
+
+            // Acciones generales
+            string[] keys = {
+                "<evento 1>",
+                "<evento 2>",
+                "<evento 3>",
+                "<evento 4>",
+                "<evento 5>",
+                "<evento 6>",
+                "<evento 7>",
+                "<evento 8>",
+                "<evento 9>",
+                "<evento 10>",
+                "<evento 11>",
+                "<evento 12>",
+                "<evento 13>"
+            };
+
+            foreach (string key in keys)
+            {
+                // Uses the indexer rather than Add, so a key already present is overwritten
+                // instead of throwing.
+                actions[key] = NuevaAccion(key);
+            }
+        }
+
+        /// <summary>
+        /// Writes go through the indexer, so registering a message or layer again replaces the
+        /// earlier action. This is the only writer of m_AccionesPorId, so NamedActions holds layer
+        /// actions only.
+        /// </summary>
+        private void RegistraAccionCapa(Accion accion, CapasCanalesEnum capa)
+        {
+            // For "<efecto 6>", this replaces the instance added in the effects loop, while
+            // m_AccionesPorEfecto keeps the earlier instance.
+            actions[accion.Mensaje] = accion;
+            m_AccionesPorId[accion.Mensaje] = accion;
+            m_AccionesPorCapa[capa] = accion;
+        }
+
+        /// <summary>
+        /// Each call builds a new instance with phase Normal, so registering the same message twice
+        /// gives two distinct objects.
+        /// </summary>
+        private static Accion NuevaAccion(string mensaje)
+        {
+            return new Accion
+            {
+                Mensaje = mensaje,
+                Fase = PhaseKind.Normal
+            };
+        }
+    }
+}

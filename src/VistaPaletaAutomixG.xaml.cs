@@ -1,0 +1,269 @@
+namespace Holders
+{
+    using System.Collections.Generic;
+    using System.Runtime.CompilerServices;
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Markup;
+    using Core.Modelo;
+    using EvbeRo.ControladorVirtual;
+    
+    /// Interaction logic for VistaPaletaAutomixG.xaml
+    public partial class MixerView : System.Windows.Controls.UserControl
+    {
+        /// <summary>
+        /// Filled only in the constructor. It is the list that Controles hands out, so the order of
+        /// the calls below is the order callers see.
+        /// </summary>
+        private System.Collections.Generic.List<ControlItem> controls;
+        private ControlItem[] outputControls;
+        private ControlItem[] effectControls;
+        private ControlItem[] busControls;
+        
+        /// <summary>
+        /// Builds the control groups and links each control to the action named by its key in the
+        /// profile active at this point. A later configuration change refreshes texts only and
+        /// never remaps.
+        /// </summary>
+        public MixerView()
+        {
+            InitHolder.Call(this);
+            // At design time this returns before any field is set, so Controles returns null and
+            // ApplyState cannot be used.
+            if (DesignHolder.Call(this))
+            {
+                return;
+            }
+            // Every slot must be filled before the mapping loop below, which walks the whole array
+            // by Length and passes each slot to AssignMapping. Adding a control means growing this
+            // size too.
+            ControlItem[] outputs = new ControlItem[KeyFactory.GetValue(31364)];
+            outputs[KeyFactory.GetValue(31368)] = this.Control20;
+            outputs[KeyFactory.GetValue(31372)] = this.Control21;
+            outputs[KeyFactory.GetValue(31376)] = this.Control22;
+            outputs[KeyFactory.GetValue(31380)] = this.Control23;
+            outputs[KeyFactory.GetValue(31384)] = this.Control24;
+            outputs[KeyFactory.GetValue(31388)] = this.Control25;
+            outputs[KeyFactory.GetValue(31392)] = this.Control26;
+            outputs[KeyFactory.GetValue(31396)] = this.Control27;
+            outputs[KeyFactory.GetValue(31400)] = this.Control28;
+            outputs[KeyFactory.GetValue(31404)] = this.Control29;
+            outputs[KeyFactory.GetValue(31408)] = this.Control30;
+            outputs[KeyFactory.GetValue(31412)] = this.Control31;
+            this.outputControls = outputs;
+            // Kept only as a local, so ApplyState never hides these controls whatever the mixer
+            // model allows.
+            ControlItem[] auxControls = new ControlItem[KeyFactory.GetValue(31416)];
+            auxControls[KeyFactory.GetValue(31420)] = this.Control32;
+            auxControls[KeyFactory.GetValue(31424)] = this.Control33;
+            auxControls[KeyFactory.GetValue(31428)] = this.Control34;
+            auxControls[KeyFactory.GetValue(31432)] = this.Control35;
+            ControlItem[] effects = new ControlItem[KeyFactory.GetValue(31436)];
+            effects[KeyFactory.GetValue(31440)] = this.Control36;
+            effects[KeyFactory.GetValue(31444)] = this.Control37;
+            effects[KeyFactory.GetValue(31448)] = this.Control38;
+            effects[KeyFactory.GetValue(31452)] = this.Control39;
+            effects[KeyFactory.GetValue(31456)] = this.Control40;
+            effects[KeyFactory.GetValue(31460)] = this.Control41;
+            this.effectControls = effects;
+            // Control42 sits among these in the layout but is in no array, so BusCount never
+            // changes its visibility.
+            ControlItem[] buses = new ControlItem[KeyFactory.GetValue(31464)];
+            buses[KeyFactory.GetValue(31468)] = this.Control43;
+            buses[KeyFactory.GetValue(31472)] = this.Control44;
+            buses[KeyFactory.GetValue(31476)] = this.Control45;
+            buses[KeyFactory.GetValue(31480)] = this.Control46;
+            buses[KeyFactory.GetValue(31484)] = this.Control47;
+            buses[KeyFactory.GetValue(31488)] = this.Control48;
+            buses[KeyFactory.GetValue(31492)] = this.Control49;
+            buses[KeyFactory.GetValue(31496)] = this.Control50;
+            this.busControls = buses;
+            // This order differs from the layout order (Control1 after Control5, Control8 before
+            // Control7). Keep it when adding controls, because Controles exposes this exact order.
+            this.controls = new System.Collections.Generic.List<ControlItem>();
+            ListHolder.Invoke(this.controls, this.Control2);
+            ListHolder.Invoke(this.controls, this.Control3);
+            ListHolder.Invoke(this.controls, this.Control4);
+            ListHolder.Invoke(this.controls, this.Control5);
+            ListHolder.Invoke(this.controls, this.Control1);
+            ListHolder.Invoke(this.controls, this.Control6);
+            ListHolder.Invoke(this.controls, this.Control8);
+            ListHolder.Invoke(this.controls, this.Control10);
+            ListHolder.Invoke(this.controls, this.Control9);
+            ListHolder.Invoke(this.controls, this.Control11);
+            ListHolder.Invoke(this.controls, this.Control7);
+            ListHolder.Invoke(this.controls, this.Control12);
+            ListHolder.Invoke(this.controls, this.Control13);
+            InstanceHolder105.Invoke(this.controls, this.outputControls);
+            InstanceHolder105.Invoke(this.controls, auxControls);
+            ListHolder.Invoke(this.controls, this.Control14);
+            ListHolder.Invoke(this.controls, this.Control15);
+            ListHolder.Invoke(this.controls, this.Control19);
+            ListHolder.Invoke(this.controls, this.Control18);
+            ListHolder.Invoke(this.controls, this.Control16);
+            ListHolder.Invoke(this.controls, this.Control17);
+            InstanceHolder105.Invoke(this.controls, this.effectControls);
+            InstanceHolder105.Invoke(this.controls, this.busControls);
+            ListHolder.Invoke(this.controls, this.Control42);
+            ListHolder.Invoke(this.controls, this.Control51);
+            ListHolder.Invoke(this.controls, this.Control52);
+            ControllerProfileBase profile = AppConfig.Profile;
+            AssignMapping(this.Control2, profile, Messages.GetText(43246));
+            AssignMapping(this.Control3, profile, Messages.GetText(43265));
+            AssignMapping(this.Control4, profile, Messages.GetText(43286));
+            AssignMapping(this.Control5, profile, Messages.GetText(43311));
+            AssignMapping(this.Control1, profile, Messages.GetText(43509));
+            AssignMapping(this.Control6, profile, Messages.GetText(43444));
+            AssignMapping(this.Control8, profile, Messages.GetText(43453));
+            AssignMapping(this.Control10, profile, Messages.GetText(43462));
+            AssignMapping(this.Control9, profile, Messages.GetText(43481));
+            AssignMapping(this.Control11, profile, Messages.GetText(43502));
+            AssignMapping(this.Control7, profile, Messages.GetText(43518));
+            AssignMapping(this.Control12, profile, Messages.GetText(43539));
+            AssignMapping(this.Control13, profile, Messages.GetText(43598));
+            // Each key is a numbered template filled with the loop index plus an offset, so the
+            // action names follow array positions.
+            for (int output = KeyFactory.GetValue(31500); (output < this.outputControls.Length); output = (output + KeyFactory.GetValue(31508)))
+            {
+                string key = SharedHolder26.Call(Messages.GetText(43583), ((object)(output + KeyFactory.GetValue(31504))));
+                AssignMapping(this.outputControls[output], profile, key);
+            }
+            for (int aux = KeyFactory.GetValue(31512); (aux < auxControls.Length); aux = (aux + KeyFactory.GetValue(31520)))
+            {
+                string key = SharedHolder26.Call(Messages.GetText(43570), ((object)(aux + KeyFactory.GetValue(31516))));
+                AssignMapping(auxControls[aux], profile, key);
+            }
+            AssignMapping(this.Control14, profile, Messages.GetText(43633));
+            AssignMapping(this.Control15, profile, Messages.GetText(43642));
+            AssignMapping(this.Control19, profile, Messages.GetText(43613));
+            AssignMapping(this.Control18, profile, Messages.GetText(43626));
+            // Control16 and Control17 share one template and differ only by the number passed in.
+            AssignMapping(this.Control16, profile, SharedHolder26.Call(Messages.GetText(43657), ((object)(KeyFactory.GetValue(31524)))));
+            AssignMapping(this.Control17, profile, SharedHolder26.Call(Messages.GetText(43657), ((object)(KeyFactory.GetValue(31528)))));
+            for (int effect = KeyFactory.GetValue(31532); (effect < this.effectControls.Length); effect = (effect + KeyFactory.GetValue(31540)))
+            {
+                string key = SharedHolder26.Call(Messages.GetText(43338), ((object)(effect + KeyFactory.GetValue(31536))));
+                AssignMapping(this.effectControls[effect], profile, key);
+            }
+            AssignMapping(this.Control42, profile, Messages.GetText(44056));
+            for (int bus = KeyFactory.GetValue(31544); (bus < this.busControls.Length); bus = (bus + KeyFactory.GetValue(31552)))
+            {
+                string key = SharedHolder26.Call(Messages.GetText(43415), ((object)(bus + KeyFactory.GetValue(31548))));
+                AssignMapping(this.busControls[bus], profile, key);
+            }
+            // The key uses the enum member's name, so renaming an AutomixGroupsEnum member changes
+            // which action is looked up.
+            AssignMapping(this.Control51, profile, SharedHolder26.Call(Messages.GetText(43361), ((EvbeRo.ControladorVirtual.AutomixGroupsEnum)(KeyFactory.GetValue(31556))).ToString()));
+            AssignMapping(this.Control52, profile, SharedHolder26.Call(Messages.GetText(43361), ((EvbeRo.ControladorVirtual.AutomixGroupsEnum)(KeyFactory.GetValue(31560))).ToString()));
+            SharedHolder97.Call(this, new System.Windows.RoutedEventHandler(this.OnLoaded));
+        }
+        
+        /// <summary>
+        /// Returns the view's own list, not a copy, so changes made by a caller affect this view.
+        /// </summary>
+        public System.Collections.Generic.List<ControlItem> Controles
+        {
+            get
+            {
+                return this.controls;
+            }
+        }
+        
+        /// <summary>
+        /// The mapping holds the action found in profile.Actions under key and no Control.
+        /// </summary>
+        private static void AssignMapping(ControlItem control, ControllerProfileBase profile, string key)
+        {
+            SharedHolder110.Invoke(control, new Core.Modelo.Mapeado(SetCatalog.Invoke(profile.Actions, key), ((Core.Modelo.Control)(null))));
+        }
+        
+        private void OnLoaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // The handler is on a static event, so it keeps this view reachable while subscribed.
+            // Texts are first filled here and then on every configuration change.
+            ActionCollection.ConfigChanged += new ConfigChangedHandler(this.OnConfigChanged);
+            this.RefreshTexts();
+        }
+        
+        private void OnConfigChanged(object sender, ConfigChangedEventArgs e)
+        {
+            this.RefreshTexts();
+        }
+        
+        private void RefreshTexts()
+        {
+            // Titles come from the current VirtualControllerMap.Actions2 items, not from the
+            // profile captured at construction.
+            InstanceHolder15.Invoke(this.Group1, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31276)));
+            InstanceHolder15.Invoke(this.Group2, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31280)));
+            InstanceHolder15.Invoke(this.Group3, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31284)));
+            InstanceHolder15.Invoke(this.Group4, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31288)));
+            InstanceHolder109.Invoke(this.StatusLabel, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31292)));
+        }
+        
+        /// <summary>
+        /// The explicit cast throws InvalidCastException if AppConfig.Profile is a
+        /// ControllerProfileBase that is not a VirtualControllerMap.
+        /// </summary>
+        public void ApplyState(ConfiguracionXR configuration)
+        {
+            ChannelRules rules = SingletonHolder74.Invoke(((VirtualControllerMap)((object)(AppConfig.Profile))).MixerModelActions, ConfigHolder.Invoke(configuration));
+            System.Collections.Generic.List<ControlSurface> ordered;
+            int output;
+            // The control at position i is shown only while i is below the model's count. A count
+            // at or above the array length shows every control in the group.
+            for (output = KeyFactory.GetValue(31296); (output < this.outputControls.Length); output = (output + KeyFactory.GetValue(31300)))
+            {
+                InstanceHolder107.Invoke(this.outputControls[output], VisibilityHolder.FromFlag((output < rules.OutputChannelCount)));
+            }
+            int effect;
+            for (effect = KeyFactory.GetValue(31304); (effect < this.effectControls.Length); effect = (effect + KeyFactory.GetValue(31308)))
+            {
+                InstanceHolder107.Invoke(this.effectControls[effect], VisibilityHolder.FromFlag((effect < rules.EffectSlotCount)));
+            }
+            int bus;
+            for (bus = KeyFactory.GetValue(31312); (bus < this.busControls.Length); bus = (bus + KeyFactory.GetValue(31316)))
+            {
+                InstanceHolder107.Invoke(this.busControls[bus], VisibilityHolder.FromFlag((bus < rules.BusCount)));
+            }
+            // These three are set first because only some of them are listed again below. For the
+            // model that takes the first branch, Control15 keeps this value. For the other models,
+            // Control18 and Control19 keep theirs.
+            InstanceHolder107.Invoke(this.Control15, ((System.Windows.Visibility)(KeyFactory.GetValue(31320))));
+            InstanceHolder107.Invoke(this.Control19, ((System.Windows.Visibility)(KeyFactory.GetValue(31324))));
+            InstanceHolder107.Invoke(this.Control18, ((System.Windows.Visibility)(KeyFactory.GetValue(31328))));
+            if (((int)(rules.MixerModel) == KeyFactory.GetValue(31332)))
+            {
+                // The list order is significant, because each control gets its position in the
+                // list passed to it in the loop below.
+                System.Collections.Generic.List<ControlSurface> withSends = SingletonHolder184.Call();
+                InstanceHolder253.Invoke(withSends, this.Control13);
+                InstanceHolder253.Invoke(withSends, this.Control18);
+                InstanceHolder253.Invoke(withSends, this.Control19);
+                InstanceHolder253.Invoke(withSends, this.Control14);
+                InstanceHolder253.Invoke(withSends, this.Control16);
+                InstanceHolder253.Invoke(withSends, this.Control17);
+                ordered = withSends;
+            }
+            else
+            {
+                System.Collections.Generic.List<ControlSurface> standard = SingletonHolder184.Call();
+                InstanceHolder253.Invoke(standard, this.Control13);
+                InstanceHolder253.Invoke(standard, this.Control14);
+                InstanceHolder253.Invoke(standard, this.Control15);
+                InstanceHolder253.Invoke(standard, this.Control16);
+                InstanceHolder253.Invoke(standard, this.Control17);
+                ordered = standard;
+            }
+            // Each listed control receives its list position and the same fixed visibility.
+            // Reordering the lists above changes those positions.
+            int index = KeyFactory.GetValue(31336);
+            while ((index < StaticHolder016.Invoke(ordered)))
+            {
+                InstanceHolder063.Call(Sigil.Invoke(ordered, index), index);
+                InstanceHolder107.Invoke(Sigil.Invoke(ordered, index), ((System.Windows.Visibility)(KeyFactory.GetValue(31340))));
+                index = (index + KeyFactory.GetValue(31344));
+            }
+        }
+    }
+}
