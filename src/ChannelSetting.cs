@@ -1,4 +1,4 @@
-using EvbeRo;
+using ControladorVirtual = EvbeRo.ControladorVirtual;
 
 namespace Holders
 {

@@ -88,7 +88,7 @@ namespace Holders
             bool extendedLayout = IsExtendedLayout(layerConfiguration);
             configuration = layerConfiguration;
             configSource = config;
-            deviceSession = new ControlSender(channelRules, extendedLayout, device.Port);
+            deviceSession = new ControlSender(channelRules, extendedLayout, device.DireccionIP);
             channelListener = listener;
             this.enabled = enabled;
 

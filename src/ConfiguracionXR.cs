@@ -86,17 +86,17 @@ namespace Holders {
         }
 
         /// <summary>
-        /// Sums the Ids of the virtual controllers and subtracts one. Ids 8 and 4 give 11, and no
-        /// virtual controllers gives -1. The hard cast throws InvalidCastException on any entry
+        /// Sums the fader counts of the virtual controllers and subtracts one. Counts 8 and 4 give
+        /// 11, and no virtual controllers gives -1. The hard cast throws InvalidCastException on any entry
         /// that is not MidiControllerSettings.
         /// </summary>
         public int CalculateChannelTotal() {
             int total = 0;
-            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+            foreach (ControladorMIDI controller in this.ControladoresMIDI) {
                 MidiControllerSettings settings = ((MidiControllerSettings)(controller));
-                if ((settings.TipoControlador == TipoControladorMIDIEnum.ControladorVirtual)) {
+                if ((settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
                     total = (total 
-                                + settings.Id);
+                                + settings.NumeroFaders);
                 }
             }
             total = (total - 1);
@@ -105,13 +105,13 @@ namespace Holders {
         
         public List<int> GetControllerChannelIds() {
             List<int> ids = new List<int>();
-            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+            foreach (ControladorMIDI controller in this.ControladoresMIDI) {
                 // Entries of other types are skipped rather than throwing. The order follows
                 // CodigosControladoresMIDI.
                 MidiControllerSettings settings = controller as MidiControllerSettings;
                 if ((settings != null)) {
-                    if ((controller.TipoControlador == TipoControladorMIDIEnum.ControladorVirtual)) {
-                        ids.Add(settings.Id);
+                    if ((controller.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
+                        ids.Add(settings.NumeroFaders);
                     }
                 }
             }
@@ -120,10 +120,10 @@ namespace Holders {
         
         public List<ModelosControladoresMIDIEnum> GetControllerModels() {
             List<ModelosControladoresMIDIEnum> models = new List<ModelosControladoresMIDIEnum>();
-            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+            foreach (ControladorMIDI controller in this.ControladoresMIDI) {
                 MidiControllerSettings settings = controller as MidiControllerSettings;
                 if ((settings != null)) {
-                    if ((controller.TipoControlador == TipoControladorMIDIEnum.ControladorVirtual)) {
+                    if ((controller.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
                         models.Add(settings.Modelo);
                     }
                 }
@@ -138,17 +138,17 @@ namespace Holders {
         /// </summary>
         public void PruneInvalidMappings() {
             List<string> aliases = new List<string>();
-            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+            foreach (ControladorMIDI controller in this.ControladoresMIDI) {
                 MidiControllerSettings settings = ((MidiControllerSettings)(controller));
-                aliases.Add(settings.Alias);
+                aliases.Add(settings.Id);
             }
             aliases.Add("DEFAULT");
             foreach (Mapeado mapping in this.Mapeados.ToList()) {
                 // Mappings that have no controller are left untouched.
-                if ((mapping.ControladorMIDI != null) 
-                            && (aliases.Contains(mapping.ControladorMIDI.Alias) 
+                if ((mapping.Control != null) 
+                            && (aliases.Contains(mapping.Control.IdDispositivo) 
                             == false)) {
-                    mapping.ControladorMIDI = null;
+                    mapping.Control = null;
                 }
             }
         }
@@ -158,15 +158,15 @@ namespace Holders {
             ControllerProfileBase profile = AppConfig.Profile;
             Dictionary<string, Mapeado> mappingsByAlias = new Dictionary<string, Mapeado>();
             foreach (Mapeado mapping in this.Mapeados.ToList()) {
-                mappingsByAlias.Add(mapping.Accion.Alias, mapping);
+                mappingsByAlias.Add(mapping.Accion.Key, mapping);
             }
-            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+            foreach (ControladorMIDI controller in this.ControladoresMIDI) {
                 MidiControllerSettings settings = ((MidiControllerSettings)(controller));
-                if ((settings.TipoControlador == TipoControladorMIDIEnum.ControladorVirtual)) {
-                    // Positions run from 0 to Id-1, which is Id steps per controller.
-                    for (int position = 0; (position 
-                                < settings.Id); position++) {
-                        if ((settings.TipoEventoControlador == TiposMensajesMIDIEnum.NoteOn)) {
+                if ((settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
+                    // Positions run from 1 to Id-1, the strips AssignDefaultMappings fills.
+                    for (int position = 1; (position 
+                                < settings.NumeroFaders); position++) {
+                        if ((settings.TipoEventoControlador == TiposMensajesMIDIEnum.NoteOnOff)) {
                             // The key is the resource text with actionIndex appended, one set of
                             // rec, mute and solo per index.
                             Accion recAction = profile.Actions[(EvbeRo.Resources.Estrings.ControlRec + actionIndex)];
@@ -179,22 +179,22 @@ namespace Holders {
                             // Actions whose mapping already has a controller are skipped. The
                             // first free one decides the result.
                             foreach (Accion action in actions) {
-                                if (mappingsByAlias.ContainsKey(action.Alias)) {
-                                    if ((mappingsByAlias[action.Alias].ControladorMIDI != null)) {
+                                if (mappingsByAlias.ContainsKey(action.Key)) {
+                                    if ((mappingsByAlias[action.Key].Control != null)) {
                                         continue;
                                     }
                                 }
                                 // On TrackOn, a free action returns true only at the last
                                 // position; earlier positions move on to the next action. Any
-                                // other model returns false on its first free action.
+                                // other model returns true on its first free action.
                                 if ((settings.Modelo == ModelosControladoresMIDIEnum.TrackOn)) {
                                     if ((position 
-                                                != (settings.Id - 1))) {
+                                                != (settings.NumeroFaders - 1))) {
                                         continue;
                                     }
                                     return true;
                                 }
-                                return false;
+                                return true;
                             }
                         }
                         // actionIndex advances on every position, even when the event type is not
@@ -203,7 +203,7 @@ namespace Holders {
                     }
                 }
             }
-            return true;
+            return false;
         }
         
         public void AssignDefaultMappings() {
@@ -216,11 +216,11 @@ namespace Holders {
             // Add throws ArgumentException if two mappings share an action alias. Mappings created
             // below are not added to this dictionary.
             foreach (Mapeado existing in this.Mapeados.ToList()) {
-                mappingsByAlias.Add(existing.Accion.Alias, existing);
+                mappingsByAlias.Add(existing.Accion.Key, existing);
             }
-            foreach (ControladorMIDI controller in this.CodigosControladoresMIDI) {
+            foreach (ControladorMIDI controller in this.ControladoresMIDI) {
                 MidiControllerSettings settings = ((MidiControllerSettings)(controller));
-                if ((settings.TipoControlador == TipoControladorMIDIEnum.ControladorVirtual)) {
+                if ((settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
                     // The strip channel restarts at 1 for each virtual controller, while
                     // actionIndex keeps counting across controllers. With two virtual controllers
                     // of Id 5, the first gets actions 0–3 on channels 1–4 and the second gets
@@ -230,8 +230,8 @@ namespace Holders {
                     // an Id of 1 or less gets none.
                     int position = 1;
                     while ((position 
-                                < settings.Id)) {
-                        if ((settings.TipoEventoControlador == TiposMensajesMIDIEnum.NoteOn)) {
+                                < settings.NumeroFaders)) {
+                        if ((settings.TipoEventoControlador == TiposMensajesMIDIEnum.NoteOnOff)) {
                             bool assignRec = false;
                             int recChannel = channel;
                             // Rec is only assigned on TrackOn controllers at the last position
@@ -239,76 +239,76 @@ namespace Holders {
                             // channel. Rec controls get no note value.
                             if ((settings.Modelo == ModelosControladoresMIDIEnum.TrackOn)) {
                                 assignRec = (position 
-                                            == (settings.Id - 1));
+                                            == (settings.NumeroFaders - 1));
                                 recChannel = (channel + 1);
                             }
                             Accion action;
                             if (assignRec) {
                                 action = profile.Actions[(EvbeRo.Resources.Estrings.ControlRec + actionIndex)];
-                                mappingsByAlias.TryGetValue(action.Alias, out mapping);
+                                mappingsByAlias.TryGetValue(action.Key, out mapping);
                                 // Only missing mappings, or mappings whose controller was cleared,
                                 // are filled in, so an existing assignment is never overwritten.
                                 if ((mapping == null) 
-                                            || (mapping.ControladorMIDI == null)) {
+                                            || (mapping.Control == null)) {
                                     control = new ControlMIDI();
-                                    control.Alias = settings.Alias;
-                                    control.TipoEventoControlador = TiposMensajesMIDIEnum.NoteOn;
-                                    control.CanalEvento = recChannel;
-                                    control.ValorMinimoControlador = new Nullable<int>(14);
-                                    control.ValorMaximoControlador = new Nullable<int>(127);
+                                    control.IdDispositivo = settings.Id;
+                                    control.TipoMensajeMIDI = TiposMensajesMIDIEnum.NoteOnOff;
+                                    control.Canal = recChannel;
+                                    control.ValorMin = new Nullable<int>(14);
+                                    control.ValorMax = new Nullable<int>(127);
                                     if ((mapping == null)) {
                                         mapping = new Mapeado(action, control);
                                         this.Mapeados.Add(mapping);
                                     }
                                     else {
-                                        mapping.ControladorMIDI = control;
+                                        mapping.Control = control;
                                     }
                                 }
                             }
                             action = profile.Actions[(EvbeRo.Resources.Estrings.ControlMute + actionIndex)];
-                            mappingsByAlias.TryGetValue(action.Alias, out mapping);
+                            mappingsByAlias.TryGetValue(action.Key, out mapping);
                             if ((mapping == null) 
-                                        || (mapping.ControladorMIDI == null)) {
+                                        || (mapping.Control == null)) {
                                 control = new ControlMIDI();
-                                control.Alias = settings.Alias;
-                                control.TipoEventoControlador = TiposMensajesMIDIEnum.NoteOn;
-                                control.CanalEvento = 1;
+                                control.IdDispositivo = settings.Id;
+                                control.TipoMensajeMIDI = TiposMensajesMIDIEnum.NoteOnOff;
+                                control.Canal = 1;
                                 // Mute notes start at 16 on event channel 1: strip channel 1 gives
                                 // note 16, and channel 8 gives note 23.
-                                control.ValorNota = new Nullable<int>(16 
+                                control.Direccion = new Nullable<int>(16 
                                                 + (channel - 1));
                                 // The minimum is stored as 127 and the maximum as 0, the reverse
                                 // of the rec control's 14 to 127.
-                                control.ValorMinimoControlador = new Nullable<int>(127);
-                                control.ValorMaximoControlador = new Nullable<int>(0);
+                                control.ValorMin = new Nullable<int>(127);
+                                control.ValorMax = new Nullable<int>(0);
                                 if ((mapping == null)) {
                                     mapping = new Mapeado(action, control);
                                     this.Mapeados.Add(mapping);
                                 }
                                 else {
-                                    mapping.ControladorMIDI = control;
+                                    mapping.Control = control;
                                 }
                             }
                             action = profile.Actions[(EvbeRo.Resources.Estrings.ControlSolo + actionIndex)];
-                            mappingsByAlias.TryGetValue(action.Alias, out mapping);
+                            mappingsByAlias.TryGetValue(action.Key, out mapping);
                             if ((mapping == null) 
-                                        || (mapping.ControladorMIDI == null)) {
+                                        || (mapping.Control == null)) {
                                 control = new ControlMIDI();
-                                control.Alias = settings.Alias;
-                                control.TipoEventoControlador = TiposMensajesMIDIEnum.NoteOn;
-                                control.CanalEvento = 2;
+                                control.IdDispositivo = settings.Id;
+                                control.TipoMensajeMIDI = TiposMensajesMIDIEnum.NoteOnOff;
+                                control.Canal = 2;
                                 // Solo uses event channel 2 and notes from 24, so strip channel 3
                                 // gives note 26.
-                                control.ValorNota = new Nullable<int>(24 
+                                control.Direccion = new Nullable<int>(24 
                                                 + (channel - 1));
-                                control.ValorMinimoControlador = new Nullable<int>(127);
-                                control.ValorMaximoControlador = new Nullable<int>(0);
+                                control.ValorMin = new Nullable<int>(127);
+                                control.ValorMax = new Nullable<int>(0);
                                 if ((mapping == null)) {
                                     mapping = new Mapeado(action, control);
                                     this.Mapeados.Add(mapping);
                                 }
                                 else {
-                                    mapping.ControladorMIDI = control;
+                                    mapping.Control = control;
                                 }
                             }
                         }

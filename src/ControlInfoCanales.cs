@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using Core.Modelo;
 using EvbeRo;
+using ControladorVirtual = EvbeRo.ControladorVirtual;
 using Core;
 using System.Windows;
 using System.Windows.Controls;
-using Core.Utilidades;
-using Core.ServicioLog;
-using Core.ServicioStat;
 
 
 namespace Holders

@@ -37,7 +37,7 @@ namespace Holders
                 // Pitch bend on one shared device picks the mapping whose stored value is nearest,
                 // and a tie goes to the second. Example: valor 8000 against 6000 and 9000 gives
                 // distances 2000 and 1000, so the second wins with espera 1050.
-                if (c1.GetDeviceKey() == c2.GetDeviceKey() && cMIDI.MIDI == MIDIParam.PitchBend)
+                if (c1.GetDeviceKey() == c2.GetDeviceKey() && cMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.PitchBend)
                 {
                     int v;
                     int tmp = (int)valor;

@@ -5,6 +5,7 @@ using System.Net;
 using System.Threading;
 using EvbeRo.ControladorVirtual;
 using Core.Modelo;
+using EvbeRo.Modelo;
 
 namespace Holders {
 /// <summary>
@@ -67,7 +68,7 @@ private readonly bool requestChannels;
                         // message goes out on each tick.
                         Int32[] channels = null;
 
-                        if (rules.MixerModel == CanalesSecuenciaEnum.Estandar) {
+                        if (rules.MixerModel == ModeloMezcladorDigitalEnum.XAIR) {
                         channels = new Int32[KeyFactory.GetInt32(28556)];
                         channels[KeyFactory.GetInt32(28560)] = KeyFactory.GetInt32(28564);
                         channels[KeyFactory.GetInt32(28568)] = KeyFactory.GetInt32(28572);
@@ -130,17 +131,17 @@ private readonly bool requestChannels;
                     // settings stay empty; ValuesChanged is still raised with them below.
                     List<Single> values = null;
 
-                    if (rules.MixerModel == CanalesSecuenciaEnum.Estandar) {
+                    if (rules.MixerModel == ModeloMezcladorDigitalEnum.XAIR) {
                         values = ReadInt16Values(data);
 
                         if (e.Message.Address == Messages.GetString(112875)) {
                             var index = KeyFactory.GetInt32(28632);
-                            // ChannelOrder fixes the wire order of the blob. Ninguno entries
+                            // ChannelOrder fixes the wire order of the blob. Blank entries
                             // consume no values, and the index carries on into the layer reads, so
                             // reordering channels or layers shifts every later read. Running past
                             // the end of values throws.
                             foreach (var channel in rules.ChannelOrder) {
-                                if (channel == CanalesEnum.Ninguno) continue;
+                                if (channel == CanalesEnum.Blank) continue;
 
                                 // Channels from this threshold up are sent as a pair of values
                                 // combined by ReadMidiNRPN and advance the index further than
@@ -170,9 +171,9 @@ private readonly bool requestChannels;
                             layers.Add((CapasCanalesEnum)KeyFactory.GetInt32(28692));
 
                             foreach (var layer in layers) {
-                                // Only the Principal layer arrives as a combined pair; the other
+                                // Only the LR layer arrives as a combined pair; the other
                                 // layers take one value each.
-                                if (layer == CapasCanalesEnum.Principal) {
+                                if (layer == CapasCanalesEnum.LR) {
                                     settings.LayerChannelVolumes[layer] =
                                         (SingletonHolder10.ReadMidiNRPN(values[index], values[index + KeyFactory.GetInt32(28696)]));
                                     index += KeyFactory.GetInt32(28700);
@@ -192,7 +193,7 @@ private readonly bool requestChannels;
                         if (e.Message.Address == Messages.GetString(112913)) {
                             var position = KeyFactory.GetInt32(28724);
                             foreach (var channel in rules.ChannelOrder) {
-                                if (channel != CanalesEnum.Ninguno) {
+                                if (channel != CanalesEnum.Blank) {
                                     settings.ChannelVolumes[channel] = values[position];
                                     position += KeyFactory.GetInt32(28728);
                                 }
@@ -273,8 +274,8 @@ private readonly bool requestChannels;
 
             ControlMIDI midiControl = control as ControlMIDI;
                 if (midiControl != null) {
-                Single offset = value - (midiControl.Minimo ?? 0);
-                    result = offset / ((midiControl.Maximo ?? 0) - (midiControl.Minimo ?? 0));
+                Single offset = value - (midiControl.ValorMin ?? 0);
+                    result = offset / ((midiControl.ValorMax ?? 0) - (midiControl.ValorMin ?? 0));
             }
                 return result;
         }
@@ -289,11 +290,11 @@ private readonly bool requestChannels;
             if (midiControl != null) {
                 Single input = value;
                 Single? range;
-                if (midiControl.Maximo == null || midiControl.Minimo == null) {
+                if (midiControl.ValorMax == null || midiControl.ValorMin == null) {
                     range = default(Single?);
                 }
                 else {
-                    range = midiControl.Maximo.Value - midiControl.Minimo.Value;
+                    range = midiControl.ValorMax.Value - midiControl.ValorMin.Value;
                 }
                 Single? scaled;
                 if (range == null) {
@@ -308,11 +309,11 @@ private readonly bool requestChannels;
                 Int32 converted = Convert.ToInt32(scaled);
 
                 // A missing Minimo leaves result null, and the fallback value below is returned.
-                if (midiControl.Minimo == null) {
+                if (midiControl.ValorMin == null) {
                     result = default(Int32?);
                 }
                 else {
-                    result = converted + midiControl.Minimo.Value;
+                    result = converted + midiControl.ValorMin.Value;
                 }
             }
             return result ?? KeyFactory.GetInt32(28868);

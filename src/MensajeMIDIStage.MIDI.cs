@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using EvbeRo;
+using ControladorVirtual = EvbeRo.ControladorVirtual;
 
 namespace Holders
 {

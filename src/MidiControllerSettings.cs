@@ -21,6 +21,12 @@ namespace Holders
             get { return numeroFaders; }
             set { numeroFaders = value; }
         }
+
+        /// <summary>
+        /// Message kind the controller's strip buttons send; NoteOnOff gets default rec/mute/solo
+        /// mappings (ConfiguracionXR.AssignDefaultMappings).
+        /// </summary>
+        public Core.Modelo.TiposMensajesMIDIEnum TipoEventoControlador { get; set; }
         #endregion
     }
 }

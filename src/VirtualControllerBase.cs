@@ -1,4 +1,5 @@
 using EvbeRo.ControladorVirtual;
+using EvbeRo.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,7 +56,7 @@ SourceKind = value;
 }
 protected VirtualControllerBase(ChannelRules port, MixerDevice mixer, ChannelListener channelListener) {
 enabled = true;
-sender = new ControlSender(port, true, (int)mixer);
+sender = new ControlSender(port, true, mixer.DireccionIP);
 Port = port;
 SourceKind = mixer;
 listener = channelListener;
@@ -65,10 +66,10 @@ listener = channelListener;
 /// </summary>
 public static VirtualControllerBase Create(MixerDevice mixer, ChannelListener channelListener) {
 VirtualControllerBase controller = null;
-ChannelRules rules = ((VirtualControllerMap)AppConfig.Profile).MixerModelActions[mixer];
-if (mixer == MixerDevice.XAir) {
+ChannelRules rules = ((VirtualControllerMap)AppConfig.Profile).MixerModelActions[mixer.Modelo];
+if (mixer.Modelo == ModeloMezcladorDigitalEnum.XAIR) {
 controller = new ChannelCommandParser(rules, mixer, channelListener);
-} else if (mixer == MixerDevice.X32) {
+} else if (mixer.Modelo == ModeloMezcladorDigitalEnum.X32) {
 controller = new ChannelCommandParser2(rules, mixer, channelListener);
 }
 return controller;
@@ -120,7 +121,7 @@ Thread.Sleep(50);
 gate.Invalidate(true);
 changed = true;
 lastChannel = channel;
-listener.SelectChannel(layer.Value, channel.Value);
+listener.SelectChannel(layer.GetValueOrDefault(), channel.Value);
 }
 else if (effect.HasValue && channel.HasValue && channel != lastChannel) {
 gate.Invalidate(true);
@@ -168,7 +169,7 @@ private void OnEntryReceived(object source, EntryEventArgs args) {
 if (!enabled) {
 return;
 }
-pendingMessages.Add(args.Entry.Text);
+pendingMessages.Add(args.Message.Address);
 }
 protected CapasCanalesEnum? ParseChannelLayer(ref string[] parts) {
 CapasCanalesEnum? layer;
@@ -177,7 +178,7 @@ int number = default;
 if (parts.Length >= 2) {
 if (parts[0] == Messages.Get(109817)) {
 if (int.TryParse(parts[1], out number)) {
-if (SourceKind == MixerDevice.XAir) {
+if (SourceKind.Modelo == ModeloMezcladorDigitalEnum.XAIR) {
 // The message number is 1-based; "2" becomes enum index 1, and XAir values are then mapped onto
 // the shared layer enum.
 CapasCanalesXAIREnum xairLayer = (CapasCanalesXAIREnum)(number - 1);

@@ -38,6 +38,15 @@ namespace Core.Modelo
             { return (int)Holders.SingletonHolder31.Invoke(this) == Holders.KeyFactory.GetInt32(9064); }
             return Holders.KeyFactory.GetInt32(9068) != 0; }
 
+        /// <summary>
+        /// A discrete action fires on one control value, so two of them may share a control at
+        /// different values; a Valor action takes the whole range.
+        /// </summary>
+        public Boolean HasCC()
+        {
+            return TipoAccion != PhaseKind.Valor;
+        }
+
 
 
         public int? GetTrailingNumber()

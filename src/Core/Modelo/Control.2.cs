@@ -10,7 +10,8 @@ namespace Core.Modelo
         /// saved settings that use the old name.
         /// </summary>
         MackieControl,
-        MidiGenerico
+        MidiGenerico,
+        ControladorVirtual
     }
 
     // Enumeración para modelos de controladora MIDI
@@ -45,6 +46,7 @@ namespace Core.Modelo
         APCMini,
         BCR2000,
         DigidesignCommand8,
+        TrackOn,
     };
 
     // Tipos de mensajes MIDI

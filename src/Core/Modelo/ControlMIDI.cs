@@ -50,6 +50,16 @@ namespace Core.Modelo
         }
 
         /// <summary>
+        /// Value of a pitch bend control, matched by ControlResolver.
+        /// </summary>
+        private int? _Valor;
+        public int? Valor
+        {
+            get { return _Valor; }
+            set { _Valor = value; }
+        }
+
+        /// <summary>
         /// Shift que se le añade al valor recibido
         /// De modo que se pueda activar funciones en base a los 
         /// valores enviados

@@ -338,7 +338,18 @@ namespace EvbeRo.ControladorVirtual
         /// Level is a separate member, not a shared value with any other, so code matching on it
         /// must list it explicitly.
         /// </summary>
-        Level // Alias de Volumen. Lo uso en MIDI Genérico sólo por compatibilidad con otros métodos que ya tenía desarrolados, y usaban el encoder level. 
+        Level, // Alias de Volumen. Lo uso en MIDI Genérico sólo por compatibilidad con otros métodos que ya tenía desarrolados, y usaban el encoder level. 
+        // Effect layers VirtualControllerBase.ParseEffectLayer reads from a mixer address.
+        ProgramChange,
+        ControlChange,
+        PitchBend,
+        IndexProgramChange,
+        DeltaIndexProgramChange,
+        DeltaProgramChange,
+        DeltaChannelPressure,
+        DeltaPitchBend,
+        DeltaSongPosition,
+        DeltaSongSelect
     }
 
     // Tipos de efectos básicos

@@ -1,0 +1,55 @@
+// Stand-in for the mixer's own editor program (DigitalMixer), a host program that the channel
+// listeners drive and that can't be had here: a plain in-memory editor for one mixer model, which
+// accepts the connection and keeps the pairs of values sent to it (Sent).
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace Holders
+{
+    public class DigitalMixer
+    {
+        private readonly List<KeyValuePair<int, int>> sent = new List<KeyValuePair<int, int>>();
+        private bool connected;
+
+        /// <summary>The editor for this mixer model (any enum; its number is kept as MixerType).</summary>
+        public DigitalMixer(Enum model)
+        {
+            MixerType = Convert.ToInt32(model);
+        }
+
+        /// <summary>The number of the mixer model the editor is for.</summary>
+        public int MixerType { get; private set; }
+
+        /// <summary>The file version of the editor program (here: of this stand-in's file).</summary>
+        public FileVersionInfo VersionInfo
+        {
+            get { return FileVersionInfo.GetVersionInfo(typeof(DigitalMixer).Assembly.Location); }
+        }
+
+        /// <summary>A copy of the pairs sent so far, oldest first.</summary>
+        public IList<KeyValuePair<int, int>> Sent
+        {
+            get { lock (sent) return sent.ToArray(); }
+        }
+
+        public bool Connect()
+        {
+            connected = true;
+            return true;
+        }
+
+        public bool TryConnect()
+        {
+            return Connect();
+        }
+
+        /// <summary>Sends one pair of values to the editor; nothing goes out before Connect.</summary>
+        public void Send(int first, int second)
+        {
+            if (!connected)
+                throw new InvalidOperationException("The mixer editor is not connected.");
+            lock (sent) sent.Add(new KeyValuePair<int, int>(first, second));
+        }
+    }
+}
