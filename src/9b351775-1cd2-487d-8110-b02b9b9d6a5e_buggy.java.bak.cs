@@ -90,6 +90,7 @@ namespace Holders
       deviceSession.EntryReceived += new System.EventHandler<EntryEventArgs>(OnEntryReceived);
       deviceSession.ValuesChanged += new System.EventHandler<ChannelSettingsEventArgs>(OnValuesChanged);
       deviceSession.Start();
+      configuration.ValueChanged += OnControlValueChanged;
 
       PrepareChannels();
 
@@ -127,6 +128,7 @@ namespace Holders
       deviceSession.EntryReceived -= new System.EventHandler<EntryEventArgs>(OnEntryReceived);
       deviceSession.ValuesChanged -= new System.EventHandler<ChannelSettingsEventArgs>(OnValuesChanged);
       deviceSession.Stop();
+      configuration.ValueChanged -= OnControlValueChanged;
     }
   }
 }

@@ -59,7 +59,7 @@ namespace Holders
             else if (StringEqualityChecker.Invoke(command, Messages.Get(109972)))
             {
                 int number = 0;
-                if (parts.Length >= KeyFactory.Get(20496) && SharedHolder96.Invoke(parts[KeyFactory.Get(20500)], ref number))
+                if (parts.Length >= KeyFactory.Get(20496) && SharedHolder96.Invoke(parts[KeyFactory.Get(20500)], out number))
                 {
                     channel = (CanalesEnum)(KeyFactory.Get(20504) + number - KeyFactory.Get(20508));
                     parts = parts.Skip(KeyFactory.Get(20512)).ToArray();
@@ -71,7 +71,7 @@ namespace Holders
             else if (StringEqualityChecker.Invoke(command, Messages.Get(109977)))
             {
                 int number = 0;
-                if (parts.Length >= KeyFactory.Get(20516) && SharedHolder96.Invoke(parts[KeyFactory.Get(20520)], ref number))
+                if (parts.Length >= KeyFactory.Get(20516) && SharedHolder96.Invoke(parts[KeyFactory.Get(20520)], out number))
                 {
                     channel = (CanalesEnum)(KeyFactory.Get(20524) + number - KeyFactory.Get(20528));
                     parts = parts.Skip(KeyFactory.Get(20532)).ToArray();
@@ -85,7 +85,7 @@ namespace Holders
                 // parts and parses a channel layer, leaving channel null.
                 if (parts.Length >= KeyFactory.Get(20536))
                 {
-                    if (SharedHolder96.Invoke(parts[KeyFactory.Get(20540)], ref number))
+                    if (SharedHolder96.Invoke(parts[KeyFactory.Get(20540)], out number))
                     {
                         channel = (CanalesEnum)(KeyFactory.Get(20544) + number - KeyFactory.Get(20548));
                     }
@@ -96,7 +96,7 @@ namespace Holders
             else if (StringEqualityChecker.Invoke(command, Messages.Get(109999)))
             {
                 int number = 0;
-                if (parts.Length >= KeyFactory.Get(20556) && SharedHolder96.Invoke(parts[KeyFactory.Get(20560)], ref number))
+                if (parts.Length >= KeyFactory.Get(20556) && SharedHolder96.Invoke(parts[KeyFactory.Get(20560)], out number))
                 {
                     channel = (CanalesEnum)KeyFactory.Get(20564);
                     // Here the number picks the channel layer, while the channel itself is fixed.
@@ -107,7 +107,7 @@ namespace Holders
             else if (StringEqualityChecker.Invoke(command, Messages.Get(110006)))
             {
                 int number = 0;
-                if (parts.Length >= KeyFactory.Get(20580) && SharedHolder96.Invoke(parts[KeyFactory.Get(20584)], ref number))
+                if (parts.Length >= KeyFactory.Get(20580) && SharedHolder96.Invoke(parts[KeyFactory.Get(20584)], out number))
                 {
                     channel = (CanalesEnum)(KeyFactory.Get(20588) + number - KeyFactory.Get(20592));
                     channelLayer = (CapasCanalesEnum)KeyFactory.Get(20596);
@@ -117,7 +117,7 @@ namespace Holders
             else if (StringEqualityChecker.Invoke(command, Messages.Get(110013)))
             {
                 int number = 0;
-                if (parts.Length >= KeyFactory.Get(20604) && SharedHolder96.Invoke(parts[KeyFactory.Get(20608)], ref number))
+                if (parts.Length >= KeyFactory.Get(20604) && SharedHolder96.Invoke(parts[KeyFactory.Get(20608)], out number))
                 {
                     // The number is added to the base with no offset subtracted, unlike the other
                     // numbered commands.

@@ -64,24 +64,26 @@ namespace Holders
             this.ChannelPanel.Children.Clear();
 
             dict = new Dictionary<CanalesEnum, string>();
+            // Every channel the picker can return gets a label: its name, unless set below.
+            foreach (CanalesEnum canal in Enum.GetValues(typeof(CanalesEnum))) dict[canal] = canal.ToString();
 
-            dict[CanalesEnum.NINGUNO] = "-";
-            dict[CanalesEnum.CANAL_1] = "CH1";
-            dict[CanalesEnum.CANAL_2] = "CH2";
-            dict[CanalesEnum.CANAL_3] = "CH3";
-            dict[CanalesEnum.CANAL_4] = "CH4";
-            dict[CanalesEnum.CANAL_5] = "CH5";
-            dict[CanalesEnum.CANAL_6] = "CH6";
-            dict[CanalesEnum.CANAL_7] = "CH7";
-            dict[CanalesEnum.CANAL_8] = "CH8";
-            dict[CanalesEnum.CANAL_9] = "CH9";
-            dict[CanalesEnum.CANAL_10] = "CH10";
-            dict[CanalesEnum.CANAL_11] = "CH11";
-            dict[CanalesEnum.CANAL_12] = "CH12";
-            dict[CanalesEnum.CANAL_13] = "CH13";
-            dict[CanalesEnum.CANAL_14] = "CH14";
-            dict[CanalesEnum.CANAL_15] = "CH15";
-            dict[CanalesEnum.CANAL_16] = "CH16";
+            dict[CanalesEnum.Blank] = "-";
+            dict[CanalesEnum.Canal1] = "CH1";
+            dict[CanalesEnum.Canal2] = "CH2";
+            dict[CanalesEnum.Canal3] = "CH3";
+            dict[CanalesEnum.Canal4] = "CH4";
+            dict[CanalesEnum.Canal5] = "CH5";
+            dict[CanalesEnum.Canal6] = "CH6";
+            dict[CanalesEnum.Canal7] = "CH7";
+            dict[CanalesEnum.Canal8] = "CH8";
+            dict[CanalesEnum.Canal9] = "CH9";
+            dict[CanalesEnum.Canal10] = "CH10";
+            dict[CanalesEnum.Canal11] = "CH11";
+            dict[CanalesEnum.Canal12] = "CH12";
+            dict[CanalesEnum.Canal13] = "CH13";
+            dict[CanalesEnum.Canal14] = "CH14";
+            dict[CanalesEnum.Canal15] = "CH15";
+            dict[CanalesEnum.Canal16] = "CH16";
 
             ActionCollection.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
 
@@ -203,7 +205,7 @@ namespace Holders
                 // are always kept, whatever the dialog returned.
                 for (int i = canales.Count - 1; i >= 0; i--)
                 {
-                    if (canales[i] != CanalesEnum.NINGUNO)
+                    if (canales[i] != CanalesEnum.Blank)
                     {
                         if (!selected.Contains(canales[i]))
                         {
@@ -237,8 +239,8 @@ namespace Holders
 
         void ResetButton_Click(object sender, RoutedEventArgs e)
         {
-            canales.Add(CanalesEnum.NINGUNO);
-            AddButton(CanalesEnum.NINGUNO);
+            canales.Add(CanalesEnum.Blank);
+            AddButton(CanalesEnum.Blank);
             UpdateButtonLabels();
             RaiseLayoutChanged();
         }

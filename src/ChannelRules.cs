@@ -594,14 +594,14 @@ namespace Holders
 
         /// <summary>
         /// default(CapasCanalesEnum) is the enum's zero value and is handled separately from real
-        /// layers. GENERALCANALES is judged by layer group, and every other channel gets a fixed
+        /// layers. Master is judged by layer group, and every other channel gets a fixed
         /// answer.
         /// </summary>
         public bool IsLayerChannelPairValid(CapasCanalesEnum layer, CanalesEnum channel)
         {
             if (layer != default(CapasCanalesEnum))
             {
-                if (channel == CanalesEnum.GENERALCANALES)
+                if (channel == CanalesEnum.Master)
                 {
                     if (!IsSecondLayer(layer))
                     {
@@ -678,7 +678,7 @@ namespace Holders
                 setting = new ChannelSetting();
                 // For these channels the setting keeps the channel itself with no layer.
                 // ResolveChannel leaves such channels unchanged.
-                if (channel == CanalesEnum.GENERALCANALES || ((int)channel >= ConstantTable.GetValue(21236) && (int)channel <= ConstantTable.GetValue(21240)))
+                if (channel == CanalesEnum.Master || ((int)channel >= ConstantTable.GetValue(21236) && (int)channel <= ConstantTable.GetValue(21240)))
                 {
                     setting.ChannelLayer = null;
                     setting.Channel = channel;
@@ -783,7 +783,7 @@ namespace Holders
         }
 
         /// <summary>
-        /// This reverses CreateChannelMapping. Only GENERALCANALES combined with a layer is
+        /// This reverses CreateChannelMapping. Only Master combined with a layer is
         /// rewritten. A null layer, any other channel, or a layer that matches no group comes back
         /// unchanged.
         /// </summary>
@@ -791,7 +791,7 @@ namespace Holders
         {
             CanalesEnum result = channel;
 
-            if (channel == CanalesEnum.GENERALCANALES && layer.HasValue)
+            if (channel == CanalesEnum.Master && layer.HasValue)
             {
                 if (IsFirstLayer(layer.Value))
                 {

@@ -104,7 +104,7 @@ namespace Holders {
                     // The by-id entry is built only when this check on femOscIndex passes.
                     if (InstanceHolder292.Call(ref femOscIndex)) {
                         entry = new LayerEntry(channelRules, (CapasCanalesEnum)KeyFactory.GetInt(25528), channel, null, (ChannelParameterKind)KeyFactory.GetInt(25532), femOscIndex, null, null);
-                        entry = PrepareEntry(entry);
+                        entry = RegisterEntry(entry);
                         SingletonHolder175.Invoke(channelSettingsById, n2, entry);
                     }
                     entry = LayerEntry.CreateForChannelLayer(channelRules, channel);

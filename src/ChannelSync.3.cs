@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using EvbeRo;
 using EvbeRo.ControladorVirtual;
+using ControlMIDIXR = Holders.ChannelParameterKind;
 
 namespace Holders
 {
@@ -19,20 +20,20 @@ namespace Holders
             this.layerWeights = new Dictionary<CapasEfectosEnum, int>();
             this.layerOffsets = new Dictionary<CapasEfectosEnum, int>();
             LayerEntry canalMIDIIN;
-            ControlMIDIXR[] controlesTodos = LayerEntry.AllControls;
-            ControlMIDIXR[] controlesDato = LayerEntry.DataControls;
-            ControlMIDIXR[] controlesPosicion = LayerEntry.PositionControls;
-            ControlMIDIXR[] controlesPower = LayerEntry.PowerControls;
+            ControlMIDIXR[] controlesTodos = LayerEntry.ParametersGroup1;
+            ControlMIDIXR[] controlesDato = LayerEntry.ParametersGroup2;
+            ControlMIDIXR[] controlesPosicion = LayerEntry.ParametersGroup3;
+            ControlMIDIXR[] controlesPower = LayerEntry.ParametersGroup4;
             // One more slot than stepCount per row. With stepCount 3, num is 4.
             int num = this.stepCount + 1;
             // Rounds up so a partial last row still counts. For example, 10 controls with num 4
             // gives ceil(2.5) = 3.
-            this.layerWeights[CapasEfectosEnum.TODOS] = Convert.ToInt32(Math.Ceiling((double)controlesTodos.Length / (double)num));
-            this.layerOffsets[CapasEfectosEnum.TODOS] = 0;
-            this.layerWeights[CapasEfectosEnum.AUTO_TIEMPO_tope] = Convert.ToInt32(Math.Ceiling((double)controlesDato.Length / (double)num));
-            this.layerOffsets[CapasEfectosEnum.AUTO_TIEMPO_tope] = this.layerWeights[CapasEfectosEnum.AUTO_TIEMPO_tope];
-            this.layerWeights[CapasEfectosEnum.AUTO_ONOFF] = Convert.ToInt32(Math.Ceiling((double)controlesPower.Length / (double)num));
-            this.layerOffsets[CapasEfectosEnum.AUTO_ONOFF] = 0;
+            this.layerWeights[CapasEfectosEnum.Gate] = Convert.ToInt32(Math.Ceiling((double)controlesTodos.Length / (double)num));
+            this.layerOffsets[CapasEfectosEnum.Gate] = 0;
+            this.layerWeights[CapasEfectosEnum.Compresor] = Convert.ToInt32(Math.Ceiling((double)controlesDato.Length / (double)num));
+            this.layerOffsets[CapasEfectosEnum.Compresor] = this.layerWeights[CapasEfectosEnum.Compresor];
+            this.layerWeights[CapasEfectosEnum.PreampHPF] = Convert.ToInt32(Math.Ceiling((double)controlesPower.Length / (double)num));
+            this.layerOffsets[CapasEfectosEnum.PreampHPF] = 0;
             foreach (CapasEfectosEnum capasEfectosEnum in Enum.GetValues(typeof(CapasEfectosEnum)))
             {
                 foreach (CapasCanalesEnum capasCanalesEnum in Enum.GetValues(typeof(CapasCanalesEnum)))
@@ -58,44 +59,44 @@ namespace Holders
                         {
                             this.channelLayerEffects[capasCanalesEnum].Add(capasEfectosEnum, new List<LayerEntry>());
                         }
-                        if (capasEfectosEnum == CapasEfectosEnum.TODOS)
+                        if (capasEfectosEnum == CapasEfectosEnum.Gate)
                         {
-                            if (this.channelRules.UsesAllControls(capasCanalesEnum, canalesEnum))
+                            if (this.channelRules.IsLayerChannelPairValid(capasCanalesEnum, canalesEnum))
                             {
                                 foreach (ControlMIDIXR controlMIDIXR in controlesTodos)
                                 {
                                     canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, controlMIDIXR, null, null, null);
-                                    // Dictionary.Add throws if an ID_UNICO_CONTROL_MIDI repeats.
+                                    // Dictionary.Add throws if a Label repeats.
                                     // Every entry built here must get a distinct ID.
-                                    this.entryIndex.Add(canalMIDIIN.ID_UNICO_CONTROL_MIDI, canalMIDIIN);
+                                    this.entryIndex.Add(canalMIDIIN.Label, canalMIDIIN);
                                     this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(canalMIDIIN);
                                 }
                             }
                         }
-                        else if (capasEfectosEnum == CapasEfectosEnum.AUTO_ONOFF)
+                        else if (capasEfectosEnum == CapasEfectosEnum.PreampHPF)
                         {
-                            if (this.channelRules.UsesPowerControls(capasCanalesEnum, canalesEnum))
+                            if (this.channelRules.CanRouteLeft(capasCanalesEnum, canalesEnum))
                             {
                                 foreach (ControlMIDIXR controlMIDIXR2 in controlesPower)
                                 {
                                     canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, controlMIDIXR2, null, null, null);
-                                    this.entryIndex.Add(canalMIDIIN.ID_UNICO_CONTROL_MIDI, canalMIDIIN);
+                                    this.entryIndex.Add(canalMIDIIN.Label, canalMIDIIN);
                                     this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(canalMIDIIN);
                                 }
                             }
                         }
-                        else if (capasEfectosEnum == CapasEfectosEnum.AUTO_TIEMPO_tope)
+                        else if (capasEfectosEnum == CapasEfectosEnum.Compresor)
                         {
-                            if (this.channelRules.UsesDataControls(capasCanalesEnum, canalesEnum))
+                            if (this.channelRules.CanRouteRight(capasCanalesEnum, canalesEnum))
                             {
                                 foreach (ControlMIDIXR controlMIDIXR3 in controlesDato)
                                 {
                                     canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, controlMIDIXR3, null, null, null);
-                                    this.entryIndex.Add(canalMIDIIN.ID_UNICO_CONTROL_MIDI, canalMIDIIN);
-                                    // VENTANAS entries are stored per layer in
+                                    this.entryIndex.Add(canalMIDIIN.Label, canalMIDIIN);
+                                    // Master entries are stored per layer in
                                     // channelLayerEffects, not per channel. Every other channel
                                     // goes into channelEffectLayers.
-                                    if (canalesEnum == CanalesEnum.VENTANAS)
+                                    if (canalesEnum == CanalesEnum.Master)
                                     {
                                         this.channelLayerEffects[capasCanalesEnum][capasEfectosEnum].Add(canalMIDIIN);
                                     }
@@ -106,17 +107,17 @@ namespace Holders
                                 }
                             }
                         }
-                        else if (capasEfectosEnum == CapasEfectosEnum.AUTO_VALOR_PORCENTAJE)
+                        else if (capasEfectosEnum == CapasEfectosEnum.Ecualizador)
                         {
-                            // The GENERAL layer always gets position entries. Other layers get
-                            // them only for VENTANAS, and only when their rules allow position
+                            // The LR layer always gets position entries. Other layers get
+                            // them only for Master, and only when their rules allow position
                             // controls.
-                            if (capasCanalesEnum == CapasCanalesEnum.GENERAL || (canalesEnum == CanalesEnum.VENTANAS && this.channelRules.UsesPositionControls(capasCanalesEnum)))
+                            if (capasCanalesEnum == CapasCanalesEnum.LR || (canalesEnum == CanalesEnum.Master && this.channelRules.IsLayerVisible(capasCanalesEnum)))
                             {
                                 // Position rows are numbered from 1. Ordinary channels get 8 of
-                                // them, VENTANAS only 1.
+                                // them, Master only 1.
                                 int ultimaPosicion = 8;
-                                if (canalesEnum == CanalesEnum.VENTANAS)
+                                if (canalesEnum == CanalesEnum.Master)
                                 {
                                     ultimaPosicion = 1;
                                 }
@@ -126,8 +127,8 @@ namespace Holders
                                     foreach (ControlMIDIXR controlVirtualMIDI in controlesPosicion)
                                     {
                                         canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, new int?(i), controlVirtualMIDI, null, null, null);
-                                        this.entryIndex.Add(canalMIDIIN.ID_UNICO_CONTROL_MIDI, canalMIDIIN);
-                                        if (canalesEnum == CanalesEnum.VENTANAS)
+                                        this.entryIndex.Add(canalMIDIIN.Label, canalMIDIIN);
+                                        if (canalesEnum == CanalesEnum.Master)
                                         {
                                             this.channelLayerEffects[capasCanalesEnum][capasEfectosEnum].Add(canalMIDIIN);
                                         }
@@ -150,7 +151,7 @@ namespace Holders
                                     {
                                         for (int m = l; m < num; m++)
                                         {
-                                            if (canalesEnum == CanalesEnum.VENTANAS)
+                                            if (canalesEnum == CanalesEnum.Master)
                                             {
                                                 this.channelLayerEffects[capasCanalesEnum][capasEfectosEnum].Add(null);
                                             }
@@ -171,10 +172,10 @@ namespace Holders
             }
             // Canal1's padded position list gives the row count for all ordinary channels. This
             // must run after the loop so the padding is already included.
-            this.layerWeights[CapasEfectosEnum.AUTO_VALOR_PORCENTAJE] = Convert.ToInt32(Math.Ceiling((double)this.channelEffectLayers[CanalesEnum.Canal1][CapasEfectosEnum.AUTO_VALOR_PORCENTAJE].Count / (double)num));
-            // The offset comes from the GENERAL layer's list, the same list the VENTANAS position
+            this.layerWeights[CapasEfectosEnum.Ecualizador] = Convert.ToInt32(Math.Ceiling((double)this.channelEffectLayers[CanalesEnum.Canal1][CapasEfectosEnum.Ecualizador].Count / (double)num));
+            // The offset comes from the LR layer's list, the same list the Master position
             // entries are stored in.
-            this.layerOffsets[CapasEfectosEnum.AUTO_VALOR_PORCENTAJE] = Convert.ToInt32(Math.Ceiling((double)this.channelLayerEffects[CapasCanalesEnum.GENERAL][CapasEfectosEnum.AUTO_VALOR_PORCENTAJE].Count / (double)num));
+            this.layerOffsets[CapasEfectosEnum.Ecualizador] = Convert.ToInt32(Math.Ceiling((double)this.channelLayerEffects[CapasCanalesEnum.LR][CapasEfectosEnum.Ecualizador].Count / (double)num));
         }
 
         /// <summary>
@@ -188,7 +189,7 @@ namespace Holders
             object obj = this.syncRoot;
             lock (obj)
             {
-                foreach (var item in this.configuration.Items)
+                foreach (var item in this.configuration.Sources)
                 {
                     IMidiBindings bindings = item as IMidiBindings;
                     if (bindings != null)

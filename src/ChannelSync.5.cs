@@ -26,11 +26,11 @@ namespace Holders
                     result = DispatchMessage(entry, mapping);
                     handled = true;
                 }
-                if (mapping == null || effectLayer == EvbeRo.ControladorVirtual.CapasEfectosEnum.IndependentA)
+                if (mapping == null || effectLayer == EvbeRo.ControladorVirtual.CapasEfectosEnum.FadersToKnobs)
                 {
                     if (controlIndexLists.TryGetValue(entry.Label, out indices))
                     {
-                        if (effectLayer == EvbeRo.ControladorVirtual.CapasEfectosEnum.IndependentA && entry.Parameter == EvbeRo.ControladorVirtual.MensajeMIDIEnum.Aftertouch || (effectLayer == default(EvbeRo.ControladorVirtual.CapasEfectosEnum) && (entry.Parameter == EvbeRo.ControladorVirtual.MensajeMIDIEnum.NoteOn || entry.Parameter == EvbeRo.ControladorVirtual.MensajeMIDIEnum.NoteOff) || effectLayer == EvbeRo.ControladorVirtual.CapasEfectosEnum.IndependentA && entry.Parameter == default(EvbeRo.ControladorVirtual.MensajeMIDIEnum)))
+                        if (effectLayer == EvbeRo.ControladorVirtual.CapasEfectosEnum.FadersToKnobs && entry.Parameter == ChannelParameterKind.Gain || (effectLayer == default(EvbeRo.ControladorVirtual.CapasEfectosEnum) && (entry.Parameter == ChannelParameterKind.Fader || entry.Parameter == ChannelParameterKind.Mute) || effectLayer == EvbeRo.ControladorVirtual.CapasEfectosEnum.FadersToKnobs && entry.Parameter == default(ChannelParameterKind)))
                         {
                             foreach (int index in indices)
                             {
@@ -61,7 +61,7 @@ namespace Holders
                 {
                     DispatchMessage(entry, mapping);
                 }
-                if (entry.Parameter == EvbeRo.ControladorVirtual.MensajeMIDIEnum.ControlChange)
+                if (entry.Parameter == ChannelParameterKind.Name)
                 {
                     EvbeRo.ControladorVirtual.CanalesEnum? entryChannel;
                     // Channel 1 stores into the per-layer values, and any other channel stores
@@ -80,16 +80,16 @@ namespace Holders
                         SyncChannels(false);
                     }
                 }
-                else if (entry.Parameter == EvbeRo.ControladorVirtual.MensajeMIDIEnum.CC14bit)
+                else if (entry.Parameter == ChannelParameterKind.Color)
                 {
                     EvbeRo.ControladorVirtual.CanalesEnum? entryChannel;
                     if ((entryChannel = entry.Channel) == (EvbeRo.ControladorVirtual.CanalesEnum.Canal1) & entryChannel != null)
                     {
-                        channelValuesByLayer[entry.Layer].Code = Convert.ToInt32(entry.RawValue);
+                        channelValuesByLayer[entry.Layer].Code = Convert.ToByte(entry.RawValue);
                     }
                     else
                     {
-                        channelSlots[entry.Channel.Value].Code = Convert.ToInt32(entry.RawValue);
+                        channelSlots[entry.Channel.Value].Code = Convert.ToByte(entry.RawValue);
                     }
                     if (IsEffectSelected())
                     {
@@ -118,7 +118,7 @@ namespace Holders
                     if (enabled)
                     {
                         ChannelBinding binding = null;
-                        if (channelStatesByName.TryGetValue(mapping.Accion.Nombre, out binding))
+                        if (channelStatesByName.TryGetValue(mapping.Accion.Key, out binding))
                         {
                             // A binding outside its window is switched back on when a message for
                             // its action arrives, and only while enabled is set.
@@ -132,7 +132,7 @@ namespace Holders
                     if (control != null)
                     {
                         ValueControlBase source;
-                        if (configuration.SourcesByName.TryGetValue(control.Nombre, out source))
+                        if (configuration.SourcesByName.TryGetValue(MidiControlKey.Invoke(control), out source))
                         {
                             ControlHandler handler = source as ControlHandler;
                             Sheet sheet = source as Sheet;
@@ -140,7 +140,7 @@ namespace Holders
                             if (handler != null)
                             {
                                 Core.Modelo.Accion accion = mapping.Accion;
-                                if (accion.Tipo == Core.Modelo.TipoAccionEnum.Pulsador || accion.Tipo == default(Core.Modelo.TipoAccionEnum))
+                                if (accion.TipoAccion == PhaseKind.Pulsador || accion.TipoAccion == default(PhaseKind))
                                 {
                                     // Only 127, the top 7-bit value, counts as pressed. Any other
                                     // value, such as 0 or 64, is sent as a release.
@@ -151,14 +151,14 @@ namespace Holders
                                 {
                                     // Value and special actions need a raw value, so a null one is
                                     // dropped.
-                                    if (accion.Tipo == Core.Modelo.TipoAccionEnum.Valor)
+                                    if (accion.TipoAccion == PhaseKind.Valor)
                                     {
                                         if (bindings != null)
                                         {
-                                            if (handler.Output.IsOpen)
+                                            if (handler.DataSender.IsOpen)
                                             {
                                                 int suffix;
-                                                if (Core.Modelo.Accion.TryParseSuffixedKey(accion.Nombre, "Channel", out suffix))
+                                                if (Core.Modelo.Accion.TryParseSuffixedKey(accion.Key, "Channel", out suffix))
                                                 {
                                                     int scaled = deviceSession.GetScaledValue(control, (float)entry.RawValue);
                                                     // Only this path changes the result, so every other
@@ -175,7 +175,7 @@ namespace Holders
                                         // accept values.
                                         if (sheet != null)
                                         {
-                                            sheet.SetValue(control, entry.ReadFloatValue(), entry.Unit);
+                                            sheet.SetValue(control, entry.ReadFloatValue());
                                             if (control != null)
                                             {
                                                 int track;
@@ -186,7 +186,7 @@ namespace Holders
                                                 WriteTrackName(sheet, track, entry);
                                             }
                                         }
-                                        else if (handler.Settings.AcceptsValues)
+                                        else if (handler.Settings.FadersMotorizados)
                                         {
                                             handler.SetValue(control, entry.ReadFloatValue());
                                         }
@@ -319,7 +319,7 @@ namespace Holders
                     newLayer = setting.ChannelLayer;
                     if (!newLayer.HasValue)
                     {
-                        newLayer = EvbeRo.ControladorVirtual.CapasCanalesEnum.A;
+                        newLayer = EvbeRo.ControladorVirtual.CapasCanalesEnum.LR;
                     }
                 }
             }

@@ -19,8 +19,8 @@ namespace Holders
             LayerEntry entry = null;
             // Taken before the try so the finally block can still compare against the starting
             // layer and bank when an exception is thrown part way through.
-            CapasCanalesEnum startChannelLayer = this.currentChannelLayer;
-            int startBank = this.GetCurrentBank();
+            CapasCanalesEnum startChannelLayer = this.channelLayer;
+            int startBank = this.GetCurrentLayerIndex();
             try
             {
                 this.processing = ConstantPool.GetInt(26488) != 0;
@@ -28,54 +28,54 @@ namespace Holders
                 // The first chain sets this flag only from its final else branch. If none of the
                 // first actions match, the second chain below runs instead.
                 bool handled = (byte) ConstantPool.GetInt(26492) != 0;
-                previousChannelLayer = this.currentChannelLayer;
-                previousEffectLayer = this.currentEffectLayer;
-                int previousEffectBank = this.effectBank;
-                string tipo = accion.Tipo;
+                previousChannelLayer = this.channelLayer;
+                previousEffectLayer = this.effectLayer;
+                int previousEffectBank = this.deviceIndex;
+                string tipo = accion.Key;
                 if (tipo == StringPool.Get(43265))
                 {
                     // The upper bound is taken from the bank count of the current channel layer,
                     // so stepping forward never goes past the last bank of that layer.
-                    if (this.GetCurrentBank() < this.GetMaxBanks(this.currentChannelLayer) - ConstantPool.GetInt(26496))
+                    if (this.GetCurrentLayerIndex() < this.GetLayerPosition(this.channelLayer) - ConstantPool.GetInt(26496))
                     {
-                        this.NextBank();
+                        this.IncrementLayerValue();
                         this.OnBankChanged();
-                        this.UpdateTags();
+                        this.ApplyChannelBindings();
                     }
                 }
                 else if (tipo == StringPool.Get(43246))
                 {
                     // The lower bound keeps stepping back from going below the first bank.
-                    if (this.GetCurrentBank() > ConstantPool.GetInt(26500))
+                    if (this.GetCurrentLayerIndex() > ConstantPool.GetInt(26500))
                     {
-                        this.PreviousBank();
+                        this.DecrementLayerValue();
                         this.OnBankChanged();
-                        this.UpdateTags();
+                        this.ApplyChannelBindings();
                     }
                 }
                 else if (tipo == StringPool.Get(43311))
                 {
-                    this.SelectPreviousChannel();
+                    this.StepChannelDown();
                 }
                 else if (tipo == StringPool.Get(43286))
                 {
-                    this.SelectNextChannel();
+                    this.StepChannelUp();
                 }
-                else if (Accion.validarAccion(tipo, StringPool.Get(43118), out index))
+                else if (Accion.TryParseSuffixedKey(tipo, StringPool.Get(43118), out index))
                 {
                     CanalesEnum? channel = null;
                     CapasCanalesEnum? layer = null;
-                    if (this.channelRules.IsCameraLayer(this.currentChannelLayer))
+                    if (this.channelRules.HasLayer(this.channelLayer))
                     {
-                        List<CanalesEnum> cameraChannels = this.channelRules.AvailableCameraChannels;
+                        List<CanalesEnum> cameraChannels = this.channelRules.ChannelOrder;
                         if ((index - ConstantPool.GetInt(26504)) < this.stepCount)
                         {
                             // Camera positions are paged by stepCount per bank. For example, with
                             // stepCount 8 on bank 2 and an offset index of 3, the position is 3 +
                             // 2 * 8 = 19.
-                            int position = (index - ConstantPool.GetInt(26508)) + (this.GetCurrentBank() * this.stepCount);
+                            int position = (index - ConstantPool.GetInt(26508)) + (this.GetCurrentLayerIndex() * this.stepCount);
                             // A position past the end of the camera list clears the channel, and
-                            // ActivateChannel is still called with null.
+                            // SetCurrentChannel is still called with null.
                             if (position < cameraChannels.Count)
                             {
                                 channel = cameraChannels[position];
@@ -92,11 +92,11 @@ namespace Holders
                     }
                     else
                     {
-                        List<ChannelRoute> routes = this.routesByLayer[this.currentChannelLayer];
+                        List<ChannelRoute> routes = this.channelBindings[this.channelLayer];
                         // Route pages are wider than camera pages by an extra constant per bank.
                         // Changing either stride shifts which route every button reaches on banks
                         // after the first.
-                        int position = (index - ConstantPool.GetInt(26520)) + (this.GetCurrentBank() * (this.stepCount + ConstantPool.GetInt(26524)));
+                        int position = (index - ConstantPool.GetInt(26520)) + (this.GetCurrentLayerIndex() * (this.stepCount + ConstantPool.GetInt(26524)));
                         // An out-of-range position, a null route or a route on the excluded layer
                         // all leave both channel and layer null.
                         if (position < routes.Count)
@@ -104,7 +104,7 @@ namespace Holders
                             ChannelRoute route = routes[position];
                             if (route != null)
                             {
-                                if (((int) route.Target.Layer) != ConstantPool.GetInt(26528))
+                                if (((int) route.NoteOn.Layer) != ConstantPool.GetInt(26528))
                                 {
                                     channel = route.Channel;
                                     CanalesEnum? selected = channel;
@@ -113,7 +113,7 @@ namespace Holders
                                     // Every other channel is paired with a fixed layer.
                                     if (selected == layerChannel)
                                     {
-                                        layer = route.Target.Layer;
+                                        layer = route.NoteOn.Layer;
                                     }
                                     else
                                     {
@@ -125,41 +125,41 @@ namespace Holders
                     }
                     // Called even when nothing was found, so it must accept a null channel and
                     // layer.
-                    this.ActivateChannel(channel, layer);
+                    this.SetCurrentChannel(channel, layer);
                 }
                 else if (tipo == StringPool.Get(43444))
                 {
                     // Choosing an effect layer also resets the effect bank, so the change check
                     // below sees a change even when the layer was already selected.
-                    this.currentEffectLayer = (CapasEfectosEnum) ConstantPool.GetInt(26540);
-                    this.effectBank = ConstantPool.GetInt(26544);
+                    this.effectLayer = (CapasEfectosEnum) ConstantPool.GetInt(26540);
+                    this.deviceIndex = ConstantPool.GetInt(26544);
                 }
                 else if (tipo == StringPool.Get(43518))
                 {
-                    this.currentEffectLayer = (CapasEfectosEnum) ConstantPool.GetInt(26548);
-                    this.effectBank = ConstantPool.GetInt(26552);
+                    this.effectLayer = (CapasEfectosEnum) ConstantPool.GetInt(26548);
+                    this.deviceIndex = ConstantPool.GetInt(26552);
                 }
                 else if (tipo == StringPool.Get(43502))
                 {
-                    this.currentEffectLayer = (CapasEfectosEnum) ConstantPool.GetInt(26556);
-                    this.effectBank = ConstantPool.GetInt(26560);
+                    this.effectLayer = (CapasEfectosEnum) ConstantPool.GetInt(26556);
+                    this.deviceIndex = ConstantPool.GetInt(26560);
                 }
                 else if (tipo == StringPool.Get(43453))
                 {
-                    this.SelectEffect((CapasEfectosEnum) ConstantPool.GetInt(26564));
+                    this.SetCurrentLayer((CapasEfectosEnum) ConstantPool.GetInt(26564));
                 }
                 else if (tipo == StringPool.Get(43481))
                 {
-                    this.SelectEffect((CapasEfectosEnum) ConstantPool.GetInt(26568));
+                    this.SetCurrentLayer((CapasEfectosEnum) ConstantPool.GetInt(26568));
                 }
                 else if (tipo == StringPool.Get(43462))
                 {
-                    this.SelectEffect((CapasEfectosEnum) ConstantPool.GetInt(26572));
+                    this.SetCurrentLayer((CapasEfectosEnum) ConstantPool.GetInt(26572));
                 }
                 else if (tipo == StringPool.Get(43539))
                 {
-                    this.currentEffectLayer = (CapasEfectosEnum) ConstantPool.GetInt(26576);
-                    this.effectBank = ConstantPool.GetInt(26580);
+                    this.effectLayer = (CapasEfectosEnum) ConstantPool.GetInt(26576);
+                    this.deviceIndex = ConstantPool.GetInt(26580);
                 }
                 else
                 {
@@ -170,52 +170,52 @@ namespace Holders
                 {
                     if (tipo == StringPool.Get(43509))
                     {
-                        this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26588);
-                        this.currentEffectLayer = (CapasEfectosEnum) ConstantPool.GetInt(26592);
-                        this.effectBank = ConstantPool.GetInt(26596);
+                        this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26588);
+                        this.effectLayer = (CapasEfectosEnum) ConstantPool.GetInt(26592);
+                        this.deviceIndex = ConstantPool.GetInt(26596);
                     }
                     else if (tipo == StringPool.Get(43598))
                     {
-                        this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26600);
+                        this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26600);
                     }
-                    else if (Accion.validarAccion(tipo, StringPool.Get(43583), out index))
+                    else if (Accion.TryParseSuffixedKey(tipo, StringPool.Get(43583), out index))
                     {
                         // The target layer is derived from the button index by a fixed offset, so
                         // the order of the layer enum has to match the order of the buttons.
                         CapasCanalesEnum target = (CapasCanalesEnum) ((ConstantPool.GetInt(26604) + index) - ConstantPool.GetInt(26608));
                         // Pressing the button for the layer already shown switches to a fixed
                         // layer, which makes each button a toggle.
-                        if (this.currentChannelLayer == target)
+                        if (this.channelLayer == target)
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26612);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26612);
                         }
                         else
                         {
-                            this.currentChannelLayer = target;
+                            this.channelLayer = target;
                         }
                     }
-                    else if (Accion.validarAccion(tipo, StringPool.Get(43570), out index))
+                    else if (Accion.TryParseSuffixedKey(tipo, StringPool.Get(43570), out index))
                     {
                         CapasCanalesEnum target = (CapasCanalesEnum) ((ConstantPool.GetInt(26616) + index) - ConstantPool.GetInt(26620));
-                        if (this.currentChannelLayer == target)
+                        if (this.channelLayer == target)
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26624);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26624);
                         }
                         else
                         {
-                            this.currentChannelLayer = target;
+                            this.channelLayer = target;
                         }
                     }
-                    else if (Accion.validarAccion(tipo, StringPool.Get(43657), out index))
+                    else if (Accion.TryParseSuffixedKey(tipo, StringPool.Get(43657), out index))
                     {
                         CapasCanalesEnum target = (CapasCanalesEnum) ((ConstantPool.GetInt(26628) + index) - ConstantPool.GetInt(26632));
-                        if (this.currentChannelLayer == target)
+                        if (this.channelLayer == target)
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26636);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26636);
                         }
                         else
                         {
-                            this.currentChannelLayer = target;
+                            this.channelLayer = target;
                         }
                     }
                     else if (tipo == StringPool.Get(43633))
@@ -223,56 +223,56 @@ namespace Holders
                         // These four actions are two-way toggles. If the current layer equals the
                         // tested value it moves to one layer, and from any other layer it moves to
                         // another.
-                        if (((int) this.currentChannelLayer) == ConstantPool.GetInt(26640))
+                        if (((int) this.channelLayer) == ConstantPool.GetInt(26640))
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26644);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26644);
                         }
                         else
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26648);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26648);
                         }
                     }
                     else if (tipo == StringPool.Get(43642))
                     {
-                        if (((int) this.currentChannelLayer) == ConstantPool.GetInt(26652))
+                        if (((int) this.channelLayer) == ConstantPool.GetInt(26652))
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26656);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26656);
                         }
                         else
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26660);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26660);
                         }
                     }
                     else if (tipo == StringPool.Get(43613))
                     {
-                        if (((int) this.currentChannelLayer) == ConstantPool.GetInt(26664))
+                        if (((int) this.channelLayer) == ConstantPool.GetInt(26664))
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26668);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26668);
                         }
                         else
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26672);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26672);
                         }
                     }
                     else if (tipo == StringPool.Get(43626))
                     {
-                        if (((int) this.currentChannelLayer) == ConstantPool.GetInt(26676))
+                        if (((int) this.channelLayer) == ConstantPool.GetInt(26676))
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26680);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26680);
                         }
                         else
                         {
-                            this.currentChannelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26684);
+                            this.channelLayer = (CapasCanalesEnum) ConstantPool.GetInt(26684);
                         }
                     }
-                    else if (Accion.validarAccion(tipo, StringPool.Get(43415), out index))
+                    else if (Accion.TryParseSuffixedKey(tipo, StringPool.Get(43415), out index))
                     {
                         // The index is shifted by an offset before it is used to pick an effect
                         // slot. Only the upper bound is checked here, and null slots are skipped.
                         index -= ConstantPool.GetInt(26688);
-                        if (index < this.effectSlots.Count)
+                        if (index < this.controlEntries.Count)
                         {
-                            EffectSlot efecto = this.effectSlots[index];
+                            ChannelWorker efecto = this.controlEntries[index];
                             if (efecto != null)
                             {
                                 efecto.Toggle();
@@ -283,41 +283,41 @@ namespace Holders
                     {
                         // Active entries are looked up first, and assignable entries only when no
                         // active entry matches. If the same key is in both, the active entry wins.
-                        this.activeEntries.TryGetValue(accion.Tipo, out entry);
+                        this.channelSettingsCache.TryGetValue(accion.Key, out entry);
                         if (entry == null)
                         {
-                            this.assignableEntries.TryGetValue(accion.Tipo, out entry);
+                            this.channelSettingsByKey.TryGetValue(accion.Key, out entry);
                         }
                         // For one Modo value the entry's on/off state is flipped and then saved.
                         // Modo 0 saves the entry unchanged, and any other mode leaves it
                         // untouched.
-                        if ((entry != null) && (((int) accion.Modo) == ConstantPool.GetInt(26692)))
+                        if ((entry != null) && (((int) accion.TipoAccion) == ConstantPool.GetInt(26692)))
                         {
-                            entry.Value = LayerEntry.Toggle((LayerEntry.OnOffEnum) entry.Value);
-                            EntryStore.Save(entry);
+                            entry.RawValue = LayerEntry.ToggleOnOff((LayerEntry.OnOffEnum) entry.RawValue);
+                            this.deviceSession.SendControlValue(entry);
                         }
-                        else if ((entry != null) && (accion.Modo == 0))
+                        else if ((entry != null) && (accion.TipoAccion == 0))
                         {
-                            EntryStore.Save(entry);
+                            this.deviceSession.SendControlValue(entry);
                         }
                     }
                 }
 
                 // A channel layer change takes priority. It runs the layer-changed handler and
                 // refreshes the tags. Only when the channel layer is unchanged does an effect
-                // layer or effect bank change lead to a SetActiveLayer call, and it uses different
+                // layer or effect bank change lead to a RefreshLayers call, and it uses different
                 // flags.
-                if (this.currentChannelLayer != previousChannelLayer)
+                if (this.channelLayer != previousChannelLayer)
                 {
-                    this.OnChannelLayerChanged();
-                    this.SetActiveLayer(ConstantPool.GetInt(26696) != 0, ConstantPool.GetInt(26700) != 0);
-                    this.UpdateTags();
+                    this.ApplyMappings();
+                    this.RefreshLayers(ConstantPool.GetInt(26696) != 0, ConstantPool.GetInt(26700) != 0);
+                    this.ApplyChannelBindings();
                 }
                 else
                 {
-                    if ((this.currentEffectLayer != previousEffectLayer) || (this.effectBank != previousEffectBank))
+                    if ((this.effectLayer != previousEffectLayer) || (this.deviceIndex != previousEffectBank))
                     {
-                        this.SetActiveLayer(ConstantPool.GetInt(26704) != 0, ConstantPool.GetInt(26708) != 0);
+                        this.RefreshLayers(ConstantPool.GetInt(26704) != 0, ConstantPool.GetInt(26708) != 0);
                     }
                 }
 
@@ -327,7 +327,7 @@ namespace Holders
                 ControllerView controllerView = this.currentView as ControllerView;
                 if (controllerView != null)
                 {
-                    string viewAction = accion.Tipo;
+                    string viewAction = accion.Key;
                     if (viewAction == StringPool.Get(43692))
                     {
                         controllerView.SelectPrevCanal();
@@ -358,7 +358,7 @@ namespace Holders
                     MixerView mixerView = this.currentView as MixerView;
                     if (mixerView != null)
                     {
-                        string viewAction = accion.Tipo;
+                        string viewAction = accion.Key;
                         if (viewAction == StringPool.Get(43874))
                         {
                             mixerView.SelectPrevCanal();
@@ -395,7 +395,7 @@ namespace Holders
                 // assignment qualifies, it stays null and the scan is repeated on every call.
                 if (!this.maxDelay.HasValue)
                 {
-                    foreach (var item in this.configuration.Acciones)
+                    foreach (var item in this.configuration.Sources)
                     {
                         LightAssignment light = item as LightAssignment;
                         if (light != null)
@@ -424,15 +424,15 @@ namespace Holders
                 bool delayed = false;
                 // The wait applies only when the channel layer or the bank differs from the values
                 // taken on entry. Actions that only move views or toggle entries finish at once.
-                if ((this.currentChannelLayer != startChannelLayer) || (this.GetCurrentBank() != startBank))
+                if ((this.channelLayer != startChannelLayer) || (this.GetCurrentLayerIndex() != startBank))
                 {
                     // A null delay reads as 0 here, so a missing or non-positive maximum skips the
                     // wait.
                     if (this.maxDelay.GetValueOrDefault() > ConstantPool.GetInt(26716))
                     {
                         // Not awaited, so this method returns before the delay ends and
-                        // OnDelayElapsed runs later as a continuation.
-                        Task task = Task.Delay(this.maxDelay.GetValueOrDefault()).ContinueWith(new Action<Task>(this.OnDelayElapsed));
+                        // OnCompleted runs later as a continuation.
+                        Task task = Task.Delay(this.maxDelay.GetValueOrDefault()).ContinueWith(new Action<Task>(this.OnCompleted));
                         delayed = true;
                     }
                 }

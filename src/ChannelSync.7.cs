@@ -162,7 +162,7 @@ namespace Holders
                 // over. Busy adds two kinds, the two other matched layers one each, and any other
                 // layer none.
                 filter.Candidates = new System.Collections.Generic.List<ChannelParameterKind>();
-                if (this.effectLayer == EvbeRo.ControladorVirtual.CapasEfectosEnum.Busy)
+                if (this.effectLayer == EvbeRo.ControladorVirtual.CapasEfectosEnum.PreampHPF)
                 {
                     filter.Candidates.Add((ChannelParameterKind)KeyFactory.GetInt32(26740));
                     filter.Candidates.Add((ChannelParameterKind)KeyFactory.GetInt32(26744));

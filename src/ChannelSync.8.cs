@@ -345,9 +345,9 @@ namespace Holders
 
         private void WriteTrackName(Sheet sheet, int index, LayerEntry entry) {
             // The track name is written only when InstanceHolder69.Execute accepts the sheet
-            // title. Otherwise the sheet is left unchanged.
-            if (InstanceHolder69.Execute(sheet.Title)) {
-                string text = ValueFormatter.Format(entry.ValueText);
+            // settings. Otherwise the sheet is left unchanged.
+            if (InstanceHolder69.Execute(sheet.Settings)) {
+                string text = TextFormatter.Normalize(entry.ValueText);
                 // The page kind is a constant plus index, so consecutive indexes address
                 // consecutive ChoiceKind values. Casting an int to an enum does not check that the
                 // value is defined.

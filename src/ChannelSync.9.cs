@@ -188,7 +188,7 @@ namespace Holders {
 
         private sealed class ListMembershipFilter
         {
-            public List<EntryKind> Candidates;
+            public List<ChannelParameterKind> Candidates;
 
             /// <summary>
             /// Matching is by the entry's Parameter only; channel and controller play no part.
@@ -216,7 +216,7 @@ namespace Holders {
             /// </summary>
             internal void OnMappingComplete(Task task)
             {
-                this.Owner.ProcessEvent(this.Event);
+                this.Owner.ProcessControlChange(this.Event);
             }
         }
 
@@ -245,7 +245,7 @@ namespace Holders {
 
             internal bool IsNoteOnType(ControlHandler handler)
             {
-                return (int)StaticHolder091.Call(handler.MessageType) == NumericConstants.GetInt32(33200);
+                return (int)StaticHolder091.Call(handler.Settings) == NumericConstants.GetInt32(33200);
             }
 
             internal bool IsActive(LayerEntry entry)
@@ -255,7 +255,7 @@ namespace Holders {
 
             internal bool IsNoteOffType(ControlHandler handler)
             {
-                return (int)StaticHolder091.Call(handler.MessageType) == NumericConstants.GetInt32(33204);
+                return (int)StaticHolder091.Call(handler.Settings) == NumericConstants.GetInt32(33204);
             }
 
             internal EvbeRo.ControladorVirtual.CanalesEnum GetChannel(KeyValuePair<EvbeRo.ControladorVirtual.CanalesEnum, int> pair)
@@ -276,12 +276,12 @@ namespace Holders {
 
             internal bool IsControlChangeType(ControlHandler handler)
             {
-                return (int)StaticHolder091.Call(handler.MessageType) == NumericConstants.GetInt32(33208);
+                return (int)StaticHolder091.Call(handler.Settings) == NumericConstants.GetInt32(33208);
             }
 
             internal bool IsPitchBendType(ControlHandler handler)
             {
-                return (int)StaticHolder091.Call(handler.MessageType) == NumericConstants.GetInt32(33212);
+                return (int)StaticHolder091.Call(handler.Settings) == NumericConstants.GetInt32(33212);
             }
         }
 

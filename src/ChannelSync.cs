@@ -17,7 +17,7 @@ namespace Holders
         private static int instanceCounter;
         private static int lastSequence;
         private static float gainLevel;
-        private static int pollIntervalMs;
+        private static int pollIntervalMs = 50;
         private Thread worker;
         private long lastUpdateTicks;
         private CapasEfectosEnum effectLayer;
@@ -73,6 +73,11 @@ namespace Holders
         private List<LayerEntry> AuxEntries;
         private Dictionary<string, bool> controlEnabledFlags;
         private long lastEventTicks;
+        private bool processing;
+        private System.Threading.Tasks.Task pendingEvents = System.Threading.Tasks.Task.FromResult(0);
+        private int? maxDelay;
+        // The view the stage shows, if any; ApplyAction passes view navigation on to it.
+        internal object currentView;
 
         /// <summary>
         /// Order matters here: channelRules must exist before ControlSender and the layer map; the
@@ -84,7 +89,7 @@ namespace Holders
             isDebugMode = KeyFactory.GetValue(27324) != 0;
             VirtualControllerMap map = (VirtualControllerMap)AppConfig.Profile;
             activeChannels = device;
-            channelRules = new ChannelRules(map.MixerModelActions, device.Model);
+            channelRules = map.MixerModelActions[device.Modelo];
             bool extendedLayout = IsExtendedLayout(layerConfiguration);
             configuration = layerConfiguration;
             configSource = config;
@@ -116,15 +121,15 @@ namespace Holders
             controlEnabledFlags = new Dictionary<string, bool>();
             channelControls = new Dictionary<string, Mapeado>();
             controlMidiByName = new Dictionary<string, Mapeado>();
-            // Keyed by control name, so a later mapping with the same name replaces the earlier
+            // Keyed by action name, so a later mapping of the same action replaces the earlier
             // one.
             foreach (Mapeado mapeado in configSource.Mapeados)
             {
-                channelControls[mapeado.Control.Nombre] = mapeado;
-                ControlMIDI controlMidi = mapeado.Fuente as ControlMIDI;
+                channelControls[mapeado.Accion.Key] = mapeado;
+                ControlMIDI controlMidi = mapeado.Control as ControlMIDI;
                 if (controlMidi != null)
                 {
-                    if ((int)mapeado.Control.Tipo == KeyFactory.GetValue(27364))
+                    if ((int)controlMidi.TipoMensajeMIDI == KeyFactory.GetValue(27364))
                     {
                         // Only MIDI sources of one control type are indexed by device key, and the
                         // last mapping per key wins.
@@ -150,8 +155,8 @@ namespace Holders
             entryIndex = new Dictionary<string, LayerEntry>();
             channelBindings = new Dictionary<CapasCanalesEnum, List<ChannelRoute>>();
             layerBindings = new Dictionary<CapasCanalesEnum, ChannelRoute>();
-            channelRules.LayerChannelMap[(CapasCanalesEnum)KeyFactory.GetValue(27368)] = configSource.PrimaryLayerChannels;
-            channelRules.LayerChannelMap[(CapasCanalesEnum)KeyFactory.GetValue(27372)] = configSource.SecondaryLayerChannels;
+            channelRules.LayerChannelMap[(CapasCanalesEnum)KeyFactory.GetValue(27368)] = configSource.CustomLayout1;
+            channelRules.LayerChannelMap[(CapasCanalesEnum)KeyFactory.GetValue(27372)] = configSource.CustomLayout2;
 
             // Runs only after the two assignments above, so those layers are routed with the
             // channel lists from configSource.
@@ -206,7 +211,7 @@ namespace Holders
                 // Captions are keys, so a repeated caption keeps the last offset, while its count
                 // is still added to the running sum.
                 controlOffsets[control.Caption] = desplazamiento;
-                int cantidad = ((MidiControllerSettings)(object)control.Settings).ControlCount;
+                int cantidad = ((MidiControllerSettings)(object)control.Settings).NumeroFaders;
                 desplazamiento += cantidad;
             }
         }
@@ -278,6 +283,339 @@ namespace Holders
                 }
                 // Any effect layer not listed above yields an empty string.
                 return Efecto;
+            }
+        }
+
+        /// <summary>
+        /// Meter levels are polled from the mixer only when a surface driver can show them.
+        /// </summary>
+        private bool IsExtendedLayout(LayerConfiguration layerConfiguration)
+        {
+            return layerConfiguration.Sources.OfType<Sheet>().Any();
+        }
+
+        /// <summary>
+        /// The device's gain channels are numbered by their place in its list, from 1.
+        /// </summary>
+        private void InitializeChannelIndices()
+        {
+            int indice = 1;
+            foreach (CanalesEnum canal in activeChannels.CanalesGain)
+            {
+                channelIndices[canal] = indice++;
+            }
+        }
+
+        /// <summary>
+        /// One entry per label: an entry whose label is already known gives way to the known one.
+        /// </summary>
+        private LayerEntry RegisterEntry(LayerEntry entry)
+        {
+            LayerEntry registrada;
+            if (entryIndex.TryGetValue(entry.Label, out registrada))
+            {
+                return registrada;
+            }
+            entryIndex[entry.Label] = entry;
+            return entry;
+        }
+
+        /// <summary>
+        /// The strip of one channel: fader, mute, name, colour and gain. PitchBend is left for
+        /// ResolveChannel.
+        /// </summary>
+        private ChannelRoute CreateRoute(CapasCanalesEnum capa, CanalesEnum canal)
+        {
+            ChannelRoute ruta = new ChannelRoute();
+            ruta.Channel = canal;
+            ruta.NoteOn = RegisterEntry(new LayerEntry(channelRules, capa, canal, null, ChannelParameterKind.Fader));
+            ruta.NoteOff = RegisterEntry(new LayerEntry(channelRules, capa, canal, null, ChannelParameterKind.Mute));
+            ruta.ControlChange = RegisterEntry(new LayerEntry(channelRules, capa, canal, null, ChannelParameterKind.Name));
+            ruta.ProgramChange = RegisterEntry(new LayerEntry(channelRules, capa, canal, null, ChannelParameterKind.Color));
+            ruta.Aftertouch = RegisterEntry(new LayerEntry(channelRules, capa, canal, null, ChannelParameterKind.Gain));
+            return ruta;
+        }
+
+        private bool IsPrimaryLayerMode()
+        {
+            return channelLayer == CapasCanalesEnum.CustomLayout1;
+        }
+
+        private bool IsSecondaryLayerMode()
+        {
+            return channelLayer == CapasCanalesEnum.CustomLayout2;
+        }
+
+        /// <summary>
+        /// The custom layouts hold channels of other layers, so their destinations are read from
+        /// the routes of a fixed layer.
+        /// </summary>
+        private bool UsesAlternateLayer()
+        {
+            return IsPrimaryLayerMode() || IsSecondaryLayerMode();
+        }
+
+        /// <summary>
+        /// On layers the rules list, a selected channel decides the layer the surfaces follow.
+        /// </summary>
+        private bool IsLayerFilterEnabled()
+        {
+            return channelRules.HasLayer(channelLayer);
+        }
+
+        private bool IsLayerFilterActive()
+        {
+            return IsLayerFilterEnabled() && channel != CanalesEnum.Ninguno;
+        }
+
+        /// <summary>
+        /// A channel of the layer's own list is stepped as it is; any other is first resolved
+        /// against the active layer.
+        /// </summary>
+        private bool IsChannelFixed()
+        {
+            return channelRules.LayerChannelMap[channelLayer].Contains(channel);
+        }
+
+        private bool IsOutputActive()
+        {
+            return isRunning;
+        }
+
+        /// <summary>
+        /// Presets are loaded for the layers the rules show.
+        /// </summary>
+        private bool importarPrecargas()
+        {
+            return channelRules.IsLayerVisible(activeChannelLayer.Value);
+        }
+
+        /// <summary>
+        /// Creates the tables the surfaces are served from. Idle strips show the name entries of
+        /// the active channels in order, under the key of their number.
+        /// </summary>
+        private void PrepareChannels()
+        {
+            mappedControls = new Dictionary<string, Mapeado>();
+            fallbackControls = new Dictionary<string, Mapeado>();
+            channelSettingsCache = new Dictionary<string, LayerEntry>();
+            controlIndexLists = new Dictionary<string, List<int>>();
+            channelSettingsByKey = new Dictionary<string, LayerEntry>();
+            int numero = 1;
+            foreach (CanalesEnum canal in channelRules.ActiveChannels)
+            {
+                channelSettingsByKey[string.Format(StringPool.Get(43173), numero++)] = RegisterEntry(LayerEntry.CreateForChannelLayer(channelRules, canal));
+            }
+        }
+
+        /// <summary>
+        /// Maps the faders to the page of the channel layer's routes that the bank selects. Each
+        /// fader takes its route's fader entry.
+        /// </summary>
+        private void RefreshChannelEntries()
+        {
+            mappedControls = new Dictionary<string, Mapeado>();
+            List<ChannelRoute> rutas;
+            if (!channelBindings.TryGetValue(channelLayer, out rutas))
+            {
+                return;
+            }
+            firstControlIndex = GetCurrentLayerIndex() * GetLayerOffset(channelLayer);
+            for (int i = 0; i < stepCount && firstControlIndex + i < rutas.Count; i++)
+            {
+                ChannelRoute ruta = rutas[firstControlIndex + i];
+                Mapeado mapeado;
+                if (ruta != null && channelControls.TryGetValue(string.Format(StringTable.Get(43099), i + 1), out mapeado))
+                {
+                    mappedControls[ruta.NoteOn.Label] = mapeado;
+                    channelSettingsCache[mapeado.Accion.Key] = ruta.NoteOn;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Maps the knobs: on the gain layer to the gain of each strip of the page, on any other
+        /// effect layer to that effect's entries of the selected channel, one row per device
+        /// index. With reload set, the mixer is asked for the values the surfaces now show.
+        /// </summary>
+        private void LoadEffectEntries(bool reload)
+        {
+            fallbackControls = new Dictionary<string, Mapeado>();
+            controlIndexLists = new Dictionary<string, List<int>>();
+            List<ChannelRoute> rutas;
+            if (effectLayer == default(CapasEfectosEnum))
+            {
+                if (channelBindings.TryGetValue(channelLayer, out rutas))
+                {
+                    for (int i = 0; i < stepCount && firstControlIndex + i < rutas.Count; i++)
+                    {
+                        if (rutas[firstControlIndex + i] != null)
+                        {
+                            ResolveChannel(rutas[firstControlIndex + i], string.Format(StringTable.Get(43229), i + 1), i);
+                        }
+                    }
+                }
+            }
+            else
+            {
+                List<LayerEntry> entradas = channel == default(CanalesEnum) ? channelLayerEffects[channelLayer][effectLayer] : channelEffectLayers[channel][effectLayer];
+                int primera = (deviceIndex - 1) * (stepCount + 1);
+                for (int k = 0; k <= stepCount && primera + k < entradas.Count; k++)
+                {
+                    Mapeado mapeado;
+                    if (entradas[primera + k] != null && channelControls.TryGetValue(string.Format(StringTable.Get(43229), k + 1), out mapeado))
+                    {
+                        fallbackControls[entradas[primera + k].Label] = mapeado;
+                        channelSettingsCache[mapeado.Accion.Key] = entradas[primera + k];
+                    }
+                }
+            }
+            if (reload)
+            {
+                ApplyState(false);
+            }
+        }
+
+        private void OnBankChanged()
+        {
+            RefreshChannelEntries();
+            SyncChannels();
+        }
+
+        /// <summary>
+        /// Asks the mixer for the values of every entry, or of those the surfaces show; its
+        /// answers come back through OnEntryReceived.
+        /// </summary>
+        private void ApplyState(bool todas)
+        {
+            foreach (LayerEntry entry in entryIndex.Values.Where(e => todas || mappedControls.ContainsKey(e.Label) || fallbackControls.ContainsKey(e.Label)).ToList())
+            {
+                deviceSession.SendControlState(entry);
+            }
+        }
+
+        /// <summary>
+        /// Runs once the delay after a page change has passed; the action is then done.
+        /// </summary>
+        private void LoadState()
+        {
+            ApplyState(false);
+            processing = false;
+        }
+
+        private void ApplyEntries(List<LayerEntry> entries)
+        {
+            foreach (LayerEntry entry in entries)
+            {
+                ProcessControlChange(entry);
+            }
+        }
+
+        /// <summary>
+        /// Until Stop: keeps the record of held surface keys, puts back the values of released
+        /// controls, and asks again for entries the mixer left unanswered while answering others.
+        /// </summary>
+        private void RunWorker()
+        {
+            while (isRunning)
+            {
+                PruneBindings();
+                RefreshMappings();
+                ElapsedChecker checker = new ElapsedChecker();
+                checker.LastEventTime = lastEventTicks;
+                foreach (LayerEntry entry in entryIndex.Values.Where(SyncCache.IsActiveEvent ?? (SyncCache.IsActiveEvent = SyncCache.Empty.IsActive)).Where(checker.IsStale).ToList())
+                {
+                    deviceSession.SendControlState(entry);
+                }
+                Thread.Sleep(pollIntervalMs);
+            }
+        }
+
+        /// <summary>
+        /// A mixer message for a known entry: its value is stored and passed on to the surfaces,
+        /// in the order the messages came.
+        /// </summary>
+        private void OnEntryReceived(object sender, EntryEventArgs e)
+        {
+            LayerEntry entry;
+            if (e.Message.Data.Count > 0 && entryIndex.TryGetValue(e.Message.Address, out entry))
+            {
+                entry.DisplayValue = e.Message.Data[0];
+                entry.Active = false;
+                lastEventTicks = ZenbeviaUtils.Utils.UnixTimestampMS;
+                ContinuationClosure closure = new ContinuationClosure();
+                closure.Event = entry;
+                closure.Owner = this;
+                lock (syncRoot)
+                {
+                    pendingEvents = pendingEvents.ContinueWith(closure.OnMappingComplete);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Meter levels: each strip of the surfaces shows the level of its route's channel.
+        /// </summary>
+        private void OnValuesChanged(object sender, ChannelSettingsEventArgs e)
+        {
+            List<ChannelRoute> rutas;
+            if (!channelBindings.TryGetValue(channelLayer, out rutas))
+            {
+                return;
+            }
+            int canal = firstControlIndex;
+            foreach (ControlHandler fuente in configuration.Sources.OfType<ControlHandler>().Where(SyncCache.IsNoteOnMessage ?? (SyncCache.IsNoteOnMessage = SyncCache.Empty.IsNoteOnType)).ToList())
+            {
+                int teclas = HandleCatalog.Invoke((MidiControllerSettings)fuente.Settings);
+                Sheet hoja = fuente as Sheet;
+                for (int i = 0; hoja != null && i < teclas && canal + i < rutas.Count; i++)
+                {
+                    float nivel;
+                    ChannelRoute ruta = rutas[canal + i];
+                    if (ruta != null && ruta.Channel.HasValue && e.Settings.ChannelVolumes.TryGetValue(ruta.Channel.Value, out nivel))
+                    {
+                        hoja.SetLevel((ChoiceKind)i, nivel);
+                    }
+                }
+                canal += teclas;
+            }
+        }
+
+        /// <summary>
+        /// A surface control that a mapping names: a value action sends the value to the mixer
+        /// entry the action shows (held while its soft takeover waits), a pressed button runs its
+        /// action.
+        /// </summary>
+        private void OnControlValueChanged(object sender, ValueControlBase.ValueChangedEventArgs e)
+        {
+            Mapeado mapeado;
+            if (e.Control == null || !controlMidiByName.TryGetValue(e.Control.GetDeviceKey(), out mapeado))
+            {
+                return;
+            }
+            if (mapeado.Accion.TipoAccion == PhaseKind.Valor)
+            {
+                LayerEntry entry;
+                ChannelBinding binding;
+                float valor = deviceSession.GetNormalizedValue(e.Control, e.Valor);
+                if (channelStatesByName != null && channelStatesByName.TryGetValue(mapeado.Accion.Key, out binding))
+                {
+                    binding.CaptureTimestamp();
+                    binding.Update(valor);
+                    if (binding.Enabled)
+                    {
+                        return;
+                    }
+                }
+                if (channelSettingsCache.TryGetValue(mapeado.Accion.Key, out entry))
+                {
+                    entry.FloatValue = valor;
+                    deviceSession.SendControlValue(entry);
+                }
+            }
+            else if (e.Control.MatchesMaxValue(e.Valor))
+            {
+                ApplyAction(mapeado.Accion);
             }
         }
     }

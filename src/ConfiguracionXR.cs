@@ -77,6 +77,19 @@ namespace Holders {
             }
         }
 
+        /// <summary>
+        /// Which extra tab the mapping editor shows (0: none), and the main mode its options follow.
+        /// </summary>
+        public int TipoExtra { get; set; }
+
+        public Core.Enumerados.ModosPrincipales ModoPrincipal { get; set; }
+
+        /// <summary>
+        /// Set by the mapping editor when it loads the configuration; not saved.
+        /// </summary>
+        [XmlIgnore]
+        public bool Modificado { get; set; }
+
         public override string NombreExtendido {
             get {
                 // Produces the model's enum name, a space, then Nombre.
@@ -154,7 +167,8 @@ namespace Holders {
         }
         
         public bool HasFreeMappingSlot() {
-            int actionIndex = 0;
+            // Action names are numbered from 1, as VirtualControllerMap registers them.
+            int actionIndex = 1;
             ControllerProfileBase profile = AppConfig.Profile;
             Dictionary<string, Mapeado> mappingsByAlias = new Dictionary<string, Mapeado>();
             foreach (Mapeado mapping in this.Mapeados.ToList()) {
@@ -207,7 +221,8 @@ namespace Holders {
         }
         
         public void AssignDefaultMappings() {
-            int actionIndex = 0;
+            // Action names are numbered from 1, as VirtualControllerMap registers them.
+            int actionIndex = 1;
             int channel;
             ControllerProfileBase profile = AppConfig.Profile;
             ControlMIDI control;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Core;
 using EvbeRo;
-using Core.Utilidades;
 using Core.Modelo;
 
 namespace Holders

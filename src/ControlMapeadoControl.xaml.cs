@@ -33,6 +33,11 @@ namespace Holders
 
         private Mapeado mapeado = null;
 
+        /// <summary>
+        /// Whether the channel label shows the control's number.
+        /// </summary>
+        public bool MostrarNumero { get; set; }
+
         public Mapeado Mapeado
         {
             get
@@ -55,18 +60,18 @@ namespace Holders
 
             if (mapeado != null)
             {
-                controlorigen = mapeado.Origen as ControlMIDI;
-                controlteclado = mapeado.Origen as ControlTeclado;
+                controlorigen = mapeado.Control as ControlMIDI;
+                controlteclado = mapeado.Control as ControlTeclado;
             }
 
             // The channel label starts collapsed on each refresh and is shown again only for a
-            // MIDI source whose NumeroData1 is set.
+            // MIDI source whose Direccion is set, when MostrarNumero is on.
             ChannelLabel.Content = null;
             ChannelLabel.Visibility = System.Windows.Visibility.Collapsed;
 
             // This clears text only. The visibility of the other labels stays as the last refresh
             // left it.
-            if (mapeado == null || mapeado.Origen == null)
+            if (mapeado == null || mapeado.Control == null)
             {
                 MessageTypeLabel.Content = null;
                 FlagsLabel.Content = null;
@@ -77,47 +82,47 @@ namespace Holders
 
             if (controlorigen != null)
             {
-                int? c = controlorigen.NumeroData1;
+                int? c = controlorigen.Direccion;
                 
-                if (c != null)
+                if (c != null && MostrarNumero)
                 {
-                    ChannelLabel.Content = "CC: " + controlorigen.NumeroData1.ToString();
+                    ChannelLabel.Content = "CC: " + controlorigen.Direccion.ToString();
                     ChannelLabel.Visibility = System.Windows.Visibility.Visible;
                 }
 
-                MessageTypeLabel.Content = GetMessageTypeName(controlorigen.TipoMensaje);
+                MessageTypeLabel.Content = GetMessageTypeName(controlorigen.TipoMensajeMIDI);
                 // For a MIDI source, the flags label holds the channel number.
                 int num = controlorigen.Canal;
                 FlagsLabel.Content = num.ToString();
-                SetLabelValue(KeyLabel, controlorigen.ValorData1);
-                SetLabelValue(ValueLabel, controlorigen.NumeroData2);
-                SetLabelValue(SecondaryValueLabel, controlorigen.ValorData2);
+                SetLabelValue(KeyLabel, controlorigen.ValorMin);
+                SetLabelValue(ValueLabel, controlorigen.ValorMax);
+                SetLabelValue(SecondaryValueLabel, controlorigen.Valor);
             }
             else if (controlteclado != null)
             {
-                MessageTypeLabel.Content = "Pitch";
+                MessageTypeLabel.Content = "Key";
 
-                // This starts empty, so with no flag set the flags label is blank.
+                // The pressed modifiers, or "Any" when none is.
                 string n = "";
-                if (controlteclado.MapData1)
+                if (controlteclado.PulsadoShift)
                 {
-                    n = n + "Note";
+                    n = n + "Shift";
                 }
-                if (controlteclado.MapData2)
+                if (controlteclado.PulsadoControl)
                 {
-                    n = n + " Velocity";
+                    n = n + " Ctrl";
                 }
-                if (controlteclado.IsAftertouch)
+                if (controlteclado.PulsadoAlt)
                 {
-                    n = n + " Aftertouch";
+                    n = n + " Alt";
                 }
 
-                if (!string.IsNullOrEmpty(n))
+                if (string.IsNullOrEmpty(n))
                 {
                     n = n + "Any";
                 }
 
-                string num = controlteclado.Pitch.ToString();
+                string num = controlteclado.Tecla.ToString();
 
                 FlagsLabel.Content = n;
                 KeyLabel.Content = num;
@@ -126,11 +131,11 @@ namespace Holders
             }
 
             // This must run after the SetLabelValue calls. A discrete destination then shows the
-            // value label even when a null value collapsed it. Destino is read without a null
+            // value label even when a null value collapsed it. Accion is read without a null
             // check.
             if (mapeado != null)
             {
-                if (mapeado.Destino.EsDiscreto())
+                if (mapeado.Accion.HasCC())
                 {
                     ValueLabel.Visibility = System.Windows.Visibility.Visible;
                 }
@@ -163,13 +168,13 @@ namespace Holders
             {
                 resultado = "CC";
             }
-            else if (tipo == TiposMensajesMIDIEnum.NoteOn)
+            else if (tipo == TiposMensajesMIDIEnum.NoteOnOff)
             {
                 resultado = "Note On";
             }
-            else if (tipo == TiposMensajesMIDIEnum.NoteOff)
+            else if (tipo == TiposMensajesMIDIEnum.PitchBend)
             {
-                resultado = "Note Off";
+                resultado = "Pitch Bend";
             }
 
             return resultado;

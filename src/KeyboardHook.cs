@@ -13,7 +13,7 @@ namespace Holders
         public static string StatusText;
         private static Window app;
         private static bool todas;
-        private static List<Key> nosProcesar;
+        private static List<Key> nosProcesar = new List<Key> { Key.LeftCtrl, Key.RightCtrl, Key.LeftShift, Key.RightShift, Key.LeftAlt, Key.RightAlt };
         private Dictionary<Key, Core.Modelo.ControlTeclado> map = new Dictionary<Key, Core.Modelo.ControlTeclado>();
 
         public static bool IsHookEnabled { get { return todas; } }
@@ -35,13 +35,13 @@ namespace Holders
             {
                 Core.Modelo.ControlTeclado ct = new Core.Modelo.ControlTeclado();
 
-                ct.Key = key;
+                ct.Tecla = key;
 
-                // Modifiers must match exactly. Ctrl+Alt sets both Alt and AltGr, and
-                // Ctrl+Alt+Shift sets none.
-                ct.Shift = System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Shift || System.Windows.Input.Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Shift);
-                ct.Alt = System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Alt || System.Windows.Input.Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Alt);
-                ct.AltGr = System.Windows.Input.Keyboard.Modifiers == (ModifierKeys.Alt | ModifierKeys.Control);
+                // Shift and Alt count alone or with Ctrl; Ctrl counts whenever it is held, so
+                // Ctrl+Alt sets Alt and Control, and Ctrl+Alt+Shift sets Control only.
+                ct.PulsadoShift = System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Shift || System.Windows.Input.Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Shift);
+                ct.PulsadoAlt = System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Alt || System.Windows.Input.Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Alt);
+                ct.PulsadoControl = (System.Windows.Input.Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control;
                 
                 map[key] = ct;
                 this.OnValueChanged(this, new ValueChangedEventArgs(ct, 1));

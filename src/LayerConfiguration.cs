@@ -188,27 +188,20 @@ namespace Holders
 
             CanalesActivos = new bool[KeyFactory.Get(15968)];
 
-            if (Configuracion.TecladoActivo)
+            if (Configuracion.HabTeclado)
             {
-                if (KeyboardHook.IsHookEnabled)
-                {
-                    Mapeados.Add(new RawKeyboardHook());
-                }
-                else
-                {
-                    Mapeados.Add(new KeyboardHook());
-                }
+                AgregarTeclado();
             }
 
-            if (Configuracion.MIDIActivo)
+            // The list is filled only in hybrid mode with MIDI; otherwise it stays empty.
+            IDDispositivosMIDISalidasActivos = new List<string>();
+            if (Configuracion.HabMIDI)
             {
-                // The list is filled only in hybrid mode; otherwise it stays empty.
-                IDDispositivosMIDISalidasActivos = new List<string>();
                 if (ModoHibrido)
                 {
                     foreach (Core.Modelo.Mapeado IMapeado in Configuracion.Mapeados)
                     {
-                        if (IMapeado.Accion.EMapeado == Core.Modelo.EMapeado.MDegradadoContinuoMIDI)
+                        if (IMapeado.Accion.TipoAccion == PhaseKind.Valor)
                         {
                             IDDispositivosMIDISalidasActivos.Add(IMapeado.Control.GetDeviceKey());
                         }
@@ -219,7 +212,7 @@ namespace Holders
                     ControlHandler ControlesEntradaMIDI;
                     // The order of checks matters: an MDuro input wins over any mapping type, and
                     // EsControlMIDI is tested only after the specific mapping types.
-                    if (IControladorMIDI.EEntradaMIDI == Core.Modelo.EEntradaMIDI.MDuro)
+                    if (IControladorMIDI.TipoControladoraMIDI == Core.Modelo.TiposControladorasMIDIEnum.MackieControl)
                     {
                         ControlesEntradaMIDI = new Sheet(IControladorMIDI);
                     }
@@ -251,10 +244,10 @@ namespace Holders
                     // This runs once per controller, but rebinding is idempotent because
                     // BindControlToSlot replaces the previous entry. If a mapping has no channel,
                     // Canal.Value throws and the constructor fails.
-                    foreach (Core.Modelo.Mapeado IMapeado in Configuracion.Mapeados.Where(c => c.Accion.Nombre == NombreMapeado).ToList())
+                    foreach (Core.Modelo.Mapeado IMapeado in Configuracion.Mapeados.Where(c => c.Accion.Key == NombreMapeado).ToList())
                     {
                         Core.Modelo.Control Control = IMapeado.Control;
-                        int? Canal = IMapeado.Accion.ObtenerCanal();
+                        int? Canal = IMapeado.Accion.GetTrailingNumber();
                         BindControlToSlot(Control, Canal.Value);
                     }
                 }
@@ -270,6 +263,21 @@ namespace Holders
                     // throw ArgumentException.
                     this.ControladoresPorPuertoSalida.Add(IFuente.Caption, IFuente);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Adds the keyboard source. KeyboardHook holds a WPF window, so it is named only here.
+        /// </summary>
+        private void AgregarTeclado()
+        {
+            if (KeyboardHook.IsHookEnabled)
+            {
+                Mapeados.Add(new RawKeyboardHook());
+            }
+            else
+            {
+                Mapeados.Add(new KeyboardHook());
             }
         }
 
@@ -332,7 +340,7 @@ namespace Holders
                     var ValControl = new PendingMapping();
                     ValControl.Source = (ValueControlBase)sender;
                     ValControl.Target = cMIDIArrancadoSalida.Control;
-                    ValControl.Value = cMIDIArrancadoSalida.Value;
+                    ValControl.Value = cMIDIArrancadoSalida.Valor;
                     this.ValorAnteriorPorControlBufferEscritura[cMIDIArrancadoSalida.Control.GetDeviceKey()] = ValControl;
                     return;
                 }
@@ -406,7 +414,7 @@ namespace Holders
             if (ActivarModoHibrido && this.ControlesPorCanal.TryGetValue(IDDispositivoMIDI, out Valor))
             {
                 AvalActivado = true;
-                if (Valor.Target.MatchesMaxValue(cMIDIArrancadoSalida.Value))
+                if (Valor.Target.MatchesMaxValue(cMIDIArrancadoSalida.Valor))
                 {
                     // The slot is shifted by a KeyFactory offset to index CanalesActivos. A slot
                     // outside the array range throws IndexOutOfRangeException.
@@ -435,7 +443,7 @@ namespace Holders
             }
             else if (cMIDIArrancadoSalida.Control is Core.Modelo.ControlMIDI && this.CanalVisible.HasValue)
             {
-                ((Core.Modelo.ControlMIDI)cMIDIArrancadoSalida.Control).Canal = this.CanalVisible;
+                ((Core.Modelo.ControlMIDI)cMIDIArrancadoSalida.Control).Canal = this.CanalVisible.Value;
             }
 
             // Page-button values are consumed here while paging is on; all other values reach the

@@ -172,7 +172,7 @@ namespace Holders {
             set {
                 _rawValue = value;
 
-                if (_valueType == typeof(string)) {
+                if (_valueType != typeof(string)) {
                     _floatValue = ReadFloatValue();
                 }
             }

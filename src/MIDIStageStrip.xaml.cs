@@ -113,7 +113,7 @@ namespace Holders
             foreach (ControlItem _control in ItemsPanel.Controles){
                 if (_control is ControlSurface)
                 {
-                    ((ControlSurface)_control).Enabled = true;
+                    ((ControlSurface)_control).IsEnabled = true;
                 }
             }
         }

@@ -44,6 +44,22 @@ namespace Holders
 			}
 		}
 		
+		/// <summary>
+		/// Called before the controller makes the editor take the focus: while set, losing the focus
+		/// does not switch following off.
+		/// </summary>
+		internal void Invalidate(bool disable)
+		{
+			this.DeshabilitarDeactivated = disable;
+		}
+
+		/// <summary>Takes the focus back once the editor has followed, and clears Invalidate.</summary>
+		internal void Commit()
+		{
+			this.Activate();
+			this.DeshabilitarDeactivated = false;
+		}
+
 		private void Window_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
 			SettingHolder.Invoke(this, 

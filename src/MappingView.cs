@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using Core.Modelo;
-using Core.Principal;
 using Core;
 using System.Windows.Media.Animation;
 using System.Windows.Media;
@@ -132,7 +131,7 @@ namespace Holders
         {
             var source = (ValueControlBase)sender;
             Core.Modelo.Control control = e.Control;
-            int kind = e.Value;
+            int kind = e.Valor;
 
             if ((int)modo == KeyFactory.GetInt(31620))
             {
@@ -156,26 +155,26 @@ namespace Holders
                         {
                             accept = KeyFactory.GetInt(31628) != 0;
                         }
-                        else if (group.Controller.Kind == 0)
+                        else if (group.Controller.Zona == 0)
                         {
                             if (panel != null)
                             {
-                                accept = (int)midi.Tipo == KeyFactory.GetInt(31632);
+                                accept = (int)midi.TipoMensajeMIDI == KeyFactory.GetInt(31632);
                             }
                             else if (selected is KeyboardControlInfo)
                             {
-                                accept = (int)midi.Tipo == KeyFactory.GetInt(31636);
+                                accept = (int)midi.TipoMensajeMIDI == KeyFactory.GetInt(31636);
                             }
                             else if (selected is ControlSurface)
                             {
-                                accept = (int)midi.Tipo == KeyFactory.GetInt(31640);
+                                accept = (int)midi.TipoMensajeMIDI == KeyFactory.GetInt(31640);
                             }
                         }
 
                         // Even when the control type fits, it must also come from the same device
                         // as the controller group that holds the selected item.
-                        if (accept)
-                            accept = group.Controller.DeviceName == midi.Dispositivo;
+                        if (accept && midi != null)
+                            accept = group.Controller.Id == midi.IdDispositivo;
 
                         if (accept && midi != null)
                         {
@@ -204,7 +203,7 @@ namespace Holders
                         {
                             // Dispatcher.Invoke blocks until the UI thread has run the delegate,
                             // so the color is applied before the mapping is recorded below.
-                            Application.Current.Dispatcher.Invoke(new Action(() => selected.SetColor(color)));
+                            Application.Current.Dispatcher.Invoke(new Action(() => selected.ApplyColor(color)));
 
                             // The Contains check keeps the same Mapeado from being listed twice
                             // when a control is learned again for the same item.
@@ -220,7 +219,7 @@ namespace Holders
 
                                 if (linked != null)
                                 {
-                                    Application.Current.Dispatcher.Invoke(new Action(() => linked.SetColor(color)));
+                                    Application.Current.Dispatcher.Invoke(new Action(() => linked.ApplyColor(color)));
 
                                     if (!configuracion.Mapeados.Contains(linked.Mapeado))
                                         configuracion.Mapeados.Add(linked.Mapeado);
@@ -232,7 +231,7 @@ namespace Holders
                                 // The slot number comes from the action name's suffix. The control
                                 // is bound to that slot only for MIDI controls and only when the
                                 // value kind also matches.
-                                if (Accion.TryParseSuffixedKey(selected.Mapeado.Accion.Nombre, Messages.Get(42809), out slot)
+                                if (Accion.TryParseSuffixedKey(selected.Mapeado.Accion.Key, Messages.Get(42809), out slot)
                                     && kind == KeyFactory.GetInt(31648))
                                     layers.BindControlToSlot(control, slot);
                             }
@@ -335,9 +334,9 @@ namespace Holders
             {
                 foreach (var mapeado in configuracion.Mapeados)
                 {
-                    if (mapeado.Control != null && itemsByAction.ContainsKey(mapeado.Accion.Nombre))
+                    if (mapeado.Control != null && itemsByAction.ContainsKey(mapeado.Accion.Key))
                     {
-                        var item = itemsByAction[mapeado.Accion.Nombre];
+                        var item = itemsByAction[mapeado.Accion.Key];
                         itemsByDeviceKey[mapeado.Control.GetDeviceKey()] = item;
                     }
                 }
@@ -374,12 +373,12 @@ namespace Holders
 
                 foreach (MidiControllerSettings settings in configuracion.ControladoresMIDI)
                 {
-                    if (settings.Kind == 0)
+                    if (settings.Zona == 0)
                     {
-                        ValueControlBase source = layers.SourcesByName[settings.DeviceName];
+                        ValueControlBase source = layers.SourcesByName[settings.NombreDispositivo];
                         var group = new SelectedControl();
                         group.Controller = settings;
-                        group.Header = settings.Name;
+                        group.Header = settings.Nombre;
                         // ColorConverter.ConvertFromString throws a FormatException for a string
                         // it cannot parse as a color.
                         group.Background = new SolidColorBrush((System.Windows.Media.Color)ColorConverter.ConvertFromString(settings.Color));
@@ -397,7 +396,7 @@ namespace Holders
                         row.Orientation = (Orientation)KeyFactory.GetInt(31748);
                         row.Margin = new Thickness(KeyFactory.GetDouble(31752), KeyFactory.GetDouble(31760), KeyFactory.GetDouble(31768), KeyFactory.GetDouble(31776));
 
-                        for (int index = KeyFactory.GetInt(31784); index < settings.ControlCount; index += KeyFactory.GetInt(31916))
+                        for (int index = KeyFactory.GetInt(31784); index < settings.NumeroFaders; index += KeyFactory.GetInt(31916))
                         {
                             var panel = new SelectionPanel();
                             bool showLabel = KeyFactory.GetInt(31788) != 0;
@@ -406,11 +405,11 @@ namespace Holders
                             // last panels.
                             if (controllerIndex == configuracion.ControladoresMIDI.Count - KeyFactory.GetInt(31792))
                             {
-                                if (index == settings.ControlCount - KeyFactory.GetInt(31796))
+                                if (index == settings.NumeroFaders - KeyFactory.GetInt(31796))
                                 {
                                     panel.BorderThickness = new Thickness(KeyFactory.GetDouble(31800), KeyFactory.GetDouble(31808), KeyFactory.GetDouble(31816), KeyFactory.GetDouble(31824));
                                 }
-                                else if (index == settings.ControlCount - KeyFactory.GetInt(31832))
+                                else if (index == settings.NumeroFaders - KeyFactory.GetInt(31832))
                                 {
                                     panel.BorderThickness = new Thickness(KeyFactory.GetDouble(31836), KeyFactory.GetDouble(31844), KeyFactory.GetDouble(31852), KeyFactory.GetDouble(31860));
                                     panel.BorderBrush = group.Background;
@@ -422,9 +421,9 @@ namespace Holders
 
                             // controlIndex is not reset per controller, so panel numbering runs on
                             // across all groups.
-                            panel.Update(controlIndex, showLabel, settings.IsCompact);
+                            panel.Update(controlIndex, showLabel, settings.Encoders);
                             row.Children.Add(panel);
-                            controlItems.AddRange(panel.Items);
+                            controlItems.AddRange(panel.Controles);
                             controlIndex += KeyFactory.GetInt(31912);
                         }
 
@@ -436,15 +435,15 @@ namespace Holders
 
                 // Items from the other tabs are appended after the controller groups, so they
                 // share one selection and one action index.
-                controlItems.AddRange(buttonsView.Items);
-                controlItems.AddRange(axesView.Items);
-                controlItems.AddRange(encoderView.Items);
+                controlItems.AddRange(buttonsView.Controles);
+                controlItems.AddRange(axesView.Controles);
+                controlItems.AddRange(encoderView.Controles);
 
                 foreach (var item in controlItems)
                 {
                     // Items are keyed by action name. If two items share a name, the later one
                     // replaces the earlier in the index.
-                    itemsByAction[item.Mapeado.Accion.Nombre] = item;
+                    itemsByAction[item.Mapeado.Accion.Key] = item;
                     item.PreviewMouseDown += new MouseButtonEventHandler(OnControlMouseDown);
                 }
 
@@ -455,12 +454,12 @@ namespace Holders
 
                     if (mapeado.Control != null)
                     {
-                        if (itemsByAction.ContainsKey(mapeado.Accion.Nombre))
+                        if (itemsByAction.ContainsKey(mapeado.Accion.Key))
                         {
-                            var item = itemsByAction[mapeado.Accion.Nombre];
+                            var item = itemsByAction[mapeado.Accion.Key];
                             item.Mapeado.Control = mapeado.Control;
                             System.Windows.Media.Color color = configuracion.GetControlColor(mapeado.Control);
-                            item.SetColor(color);
+                            item.ApplyColor(color);
                         
                         }
                     }
@@ -526,7 +525,7 @@ namespace Holders
                         int value;
 
                         if(
-                            Core.Modelo.Accion.TryParseSuffixedKey(selectedItem.Mapeado.Accion.Nombre, Messages.Get(42809), out value
+                            Core.Modelo.Accion.TryParseSuffixedKey(selectedItem.Mapeado.Accion.Key, Messages.Get(42809), out value
                         )
                         )
                         {
@@ -548,14 +547,14 @@ namespace Holders
 
             // The selection changes only when the mode allows it, or when clearing. Paging and
             // ControlSelected are still applied in every mode.
-            if (ModeHelper.AllowsSelection(modo) || control == null)
+            if (ModeHelper.IsSelectable(modo) || control == null)
             {
                 var mapeado = control != null ? control.Mapeado : null;
                 if (mapeado != null)
                 {
                     int slot;
 
-                    if (Core.Modelo.Accion.TryParseSuffixedKey(mapeado.Accion.Nombre, Messages.Get(42809), out slot))
+                    if (Core.Modelo.Accion.TryParseSuffixedKey(mapeado.Accion.Key, Messages.Get(42809), out slot))
                     {
                         value = KeyFactory.GetInt(31940) != 0;
                     }

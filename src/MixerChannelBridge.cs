@@ -8,7 +8,7 @@ namespace Holders
 
         /// <summary>
         /// Every Canal* array is indexed by modelo, so each one needs an entry for every model
-        /// value TryConnect can pick.
+        /// value Connect can pick.
         /// </summary>
         private int[] CanalRemote;
         private int[,] Nombres;
@@ -39,10 +39,10 @@ namespace Holders
             Z = canalRecibido;
         }
 
-        public override bool TryConnect()
+        public override bool Connect()
         {
             // A new mixer object is built on every call. On failure it is set back to null, and
-            // SetChannelLevel and SetLayerLevel then send nothing.
+            // SetChannelPan and SelectLayer then send nothing.
             modeloMixer = new DigitalMixer((EvbeRo.Modelo.ModeloMezcladorDigitalEnum)KeyFactory.GetInt(24536));
             bool cambio = modeloMixer.TryConnect();
             if (cambio == true)
@@ -81,7 +81,7 @@ namespace Holders
                 {
                     // This must come after modelo is chosen, since the scale ranges are looked up
                     // by it.
-                    ObtenerScalesYNumeradores(StaticHolder037.Invoke(ref posicionX), StaticHolder037.Invoke(ref posicionY), out escalaX, out escalaY, out numerador);
+                    ObtenerScalesYNumeradores(StaticHolder037.Invoke(ref posicionX), StaticHolder037.Invoke(ref posicionY), out levelScale, out levelRatio, out levelOffset);
                 }
             }
             else
@@ -91,12 +91,12 @@ namespace Holders
             return cambio;
         }
 
-        public override void SetChannelActive(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal, bool UsarModelosDefinidos)
+        public override void SetLevel(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal, bool UsarModelosDefinidos)
         {
 
         }
 
-        public override void SetChannelLevel(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal)
+        public override void SetChannelPan(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal)
         {
             if (modeloMixer != null)
             {
@@ -105,7 +105,7 @@ namespace Holders
             }
         }
 
-        public override void SetLayerLevel(EvbeRo.ControladorVirtual.CapasCanalesEnum CapaRecibida)
+        public override void SelectLayer(EvbeRo.ControladorVirtual.CapasCanalesEnum CapaRecibida)
         {
             if (modeloMixer != null)
             {

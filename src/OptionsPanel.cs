@@ -20,20 +20,20 @@ namespace Holders {
       this.list.AddRange(temp);
       ControllerProfileBase m = AppConfig.Profile;
       // The cast to Control picks the Mapeado constructor overload for a null control.
-      this.PrimaryOptionOne.Modelo = new Core.Modelo.Mapeado(m.Actions["MostrarTipo"], (Core.Modelo.Control)null);
-      this.PrimaryOptionTwo.Modelo = new Core.Modelo.Mapeado(m.Actions["MostrarNoteNumer"], (Core.Modelo.Control)null);
-      this.PrimaryOptionThree.Modelo = new Core.Modelo.Mapeado(m.Actions["ModeSearch"], (Core.Modelo.Control)null);
-      this.PrimaryOptionFour.Modelo = new Core.Modelo.Mapeado(m.Actions["ModePlay"], (Core.Modelo.Control)null);
-      this.PrimaryOptionFive.Modelo = new Core.Modelo.Mapeado(m.Actions["ModeWriteButton"], (Core.Modelo.Control)null);
-      this.PrimaryOptionSix.Modelo = new Core.Modelo.Mapeado(m.Actions["ModeWriteNote"], (Core.Modelo.Control)null);
+      this.PrimaryOptionOne.Mapeado = new Core.Modelo.Mapeado(m.Actions["MostrarTipo"], (Core.Modelo.Control)null);
+      this.PrimaryOptionTwo.Mapeado = new Core.Modelo.Mapeado(m.Actions["MostrarNoteNumer"], (Core.Modelo.Control)null);
+      this.PrimaryOptionThree.Mapeado = new Core.Modelo.Mapeado(m.Actions["ModeSearch"], (Core.Modelo.Control)null);
+      this.PrimaryOptionFour.Mapeado = new Core.Modelo.Mapeado(m.Actions["ModePlay"], (Core.Modelo.Control)null);
+      this.PrimaryOptionFive.Mapeado = new Core.Modelo.Mapeado(m.Actions["ModeWriteButton"], (Core.Modelo.Control)null);
+      this.PrimaryOptionSix.Mapeado = new Core.Modelo.Mapeado(m.Actions["ModeWriteNote"], (Core.Modelo.Control)null);
       temp = new ControlItem[]{this.SecondaryOptionOne, this.SecondaryOptionTwo, this.SecondaryOptionThree, this.SecondaryOptionFour, this.SecondaryOptionFive, this.SecondaryOptionSix};
       this.list.AddRange(temp);
-      this.SecondaryOptionOne.Modelo = new Core.Modelo.Mapeado(m.Actions["NSincroSeleccionado"], (Core.Modelo.Control)null);
-      this.SecondaryOptionTwo.Modelo = new Core.Modelo.Mapeado(m.Actions["NShortCutsMidiRecibidos"], (Core.Modelo.Control)null);
-      this.SecondaryOptionThree.Modelo = new Core.Modelo.Mapeado(m.Actions["NMapeadosValidos"], (Core.Modelo.Control)null);
-      this.SecondaryOptionFour.Modelo = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo0Recibidos"], (Core.Modelo.Control)null);
-      this.SecondaryOptionFive.Modelo = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo128Recibidos"], (Core.Modelo.Control)null);
-      this.SecondaryOptionSix.Modelo = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo144Recibidos"], (Core.Modelo.Control)null);
+      this.SecondaryOptionOne.Mapeado = new Core.Modelo.Mapeado(m.Actions["NSincroSeleccionado"], (Core.Modelo.Control)null);
+      this.SecondaryOptionTwo.Mapeado = new Core.Modelo.Mapeado(m.Actions["NShortCutsMidiRecibidos"], (Core.Modelo.Control)null);
+      this.SecondaryOptionThree.Mapeado = new Core.Modelo.Mapeado(m.Actions["NMapeadosValidos"], (Core.Modelo.Control)null);
+      this.SecondaryOptionFour.Mapeado = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo0Recibidos"], (Core.Modelo.Control)null);
+      this.SecondaryOptionFive.Mapeado = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo128Recibidos"], (Core.Modelo.Control)null);
+      this.SecondaryOptionSix.Mapeado = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo144Recibidos"], (Core.Modelo.Control)null);
       // Subscribing to config changes and the first text load wait until the panel is loaded.
       this.Loaded += this.Design;
     }

@@ -54,12 +54,12 @@ namespace Holders
             if (!map.ContainsKey(k))
             {
                 Core.Modelo.ControlTeclado ct = new Core.Modelo.ControlTeclado();
-                ct.Key = k;
-                // The flags come from the WPF modifier state, not from the fields above. They must
-                // match exactly, so Ctrl+Alt sets both Alt and AltGr.
-                ct.Shift = System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Shift || System.Windows.Input.Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Shift);
-                ct.Alt = System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Alt || System.Windows.Input.Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Alt);
-                ct.AltGr = System.Windows.Input.Keyboard.Modifiers == (ModifierKeys.Alt | ModifierKeys.Control);
+                ct.Tecla = k;
+                // The flags come from the WPF modifier state, not from the fields above. Shift and
+                // Alt count alone or with Ctrl, and Ctrl whenever it is held.
+                ct.PulsadoShift = System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Shift || System.Windows.Input.Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Shift);
+                ct.PulsadoAlt = System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Alt || System.Windows.Input.Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Alt);
+                ct.PulsadoControl = (System.Windows.Input.Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control;
 
                 map[k] = ct;
                 OnValueChanged(this, new ValueChangedEventArgs(ct, 1));

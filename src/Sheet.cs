@@ -202,6 +202,14 @@ namespace Holders
             }
         }
 
+        /// <summary>
+        /// The built-in preset of the controller's model.
+        /// </summary>
+        MidiControllerPreset Preset
+        {
+            get { return MidiControllerPreset.FindByModel(Marker033.Invoke(Settings)); }
+        }
+
         public ControlMIDI GetControl(ChoiceKind kind)
         {
             // The control data is the kind plus a fixed offset, so distinct kinds never share a
@@ -265,7 +273,7 @@ namespace Holders
             }
             _LevelFlags = new Dictionary<ChoiceKind, bool>();
 
-            if (ModelCheck.Invoke(Name))
+            if (ModelCheck.Invoke(Settings))
             {
                 // Created after _Levels and _LevelFlags so the first tick finds both.
                 TimerLevels = new Timer(TimerLevelsAction, null, KeyFactory.GetInt(14732), KeyFactory.GetInt(14736));
@@ -398,7 +406,7 @@ namespace Holders
                 // A newer message on the same channel replaces the older pending change and
                 // restarts its timestamp. Only the latest value is ever sent by the watchdog.
                 _CH[message.Channel] = new PendingChange(message.Channel, message.Value);
-                if (InstanceHolder48.Invoke(Name))
+                if (InstanceHolder48.Invoke(Settings))
                 {
                     _VU[message.Channel] = KeyFactory.GetInt(14788) != 0;
                 }
@@ -418,7 +426,7 @@ namespace Holders
                 {
                     // Only controls on the active bank light up on the device, but the state below
                     // is stored for any bank.
-                    if (StaticHolder028.Invoke(control) == ActiveBank)
+                    if (StaticHolder028.Invoke(control) == Slot)
                     {
                         if (state)
                         {
@@ -483,7 +491,7 @@ namespace Holders
         {
             if (DataSender != null)
             {
-                if (InstanceHolder48.Invoke(Name))
+                if (InstanceHolder48.Invoke(Settings))
                 {
                     // Sends only when forced or when the value differs from the last one recorded
                     // for the kind. The first value for a kind always goes out.

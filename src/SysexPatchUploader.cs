@@ -17,6 +17,15 @@ namespace Holders
         private List<String> lines;
         private ManualResetEvent ackEvent;
 
+        /// <summary>
+        /// The header bytes that open each line are hidden values not in the source: it starts
+        /// empty.
+        /// </summary>
+        public SysexPatchUploader(ControladorMIDI controller) : base(controller)
+        {
+            sysexHeader = new Byte[0];
+        }
+
         private void SendLines(List<String> newLines)
         {
             currentIndex = KeyFactory.GetInt32(14436);

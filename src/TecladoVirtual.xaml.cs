@@ -1,4 +1,4 @@
-using EvbeRo;
+using ControladorVirtual = EvbeRo.ControladorVirtual;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +16,7 @@ namespace Holders
         {
             var esActivoSonido = IsOutputActive();
 
-            var listaMoldes = configuration.Items.OfType<PanelItem>().Where(SyncCache.cachedEnabledFilter ?? (SyncCache.cachedEnabledFilter = SyncCache.Instance.IsEnabled)).ToList();
+            var listaMoldes = configuration.Sources.OfType<ControlHandler>().Where(SyncCache.IsNoteOnMessage ?? (SyncCache.IsNoteOnMessage = SyncCache.Empty.IsNoteOnType)).ToList();
 
             // Highlighting is reset on every enabled panel before the labels are rewritten; the
             // non-short-circuit | means both conditions are always evaluated.
@@ -25,21 +25,21 @@ namespace Holders
                 foreach (var elementoMolde in listaMoldes)
                 {
                     var hoja = elementoMolde as Sheet;
-                    if (hoja != null && InstanceHolder69.Invoke(hoja.Descriptor))
+                    if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
                     {
-                        hoja.SetHighlighted(ConstantPool.Get(27092) != 0);
+                        hoja.ResetPrimaryText(ConstantPool.Get(27092) != 0);
                     }
                 }
             }
 
             // The route list is read once per sync, so every key in this pass sees the same
             // routing.
-            var listaRutas = RouteListHolder.Invoke(routesByLayer, currentLayer);
+            var listaRutas = RouteListHolder.Invoke(channelBindings, channelLayer);
 
             List<ChannelRoute> listaRutasUsar;
             if (UsesAlternateLayer())
             {
-                listaRutasUsar = RouteListHolder.Invoke(routesByLayer, (ControladorVirtual.CapasCanalesEnum)ConstantPool.Get(27096));
+                listaRutasUsar = RouteListHolder.Invoke(channelBindings, (ControladorVirtual.CapasCanalesEnum)ConstantPool.Get(27096));
             }
             else
             {
@@ -48,19 +48,19 @@ namespace Holders
 
             if (esActivoSonido)
             {
-                var canalNota = firstChannelIndex;
+                var canalNota = firstControlIndex;
 
-                var ultimoCanalNota = channelRules.Includes(currentLayer);
+                var ultimoCanalNota = channelRules.IsLayerVisible(channelLayer);
 
                 var numeroBloque = ConstantPool.Get(27100);
 
                 foreach (var elementoMolde in listaMoldes)
                 {
-                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((ItemDescriptor)elementoMolde.Descriptor);
+                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((MidiControllerSettings)elementoMolde.Settings);
 
                     var hoja = elementoMolde as Sheet;
 
-                    if (hoja != null && InstanceHolder69.Invoke(hoja.Descriptor))
+                    if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
                     {
                         for (int indiceTecla = ConstantPool.Get(27104); indiceTecla < cantidadTeclasPorBloque; indiceTecla += ConstantPool.Get(27220))
                         {
@@ -83,7 +83,7 @@ namespace Holders
 
                                 if (esUltimaTecla)
                                 {
-                                    canalMidi = InstanceHolder43.Invoke(extraRoutes, currentLayer);
+                                    canalMidi = InstanceHolder43.Invoke(layerBindings, channelLayer);
                                 }
                                 else
                                 {
@@ -98,9 +98,9 @@ namespace Holders
                                 }
                                 else
                                 {
-                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)canalMidi.Target.Channel;
+                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)canalMidi.NoteOn.Channel;
 
-                                    ControladorVirtual.CapasCanalesEnum capaCanal = canalMidi.Target.Layer;
+                                    ControladorVirtual.CapasCanalesEnum capaCanal = canalMidi.NoteOn.Layer;
 
                                     ChannelRoute rutaDestino = null;
 
@@ -123,17 +123,17 @@ namespace Holders
                                     // non-blank layer preset title for layer routes, then the
                                     // built-in default name, then a generated name from the layer
                                     // number.
-                                    if (canalMapeado != 0 && channelPresets.ContainsKey(canalMapeado) && !CanvasCatalog.Call(channelPresets[canalMapeado].Title))
+                                    if (canalMapeado != 0 && channelSlots.ContainsKey(canalMapeado) && !CanvasCatalog.Call(channelSlots[canalMapeado].Label))
                                     {
-                                        textoCanal = channelPresets[canalMapeado].Title;
+                                        textoCanal = channelSlots[canalMapeado].Label;
                                     }
-                                    else if (canalMapeado == 0 && layerPresets.ContainsKey(capaCanal) && !CanvasCatalog.Call(layerPresets[capaCanal].Title))
+                                    else if (canalMapeado == 0 && channelValuesByLayer.ContainsKey(capaCanal) && !CanvasCatalog.Call(channelValuesByLayer[capaCanal].Label))
                                     {
-                                        textoCanal = layerPresets[capaCanal].Title;
+                                        textoCanal = channelValuesByLayer[capaCanal].Label;
                                     }
-                                    else if (ChannelRules.DefaultNames.ContainsKey(canalMapeado))
+                                    else if (ChannelRules.ChannelNames.ContainsKey(canalMapeado))
                                     {
-                                        textoCanal = ChannelRules.DefaultNames[canalMapeado];
+                                        textoCanal = ChannelRules.ChannelNames[canalMapeado];
                                     }
                                     else if (canalMapeado == 0)
                                     {
@@ -171,27 +171,27 @@ namespace Holders
 
                                     LayerEntry entradaDestino = null;
 
-                                    // labelSource picks which endpoint names the destination; with
+                                    // effectLayer picks which endpoint names the destination; with
                                     // no destination route the first two choices leave the
                                     // destination text empty, while the third reads the route's
                                     // own target.
-                                    if (labelSource == 0)
+                                    if (effectLayer == 0)
                                     {
                                         if (rutaDestino != null)
                                         {
-                                            entradaDestino = rutaDestino.PrimaryEndpoint;
+                                            entradaDestino = rutaDestino.PitchBend;
                                         }
                                     }
-                                    else if ((int)labelSource == ConstantPool.Get(27184))
+                                    else if ((int)effectLayer == ConstantPool.Get(27184))
                                     {
                                         if (rutaDestino != null)
                                         {
-                                            entradaDestino = rutaDestino.SecondaryEndpoint;
+                                            entradaDestino = rutaDestino.Aftertouch;
                                         }
                                     }
-                                    else if ((int)labelSource == ConstantPool.Get(27188))
+                                    else if ((int)effectLayer == ConstantPool.Get(27188))
                                     {
-                                        entradaDestino = canalMidi.Target;
+                                        entradaDestino = canalMidi.NoteOn;
                                     }
 
                                     if (entradaDestino != null)
@@ -203,8 +203,8 @@ namespace Holders
 
                             // Both labels are written for every key even when no route applies, so
                             // stale text from an earlier sync is overwritten with empty strings.
-                            hoja.SetLabel((ChoiceKind)(ConstantPool.Get(27192) + indiceTecla), (Sheet.LabelKind)ConstantPool.Get(27196), textoCanal, ConstantPool.Get(27200) != 0);
-                            hoja.SetLabel((ChoiceKind)(ConstantPool.Get(27204) + indiceTecla), (Sheet.LabelKind)ConstantPool.Get(27208), textoDestino, ConstantPool.Get(27212) != 0);
+                            hoja.UpdatePageText((ChoiceKind)(ConstantPool.Get(27192) + indiceTecla), (Sheet.ChangeSource)ConstantPool.Get(27196), textoCanal, ConstantPool.Get(27200) != 0);
+                            hoja.UpdatePageText((ChoiceKind)(ConstantPool.Get(27204) + indiceTecla), (Sheet.ChangeSource)ConstantPool.Get(27208), textoDestino, ConstantPool.Get(27212) != 0);
 
                             // canalNota advances once per key so the next key reads the next
                             // route; blocks that are skipped advance by their whole key count
@@ -228,21 +228,21 @@ namespace Holders
 
                 foreach (var elementoMolde in listaMoldes)
                 {
-                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((ItemDescriptor)elementoMolde.Descriptor);
+                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((MidiControllerSettings)elementoMolde.Settings);
 
                     var hoja = elementoMolde as Sheet;
 
-                    if (hoja != null && InstanceHolder69.Invoke(hoja.Descriptor))
+                    if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
                     {
                         for (int indiceTecla = ConstantPool.Get(27232); indiceTecla < cantidadTeclasPorBloque; indiceTecla += ConstantPool.Get(27256))
                         {
                             string clave = string.Format(StringPool.Get(43173), numeroCanal + ConstantPool.Get(27236));
 
                             LayerEntry entradaCapa;
-                            if (entriesByKey.TryGetValue(clave, out entradaCapa) && entradaCapa != null)
+                            if (channelSettingsByKey.TryGetValue(clave, out entradaCapa) && entradaCapa != null)
                             {
-                                string texto = TextFormatter.Normalize(entradaCapa.Alias);
-                                hoja.SetLabel((ChoiceKind)(ConstantPool.Get(27240) + indiceTecla), (Sheet.LabelKind)ConstantPool.Get(27244), texto, ConstantPool.Get(27248) != 0);
+                                string texto = TextFormatter.Normalize(entradaCapa.ValueText);
+                                hoja.UpdatePageText((ChoiceKind)(ConstantPool.Get(27240) + indiceTecla), (Sheet.ChangeSource)ConstantPool.Get(27244), texto, ConstantPool.Get(27248) != 0);
                             }
 
                             numeroCanal += ConstantPool.Get(27252);
@@ -262,9 +262,9 @@ namespace Holders
             foreach (var elementoMolde in listaMoldes)
             {
                 var hoja = elementoMolde as Sheet;
-                if (hoja != null && InstanceHolder69.Invoke(hoja.Descriptor))
+                if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
                 {
-                    hoja.CommitLabels();
+                    hoja.ClearPrimaryDirty();
                 }
             }
 
@@ -282,25 +282,25 @@ namespace Holders
         {
             var esActivoSonido = IsOutputActive();
 
-            var listaMoldes = configuration.Items.OfType<PanelItem>().Where(SyncCache.cachedNameFilter ?? (SyncCache.cachedNameFilter = SyncCache.Instance.HasName)).ToList();
+            var listaMoldes = configuration.Sources.OfType<ControlHandler>().Where(SyncCache.IsNoteOffMessage ?? (SyncCache.IsNoteOffMessage = SyncCache.Empty.IsNoteOffType)).ToList();
 
-            var listaRutas = RouteListHolder.Invoke(routesByLayer, currentLayer);
+            var listaRutas = RouteListHolder.Invoke(channelBindings, channelLayer);
 
             if (esActivoSonido)
             {
-                var canalNota = firstChannelIndex;
+                var canalNota = firstControlIndex;
 
-                var ultimoCanalNota = channelRules.Includes(currentLayer);
+                var ultimoCanalNota = channelRules.IsLayerVisible(channelLayer);
 
                 var numeroBloque = ConstantPool.Get(27264);
 
                 foreach (var elementoMolde in listaMoldes)
                 {
-                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((ItemDescriptor)elementoMolde.Descriptor);
+                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((MidiControllerSettings)elementoMolde.Settings);
 
                     var elementoTexto = elementoMolde as Sheet;
 
-                    if (elementoTexto != null && elementoTexto.Options.ShowColors)
+                    if (elementoTexto != null && elementoTexto.Preset.IsSustained)
                     {
                         for (int indiceTecla = ConstantPool.Get(27268); indiceTecla < cantidadTeclasPorBloque; indiceTecla += ConstantPool.Get(27316))
                         {
@@ -318,7 +318,7 @@ namespace Holders
 
                                 if (esUltimaTecla)
                                 {
-                                    canalMidi = InstanceHolder43.Invoke(extraRoutes, currentLayer);
+                                    canalMidi = InstanceHolder43.Invoke(layerBindings, channelLayer);
                                 }
                                 else
                                 {
@@ -333,22 +333,22 @@ namespace Holders
                                 }
                                 else
                                 {
-                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)canalMidi.Target.Channel;
+                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)canalMidi.NoteOn.Channel;
 
-                                    ControladorVirtual.CapasCanalesEnum capaCanal = canalMidi.Target.Layer;
+                                    ControladorVirtual.CapasCanalesEnum capaCanal = canalMidi.NoteOn.Layer;
 
-                                    if (canalMapeado != 0 && channelPresets.ContainsKey(canalMapeado))
+                                    if (canalMapeado != 0 && channelSlots.ContainsKey(canalMapeado))
                                     {
-                                        edoTecla = channelPresets[canalMapeado].ColorIndex;
+                                        edoTecla = channelSlots[canalMapeado].Code;
                                     }
-                                    else if (canalMapeado == 0 && layerPresets.ContainsKey(capaCanal))
+                                    else if (canalMapeado == 0 && channelValuesByLayer.ContainsKey(capaCanal))
                                     {
-                                        edoTecla = layerPresets[capaCanal].ColorIndex;
+                                        edoTecla = channelValuesByLayer[capaCanal].Code;
                                     }
                                 }
                             }
 
-                            elementoTexto.SetColor((ChoiceKind)(ConstantPool.Get(27304) + indiceTecla), edoTecla, ConstantPool.Get(27308) != 0);
+                            elementoTexto.QueueNoteMessage((ChoiceKind)(ConstantPool.Get(27304) + indiceTecla), edoTecla, ConstantPool.Get(27308) != 0);
 
                             canalNota += ConstantPool.Get(27312);
                         }
@@ -373,9 +373,9 @@ namespace Holders
 
                     if (elementoTexto != null)
                     {
-                        if (elementoTexto.Options.ShowColors)
+                        if (elementoTexto.Preset.IsSustained)
                         {
-                            elementoTexto.ClearColors();
+                            elementoTexto.ClearNoteStates();
                         }
                     }
                 }
@@ -389,9 +389,9 @@ namespace Holders
 
                 if (elementoTexto != null)
                 {
-                    if (elementoTexto.Options.ShowColors)
+                    if (elementoTexto.Preset.IsSustained)
                     {
-                        elementoTexto.CommitColors();
+                        elementoTexto.ResetDirtyFlag();
                     }
                 }
             }
@@ -403,9 +403,9 @@ namespace Holders
         /// </summary>
         protected void RaiseChanged()
         {
-            if (changedHandler != null)
+            if (changedHandler2 != null)
             {
-                changedHandler(this, EventArgs.Empty);
+                changedHandler2(this, EventArgs.Empty);
             }
         }
     }

@@ -6,6 +6,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using EvbeRo;
+using EvbeRo.Modelo;
+using ControladorVirtual = EvbeRo.ControladorVirtual;
 
 namespace Holders
 {
@@ -54,91 +56,91 @@ namespace Holders
             // Maps each channel value to its toggle. Add throws on a duplicate key, so every
             // channel must appear exactly once.
             this.canalesSelectore = new Dictionary<ControladorVirtual.CanalesEnum, ToggleButton>();
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal01, ChannelToggle01);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal02, ChannelToggle02);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal03, ChannelToggle03);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal04, ChannelToggle04);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal05, ChannelToggle05);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal06, ChannelToggle06);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal07, ChannelToggle07);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal08, ChannelToggle08);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal09, ChannelToggle09);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal10, ChannelToggle10);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal11, ChannelToggle11);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal12, ChannelToggle12);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal13, ChannelToggle13);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal14, ChannelToggle14);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal15, ChannelToggle15);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal16, ChannelToggle16);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal17, ChannelToggle17);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal18, ChannelToggle18);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal19, ChannelToggle19);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal20, ChannelToggle20);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal21, ChannelToggle21);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal22, ChannelToggle22);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal23, ChannelToggle23);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal24, ChannelToggle24);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal25, ChannelToggle25);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal26, ChannelToggle26);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal27, ChannelToggle27);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal28, ChannelToggle28);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal29, ChannelToggle29);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal30, ChannelToggle30);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal31, ChannelToggle31);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal32, ChannelToggle32);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal33, ChannelToggle33);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal34, ChannelToggle34);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal35, ChannelToggle35);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal36, ChannelToggle36);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal37, ChannelToggle37);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal38, ChannelToggle38);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal39, ChannelToggle39);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal40, ChannelToggle40);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal41, ChannelToggle41);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal42, ChannelToggle42);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal43, ChannelToggle43);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal44, ChannelToggle44);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal45, ChannelToggle45);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal46, ChannelToggle46);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal47, ChannelToggle47);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal48, ChannelToggle48);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal49, ChannelToggle49);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal50, ChannelToggle50);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal51, ChannelToggle51);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal52, ChannelToggle52);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal53, ChannelToggle53);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal54, ChannelToggle54);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal55, ChannelToggle55);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal56, ChannelToggle56);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal57, ChannelToggle57);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal58, ChannelToggle58);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal59, ChannelToggle59);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal60, ChannelToggle60);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal61, ChannelToggle61);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal62, ChannelToggle62);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal63, ChannelToggle63);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal64, ChannelToggle64);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal65, ChannelToggle65);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal66, ChannelToggle66);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal67, ChannelToggle67);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal68, ChannelToggle68);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal69, ChannelToggle69);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal70, ChannelToggle70);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal71, ChannelToggle71);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal72, ChannelToggle72);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal73, ChannelToggle73);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal74, ChannelToggle74);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal75, ChannelToggle75);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal76, ChannelToggle76);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal77, ChannelToggle77);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal78, ChannelToggle78);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal79, ChannelToggle79);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal80, ChannelToggle80);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal81, ChannelToggle81);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal82, ChannelToggle82);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal83, ChannelToggle83);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal84, ChannelToggle84);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.canal85, ChannelToggle85);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal1, ChannelToggle01);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal2, ChannelToggle02);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal3, ChannelToggle03);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal4, ChannelToggle04);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal5, ChannelToggle05);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal6, ChannelToggle06);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal7, ChannelToggle07);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal8, ChannelToggle08);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal9, ChannelToggle09);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal10, ChannelToggle10);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal11, ChannelToggle11);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal12, ChannelToggle12);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal13, ChannelToggle13);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal14, ChannelToggle14);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal15, ChannelToggle15);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal16, ChannelToggle16);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal17, ChannelToggle17);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal18, ChannelToggle18);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal19, ChannelToggle19);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal20, ChannelToggle20);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal21, ChannelToggle21);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal22, ChannelToggle22);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal23, ChannelToggle23);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal24, ChannelToggle24);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal25, ChannelToggle25);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal26, ChannelToggle26);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal27, ChannelToggle27);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal28, ChannelToggle28);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal29, ChannelToggle29);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal30, ChannelToggle30);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal31, ChannelToggle31);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal32, ChannelToggle32);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux, ChannelToggle33);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux1, ChannelToggle34);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux2, ChannelToggle35);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux3, ChannelToggle36);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux4, ChannelToggle37);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux5, ChannelToggle38);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux6, ChannelToggle39);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux7, ChannelToggle40);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux8, ChannelToggle41);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX1L, ChannelToggle42);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX1R, ChannelToggle43);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX2L, ChannelToggle44);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX2R, ChannelToggle45);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX3L, ChannelToggle46);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX3R, ChannelToggle47);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX4L, ChannelToggle48);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX4R, ChannelToggle49);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX1, ChannelToggle50);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX2, ChannelToggle51);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX3, ChannelToggle52);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX4, ChannelToggle53);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus1, ChannelToggle54);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus2, ChannelToggle55);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus3, ChannelToggle56);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus4, ChannelToggle57);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus5, ChannelToggle58);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus6, ChannelToggle59);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus7, ChannelToggle60);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus8, ChannelToggle61);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus9, ChannelToggle62);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus10, ChannelToggle63);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus11, ChannelToggle64);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus12, ChannelToggle65);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterFX1, ChannelToggle66);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterFX2, ChannelToggle67);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterFX3, ChannelToggle68);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterFX4, ChannelToggle69);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMainLR, ChannelToggle70);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA1, ChannelToggle71);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA2, ChannelToggle72);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA3, ChannelToggle73);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA4, ChannelToggle74);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA5, ChannelToggle75);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA6, ChannelToggle76);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA7, ChannelToggle77);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA8, ChannelToggle78);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix1, ChannelToggle79);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix2, ChannelToggle80);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix3, ChannelToggle81);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix4, ChannelToggle82);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix5, ChannelToggle83);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix6, ChannelToggle84);
+            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMC, ChannelToggle85);
 
             if (configuracion.Modelo == ModeloMezcladorDigitalEnum.XR12)
             {
@@ -226,7 +228,7 @@ namespace Holders
 
             foreach (ControladorVirtual.CanalesEnum cev in this.Canales)
             {
-                if (cev != ControladorVirtual.CanalesEnum.noStage)
+                if (cev != ControladorVirtual.CanalesEnum.Blank)
                 {
                     this.canalesSelectore[cev].IsChecked = true;
                 }
@@ -247,7 +249,7 @@ namespace Holders
                 {
                     // noStage and the enum's default value are never returned, even if a toggle is
                     // mapped to them.
-                    if (cev != ControladorVirtual.CanalesEnum.noStage && cev != default(ControladorVirtual.CanalesEnum))
+                    if (cev != ControladorVirtual.CanalesEnum.Blank && cev != default(ControladorVirtual.CanalesEnum))
                     {
                         if (this.canalesSelectore[cev].IsChecked == true)
                         {

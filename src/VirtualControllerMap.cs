@@ -38,8 +38,8 @@ namespace Holders
             mappings.Add(Priority.Normal);
 
             Dictionary<ActionKey, ITextTable> tablas = new Dictionary<ActionKey, ITextTable>();
-            tablas.Add(ActionKey.Catalog, new TextCatalog2());
-            tablas.Add(ActionKey.Table, new TextTable());
+            tablas.Add(ActionKey.Catalog, new TextCatalog3());
+            tablas.Add(ActionKey.Table, new TextTable2());
             s_Tablas = new ActionCollection(tablas);
 
             InicializarRutas();
@@ -89,22 +89,22 @@ namespace Holders
             m_Equipos = new List<MixerDevice>();
 
             var canalesEstereo = new List<CanalesEnum>();
-            // Relies on LEFT through RIGHT being consecutive enum values; every value in between
+            // Relies on Canal1 through Canal2 being consecutive enum values; every value in between
             // joins the stereo list.
-            for (CanalesEnum canal = CanalesEnum.LEFT; canal <= CanalesEnum.RIGHT; canal++)
+            for (CanalesEnum canal = CanalesEnum.Canal1; canal <= CanalesEnum.Canal2; canal++)
             {
                 canalesEstereo.Add(canal);
             }
 
             var canalesBases = new List<CanalesEnum>();
-            for (CanalesEnum canal = CanalesEnum.FRONT; canal <= CanalesEnum.REAR; canal++)
+            for (CanalesEnum canal = CanalesEnum.Canal3; canal <= CanalesEnum.Canal4; canal++)
             {
                 canalesBases.Add(canal);
             }
 
-            // This is a copy, so adding CENTER leaves canalesBases unchanged for units 2 and 6.
+            // This is a copy, so adding Canal5 leaves canalesBases unchanged for units 2 and 6.
             var canalesBasesCentro = new List<CanalesEnum>(canalesBases);
-            canalesBasesCentro.Add(CanalesEnum.CENTER);
+            canalesBasesCentro.Add(CanalesEnum.Canal5);
 
             // Units share list instances. Units 1 and 5 hold the same stereo list, and units 3, 4
             // and 7 use one list for both input and output channels, so editing one unit's list
@@ -112,67 +112,55 @@ namespace Holders
             m_Equipos.Add(new MixerDevice
             {
                 Nombre = "<equipo 1>",
-                Etiqueta = "<equipo 1>",
-                Modelo = ModeloMezcladorDigitalEnum.MASTER,
-                Indice = 1,
-                Canales = canalesEstereo
+                Modelo = ModeloMezcladorDigitalEnum.XAIR,
+                Id = "1",
+                CanalesGain = canalesEstereo
             });
 
             m_Equipos.Add(new MixerDevice
             {
                 Nombre = "<equipo 2>",
-                Etiqueta = "<equipo 2>",
-                Modelo = ModeloMezcladorDigitalEnum.SOLO_SUB_GROUP,
-                Indice = 2,
-                Canales = canalesBases
+                Modelo = ModeloMezcladorDigitalEnum.X32,
+                Id = "2",
+                CanalesGain = canalesBases
             });
 
             m_Equipos.Add(new MixerDevice
             {
                 Nombre = "<equipo 3>",
-                Etiqueta = "<equipo 3>",
-                Modelo = ModeloMezcladorDigitalEnum.BASES_SUB_GROUP,
-                Indice = 3,
-                Canales = canalesBasesCentro,
-                CanalesSalida = canalesBasesCentro
+                Id = "3",
+                CanalesGain = canalesBasesCentro,
+                CanalesUSB = canalesBasesCentro
             });
 
             m_Equipos.Add(new MixerDevice
             {
                 Nombre = "<equipo 4>",
-                Etiqueta = "<equipo 4>",
-                Modelo = ModeloMezcladorDigitalEnum.AUXILIAR,
-                Indice = 4,
-                Canales = canalesBasesCentro,
-                CanalesSalida = canalesBasesCentro
+                Id = "4",
+                CanalesGain = canalesBasesCentro,
+                CanalesUSB = canalesBasesCentro
             });
 
             m_Equipos.Add(new MixerDevice
             {
                 Nombre = "<equipo 5>",
-                Etiqueta = "<equipo 5>",
-                Modelo = ModeloMezcladorDigitalEnum.SOBREMESA,
-                Indice = 5,
-                Canales = canalesEstereo
+                Id = "5",
+                CanalesGain = canalesEstereo
             });
 
             m_Equipos.Add(new MixerDevice
             {
                 Nombre = "<equipo 6>",
-                Etiqueta = "<equipo 6>",
-                Modelo = ModeloMezcladorDigitalEnum.EXTRA,
-                Indice = 6,
-                Canales = canalesBases
+                Id = "6",
+                CanalesGain = canalesBases
             });
 
             m_Equipos.Add(new MixerDevice
             {
                 Nombre = "<equipo 7>",
-                Etiqueta = "<equipo 7>",
-                Modelo = ModeloMezcladorDigitalEnum.DIGITAL,
-                Indice = 7,
-                Canales = canalesBasesCentro,
-                CanalesSalida = canalesBasesCentro
+                Id = "7",
+                CanalesGain = canalesBasesCentro,
+                CanalesUSB = canalesBasesCentro
             });
 
             // Equipos sin canales asignados
@@ -187,24 +175,22 @@ namespace Holders
                 "<equipo 15>"
             };
 
-            // These units get only a name, a label and model NINGUNO; no index or channel lists
+            // These units get only a name, with the default model; no index or channel lists
             // are set here.
             foreach (string nombre in nombres)
             {
                 m_Equipos.Add(new MixerDevice
                 {
-                    Nombre = nombre,
-                    Etiqueta = nombre,
-                    Modelo = ModeloMezcladorDigitalEnum.NINGUNO
+                    Nombre = nombre
                 });
             }
 
-            // Only MASTER and SOLO_SUB_GROUP have rules. A lookup for any other model finds no
+            // Only XAIR and X32 have rules. A lookup for any other model finds no
             // entry, and the indexer throws KeyNotFoundException.
             m_RutasVirtualesMezcladores = new Dictionary<ModeloMezcladorDigitalEnum, ChannelRules>
             {
-                { ModeloMezcladorDigitalEnum.MASTER, new ChannelRules(ModeloMezcladorDigitalEnum.MASTER) },
-                { ModeloMezcladorDigitalEnum.SOLO_SUB_GROUP, new ChannelRules(ModeloMezcladorDigitalEnum.SOLO_SUB_GROUP) }
+                { ModeloMezcladorDigitalEnum.XAIR, new ChannelRules(ModeloMezcladorDigitalEnum.XAIR) },
+                { ModeloMezcladorDigitalEnum.X32, new ChannelRules(ModeloMezcladorDigitalEnum.X32) }
             };
         }
 
@@ -220,17 +206,17 @@ namespace Holders
 
             // Acciones de cada pista
             string[] formatosPista = new string[] {
-                "<pista 1 {0}>",
-                "<pista 2 {0}>",
-                "<pista 3 {0}>",
-                "<pista 4 {0}>",
-                "<pista 5 {0}>",
-                "<pista 6 {0}>",
-                "<pista 7 {0}>"
+                "Volume{0}",
+                "Mute{0}",
+                "Rec{0}",
+                "Solo{0}",
+                "KnobA{0}",
+                "KnobB{0}",
+                "Knob{0}"
             };
 
             // Two tracks times seven formats gives 14 actions. Numbers are 1-based, so idPista 0
-            // with "<pista 1 {0}>" yields "<pista 1 1>".
+            // with "Volume{0}" yields "Volume1".
             for (int idPista = 0; idPista < 2; idPista++)
             {
                 foreach (string formato in formatosPista)
@@ -238,7 +224,7 @@ namespace Holders
                     Accion accion = NuevaAccion(string.Format(formato, idPista + 1));
                     // Add throws ArgumentException on a repeated key, so every name added with Add
                     // in this method must be unique across all sections.
-                    actions.Add(accion.Mensaje, accion);
+                    actions.Add(accion.Key, accion);
                 }
             }
 
@@ -282,7 +268,7 @@ namespace Holders
 
             for (int idSoftkey = 0; idSoftkey < 6; idSoftkey++)
             {
-                opcion = string.Format("<softkey {0}>", idSoftkey + 1);
+                opcion = string.Format("toggleInputInfo{0}", idSoftkey + 1);
                 actions.Add(opcion, NuevaAccion(opcion));
             }
 
@@ -302,7 +288,7 @@ namespace Holders
             {
                 Accion accion = NuevaAccion(efecto);
                 actions.Add(efecto, accion);
-                m_AccionesPorEfecto[accion.Mensaje] = accion;
+                m_AccionesPorEfecto[accion.Key] = accion;
 
                 // Every effect needs a case below. Otherwise capaEfecto stays null, and .Value
                 // throws InvalidOperationException unless the effect is also excluded from the
@@ -311,33 +297,33 @@ namespace Holders
                 switch (efecto)
                 {
                     case "<efecto 2>":
-                        capaEfecto = CapasEfectosEnum.EFECTO_1;
+                        capaEfecto = CapasEfectosEnum.Gain;
                         break;
                     case "<efecto 3>":
-                        capaEfecto = CapasEfectosEnum.EFECTO_2;
+                        capaEfecto = CapasEfectosEnum.Gate;
                         break;
                     case "<efecto 4>":
-                        capaEfecto = CapasEfectosEnum.EFECTO_3;
+                        capaEfecto = CapasEfectosEnum.Compresor;
                         break;
                     case "<efecto 5>":
-                        capaEfecto = CapasEfectosEnum.EFECTO_4;
+                        capaEfecto = CapasEfectosEnum.Ecualizador;
                         break;
                     case "<efecto 6>":
-                    // Effects 1 and 6 both map to EFECTO_5.
+                    // Effects 1 and 6 both map to PreampHPF.
                     case "<efecto 1>":
-                        capaEfecto = CapasEfectosEnum.EFECTO_5;
+                        capaEfecto = CapasEfectosEnum.Pan;
                         break;
                     case "<efecto 7>":
-                        capaEfecto = CapasEfectosEnum.EFECTO_6;
+                        capaEfecto = CapasEfectosEnum.PreampHPF;
                         break;
                     case "<efecto 8>":
-                        capaEfecto = CapasEfectosEnum.EFECTO_7;
+                        capaEfecto = CapasEfectosEnum.FadersToKnobs;
                         break;
                 }
 
-                // Effect 1 comes first and takes EFECTO_5, so adding effect 6 would repeat that
-                // key and Add would throw. EFECTO_5 therefore stays bound to effect 1, and effect
-                // 6 is registered below as the MASTER layer action.
+                // Effect 1 comes first and takes PreampHPF, so adding effect 6 would repeat that
+                // key and Add would throw. PreampHPF therefore stays bound to effect 1, and effect
+                // 6 is registered below as the LR layer action.
                 if (efecto != "<efecto 6>")
                 {
                     m_AccionesPorCapaEfectos.Add(capaEfecto.Value, accion);
@@ -345,37 +331,37 @@ namespace Holders
             }
 
             // Acciones por capa
-            RegistraAccionCapa(NuevaAccion("<efecto 6>"), CapasCanalesEnum.MASTER);
+            RegistraAccionCapa(NuevaAccion("<efecto 6>"), CapasCanalesEnum.LR);
 
             for (int idCapa = 0; idCapa < 2; idCapa++)
             {
-                // Relies on GROUP_SOLIST and the value after it being consecutive. For example,
-                // idCapa 1 gives GROUP_SOLIST + 1 with "<solista 2>".
+                // Relies on Bus1 and the value after it being consecutive. For example,
+                // idCapa 1 gives Bus1 + 1 with "<solista 2>".
                 RegistraAccionCapa(NuevaAccion(string.Format("<solista {0}>", idCapa + 1)),
-                                   (CapasCanalesEnum)((int)CapasCanalesEnum.GROUP_SOLIST + idCapa));
+                                   (CapasCanalesEnum)((int)CapasCanalesEnum.Bus1 + idCapa));
             }
 
             for (int idCapa = 0; idCapa < 2; idCapa++)
             {
-                // Relies on GROUP_BASE and the value after it being consecutive. For example,
-                // "<bases 2>" maps to GROUP_BASE + 1.
+                // Relies on Bus3 and the value after it being consecutive. For example,
+                // "<bases 2>" maps to Bus3 + 1.
                 RegistraAccionCapa(NuevaAccion(string.Format("<bases {0}>", idCapa + 1)),
-                                   (CapasCanalesEnum)((int)CapasCanalesEnum.GROUP_BASE + idCapa));
+                                   (CapasCanalesEnum)((int)CapasCanalesEnum.Bus3 + idCapa));
             }
 
-            RegistraAccionCapa(NuevaAccion("<comunicaciones>"), CapasCanalesEnum.GROUP_COMM);
-            RegistraAccionCapa(NuevaAccion("<alarmas>"), CapasCanalesEnum.GROUP_ALARMS);
-            RegistraAccionCapa(NuevaAccion("<reloj>"), CapasCanalesEnum.CLOCK);
+            RegistraAccionCapa(NuevaAccion("<comunicaciones>"), CapasCanalesEnum.Bus5);
+            RegistraAccionCapa(NuevaAccion("<alarmas>"), CapasCanalesEnum.Bus6);
+            RegistraAccionCapa(NuevaAccion("<reloj>"), CapasCanalesEnum.Bus7);
 
             Dictionary<string, CapasCanalesEnum> capasPorNombre = new Dictionary<string, CapasCanalesEnum>();
-            capasPorNombre.Add("<portatil>", CapasCanalesEnum.LAPTOP1);
-            capasPorNombre.Add("<mpx>", CapasCanalesEnum.MPX);
+            capasPorNombre.Add("<portatil>", CapasCanalesEnum.Bus8);
+            capasPorNombre.Add("<mpx>", CapasCanalesEnum.Bus9);
             for (int idCapa = 0; idCapa < 2; idCapa++)
             {
-                // Relies on MACHINE and the value after it being consecutive, so "<salida 1>" and
-                // "<salida 2>" map to MACHINE and MACHINE + 1.
+                // Relies on Bus10 and the value after it being consecutive, so "<salida 1>" and
+                // "<salida 2>" map to Bus10 and Bus10 + 1.
                 capasPorNombre.Add(string.Format("<salida {0}>", idCapa + 1),
-                                   (CapasCanalesEnum)((int)CapasCanalesEnum.MACHINE + idCapa));
+                                   (CapasCanalesEnum)((int)CapasCanalesEnum.Bus10 + idCapa));
             }
 
             foreach (var param in capasPorNombre)
@@ -385,18 +371,18 @@ namespace Holders
 
             // Acciones generales
             string[] keys = {
-                "<evento 1>",
-                "<evento 2>",
-                "<evento 3>",
-                "<evento 4>",
-                "<evento 5>",
-                "<evento 6>",
-                "<evento 7>",
-                "<evento 8>",
-                "<evento 9>",
-                "<evento 10>",
-                "<evento 11>",
-                "<evento 12>",
+                "MostrarTipo",
+                "MostrarNoteNumer",
+                "ModeSearch",
+                "ModePlay",
+                "ModeWriteButton",
+                "ModeWriteNote",
+                "NSincroSeleccionado",
+                "NShortCutsMidiRecibidos",
+                "NMapeadosValidos",
+                "NShortcutsTipo0Recibidos",
+                "NShortcutsTipo128Recibidos",
+                "NShortcutsTipo144Recibidos",
                 "<evento 13>"
             };
 
@@ -417,8 +403,8 @@ namespace Holders
         {
             // For "<efecto 6>", this replaces the instance added in the effects loop, while
             // m_AccionesPorEfecto keeps the earlier instance.
-            actions[accion.Mensaje] = accion;
-            m_AccionesPorId[accion.Mensaje] = accion;
+            actions[accion.Key] = accion;
+            m_AccionesPorId[accion.Key] = accion;
             m_AccionesPorCapa[capa] = accion;
         }
 
@@ -430,8 +416,8 @@ namespace Holders
         {
             return new Accion
             {
-                Mensaje = mensaje,
-                Fase = PhaseKind.Normal
+                Key = mensaje,
+                TipoAccion = PhaseKind.Normal
             };
         }
     }

@@ -44,6 +44,17 @@ namespace Holders
             return Connect();
         }
 
+        /// <summary>
+        /// Where the editor's window stands, which the listeners scale their sends by; this
+        /// in-memory editor shows no window, so it has none and answers false.
+        /// </summary>
+        public bool TryGetCoordinates(out int? x, out int? y)
+        {
+            x = null;
+            y = null;
+            return false;
+        }
+
         /// <summary>Sends one pair of values to the editor; nothing goes out before Connect.</summary>
         public void Send(int first, int second)
         {

@@ -19,11 +19,13 @@ namespace Holders
     internal static class SharedHolder04
     {
         public static string[] Call(string text, char[] separators) { return text.Split(separators); }
+        public static string[] Invoke(string text, char[] separators) { return text.Split(separators); }
     }
 
     internal static class SharedHolder96
     {
         public static bool Invoke(string text, out int result) { return int.TryParse(text, out result); }
+        public static bool Evaluate(string text, ref int result) { return int.TryParse(text, out result); }
     }
 
     internal static class DefaultHolder36
@@ -34,6 +36,7 @@ namespace Holders
     internal static class InstanceHolder62
     {
         public static bool Call(string text, string value) { return text.Contains(value); }
+        public static bool Invoke(string text, string value) { return text.EndsWith(value); }
     }
 
     internal static class ReplaceHolder
@@ -54,11 +57,19 @@ namespace Holders
     internal static class SingletonHolder81
     {
         public static string Call(string text, int start, int length) { return text.Substring(start, length); }
+        public static string Invoke(string text, int start, int length) { return text.Substring(start, length); }
+        public static string cbdeb2808645d989f6cf0c908ad1ce69d(string text, int start, int length) { return text.Substring(start, length); }
     }
 
     internal static class StringEqualityChecker
     {
         public static bool Invoke(string a, string b) { return string.Equals(a, b); }
+        public static bool InvokeStatic(string a, string b) { return string.Equals(a, b); }
+        public static bool AreEqual(string a, string b) { return string.Equals(a, b); }
+        public static bool Test(string a, string b) { return string.Equals(a, b); }
+        public static bool Evaluate(string a, string b) { return string.Equals(a, b); }
+        public static bool Execute(string a, string b) { return string.Equals(a, b); }
+        public static bool c8b8955ad74c1cb7bc866b2314c43275f(string a, string b) { return string.Equals(a, b); }
     }
 
     internal static class PointXAccessor

@@ -49,6 +49,17 @@ namespace Core.Modelo
 
 
 
+        /// <summary>
+        /// A copy of the action, under key when one is given.
+        /// </summary>
+        public Accion Clonar(string key)
+        {
+            Accion copia = new Accion();
+            copia.Key = key ?? Key;
+            copia.TipoAccion = TipoAccion;
+            return copia;
+        }
+
         public int? GetTrailingNumber()
         {
             // _out is set only when the chosen part parses, so callers must handle null.

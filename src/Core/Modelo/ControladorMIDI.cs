@@ -137,6 +137,16 @@ namespace Core.Modelo
             get { return _ModoPredefinido; }
             set { _ModoPredefinido = value; }
         }
+
+        /// <summary>
+        /// How its messages are mapped; LayerConfiguration picks the source class by it.
+        /// </summary>
+        public EMapeado EMapeado { get; set; }
+
+        /// <summary>
+        /// True for a controller that also takes control values back (a ControlMidiSource).
+        /// </summary>
+        public bool EsControlMIDI { get; set; }
 	
     }
 }

@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Resources;
+using System.Windows;
+
+namespace Holders
+{
+    /// <summary>
+    /// Selects one of the two text tables (TextCatalog3, TextTable2).
+    /// </summary>
+    public enum ActionKey
+    {
+        Catalog,
+        Table
+    }
+
+    /// <summary>
+    /// One table of numbered interface texts.
+    /// </summary>
+    public interface ITextTable
+    {
+        Dictionary<int, string> Textos { get; set; }
+    }
+
+    public class ConfigChangedEventArgs : EventArgs
+    {
+    }
+
+    public delegate void ConfigChangedHandler(object sender, ConfigChangedEventArgs e);
+
+    /// <summary>
+    /// Holds the text tables by key. Load picks the current table for every collection and raises
+    /// ConfigChanged, so that whatever shows these texts refreshes.
+    /// </summary>
+    public class ActionCollection
+    {
+        private static ActionKey current;
+        private static ResourceManager resourceManager;
+        private readonly Dictionary<ActionKey, ITextTable> tables;
+
+        public ActionCollection(Dictionary<ActionKey, ITextTable> tables)
+        {
+            this.tables = tables;
+        }
+
+        public static event ConfigChangedHandler ConfigChanged;
+
+        public static event ConfigChangedHandler ConfigurationChanged
+        {
+            add { ConfigChanged += value; }
+            remove { ConfigChanged -= value; }
+        }
+
+        public static event ConfigChangedHandler GuardadoCambiado
+        {
+            add { ConfigChanged += value; }
+            remove { ConfigChanged -= value; }
+        }
+
+        /// <summary>
+        /// A name that is no key (an empty setting, for one) keeps the current table. Either way
+        /// the event is raised.
+        /// </summary>
+        public static void Load(string name)
+        {
+            ActionKey key;
+            if (Enum.TryParse(name, true, out key) && Enum.IsDefined(typeof(ActionKey), key))
+            {
+                current = key;
+            }
+
+            ConfigChanged?.Invoke(null, new ConfigChangedEventArgs());
+        }
+
+        public static void Initialize(string name)
+        {
+            Load(name);
+        }
+
+        public Dictionary<int, string> Textos
+        {
+            get { return tables[current].Textos; }
+        }
+
+        public Dictionary<int, string> Texts
+        {
+            get { return Textos; }
+        }
+
+        public Dictionary<int, string> Labels
+        {
+            get { return Textos; }
+        }
+
+        public Dictionary<int, string> Items
+        {
+            get { return Textos; }
+        }
+
+        public Dictionary<int, string> Nombres
+        {
+            get { return Textos; }
+        }
+
+        public Dictionary<int, string> ResourceAssembly
+        {
+            get { return Textos; }
+        }
+
+        public Permisos Permisos
+        {
+            get { return Permisos.Instance; }
+        }
+
+        /// <summary>
+        /// The editor's menu and message texts (Resources/ObdaVia.resx).
+        /// </summary>
+        public ResourceManager ResourceManager
+        {
+            get
+            {
+                if (resourceManager == null)
+                {
+                    resourceManager = new ResourceManager("EvbeRo.Resources.ObdaVia", typeof(ActionCollection).Assembly);
+                }
+                return resourceManager;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Reads a table value as the visibility it stands for.
+    /// </summary>
+    public class Permisos
+    {
+        internal static readonly Permisos Instance = new Permisos();
+
+        public Visibility GetVisibility(int value)
+        {
+            return (Visibility)value;
+        }
+    }
+
+    internal static class TextosExtensions
+    {
+        public static string Obtener(this Dictionary<int, string> textos, int key)
+        {
+            return textos[key];
+        }
+
+        public static string ObtenerTexto(this Dictionary<int, string> textos, int key)
+        {
+            return textos[key];
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using EvbeRo.ControladorVirtual;
+
+namespace Holders
+{
+    /// <summary>
+    /// Drives the mixer's own editor program (DigitalMixer) so that it shows the layer and channel
+    /// chosen on the controller (ChannelSync) or touched on the mixer (VirtualControllerBase).
+    /// MidiMixerController and MixerChannelBridge write the sends of their mixer model; every
+    /// per-model table is indexed by modelIndex, which Connect picks.
+    /// </summary>
+    internal abstract class ChannelListener
+    {
+        protected DigitalMixer mixer;
+        protected int modelIndex;
+        protected int[] rangeByModel;
+        protected int[] baseByModel;
+        protected int[] refreshValueByModel;
+        protected int[] ScaleXrange;
+        protected double levelScale;
+        protected double levelRatio;
+        protected int levelOffset;
+
+        // MixerChannelBridge's names for the same members.
+        protected DigitalMixer modeloMixer { get { return mixer; } set { mixer = value; } }
+        protected int modelo { get { return modelIndex; } set { modelIndex = value; } }
+        protected int[] ScaleYrange { get { return rangeByModel; } }
+        protected int[] CanalValor { get { return refreshValueByModel; } }
+
+        public abstract bool Connect();
+        public abstract void SetLevel(CapasCanalesEnum layer, CanalesEnum channel, bool force);
+        public abstract void SetChannelPan(CapasCanalesEnum layer, CanalesEnum channel);
+        public abstract void SelectLayer(CapasCanalesEnum layer);
+
+        public void SelectChannel(CapasCanalesEnum layer, CanalesEnum channel)
+        {
+            SetChannelPan(layer, channel);
+        }
+
+        public void SetChannelLayer(CapasCanalesEnum layer, CanalesEnum channel)
+        {
+            SetChannelPan(layer, channel);
+        }
+
+        public void SetChannelLayer(CapasCanalesEnum layer)
+        {
+            SelectLayer(layer);
+        }
+
+        public void SelectEffectChannel(CapasCanalesEnum layer, CanalesEnum channel, bool force)
+        {
+            SetLevel(layer, channel, force);
+        }
+
+        /// <summary>Neither editor has a send for effects or presets, so these send nothing.</summary>
+        public virtual void SelectEffect(CapasEfectosEnum effect)
+        {
+        }
+
+        public void SetEffectLayer(CapasEfectosEnum effect)
+        {
+            SelectEffect(effect);
+        }
+
+        public virtual void LoadPresets(CapasCanalesEnum layer)
+        {
+        }
+
+        protected void SendMessage(int first, int second)
+        {
+            mixer.Send(first, second);
+        }
+
+        protected void TransmitirPositivo(int first, int second)
+        {
+            SendMessage(first, second);
+        }
+
+        protected bool TryReadRange(out int? first, out int? second)
+        {
+            return mixer.TryGetCoordinates(out first, out second);
+        }
+
+        protected bool ObtenerCoordenadas(out int? x, out int? y)
+        {
+            return TryReadRange(out x, out y);
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using Holders;
+using Xunit;
+
+public class ConfigTests
+{
+    private static ActionCollection NewCollection(out TextCatalog3 catalog, out TextTable2 table)
+    {
+        catalog = new TextCatalog3();
+        table = new TextTable2();
+        return new ActionCollection(new Dictionary<ActionKey, ITextTable> { { ActionKey.Catalog, catalog }, { ActionKey.Table, table } });
+    }
+
+    [Fact]
+    public void LoadingALanguageSwitchesTheTextTableAndRaisesTheEvent()
+    {
+        ActionCollection actions = NewCollection(out TextCatalog3 catalog, out TextTable2 table);
+        int raised = 0;
+        ConfigChangedHandler handler = (sender, e) => raised++;
+        ActionCollection.GuardadoCambiado += handler;
+        try
+        {
+            ActionCollection.Load("Table");
+            Assert.Same(table.Textos, actions.Texts);
+            // An empty setting keeps the language and still refreshes the texts.
+            ActionCollection.Initialize("");
+            Assert.Same(table.Textos, actions.Textos);
+            ActionCollection.Load("Catalog");
+            Assert.Same(catalog.Textos, actions.Labels);
+            Assert.Equal(3, raised);
+        }
+        finally
+        {
+            ActionCollection.GuardadoCambiado -= handler;
+        }
+    }
+
+    [Fact]
+    public void EditorTextsAreReadFromTheEmbeddedResource()
+    {
+        ActionCollection actions = NewCollection(out _, out _);
+        Assert.Contains("|", actions.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion"));
+    }
+}
