@@ -55,7 +55,7 @@ namespace Holders
     }
 
     public void Start() {
-      labelNames = Holders.ListFactory.Invoke();
+      labelNames = Holders.ListFactory.Create();
       channelLayer = ChannelLayerGetter.Call(configSource);
       effectLayer = StaticHolder079.Call(configSource);
       channelOffsets = SingletonHolder1010.Invoke();

@@ -8,11 +8,16 @@ namespace Holders
 
     public partial class ConfigurationWindow : Window
     {
-        public enum WindowMode : int { Standard = 0, Custom = 1 }
+        public enum WindowMode : int { Standard = 0, Custom = 1, Export = Standard, Import = Custom }
 
         public WindowMode Modo { get; set; }
 
         public List<Configuracion> Configuraciones { get; set; } = new List<Configuracion>();
+
+        // The names the main window uses: Import lists the given configurations, Export the profile's.
+        public WindowMode Mode { get => Modo; set => Modo = value; }
+
+        public List<Configuracion> Configurations => Configuraciones;
 
         public ConfigurationWindow()
         {
@@ -30,7 +35,7 @@ namespace Holders
                 // read only here.
                 if (Modo == WindowMode.Standard)
                 {
-                    ConfigurationList.ItemsSource = AppConfig.DeviceProfile.Configuraciones;
+                    ConfigurationList.ItemsSource = AppConfig.DeviceProfile.Configurations;
                 }
                 else
                 {

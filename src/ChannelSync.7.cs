@@ -49,7 +49,7 @@ namespace Holders
         {
             if (this.IsLayerFilterEnabled())
             {
-                if (this.channel == EvbeRo.ControladorVirtual.CanalesEnum.Ninguno)
+                if (this.channel == EvbeRo.ControladorVirtual.CanalesEnum.Blank)
                 {
                     this.activeChannelLayer = new System.Nullable<EvbeRo.ControladorVirtual.CapasCanalesEnum>(this.channelLayer);
                 }
@@ -224,7 +224,7 @@ namespace Holders
                             System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum> routeChannel = route.Channel;
                             EvbeRo.ControladorVirtual.CanalesEnum currentChannel = this.channel;
                             // A route with no channel never matches, even when the current channel
-                            // is Ninguno.
+                            // is Blank.
                             if (routeChannel.GetValueOrDefault() == currentChannel & routeChannel.HasValue)
                             {
                                 if (this.activeChannelLayer.HasValue)
@@ -246,7 +246,7 @@ namespace Holders
                     }
                 }
 
-                else if (this.channel == EvbeRo.ControladorVirtual.CanalesEnum.Ninguno)
+                else if (this.channel == EvbeRo.ControladorVirtual.CanalesEnum.Blank)
                 {
                     selectedIndex = new System.Nullable<System.Int32>(layerOffset + KeyFactory.GetInt32(26780));
                 }
@@ -281,7 +281,7 @@ namespace Holders
 
                             // With channel rules and a channel chosen, steps past the layer offset
                             // always get the flag from KeyFactory, whatever the position.
-                            if (hasLayer && this.channel != EvbeRo.ControladorVirtual.CanalesEnum.Ninguno)
+                            if (hasLayer && this.channel != EvbeRo.ControladorVirtual.CanalesEnum.Blank)
                             {
                                 if ((step + KeyFactory.GetInt32(26804)) > layerOffset)
                                 {

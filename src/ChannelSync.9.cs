@@ -57,7 +57,7 @@ namespace Holders {
             }
         }
 
-        private class ChannelBinding
+        internal class ChannelBinding
         {
             public bool Enabled;
             public float? LastValue;

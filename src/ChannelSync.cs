@@ -365,7 +365,7 @@ namespace Holders
 
         private bool IsLayerFilterActive()
         {
-            return IsLayerFilterEnabled() && channel != CanalesEnum.Ninguno;
+            return IsLayerFilterEnabled() && channel != CanalesEnum.Blank;
         }
 
         /// <summary>
@@ -519,13 +519,20 @@ namespace Holders
         {
             while (isRunning)
             {
-                PruneBindings();
-                RefreshMappings();
-                ElapsedChecker checker = new ElapsedChecker();
-                checker.LastEventTime = lastEventTicks;
-                foreach (LayerEntry entry in entryIndex.Values.Where(SyncCache.IsActiveEvent ?? (SyncCache.IsActiveEvent = SyncCache.Empty.IsActive)).Where(checker.IsStale).ToList())
+                // A failed pass is dropped; the next one starts afresh.
+                try
                 {
-                    deviceSession.SendControlState(entry);
+                    PruneBindings();
+                    RefreshMappings();
+                    ElapsedChecker checker = new ElapsedChecker();
+                    checker.LastEventTime = lastEventTicks;
+                    foreach (LayerEntry entry in entryIndex.Values.Where(SyncCache.IsActiveEvent ?? (SyncCache.IsActiveEvent = SyncCache.Empty.IsActive)).Where(checker.IsStale).ToList())
+                    {
+                        deviceSession.SendControlState(entry);
+                    }
+                }
+                catch (Exception)
+                {
                 }
                 Thread.Sleep(pollIntervalMs);
             }
@@ -538,18 +545,24 @@ namespace Holders
         private void OnEntryReceived(object sender, EntryEventArgs e)
         {
             LayerEntry entry;
-            if (e.Message.Data.Count > 0 && entryIndex.TryGetValue(e.Message.Address, out entry))
+            try
             {
-                entry.DisplayValue = e.Message.Data[0];
-                entry.Active = false;
-                lastEventTicks = ZenbeviaUtils.Utils.UnixTimestampMS;
-                ContinuationClosure closure = new ContinuationClosure();
-                closure.Event = entry;
-                closure.Owner = this;
-                lock (syncRoot)
+                if (e.Message.Data.Count > 0 && entryIndex.TryGetValue(e.Message.Address, out entry))
                 {
-                    pendingEvents = pendingEvents.ContinueWith(closure.OnMappingComplete);
+                    entry.DisplayValue = e.Message.Data[0];
+                    entry.Active = false;
+                    lastEventTicks = ZenbeviaUtils.Utils.UnixTimestampMS;
+                    ContinuationClosure closure = new ContinuationClosure();
+                    closure.Event = entry;
+                    closure.Owner = this;
+                    lock (syncRoot)
+                    {
+                        pendingEvents = pendingEvents.ContinueWith(closure.OnMappingComplete);
+                    }
                 }
+            }
+            catch (Exception)
+            {
             }
         }
 

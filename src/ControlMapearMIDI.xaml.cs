@@ -70,24 +70,24 @@ namespace Holders
                 // written here keep their earlier values.
                 if (controladorMidi == null) controladorMidi = new MidiControllerSettings();
                 var wrap = controladorMidi;
-                wrap.Zona = ZonasControladoresEnum.BibliotecaDeMapeados;
+                wrap.Zona = ZonasControladoresEnum.Buttons;
                 wrap.Nombre = NameTextBox.Text;
                 // Each cast below needs a selection, or reading .Key on null throws. ValidateInput
                 // checks all three combo boxes, so call it before this getter.
-                wrap.TipoMensaje = ((MidiOption)ControlComboBox.SelectedItem).Key;
+                wrap.TipoEventoControlador = ((MidiOption)ControlComboBox.SelectedItem).Key;
                 wrap.Canal = ((MidiOption)ValueComboBox.SelectedItem).Key;
                 var preset = (MidiControllerPreset)ZoneComboBox.SelectedItem;
                 wrap.Modelo = preset.Model;
-                wrap.TipoControlador = preset.ControllerType;
+                wrap.TipoControladoraMIDI = preset.ControllerType;
 
                 bool? estado = EnableRadioButton.IsChecked;
                 // A null IsChecked, as left by ResetControls, counts as false.
-                wrap.MapeadoAbierto = estado.GetValueOrDefault();
+                wrap.Aftertouch = estado.GetValueOrDefault();
 
                 // Requires the background to be a SolidColorBrush. It is bound to Color, so a
                 // gradient or other brush assigned to Color makes this cast throw.
                 var color = ((SolidColorBrush) ColorBorder.Background).Color;
-                wrap.Ilustracion = color.ToString();
+                wrap.Color = color.ToString();
 
                 return wrap;
             }
@@ -97,7 +97,7 @@ namespace Holders
                 controladorMidi = wrapControladorMidi;
                 NameTextBox.Text = wrapControladorMidi.Nombre;
 
-                ControlComboBox.SelectedItem = MidiOption.ControlOptions.Where(x => x.Key == wrapControladorMidi.TipoMensaje).FirstOrDefault();
+                ControlComboBox.SelectedItem = MidiOption.ControlOptions.Where(x => x.Key == wrapControladorMidi.TipoEventoControlador).FirstOrDefault();
                 // Must follow the control selection, whose handler overwrites ValueComboBox with
                 // the option of the same key.
                 ValueComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == wrapControladorMidi.Canal).FirstOrDefault();
@@ -106,12 +106,12 @@ namespace Holders
                 // lines must stay after this line, or the stored MapeadoAbierto is lost.
                 ZoneComboBox.SelectedItem = MidiControllerPreset.FindByModel(wrapControladorMidi.Modelo);
 
-                EnableRadioButton.IsChecked = wrapControladorMidi.MapeadoAbierto;
-                DisableRadioButton.IsChecked = wrapControladorMidi.MapeadoAbierto == false;
+                EnableRadioButton.IsChecked = wrapControladorMidi.Aftertouch;
+                DisableRadioButton.IsChecked = wrapControladorMidi.Aftertouch == false;
 
                 // Throws if Ilustracion is null or not a colour string. The getter writes
                 // Color.ToString(), e.g. Transparent gives "#00FFFFFF", which converts back.
-                Color color = (Color) ColorConverter.ConvertFromString(wrapControladorMidi.Ilustracion);
+                Color color = (Color) ColorConverter.ConvertFromString(wrapControladorMidi.Color);
                 Color = new SolidColorBrush(color);
             }
         }
@@ -196,7 +196,7 @@ namespace Holders
         private void RightImage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             // The info window always opens for the Generico model, whatever preset is chosen.
-            var window = new ControllerInfoWindow(Window.GetWindow(this), ModelosControladoresMIDIEnum.Generico);
+            var window = new ControllerInfoWindow(Window.GetWindow(this), ModelosControladoresMIDIEnum.MIDIGenerico);
             window.ShowDialog();
         }
     }

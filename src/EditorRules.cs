@@ -29,11 +29,6 @@ namespace Holders
 
     public static class MappingRules
     {
-        internal static bool TryAssign(ValueControlBase source, ControlItem item, Control control, int valor)
-        {
-            return TryAssign(item.Mapeado, control, valor);
-        }
-
         /// <summary>
         /// Binds control to the mapping. A discrete action (one that fires on one value) is bound
         /// only when its control is pressed, so letting go of a button (value 0) binds nothing; a

@@ -108,16 +108,16 @@ namespace Holders
                 // Selecting the preset runs CambiarConfiguracionEstaticaControlador, which
                 // overwrites the switches, radios and fader count. The lines below then restore
                 // the saved values, so they must stay after this one.
-                MidiControllerPreset preset = MidiControllerPreset.FindByModel(value.ControladorID);
+                MidiControllerPreset preset = MidiControllerPreset.FindByModel(value.Modelo);
                 this.settingsComboBox.SelectedItem = preset;
 
                 this.onRadioButton.IsChecked = value.Aftertouch;
                 this.offRadioButton.IsChecked = !value.Aftertouch;
-                this.nameTextBox.Text = value.LeftControl;
-                this.faderCountUpDown.Value = value.CanalesEnUso;
+                this.nameTextBox.Text = value.Nombre;
+                this.faderCountUpDown.Value = value.NumeroFaders;
 
-                this.firstComboBox.SelectedItem = MidiOption.FirstOptions.FirstOrDefault(item => item.Code == value.LeftTio);
-                this.secondComboBox.SelectedItem = MidiOption.SecondOptions.FirstOrDefault(item => item.Code == value.RightTio);
+                this.firstComboBox.SelectedItem = MidiOption.FirstOptions.FirstOrDefault(item => item.Code == value.TipoEventoControlador);
+                this.secondComboBox.SelectedItem = MidiOption.SecondOptions.FirstOrDefault(item => item.Code == value.Canal);
 
                 this.invertCheckBox.IsChecked = value.Invertido;
                 this.pitchCheckBox.IsChecked = value.PitchBend;
@@ -139,21 +139,21 @@ namespace Holders
                     controladorMIDI = new MidiControllerSettings();
 
                 MidiControllerSettings settings = controladorMIDI;
-                settings.RightZona = ZonasControladoresEnum.NoSoportado;
-                settings.LeftControl = this.nameTextBox.Text;
+                settings.Zona = ZonasControladoresEnum.FaderBank;
+                settings.Nombre = this.nameTextBox.Text;
                 // The casts need a selection in all three combo boxes, so ValidateInput should
                 // return null before this getter is read.
-                settings.LeftTio = ((MidiOption)this.firstComboBox.SelectedItem).Code;
-                settings.RightTio = ((MidiOption)this.secondComboBox.SelectedItem).Code;
+                settings.TipoEventoControlador = ((MidiOption)this.firstComboBox.SelectedItem).Code;
+                settings.Canal = ((MidiOption)this.secondComboBox.SelectedItem).Code;
 
                 MidiControllerPreset preset = (MidiControllerPreset)this.settingsComboBox.SelectedItem;
-                settings.ControladorID = preset.Model;
-                settings.TipoControlador = preset.ControllerType;
+                settings.Modelo = preset.Model;
+                settings.TipoControladoraMIDI = preset.ControllerType;
 
                 // Aftertouch comes only from onRadioButton. When neither radio is checked, it is
                 // stored as false.
                 settings.Aftertouch = this.onRadioButton.IsChecked ?? false;
-                settings.CanalesEnUso = this.faderCountUpDown.Value ?? 0;
+                settings.NumeroFaders = this.faderCountUpDown.Value ?? 0;
                 settings.Invertido = this.invertCheckBox.IsChecked ?? false;
                 settings.PitchBend = this.pitchCheckBox.IsChecked ?? false;
                 settings.UsarComReset = this.resetCheckBox.IsChecked ?? false;

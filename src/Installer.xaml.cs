@@ -46,6 +46,14 @@ namespace Holders
 			get { return systems; }
 		}
 
+		/// <summary>
+		/// The address the search went to, where the devices in Data answered.
+		/// </summary>
+		public IPAddress Address
+		{
+			get { return groupIP; }
+		}
+
 		private void On_Loaded( object sender, RoutedEventArgs e )
 		{
 			ProfileBinding.Apply( this, AppConfig.Profile.Password );
@@ -79,7 +87,7 @@ namespace Holders
 
 				if ( !isValid )
 				{
-					Dialogs.Show( this, Lookup( 16952 ) );
+					DialogHelper.Show( this, Lookup( 16952 ) );
 				}
 			}
 
@@ -151,7 +159,7 @@ namespace Holders
 			if ( systems == null )
 			{
 				// none responded
-				Dialogs.Show( this, Lookup( 16996 ) );
+				DialogHelper.Show( this, Lookup( 16996 ) );
 			}
 
 			Close();

@@ -257,6 +257,17 @@ namespace Holders {
 
         public int? Bank { get => _bank; }
 
+        /// <summary>
+        /// The parameters of the four sections ChannelSync lays out on the knobs: gate,
+        /// compressor, equalizer band and preamp.
+        /// </summary>
+        static LayerEntry() {
+            _parametersGroup1 = new[] { ChannelParameterKind.GateOn, ChannelParameterKind.GateThreshold, ChannelParameterKind.GateMode, ChannelParameterKind.GateRange, ChannelParameterKind.GateAttack, ChannelParameterKind.GateHold, ChannelParameterKind.GateRelease };
+            _parametersGroup2 = new[] { ChannelParameterKind.CompOn, ChannelParameterKind.CompThreshold, ChannelParameterKind.CompRatio, ChannelParameterKind.CompKnee, ChannelParameterKind.CompAttack, ChannelParameterKind.CompGain, ChannelParameterKind.CompRelease };
+            _parametersGroup3 = new[] { ChannelParameterKind.EqType, ChannelParameterKind.EqFrequency, ChannelParameterKind.EqGain, ChannelParameterKind.EqQ };
+            _parametersGroup4 = new[] { ChannelParameterKind.Gain, ChannelParameterKind.PhaseInvert, ChannelParameterKind.Delay };
+        }
+
         public static ChannelParameterKind[] ParametersGroup1 => _parametersGroup1;
         public static ChannelParameterKind[] ParametersGroup2 => _parametersGroup2;
         public static ChannelParameterKind[] ParametersGroup3 => _parametersGroup3;

@@ -39,8 +39,8 @@ namespace Holders
             // Only input sources are offered, sorted by the device's display name.
             var listaPuertosMidi = regla.Sources.OfType<ControlHandler>();
             listaPuertosMIDI = listaPuertosMidi
-                .Where((c) => (c.Source == TipoEntradaSalidaAudioEnum.Entrada))
-                .OrderBy((c) => (c.Dispositivo.NombreMostrar))
+                .Where((c) => (c.Source == Priority.Normal))
+                .OrderBy((c) => (c.Settings.Nombre))
                 .ToList<ValueControlBase>();
             DeviceComboBox.ItemsSource = listaPuertosMIDI;
             KeyboardModeRadio.Checked += vsiMostrarComboMidi;
@@ -98,11 +98,33 @@ namespace Holders
             int numeroEvento;
             // An action key with a numeric suffix marks a numbered slot. Such actions can only
             // take a MIDI control, and saving binds that control to the slot number.
-            if (Core.Modelo.Accion.TryParseSuffixedKey(accion.Asignacion.Accion.Clave, Messages.FromCode(42809), out numeroEvento))
+            if (Core.Modelo.Accion.TryParseSuffixedKey(accion.Mapeado.Accion.Key, Messages.FromCode(42809), out numeroEvento))
             {
                 accionId = numeroEvento;
                 KeyboardModeRadio.IsEnabled = false;
             }
+        }
+
+        /// <summary>
+        /// Shows the rows of the chosen mode: device, channel, message kind and value for MIDI, with
+        /// the number row for note and control messages and the range rows for note and pitch
+        /// messages; the key and its modifiers for the keyboard.
+        /// </summary>
+        private void vsiRefrescarPuertoMIDI()
+        {
+            bool midi = MidiModeRadio.IsChecked == true;
+            bool numero = midi && (NoteOnRadio.IsChecked == true || ControlChangeRadio.IsChecked == true);
+            bool rango = midi && (NoteOnRadio.IsChecked == true || NoteOffRadio.IsChecked == true);
+            foreach (UIElement fila in new UIElement[] { MidiModeBorder, ChannelBorder, DeviceBorder, DeviceLabelBorder, ControlBorder, ControlLabelBorder, NoteOnBorder, NoteBorder })
+            {
+                fila.Visibility = midi ? Visibility.Visible : Visibility.Collapsed;
+            }
+            MessageBorder.Visibility = (numero || rango) ? Visibility.Visible : Visibility.Collapsed;
+            ValueBorder.Visibility = ChannelNumberBorder.Visibility = numero ? Visibility.Visible : Visibility.Collapsed;
+            MinValueBorder.Visibility = MinValueTextBorder.Visibility = rango ? Visibility.Visible : Visibility.Collapsed;
+            MaxValueBorder.Visibility = MaxValueTextBorder.Visibility = rango ? Visibility.Visible : Visibility.Collapsed;
+            Visibility teclado = KeyboardModeRadio.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
+            ChannelNumberTextBorder.Visibility = KeyBorder.Visibility = KeyBorderSecond.Visibility = teclado;
         }
 
         private void vsiGuardarComoActivar(object sender, RoutedEventArgs e)
@@ -161,8 +183,8 @@ namespace Holders
             try
             {
                 inicializando = true;
-                controlMIDI = this.accion.Asignacion.Control as ControlMIDI;
-                controlTeclado = this.accion.Asignacion.Control as ControlTeclado;
+                controlMIDI = this.accion.Mapeado.Control as ControlMIDI;
+                controlTeclado = this.accion.Mapeado.Control as ControlTeclado;
 
                 MidiModeRadio.IsChecked = (controlMIDI != null);
                 KeyboardModeRadio.IsChecked = (controlTeclado != null);
@@ -176,20 +198,20 @@ namespace Holders
                     // leaves the combo empty.
                     ControlComboBox.SelectedItem = controlMIDI.Canal;
 
-                    NoteOnRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.Status_NoteOn);
+                    NoteOnRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.NoteOnOff);
                     // The second radio stands for Status_PitchWheel and the third for
                     // Status_Program. vsiActualizarTipoControlador writes the same pairs back, so
                     // both places must change together.
-                    NoteOffRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.Status_PitchWheel);
-                    ControlChangeRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.Status_Program);
+                    NoteOffRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.PitchBend);
+                    ControlChangeRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.ControlChange);
 
                     // The box names do not match what they hold: MinValueTextBox carries Note,
                     // MaxValueTextBox carries ValorMinimo and ChannelNumberTextBox carries
                     // ValorMaximo. Saving and checking read them the same way, so any change must
                     // move all three places together.
-                    MinValueTextBox.Text = Convert.ToString(controlMIDI.Note.GetValueOrDefault(0));
-                    MaxValueTextBox.Text = Convert.ToString(controlMIDI.ValorMinimo.GetValueOrDefault(0));
-                    ChannelNumberTextBox.Text = Convert.ToString(controlMIDI.ValorMaximo.GetValueOrDefault(127));
+                    MinValueTextBox.Text = Convert.ToString(controlMIDI.Direccion.GetValueOrDefault(0));
+                    MaxValueTextBox.Text = Convert.ToString(controlMIDI.ValorMin.GetValueOrDefault(0));
+                    ChannelNumberTextBox.Text = Convert.ToString(controlMIDI.ValorMax.GetValueOrDefault(127));
                     // Index 0 of MessageComboBox is the caption entry meaning no value, so a null
                     // Valor selects it. Index n shows the text n, e.g. index 5 shows "5" and saves
                     // Valor 5.
@@ -346,41 +368,43 @@ namespace Holders
                 // name in SourcesByName. Both must stay the same string, or a saved port will not
                 // be found again.
                 controlMIDI.NombrePuerto = ((ControlHandler)DeviceComboBox.SelectedItem).Caption;
+                // The source raises its controls under its controller's Id, so the mapping matches them.
+                controlMIDI.IdDispositivo = ((ControlHandler)DeviceComboBox.SelectedItem).Name;
                 controlMIDI.Canal = Convert.ToInt32(ControlComboBox.SelectedValue);
 
 
                 if (NoteOnRadio.IsChecked == true)
                 {
-                    controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.Status_NoteOn;
+                    controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.NoteOnOff;
                 }
                 else if (NoteOffRadio.IsChecked == true)
                 {
-                    controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.Status_PitchWheel;
+                    controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.PitchBend;
                 }
                 else if (ControlChangeRadio.IsChecked == true)
                 {
-                    controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.Status_Program;
+                    controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.ControlChange;
                 }
 
                 // Each field is saved only when its row is visible, so a hidden row stores null
                 // rather than the box text. The Note row is ValueBorder, the minimum row
                 // MinValueBorder and the maximum row MaxValueBorder.
-                controlMIDI.Note = (ValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(MinValueTextBox.Text);
-                controlMIDI.ValorMinimo = (MinValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(MaxValueTextBox.Text);
-                controlMIDI.ValorMaximo = (MaxValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(ChannelNumberTextBox.Text);
+                controlMIDI.Direccion = (ValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(MinValueTextBox.Text);
+                controlMIDI.ValorMin = (MinValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(MaxValueTextBox.Text);
+                controlMIDI.ValorMax = (MaxValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(ChannelNumberTextBox.Text);
 
                 // Program messages always store the full 0 to 127 range, whatever the range boxes
                 // held.
-                if (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.Status_Program)
+                if (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.ControlChange)
                 {
-                    controlMIDI.ValorMinimo = 0;
-                    controlMIDI.ValorMaximo = 127;
+                    controlMIDI.ValorMin = 0;
+                    controlMIDI.ValorMax = 127;
                 }
                 
                 // Index 0 saves null, which makes a stored Valor of 0 indistinguishable from no
                 // value.
                 controlMIDI.Valor = (MessageComboBox.SelectedIndex != 0) ? MessageComboBox.SelectedIndex : (int?)null;
-                this.accion.Asignacion.Control = controlMIDI;
+                this.accion.Mapeado.Control = controlMIDI;
                 // A numbered slot is bound through regla as well as on the action itself.
                 if (accionId.HasValue)
                 {
@@ -396,7 +420,7 @@ namespace Holders
                     controlTeclado.PulsadoAlt = AltCheckBox.IsChecked == true;
                     controlTeclado.PulsadoShift = ShiftCheckBox.IsChecked == true;
                     controlTeclado.PulsadoControl = ControlCheckBox.IsChecked == true;
-                    this.accion.Asignacion.Control = controlTeclado;
+                    this.accion.Mapeado.Control = controlTeclado;
                 }
             }
         }
@@ -414,7 +438,7 @@ namespace Holders
                 ControlHandler puerto = null;
                 foreach (ControlHandler item in listaPuertosMIDI)
                 {
-                    if (item != null && item.Caption == controlSeleccionado.Origen.Nombre)
+                    if (item != null && item.Caption == controlSeleccionado.Controller.NombreDispositivo)
                     {
                         puerto = item;
                         DeviceComboBox.SelectedItem = item;
@@ -427,7 +451,7 @@ namespace Holders
                 DeviceComboBox.IsEnabled = false;
                 if (puerto != null)
                 {
-                    TiposControladorasMIDIEnum tipoControladora = puerto.Dispositivo.TipoControladorMIDI;
+                    TiposControladorasMIDIEnum tipoControladora = puerto.Settings.TipoControladoraMIDI;
                     // For this controller type the message kind follows from the action and cannot
                     // be changed. Only the program-change case leaves the channel editable.
                     if (tipoControladora == TiposControladorasMIDIEnum.GenericoSintetizadorNS7)
@@ -437,7 +461,7 @@ namespace Holders
                         {
                             NoteOffRadio.IsChecked = true;
                         }
-                        else if (accion.Asignacion.Accion.IsSpecialAction())
+                        else if (accion.Mapeado.Accion.IsSpecialAction())
                         {
                             NoteOnRadio.IsChecked = true;
                         }
@@ -455,7 +479,7 @@ namespace Holders
                     {
                         // Conmutar actions lose the program-change option; other actions lose the
                         // pitch-wheel option.
-                        if (accion.Asignacion.Accion.Tipo == TiposAccionEnum.Conmutar)
+                        if (accion.Mapeado.Accion.TipoAccion == PhaseKind.Conmutar)
                         {
                             ControlChangeRadio.IsEnabled = false;
                             return;

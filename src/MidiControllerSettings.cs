@@ -27,6 +27,20 @@ namespace Holders
         /// mappings (ConfiguracionXR.AssignDefaultMappings).
         /// </summary>
         public Core.Modelo.TiposMensajesMIDIEnum TipoEventoControlador { get; set; }
+
+        /// <summary>
+        /// The value kind chosen beside TipoEventoControlador in the editor panels (MidiOption key).
+        /// </summary>
+        public Core.Modelo.TiposMensajesMIDIEnum Canal { get; set; }
+
+        // The strip switches of FaderPanel and the aftertouch choice of both editor panels.
+        public bool Aftertouch { get; set; }
+        public bool Invertido { get; set; }
+        public bool PitchBend { get; set; }
+        public bool UsarComReset { get; set; }
+        public bool Bloqueado { get; set; }
+        public bool Mute { get; set; }
+        public bool Solo { get; set; }
         #endregion
     }
 }

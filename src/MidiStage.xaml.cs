@@ -72,7 +72,7 @@ namespace Holders
                 // in line with it, so all three always hold the same mode.
                 this.mode = value;
                 this.EsModoSeleccionable = ModeHelper.IsSelectable(value);
-                this.Editor.Mode = value;
+                this.Editor.Modo = value;
             }
         }
 
@@ -187,7 +187,7 @@ namespace Holders
             }
             else
             {
-                ControlItem selected = this.Editor.SelectedControl;
+                ControlItem selected = this.Editor.CtrlSeleccionado;
                 if (selected == null)
                 {
                     HelpViewer.Show(HelpViewer.Topic.NoSelection);
@@ -208,15 +208,15 @@ namespace Holders
                     // A surface with no ActionPanel ancestor gets the generic topic. A surface
                     // inside a panel that is neither its primary nor its secondary surface leaves
                     // the help unchanged.
-                    ActionPanel panel = VisualTreeHelpers.FindAncestor<ActionPanel>(selected);
+                    ActionPanel panel = VisualTreeExtensions.FindAncestor<ActionPanel>(selected);
                     if (panel != null)
                     {
-                        if (object.ReferenceEquals(panel.PrimarySurface, selected))
+                        if (object.ReferenceEquals(panel.PulsadorFuente, selected))
                         {
                             HelpViewer.Show(HelpViewer.Topic.PrimaryAction);
                             return;
                         }
-                        if (object.ReferenceEquals(panel.SecondarySurface, selected))
+                        if (object.ReferenceEquals(panel.PulsadorDestino, selected))
                         {
                             HelpViewer.Show(HelpViewer.Topic.SecondaryAction);
                             return;
@@ -256,7 +256,7 @@ namespace Holders
                 this.ConfirmDiscardChanges(e);
                 if (!e.Cancel)
                 {
-                    this.Editor.Configuration = null;
+                    this.Editor.Configuracion = null;
                 }
             }
         }
@@ -271,7 +271,7 @@ namespace Holders
             // Passing null unloads the editor and the title name. The help topic and the
             // group-fill state are reset only when a configuration is present.
             this.currentConfiguration = configuration;
-            this.Editor.Configuration = configuration;
+            this.Editor.Configuracion = configuration;
             this.Modo = Choice.Selection;
             this.ApplyColor();
             // This runs after Modo and ApplyColor, so a freshly loaded configuration always starts
@@ -298,10 +298,10 @@ namespace Holders
                 {
                     // The new configuration is written to the profile immediately, before it is
                     // loaded, so it persists even if the user never saves its mappings.
-                    AppConfig.DeviceProfile.Add(window.Configuration);
+                    AppConfig.DeviceProfile.Add(window.Configuracion);
                     AppConfig.DeviceProfile.Refresh();
                     AppConfig.DeviceProfile.Save();
-                    this.LoadConfiguration(window.Configuration);
+                    this.LoadConfiguration(window.Configuracion);
                 }
             }
         }
@@ -349,7 +349,7 @@ namespace Holders
             {
                 // LoadConfiguration clears the modified flag, so it has to be raised again
                 // afterwards to mark the edited configuration as unsaved.
-                this.LoadConfiguration(window.Configuration);
+                this.LoadConfiguration(window.Configuracion);
                 this.ConfiguracionModificada = true;
             }
         }
@@ -362,13 +362,13 @@ namespace Holders
             try
             {
                 MappingView.SaveResult result = this.Editor.SaveMappings();
-                if (result == MappingView.SaveResult.Invalid)
+                if (result == MappingView.SaveResult.None)
                 {
                     string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivoModificado");
                     DialogHelper.ShowInfo(this, text);
                     failed = true;
                 }
-                else if (result == MappingView.SaveResult.Ok)
+                else if (result == MappingView.SaveResult.Saved)
                 {
                     // Refresh runs before Save, matching the order used when a configuration is
                     // created.
@@ -441,15 +441,15 @@ namespace Holders
 
         private void ColorButton_Click(object sender, RoutedEventArgs e)
         {
-            ControlItem selected = this.Editor.SelectedControl;
+            ControlItem selected = this.Editor.CtrlSeleccionado;
             if (selected != null)
             {
-                bool? nullable = new MidiConfigWindow(this, this.Editor.Configuration, selected).ShowDialog();
+                bool? nullable = new MidiConfigWindow(this, this.Editor.DispositivosEntrada, selected).ShowDialog();
                 if (nullable == true)
                 {
                     // The colour is read back from the configuration after the dialog, not taken
                     // from the dialog itself.
-                    Color color = this.currentConfiguration.GetControlColor(selected.Control);
+                    Color color = this.currentConfiguration.GetControlColor(selected.Mapeado.Control);
                     selected.ApplyColor(color);
                     // The save result is not checked here. The configuration is marked modified
                     // either way.
@@ -462,7 +462,7 @@ namespace Holders
         private void InsertButton_Click(object sender, RoutedEventArgs e)
         {
             string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.PerderCambiosConfiguracion");
-            text = string.Format(text, this.currentConfiguration.Name);
+            text = string.Format(text, this.currentConfiguration.Nombre);
             if (DialogHelper.AskYesNo(this, text) == MessageBoxResult.Yes)
             {
                 this.Editor.ResetActiveState();
@@ -475,7 +475,7 @@ namespace Holders
             try
             {
                 string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.PerderCambiosConfiguracion");
-                text = string.Format(text, this.currentConfiguration.Name);
+                text = string.Format(text, this.currentConfiguration.Nombre);
                 if (DialogHelper.AskYesNo(this, text) == MessageBoxResult.Yes)
                 {
                     // The configuration is removed and the profile saved before the editor is
@@ -492,6 +492,21 @@ namespace Holders
             }
         }
 
+        /// <summary>
+        /// Brings the ribbon in line with the editor: the toggles show the current mode, and the
+        /// commands that need a configuration, or a selected control, are enabled only then.
+        /// </summary>
+        private void ApplyColor()
+        {
+            bool loaded = this.currentConfiguration != null;
+            this.SingleModeToggle.IsChecked = this.mode == Choice.Fill;
+            this.MultipleModeToggle.IsChecked = this.mode == Choice.GroupFill;
+            this.ReadOnlyToggle.IsChecked = this.mode == Choice.Alignment;
+            this.ValidateButton.IsEnabled = this.ApplyButton.IsEnabled = this.InsertButton.IsEnabled = this.RemoveButton.IsEnabled = loaded;
+            this.SingleModeToggle.IsEnabled = this.MultipleModeToggle.IsEnabled = this.ReadOnlyToggle.IsEnabled = this.RefreshButton.IsEnabled = loaded;
+            this.ColorButton.IsEnabled = this.Editor.CtrlSeleccionado != null;
+        }
+
         private void UpdateTitle()
         {
             string title = string.Concat(AppConfig.Profile.Password, "ObdaVia.Titulo", AppConfig.Profile.FormattedAddress);
@@ -503,7 +518,7 @@ namespace Holders
             // example, a modified configuration named Drums ends with "[Drums]*".
             if (this.currentConfiguration != null)
             {
-                title = string.Concat(title, "[", this.currentConfiguration.DisplayName, "]");
+                title = string.Concat(title, "[", this.currentConfiguration.NombreExtendido, "]");
             }
             if (this.configurationModified)
             {
@@ -594,9 +609,9 @@ namespace Holders
                                     // Names are compared with string ==, so the comparison is
                                     // ordinal and case-sensitive. "Drums" and "drums" do not
                                     // clash.
-                                    if (imported.Name == existing.Name)
+                                    if (imported.Nombre == existing.Nombre)
                                     {
-                                        string text = string.Format(VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ConfiguracionExistente"), existing.Name);
+                                        string text = string.Format(VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ConfiguracionExistente"), existing.Nombre);
                                         DialogHelper.ShowInfo(this, text);
                                         proceed = false;
                                     }

@@ -27,7 +27,7 @@ namespace Holders
             InitializeComponent();
             Owner = owner;
 
-            cmbModeloMezcladora.Items.Add(new KeyValuePair<ModeloMezcladorDigitalEnum, string>(ModeloMezcladorDigitalEnum.XR18, LanguageResourceHelper.Get("LID_SVAL_XRModel1")));
+            cmbModeloMezcladora.Items.Add(new KeyValuePair<ModeloMezcladorDigitalEnum, string>(ModeloMezcladorDigitalEnum.XAIR, LanguageResourceHelper.Get("LID_SVAL_XRModel1")));
             cmbModeloMezcladora.Items.Add(new KeyValuePair<ModeloMezcladorDigitalEnum, string>(ModeloMezcladorDigitalEnum.X32, LanguageResourceHelper.Get("LID_SVAL_XRModel2")));
 
             // Snapshot of channel ids, controller models and per-name enabled flags, taken before
@@ -89,7 +89,7 @@ namespace Holders
                     cmbCapasCanales.Items.Add(new KeyValuePair<CapasCanalesEnum, string>(item, ChannelRules.LayerNames[item]));
                 }
             }
-            cmbCapasCanales.SelectedValue = configuracion.CapaCanales;
+            cmbCapasCanales.SelectedValue = configuracion.CapaFadersInicial;
         }
 
         private void InitializeLocComponents()
@@ -98,7 +98,7 @@ namespace Holders
             foreach (CapasEfectosEnum key in Enum.GetValues(typeof(CapasEfectosEnum)))
             {
                 // Desactivados is never offered as a choice.
-                if (key != CapasEfectosEnum.Desactivados)
+                if (key != CapasEfectosEnum.Desactivados && ChannelRules.EffectNames.ContainsKey(key))
                 {
                     cmbCapasEfectos.Items.Add(new KeyValuePair<CapasEfectosEnum, string>(key, ChannelRules.EffectNames[key]));
                 }
@@ -159,9 +159,9 @@ namespace Holders
 
         private void FillDataComponents()
         {
-            cmbModeloMezcladora.SelectedValue = configuracion.ModeloMezcladorDigital;
-            cmbCapasCanales.SelectedValue = configuracion.CapaCanales;
-            cmbCapasEfectos.SelectedValue = configuracion.CapaEfectos;
+            cmbModeloMezcladora.SelectedValue = configuracion.ModeloMezclador;
+            cmbCapasCanales.SelectedValue = configuracion.CapaFadersInicial;
+            cmbCapasEfectos.SelectedValue = configuracion.FuncionKnobsInicial;
 
             List<MidiControllerSettings> strips = new List<MidiControllerSettings>();
             List<MidiControllerSettings> botones = new List<MidiControllerSettings>();
@@ -172,7 +172,7 @@ namespace Holders
             for (int i = 0; i < total; i++)
             {
                 MidiControllerSettings ctrl = (MidiControllerSettings)configuracion.ControladoresMIDI[i];
-                if ((int)ctrl.Tipo == 0)
+                if ((int)ctrl.Zona == 0)
                 {
                     strips.Add(ctrl);
                 }
@@ -182,7 +182,9 @@ namespace Holders
                 }
             }
 
-            txtNombreConfiguracion.Text = configuracion.NombreConfiguracion;
+            txtNombreConfiguracion.Text = configuracion.Nombre;
+            customLayout1.LoadLayout(configuracion, configuracion.CustomLayout1);
+            customLayout2.LoadLayout(configuracion, configuracion.CustomLayout2);
             numStrips.Value = strips.Count;
             numBotones.Value = botones.Count;
 
@@ -190,11 +192,11 @@ namespace Holders
             MidiMappingView[] controlesBotones = ControlesBotones;
             for (int i = 0; i < strips.Count; i++)
             {
-                controlesStrips[i].Controlador = strips[i];
+                controlesStrips[i].ControladorMIDI = strips[i];
             }
             for (int i = 0; i < botones.Count; i++)
             {
-                controlesBotones[i].Controlador = botones[i];
+                controlesBotones[i].ControladorMIDI = botones[i];
             }
         }
 
@@ -353,7 +355,7 @@ namespace Holders
             int val = 0;
             for (int i = 0; i < numStrips.Value.GetValueOrDefault(); i++)
             {
-                val += strips[i].NumeroCanales;
+                val += strips[i].NumeroFaders;
             }
 
             string texto;
@@ -390,9 +392,9 @@ namespace Holders
                 // Names are compared case-insensitively against the other configurations. The one
                 // being edited is skipped by reference, and a new one's placeholder is not in the
                 // list.
-                foreach (ConfiguracionXR i in AppConfig.DeviceProfile.ListaConfiguraciones)
+                foreach (ConfiguracionXR i in AppConfig.DeviceProfile.Configurations)
                 {
-                    if (i != configuracion && i.NombreConfiguracion.Trim().ToLower() == nombre.ToLower())
+                    if (i != configuracion && i.Nombre.Trim().ToLower() == nombre.ToLower())
                     {
                         error = LanguageResourceHelper.Get("LID_SVAL_Error22");
                         break;
@@ -418,7 +420,7 @@ namespace Holders
                 {
                     error = strips[i].ValidateInput();
                     if (error != null) break;
-                    nCanales += strips[i].NumeroCanales;
+                    nCanales += strips[i].NumeroFaders;
                 }
             }
 
@@ -444,11 +446,11 @@ namespace Holders
                 List<MidiControllerSettings> controladores = new List<MidiControllerSettings>();
                 for (int i = 0; i < numStrips.Value.GetValueOrDefault(0); i++)
                 {
-                    controladores.Add(strips[i].Controlador);
+                    controladores.Add(strips[i].ControladorMIDI);
                 }
                 for (int i = 0; i < numBotones.Value.GetValueOrDefault(0); i++)
                 {
-                    controladores.Add(botones[i].Controlador);
+                    controladores.Add(botones[i].ControladorMIDI);
                 }
 
                 // Every active controller, strips and buttons together, must use a distinct input
@@ -456,8 +458,8 @@ namespace Holders
                 List<string> hilit3 = new List<string>();
                 foreach (MidiControllerSettings i in controladores)
                 {
-                    string entrada = i.DispositivoEntrada;
-                    if (hilit3.Contains(entrada))
+                    string entrada = i.NombreDispositivo;
+                    if (entrada != null && hilit3.Contains(entrada))
                     {
                         error = LanguageResourceHelper.Get("LID_SVAL_Error28");
                         break;
@@ -471,8 +473,8 @@ namespace Holders
                     List<string> hilit4 = new List<string>();
                     foreach (MidiControllerSettings i in controladores)
                     {
-                        string salida = i.DispositivoSalida;
-                        if (hilit4.Contains(salida))
+                        string salida = i.NombreDispositivoSalida;
+                        if (salida != null && hilit4.Contains(salida))
                         {
                             error = LanguageResourceHelper.Get("LID_SVAL_Error35");
                             break;
@@ -485,7 +487,7 @@ namespace Holders
             bool mostrarAlerta = error != null;
             if (mostrarAlerta)
             {
-                MessageBox.Show(this, error, AppConfig.Profile.Password);
+                MessageBox.Show(this, error, DialogHelper.Caption);
             }
             // True only when every check passed.
             return !mostrarAlerta;
@@ -495,10 +497,12 @@ namespace Holders
         {
             // These casts rely on the combos holding KeyValuePair items with SelectedValuePath set
             // to Key.
-            configuracion.ModeloMezcladorDigital = (ModeloMezcladorDigitalEnum)cmbModeloMezcladora.SelectedValue;
-            configuracion.CapaCanales = (CapasCanalesEnum)cmbCapasCanales.SelectedValue;
-            configuracion.CapaEfectos = (CapasEfectosEnum)cmbCapasEfectos.SelectedValue;
-            configuracion.NombreConfiguracion = txtNombreConfiguracion.Text.Trim();
+            configuracion.ModeloMezclador = (ModeloMezcladorDigitalEnum)cmbModeloMezcladora.SelectedValue;
+            configuracion.CapaFadersInicial = (CapasCanalesEnum)cmbCapasCanales.SelectedValue;
+            configuracion.FuncionKnobsInicial = (CapasEfectosEnum)cmbCapasEfectos.SelectedValue;
+            configuracion.Nombre = txtNombreConfiguracion.Text.Trim();
+            configuracion.CustomLayout1 = new List<CanalesEnum>(customLayout1.Canales);
+            configuracion.CustomLayout2 = new List<CanalesEnum>(customLayout2.Canales);
             configuracion.NumeroControladores = numStrips.Value.GetValueOrDefault() + numBotones.Value.GetValueOrDefault();
             // The list is rebuilt with strips first, then buttons, which is the split
             // FillDataComponents reads back by Tipo.
@@ -507,11 +511,11 @@ namespace Holders
             FaderPanel[] strips = ControlesStrips;
             for (int i = 0; i < numStrips.Value.GetValueOrDefault(0); i++)
             {
-                configuracion.ControladoresMIDI.Add(strips[i].Controlador);
+                configuracion.ControladoresMIDI.Add(strips[i].ControladorMIDI);
             }
             for (int i = 0; i < numBotones.Value.GetValueOrDefault(0); i++)
             {
-                configuracion.ControladoresMIDI.Add(ControlesBotones[i].Controlador);
+                configuracion.ControladoresMIDI.Add(ControlesBotones[i].ControladorMIDI);
             }
         }
 
@@ -570,7 +574,7 @@ namespace Holders
                             bool habilitado;
                             if (linencenses.TryGetValue(controlador.Nombre, out habilitado))
                             {
-                                if (controlador.Habilitado != habilitado && (int)controlador.Tipo == 0)
+                                if (controlador.Habilitado != habilitado && (int)controlador.Zona == 0)
                                 {
                                     habilitacionCambiada = true;
                                 }
@@ -597,9 +601,9 @@ namespace Holders
                             foreach (string prefijo in prefijos)
                             {
                                 int numero;
-                                if (Accion.TryParseSuffixedKey(mapeado.Accion.Nombre, prefijo, out numero))
+                                if (Accion.TryParseSuffixedKey(mapeado.Accion.Key, prefijo, out numero))
                                 {
-                                    mapeado.Accion = null;
+                                    mapeado.Control = null;
                                     break;
                                 }
                             }
@@ -607,7 +611,7 @@ namespace Holders
 
                         string mensaje = LanguageResourceHelper.Get("LID_SVAL_ReasignarMapeados");
                         // If the user declines, the cleared mappings stay empty.
-                        if (DialogoConfirmacion.Mostrar(this, mensaje) == MessageBoxResult.Yes)
+                        if (DialogHelper.AskYesNo(this, mensaje) == MessageBoxResult.Yes)
                         {
                             configuracion.AssignDefaultMappings();
                         }
@@ -615,7 +619,7 @@ namespace Holders
                     else if (configuracion.HasFreeMappingSlot())
                     {
                         string mensaje = LanguageResourceHelper.Get("LID_SVAL_AsignarMapeadosLibres");
-                        if (DialogoConfirmacion.Mostrar(this, mensaje) == MessageBoxResult.Yes)
+                        if (DialogHelper.AskYesNo(this, mensaje) == MessageBoxResult.Yes)
                         {
                             configuracion.AssignDefaultMappings();
                         }
@@ -628,7 +632,7 @@ namespace Holders
             catch (Exception)
             {
                 string message = LanguageResourceHelper.Get("LID_SVAL_Error45");
-                MessageBox.Show(this, message, AppConfig.Profile.Password);
+                MessageBox.Show(this, message, DialogHelper.Caption);
             }
         }
 

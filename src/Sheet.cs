@@ -205,7 +205,7 @@ namespace Holders
         /// <summary>
         /// The built-in preset of the controller's model.
         /// </summary>
-        MidiControllerPreset Preset
+        internal MidiControllerPreset Preset
         {
             get { return MidiControllerPreset.FindByModel(Marker033.Invoke(Settings)); }
         }

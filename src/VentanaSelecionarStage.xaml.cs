@@ -34,7 +34,7 @@ namespace Holders
             this.Owner = owner;
             // XR12 keeps the Auto column widths in a narrower window. Every other model fixes all
             // 17 columns at 21 pixels so the wider grid has even cells.
-            if(configuracion.Modelo == ModeloMezcladorDigitalEnum.XR12)
+            if(configuracion.ModeloMezclador == ModeloMezcladorDigitalEnum.XR12)
             {
                 this.Width = 480;
                 ChannelGrid.Width = 460;
@@ -142,7 +142,7 @@ namespace Holders
             this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix6, ChannelToggle84);
             this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMC, ChannelToggle85);
 
-            if (configuracion.Modelo == ModeloMezcladorDigitalEnum.XR12)
+            if (configuracion.ModeloMezclador == ModeloMezcladorDigitalEnum.XR12)
             {
                 // Runs for i = 0 and i = 3 only, moving the toggles for enum values 25 and 28 to
                 // row 2, columns 12 and 15. Each toggle's parent must be a Border, as in the XAML,
@@ -164,23 +164,23 @@ namespace Holders
             // map and can still be set.
             foreach (var kvp in canalesSelectore)
             {
-                kvp.Value.Visibility = ChannelRules.IsChannelAvailable(configuracion.Modelo, kvp.Key) ? Visibility.Visible : Visibility.Collapsed;
+                kvp.Value.Visibility = ChannelRules.IsChannelAvailable(configuracion.ModeloMezclador, kvp.Key) ? Visibility.Visible : Visibility.Collapsed;
             }
 
             // All grid rows are 0 high in the XAML. Only the rows listed here are opened to 14
             // pixels. XR18 uses rows 1, 3 and 4 (zero-based), and XR12 uses rows 0 and 2.
             RowDefinition[] rowDefinitions = null;
 
-            if (configuracion.Modelo == ModeloMezcladorDigitalEnum.XR18)
+            if (configuracion.ModeloMezclador == ModeloMezcladorDigitalEnum.XAIR)
             {
                 rowDefinitions = new RowDefinition[] { SecondRow, FourthRow, FifthRow };
             }
-            else if (configuracion.Modelo == ModeloMezcladorDigitalEnum.XR12)
+            else if (configuracion.ModeloMezclador == ModeloMezcladorDigitalEnum.XR12)
             {
                 rowDefinitions = new RowDefinition[] { FirstRow, ThirdRow };
             }
 
-            foreach (RowDefinition row in rowDefinitions)
+            foreach (RowDefinition row in rowDefinitions ?? new[] { FirstRow, SecondRow, ThirdRow, FourthRow, FifthRow })
             {
                 row.Height = new GridLength(14, GridUnitType.Pixel);
             }

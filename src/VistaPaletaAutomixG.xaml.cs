@@ -265,5 +265,68 @@ namespace Holders
                 index = (index + KeyFactory.GetValue(31344));
             }
         }
+        
+        // Navigation driven by a surface's view actions (ChannelSync): a selection moves over
+        // Controles, by control or by group, and the view scrolls or hands over to the next tab.
+        // The calls come from the engine's thread, so each runs on the view's dispatcher.
+        private int selectedIndex = -1;
+        
+        private void Select(int index)
+        {
+            int count = this.controls.Count;
+            this.selectedIndex = (((index % count) + count) % count);
+            foreach (ControlItem item in this.controls)
+            {
+                item.IsSelected = false;
+            }
+            this.controls[this.selectedIndex].IsSelected = true;
+            this.controls[this.selectedIndex].BringIntoView();
+        }
+        
+        public void SelectPrevCanal()
+        {
+            this.Dispatcher.Invoke(new System.Action(() => this.Select(this.selectedIndex - 1)));
+        }
+        
+        public void SelectNextItem()
+        {
+            this.Dispatcher.Invoke(new System.Action(() => this.Select(this.selectedIndex + 1)));
+        }
+        
+        /// <summary>
+        /// Selects the first control of the group after the selected control's group.
+        /// </summary>
+        public void SelectNextPage()
+        {
+            this.Dispatcher.Invoke(new System.Action(() =>
+            {
+                GroupBox[] pages = new GroupBox[] { this.Group1, this.Group2, this.Group3, this.Group4 };
+                GroupBox page = (this.selectedIndex < 0) ? null : this.controls[this.selectedIndex].FindAncestor<GroupBox>();
+                GroupBox next = pages[(System.Array.IndexOf(pages, page) + 1) % pages.Length];
+                this.Select(this.controls.FindIndex(c => c.FindAncestor<GroupBox>() == next));
+            }));
+        }
+        
+        public void SelectNextTab()
+        {
+            this.Dispatcher.Invoke(new System.Action(() =>
+            {
+                TabControl tabs = this.FindAncestor<TabControl>();
+                if (tabs != null)
+                {
+                    tabs.SelectedIndex = ((tabs.SelectedIndex + 1) % tabs.Items.Count);
+                }
+            }));
+        }
+        
+        public void ScrollUp()
+        {
+            this.Dispatcher.Invoke(new System.Action(() => this.Scroller.LineUp()));
+        }
+        
+        public void ScrollDown()
+        {
+            this.Dispatcher.Invoke(new System.Action(() => this.Scroller.LineDown()));
+        }
     }
 }

@@ -41,4 +41,12 @@ public class ConfigTests
         ActionCollection actions = NewCollection(out _, out _);
         Assert.Contains("|", actions.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion"));
     }
+
+    [Fact]
+    public void ValueReceivedForAFaderFollowsIntoFloatValue()
+    {
+        var entry = new LayerEntry(null, EvbeRo.ControladorVirtual.CapasCanalesEnum.LR, EvbeRo.ControladorVirtual.CanalesEnum.Canal1, null, ChannelParameterKind.Fader);
+        entry.DisplayValue = 0.25f;
+        Assert.Equal(0.25f, entry.FloatValue);
+    }
 }

@@ -29,6 +29,7 @@ namespace Holders
     internal static class InstanceHolder292
     {
         public static bool Invoke(ref int? value) { return value.HasValue; }
+        public static bool Call(ref int? value) { return value.HasValue; }
     }
 
     internal static class StaticHolder037
@@ -50,6 +51,7 @@ namespace Holders
     internal static class DefaultHolder118
     {
         public static bool InvokeStatic(string a, string b) { return a != b; }
+        public static bool Invoke(string a, string b) { return a != b; }
         public static bool AreEqual(string a, string b) { return a != b; }
         public static bool Test(string a, string b) { return a != b; }
         public static bool c8b8955ad74c1cb7bc866b2314c43275f(string a, string b) { return a != b; }
@@ -58,6 +60,7 @@ namespace Holders
     internal static class SharedHolder104
     {
         public static string Invoke(string text) { return text.ToUpper(); }
+        public static string Execute(string text) { return text.ToUpper(); }
         public static string Normalize(string text) { return text.ToUpper(); }
         public static string cbdeb2808645d989f6cf0c908ad1ce69d(string text) { return text.ToUpper(); }
     }

@@ -80,11 +80,13 @@ namespace Holders
     internal static class SingletonHolderFive
     {
         public static bool Invoke(string text, string value) { return text.StartsWith(value); }
+        public static bool Execute(string text, string value) { return text.StartsWith(value); }
     }
 
     internal static class LengthAccess
     {
         public static int Invoke(string text) { return text.Length; }
+        public static int Execute(string text) { return text.Length; }
     }
 
     internal static class SharedHolder332
@@ -169,6 +171,7 @@ namespace Holders
     internal static class StringSlicer
     {
         public static string Invoke(string text, int start, int count) { return text.Remove(start, count); }
+        public static string Execute(string text, int start, int count) { return text.Remove(start, count); }
     }
 
     internal static class Marker072
@@ -290,6 +293,7 @@ namespace Holders
     internal static class StaticHolder092
     {
         public static string Execute(ref int value) { return value.ToString(); }
+        public static string Invoke(ref int value) { return value.ToString(); }
     }
 
     internal static class InstanceHolder252

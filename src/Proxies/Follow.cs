@@ -9,6 +9,16 @@ using System.Windows.Interop;
 // ProgressWindow): each wraps the one call its callers make.
 namespace Holders
 {
+    internal static class InstanceHolder120
+    {
+        public static void Invoke(ProgressWindow window) { window.InitializeComponent(); }
+    }
+
+    internal static class ActiveHolder
+    {
+        public static bool Invoke(ProgressWindow window) { return window.DeshabilitarDeactivated; }
+    }
+
     internal static class SharedHolder97
     {
         public static void Invoke(FrameworkElement element, RoutedEventHandler handler) { element.Loaded += handler; }
@@ -140,6 +150,7 @@ namespace Holders
     internal static class RepositorySingleton
     {
         public static int Invoke(double value) { return Convert.ToInt32(value); }
+        public static int Call(double value) { return Convert.ToInt32(value); }
     }
 
     internal static class DelayHolder

@@ -14,6 +14,7 @@ namespace Holders
     internal static class Marker016
     {
         public static string Invoke(Core.Modelo.Accion accion) { return accion.Key; }
+        public static string Call(Core.Modelo.Accion accion) { return accion.Key; }
     }
 
     internal static class SharedHolder04
@@ -31,6 +32,7 @@ namespace Holders
     internal static class DefaultHolder36
     {
         public static void Invoke(ref int? target, int value) { target = value; }
+        public static void Call(ref int? target, int value) { target = value; }
     }
 
     internal static class InstanceHolder62

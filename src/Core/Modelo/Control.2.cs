@@ -11,7 +11,10 @@ namespace Core.Modelo
         /// </summary>
         MackieControl,
         MidiGenerico,
-        ControladorVirtual
+        ControladorVirtual,
+        // Controller types whose message kinds the trigger dialog (MidiConfigWindow) locks.
+        GenericoSintetizadorNS7,
+        Synthesizer
     }
 
     // Enumeración para modelos de controladora MIDI
@@ -47,6 +50,7 @@ namespace Core.Modelo
         BCR2000,
         DigidesignCommand8,
         TrackOn,
+        MCUXTPOWERED,
     };
 
     // Tipos de mensajes MIDI

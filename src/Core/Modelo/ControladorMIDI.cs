@@ -147,6 +147,11 @@ namespace Core.Modelo
         /// True for a controller that also takes control values back (a ControlMidiSource).
         /// </summary>
         public bool EsControlMIDI { get; set; }
+
+        /// <summary>
+        /// Enabled flag the configuration dialog compares before and after an edit.
+        /// </summary>
+        public bool Habilitado { get; set; }
 	
     }
 }

@@ -349,7 +349,9 @@ namespace EvbeRo.ControladorVirtual
         DeltaChannelPressure,
         DeltaPitchBend,
         DeltaSongPosition,
-        DeltaSongSelect
+        DeltaSongSelect,
+        // No effect layer; never offered as a choice in the configuration dialog.
+        Desactivados
     }
 
     // Tipos de efectos básicos

@@ -17,6 +17,9 @@ namespace EvbeRo.Modelo
     public enum ModeloMezcladorDigitalEnum
     {
         XAIR,
-        X32
+        X32,
+        // The smaller X AIR model, whose channel picker has its own layout; not offered by the
+        // configuration dialog.
+        XR12
     }
 }

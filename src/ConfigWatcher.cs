@@ -1,0 +1,45 @@
+namespace Holders
+{
+    /// <summary>
+    /// The editor's side of the connection check (ConnectionSettings.Check): the editor stays
+    /// read-only until the check has passed, and closes when it fails.
+    /// </summary>
+    public class ConfigWatcher
+    {
+        public delegate void ValidationEventHandler(object sender, ValidationEventArgs e);
+
+        public class ValidationEventArgs : System.EventArgs
+        {
+            public ValidationEventArgs(bool isValid)
+            {
+                IsValid = isValid;
+            }
+
+            public bool IsValid { get; private set; }
+        }
+
+        private readonly ConnectionSettings settings;
+
+        public ConfigWatcher(ConnectionSettings settings)
+        {
+            this.settings = settings;
+            IsReadOnly = true;
+        }
+
+        public event ValidationEventHandler ValidationCompleted;
+
+        public bool IsReadOnly { get; private set; }
+
+        public void TryValidate()
+        {
+            System.Collections.Generic.List<string> conflicts;
+            StatusCode status = settings.Check(out conflicts);
+            bool valid = status == StatusCode.Success || status == StatusCode.NoConflicts;
+            IsReadOnly = !valid;
+            if (ValidationCompleted != null)
+            {
+                ValidationCompleted(this, new ValidationEventArgs(valid));
+            }
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Resources;
+using System.Windows;
+using System.Windows.Controls;
+using Core.Modelo;
+
+namespace Holders
+{
+    /// <summary>
+    /// The configuration dialog's texts (LID_SVAL_*), read from Resources/Configuracion.resx.
+    /// </summary>
+    internal static class LanguageResourceHelper
+    {
+        private static readonly ResourceManager textos = new ResourceManager("EvbeRo.Resources.Configuracion", typeof(LanguageResourceHelper).Assembly);
+
+        public static string Get(string clave)
+        {
+            return textos.GetString(clave);
+        }
+    }
+
+    /// <summary>
+    /// The help window of the configuration dialog: a document, like DocumentWindow and InfoWindow.
+    /// </summary>
+    public class VentanaAyuda : Window
+    {
+        public VentanaAyuda(Window owner)
+        {
+            Owner = owner;
+            Title = "Ayuda";
+            Width = 500;
+            Height = 400;
+            WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            RichTextBox documento = new RichTextBox { IsReadOnly = true, Margin = new Thickness(10) };
+            Content = documento;
+            FlowDocumentLoader.LoadRichText(documento, "Ayuda de la configuración.");
+        }
+    }
+
+    /// <summary>
+    /// One choice of the controller panels' message combos: the first combo names the message kind,
+    /// the second the value it carries, and choosing in the first selects the same key in the second.
+    /// </summary>
+    public class MidiOption
+    {
+        public MidiOption(TiposMensajesMIDIEnum key)
+        {
+            Key = key;
+        }
+
+        public TiposMensajesMIDIEnum Key { get; }
+
+        public TiposMensajesMIDIEnum Code
+        {
+            get { return Key; }
+        }
+
+        public override string ToString()
+        {
+            return Key.ToString();
+        }
+
+        public static readonly List<MidiOption> ControlOptions = Enum.GetValues(typeof(TiposMensajesMIDIEnum)).Cast<TiposMensajesMIDIEnum>().Select(k => new MidiOption(k)).ToList();
+
+        public static readonly List<MidiOption> ValueOptions = Enum.GetValues(typeof(TiposMensajesMIDIEnum)).Cast<TiposMensajesMIDIEnum>().Select(k => new MidiOption(k)).ToList();
+
+        public static List<MidiOption> FirstOptions
+        {
+            get { return ControlOptions; }
+        }
+
+        public static List<MidiOption> SecondOptions
+        {
+            get { return ValueOptions; }
+        }
+    }
+}
