@@ -1,59 +1,61 @@
 using System;
-using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Controls;
-using EvbeRo.ControladorVirtual;
 
 namespace Holders
 {
     /// <summary>
-    /// The mapping editor's settings tab: the configuration's two custom channel layouts, each
-    /// edited in a ChannelLayoutControl.
+    /// The mapping editor's settings tab: whether the configuration takes input from the PC
+    /// keyboard and from its MIDI controllers (HabTeclado, HabMIDI), which the input layers read.
     /// </summary>
     public class SettingsView : UserControl
     {
-        private readonly ChannelLayoutControl layout1 = new ChannelLayoutControl();
-        private readonly ChannelLayoutControl layout2 = new ChannelLayoutControl();
+        private readonly CheckBox teclado = new CheckBox();
+        private readonly CheckBox midi = new CheckBox();
 
         public event EventHandler Changed;
 
         public SettingsView()
         {
-            layout1.IdCustomLayout = 1;
-            layout2.IdCustomLayout = 2;
-            layout1.CustomLayoutChanged += new EventHandler(OnLayoutChanged);
-            layout2.CustomLayoutChanged += new EventHandler(OnLayoutChanged);
+            teclado.Content = "Keyboard";
+            midi.Content = "MIDI";
+            teclado.Click += new RoutedEventHandler(OnClick);
+            midi.Click += new RoutedEventHandler(OnClick);
             var panel = new StackPanel();
-            panel.Children.Add(layout1);
-            panel.Children.Add(layout2);
+            panel.Children.Add(teclado);
+            panel.Children.Add(midi);
             Content = panel;
         }
 
         public void ApplyState(ConfiguracionXR configuracion)
         {
-            layout1.LoadLayout(configuracion, configuracion.CustomLayout1);
-            layout2.LoadLayout(configuracion, configuracion.CustomLayout2);
+            teclado.IsChecked = configuracion.HabTeclado;
+            midi.IsChecked = configuracion.HabMIDI;
         }
 
         /// <summary>
-        /// Writes the edited layouts back into the configuration, as the editor does with its
-        /// mappings before saving.
+        /// Writes the boxes into the configuration, as the editor does with its mappings before
+        /// saving.
         /// </summary>
         public void RemoveMappings(ConfiguracionXR configuracion)
         {
-            configuracion.CustomLayout1 = new List<CanalesEnum>(layout1.Canales);
-            configuracion.CustomLayout2 = new List<CanalesEnum>(layout2.Canales);
+            configuracion.HabTeclado = teclado.IsChecked == true;
+            configuracion.HabMIDI = midi.IsChecked == true;
         }
 
+        /// <summary>
+        /// Back to the application's defaults.
+        /// </summary>
         public void ResetActiveState()
         {
-            layout1.ClearSelection();
-            layout2.ClearSelection();
+            teclado.IsChecked = Core.Properties.Settings.Default.HabTeclado;
+            midi.IsChecked = Core.Properties.Settings.Default.HabMIDI;
         }
 
-        private void OnLayoutChanged(object sender, EventArgs e)
+        private void OnClick(object sender, RoutedEventArgs e)
         {
             if (Changed != null)
-                Changed(this, e);
+                Changed(this, EventArgs.Empty);
         }
     }
 }
