@@ -287,6 +287,22 @@ namespace Holders
         }
 
         /// <summary>
+        /// The channel layer and channel now selected, as MessageWindow shows them under the
+        /// effect name.
+        /// </summary>
+        public string Detail
+        {
+            get
+            {
+                string layerName;
+                string channelName;
+                ChannelRules.LayerNames.TryGetValue(channelLayer, out layerName);
+                ChannelRules.ChannelNames.TryGetValue(channel, out channelName);
+                return string.Format("{0} {1}", layerName, channelName);
+            }
+        }
+
+        /// <summary>
         /// Meter levels are polled from the mixer only when a surface driver can show them.
         /// </summary>
         private bool IsExtendedLayout(LayerConfiguration layerConfiguration)
