@@ -167,7 +167,7 @@ namespace Holders
         public static void Collect(XmlElement element, string name, XmlSettings settings, Hashtable sectionSettings, List<XmlElement> elements)
         {
             AddEntries(sectionSettings, settings.FindMatchingValue(name, elements));
-            AddEntries(sectionSettings, ArrayLayoutSolver.FindNodeValue(element, Messages.Get(16)));
+            AddEntries(sectionSettings, ArrayLayoutSolver.FindNodeValue(element, Messages.GetString(16)));
         }
 
         // The same entry and pair separators as the style text read by FindKeyValue.

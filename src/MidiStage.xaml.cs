@@ -509,7 +509,7 @@ namespace Holders
 
         private void UpdateTitle()
         {
-            string title = string.Concat(AppConfig.Profile.Password, "ObdaVia.Titulo", AppConfig.Profile.FormattedAddress);
+            string title = string.Concat(AppConfig.Profile.Password, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.Titulo"), AppConfig.Profile.FormattedAddress);
             if (this.configWatcher.IsReadOnly)
             {
                 title = string.Concat(title, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.SoloLeer"));

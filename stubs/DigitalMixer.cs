@@ -1,15 +1,13 @@
 // Stand-in for the mixer's own editor program (DigitalMixer), a host program that the channel
 // listeners drive and that can't be had here: a plain in-memory editor for one mixer model, which
-// accepts the connection and keeps the pairs of values sent to it (Sent).
+// accepts the connection and the values sent to it.
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 
 namespace Holders
 {
     public class DigitalMixer
     {
-        private readonly List<KeyValuePair<int, int>> sent = new List<KeyValuePair<int, int>>();
         private bool connected;
 
         /// <summary>The editor for this mixer model (any enum; its number is kept as MixerType).</summary>
@@ -25,12 +23,6 @@ namespace Holders
         public FileVersionInfo VersionInfo
         {
             get { return FileVersionInfo.GetVersionInfo(typeof(DigitalMixer).Assembly.Location); }
-        }
-
-        /// <summary>A copy of the pairs sent so far, oldest first.</summary>
-        public IList<KeyValuePair<int, int>> Sent
-        {
-            get { lock (sent) return sent.ToArray(); }
         }
 
         public bool Connect()
@@ -60,7 +52,6 @@ namespace Holders
         {
             if (!connected)
                 throw new InvalidOperationException("The mixer editor is not connected.");
-            lock (sent) sent.Add(new KeyValuePair<int, int>(first, second));
         }
     }
 }
