@@ -8,16 +8,11 @@ namespace Holders
 
     public partial class ConfigurationWindow : Window
     {
-        public enum WindowMode : int { Standard = 0, Custom = 1, Export = Standard, Import = Custom }
+        public enum WindowMode : int { Standard = 0, Custom = 1 }
 
         public WindowMode Modo { get; set; }
 
         public List<Configuracion> Configuraciones { get; set; } = new List<Configuracion>();
-
-        // The names the main window uses: Import lists the given configurations, Export the profile's.
-        public WindowMode Mode { get => Modo; set => Modo = value; }
-
-        public List<Configuracion> Configurations => Configuraciones;
 
         public ConfigurationWindow()
         {

@@ -617,8 +617,9 @@ namespace Holders
         /// </summary>
         private void OnControlValueChanged(object sender, ValueControlBase.ValueChangedEventArgs e)
         {
-            Mapeado mapeado;
-            if (e.Control == null || !controlMidiByName.TryGetValue(e.Control.GetDeviceKey(), out mapeado))
+            string clave = e.Control == null ? null : e.Control.GetDeviceKey();
+            Mapeado mapeado = configSource.Mapeados.FirstOrDefault(m => m.Control != null && m.Control.GetDeviceKey() == clave);
+            if (mapeado == null)
             {
                 return;
             }
@@ -626,7 +627,7 @@ namespace Holders
             {
                 LayerEntry entry;
                 ChannelBinding binding;
-                float valor = deviceSession.GetNormalizedValue(e.Control, e.Valor);
+                float valor = deviceSession.GetNormalizedValue(mapeado.Control, e.Valor);
                 if (channelStatesByName != null && channelStatesByName.TryGetValue(mapeado.Accion.Key, out binding))
                 {
                     binding.CaptureTimestamp();

@@ -1,8 +1,8 @@
 namespace Holders
 {
     /// <summary>
-    /// The editor's side of the connection check (ConnectionSettings.Check): the editor stays
-    /// read-only until the check has passed, and closes when it fails.
+    /// The editor's side of the connection check (ConnectionSettings.Check): when the check fails,
+    /// the editor is read-only and closes.
     /// </summary>
     public class ConfigWatcher
     {
@@ -23,7 +23,6 @@ namespace Holders
         public ConfigWatcher(ConnectionSettings settings)
         {
             this.settings = settings;
-            IsReadOnly = true;
         }
 
         public event ValidationEventHandler ValidationCompleted;

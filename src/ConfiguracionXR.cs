@@ -120,7 +120,7 @@ namespace Holders {
             List<int> ids = new List<int>();
             foreach (ControladorMIDI controller in this.ControladoresMIDI) {
                 // Entries of other types are skipped rather than throwing. The order follows
-                // CodigosControladoresMIDI.
+                // ControladoresMIDI.
                 MidiControllerSettings settings = controller as MidiControllerSettings;
                 if ((settings != null)) {
                     if ((controller.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
@@ -177,7 +177,7 @@ namespace Holders {
             foreach (ControladorMIDI controller in this.ControladoresMIDI) {
                 MidiControllerSettings settings = ((MidiControllerSettings)(controller));
                 if ((settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
-                    // Positions run from 1 to Id-1, the strips AssignDefaultMappings fills.
+                    // Positions run from 1 to NumeroFaders-1, the strips AssignDefaultMappings fills.
                     for (int position = 1; (position 
                                 < settings.NumeroFaders); position++) {
                         if ((settings.TipoEventoControlador == TiposMensajesMIDIEnum.NoteOnOff)) {
@@ -238,11 +238,11 @@ namespace Holders {
                 if ((settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
                     // The strip channel restarts at 1 for each virtual controller, while
                     // actionIndex keeps counting across controllers. With two virtual controllers
-                    // of Id 5, the first gets actions 0–3 on channels 1–4 and the second gets
-                    // actions 4–7, again on channels 1–4.
+                    // of 5 faders, the first gets actions 1–4 on channels 1–4 and the second gets
+                    // actions 5–8, again on channels 1–4.
                     channel = (0 + 1);
-                    // Positions run from 1 to Id-1, so a controller with Id n gets n-1 strips, and
-                    // an Id of 1 or less gets none.
+                    // Positions run from 1 to NumeroFaders-1, so a controller with n faders gets n-1
+                    // strips, and one with 1 or less gets none.
                     int position = 1;
                     while ((position 
                                 < settings.NumeroFaders)) {
@@ -250,7 +250,7 @@ namespace Holders {
                             bool assignRec = false;
                             int recChannel = channel;
                             // Rec is only assigned on TrackOn controllers at the last position
-                            // (Id-1), and it goes on the event channel one above the strip
+                            // (NumeroFaders-1), and it goes on the event channel one above the strip
                             // channel. Rec controls get no note value.
                             if ((settings.Modelo == ModelosControladoresMIDIEnum.TrackOn)) {
                                 assignRec = (position 

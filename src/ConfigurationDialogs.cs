@@ -52,11 +52,6 @@ namespace Holders
 
         public TiposMensajesMIDIEnum Key { get; }
 
-        public TiposMensajesMIDIEnum Code
-        {
-            get { return Key; }
-        }
-
         public override string ToString()
         {
             return Key.ToString();
@@ -65,15 +60,5 @@ namespace Holders
         public static readonly List<MidiOption> ControlOptions = Enum.GetValues(typeof(TiposMensajesMIDIEnum)).Cast<TiposMensajesMIDIEnum>().Select(k => new MidiOption(k)).ToList();
 
         public static readonly List<MidiOption> ValueOptions = Enum.GetValues(typeof(TiposMensajesMIDIEnum)).Cast<TiposMensajesMIDIEnum>().Select(k => new MidiOption(k)).ToList();
-
-        public static List<MidiOption> FirstOptions
-        {
-            get { return ControlOptions; }
-        }
-
-        public static List<MidiOption> SecondOptions
-        {
-            get { return ValueOptions; }
-        }
     }
 }

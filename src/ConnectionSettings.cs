@@ -14,17 +14,8 @@ namespace Holders
 
     public class ConnectionSettings
     {
-        private readonly string host;
-        private readonly string address;
-        private readonly string userName;
-        private readonly string configDirectory;
-
         public ConnectionSettings(string host, string address, string userName, string configDirectory)
         {
-            this.host = host;
-            this.address = address;
-            this.userName = userName;
-            this.configDirectory = configDirectory;
         }
 
         /// <summary>

@@ -13,7 +13,6 @@ namespace Holders
     public class ControlItem : UserControl
     {
         private Mapeado mapeado;
-        private ActionPair actions;
         private int? valor;
         private bool isSelected;
         private bool hasConflict;
@@ -35,8 +34,7 @@ namespace Holders
         /// </summary>
         public ActionPair Actions
         {
-            get { return actions; }
-            set { actions = value; ActualizarEvento(value.Primaria); }
+            set { ActualizarEvento(value.Primaria); }
         }
 
         /// <summary>
@@ -196,16 +194,16 @@ namespace Holders
         public MidiControllerSettings Controller { get; set; }
     }
 
+    /// <summary>
+    /// Two actions of one item; the editor maps only the first.
+    /// </summary>
     public class ActionPair
     {
         public ActionPair(Accion primaria, Accion secundaria)
         {
             Primaria = primaria;
-            Secundaria = secundaria;
         }
 
         public Accion Primaria { get; private set; }
-
-        public Accion Secundaria { get; private set; }
     }
 }

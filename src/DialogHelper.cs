@@ -17,11 +17,6 @@ namespace Holders
             MessageBox.Show(owner, text, Caption, MessageBoxButton.OK, MessageBoxImage.Information);
         }
 
-        public static void Show(Window owner, string text)
-        {
-            ShowInfo(owner, text);
-        }
-
         public static MessageBoxResult AskYesNo(Window owner, string text)
         {
             return MessageBox.Show(owner, text, Caption, MessageBoxButton.YesNo, MessageBoxImage.Question);

@@ -5,8 +5,7 @@ using Core.Modelo;
 namespace Holders
 {
     /// <summary>
-    /// The editor's modes: Selection picks items and learns controls into them, Alignment shows
-    /// which item a control triggers.
+    /// The editor's modes.
     /// </summary>
     public enum Choice
     {
@@ -30,12 +29,13 @@ namespace Holders
     public static class MappingRules
     {
         /// <summary>
-        /// Binds control to the mapping. A discrete action (one that fires on one value) is bound
-        /// only when its control is pressed, so letting go of a button (value 0) binds nothing; a
-        /// continuous action is bound by any move.
+        /// Binds control to the item's mapping. A discrete action (one that fires on one value) is
+        /// bound only when its control is pressed, so letting go of a button (value 0) binds
+        /// nothing; a continuous action is bound by any move.
         /// </summary>
-        internal static bool TryAssign(Mapeado mapeado, Control control, int valor)
+        public static bool TryAssign(ValueControlBase source, ControlItem item, Control control, int valor)
         {
+            Mapeado mapeado = item.Mapeado;
             if (mapeado == null || control == null || (mapeado.Accion.HasCC() && valor == 0))
                 return false;
             mapeado.Control = control;

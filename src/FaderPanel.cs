@@ -30,8 +30,8 @@ namespace Holders
             DataContext = this;
             this.faderCountUpDown.ValueChanged += this.OnFaderValueChanged;
 
-            this.firstComboBox.ItemsSource = MidiOption.FirstOptions;
-            this.secondComboBox.ItemsSource = MidiOption.SecondOptions;
+            this.firstComboBox.ItemsSource = MidiOption.ControlOptions;
+            this.secondComboBox.ItemsSource = MidiOption.ValueOptions;
             this.settingsComboBox.ItemsSource = MidiControllerPreset.Presets;
             this.settingsComboBox.SelectionChanged += new SelectionChangedEventHandler(settingsComboBox_SelectionChanged);
 
@@ -116,8 +116,8 @@ namespace Holders
                 this.nameTextBox.Text = value.Nombre;
                 this.faderCountUpDown.Value = value.NumeroFaders;
 
-                this.firstComboBox.SelectedItem = MidiOption.FirstOptions.FirstOrDefault(item => item.Code == value.TipoEventoControlador);
-                this.secondComboBox.SelectedItem = MidiOption.SecondOptions.FirstOrDefault(item => item.Code == value.Canal);
+                this.firstComboBox.SelectedItem = MidiOption.ControlOptions.FirstOrDefault(item => item.Key == value.TipoEventoControlador);
+                this.secondComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == value.Canal);
 
                 this.invertCheckBox.IsChecked = value.Invertido;
                 this.pitchCheckBox.IsChecked = value.PitchBend;
@@ -143,8 +143,8 @@ namespace Holders
                 settings.Nombre = this.nameTextBox.Text;
                 // The casts need a selection in all three combo boxes, so ValidateInput should
                 // return null before this getter is read.
-                settings.TipoEventoControlador = ((MidiOption)this.firstComboBox.SelectedItem).Code;
-                settings.Canal = ((MidiOption)this.secondComboBox.SelectedItem).Code;
+                settings.TipoEventoControlador = ((MidiOption)this.firstComboBox.SelectedItem).Key;
+                settings.Canal = ((MidiOption)this.secondComboBox.SelectedItem).Key;
 
                 MidiControllerPreset preset = (MidiControllerPreset)this.settingsComboBox.SelectedItem;
                 settings.Modelo = preset.Model;
@@ -175,9 +175,9 @@ namespace Holders
             MidiOption selectedOption = this.firstComboBox.SelectedItem as MidiOption;
             if (selectedOption != null)
             {
-                // If the second list has no matching Code, FirstOrDefault yields null and the
+                // If the second list has no matching Key, FirstOrDefault yields null and the
                 // second selection is cleared.
-                this.secondComboBox.SelectedItem = MidiOption.SecondOptions.FirstOrDefault(item => item.Code == selectedOption.Code);
+                this.secondComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == selectedOption.Key);
             }
         }
 

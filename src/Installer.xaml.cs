@@ -87,7 +87,7 @@ namespace Holders
 
 				if ( !isValid )
 				{
-					DialogHelper.Show( this, Lookup( 16952 ) );
+					DialogHelper.ShowInfo( this, Lookup( 16952 ) );
 				}
 			}
 
@@ -159,7 +159,7 @@ namespace Holders
 			if ( systems == null )
 			{
 				// none responded
-				DialogHelper.Show( this, Lookup( 16996 ) );
+				DialogHelper.ShowInfo( this, Lookup( 16996 ) );
 			}
 
 			Close();
@@ -169,9 +169,9 @@ namespace Holders
 		{
 			// Each reply replaces the previous list, so the last responder wins; a reply without a
 			// buffer leaves it unchanged.
-			if ( e.ReceiveBuffer != null )
+			if ( e.Message != null )
 			{
-				systems = e.ReceiveBuffer.Systems;
+				systems = e.Message.Data;
 			}
 		}
 

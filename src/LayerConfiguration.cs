@@ -210,7 +210,7 @@ namespace Holders
                 foreach (Core.Modelo.ControladorMIDI IControladorMIDI in Configuracion.ControladoresMIDI)
                 {
                     ControlHandler ControlesEntradaMIDI;
-                    // The order of checks matters: an MDuro input wins over any mapping type, and
+                    // The order of checks matters: a Mackie Control surface wins over any mapping type, and
                     // EsControlMIDI is tested only after the specific mapping types.
                     if (IControladorMIDI.TipoControladoraMIDI == Core.Modelo.TiposControladorasMIDIEnum.MackieControl)
                     {

@@ -199,7 +199,7 @@ namespace Holders
                         // TryAssign decides whether the moved control is bound. If it returns
                         // false, nothing is recolored, saved or raised, and the method falls
                         // through.
-                        if (MappingRules.TryAssign(selected.Mapeado, control, kind))
+                        if (MappingRules.TryAssign(source, selected, control, kind))
                         {
                             // Dispatcher.Invoke blocks until the UI thread has run the delegate,
                             // so the color is applied before the mapping is recorded below.

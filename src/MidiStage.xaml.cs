@@ -584,10 +584,10 @@ namespace Holders
                 if (proceed)
                 {
                     ConfigurationWindow window = new ConfigurationWindow(this);
-                    window.Mode = ConfigurationWindow.WindowMode.Import;
+                    window.Modo = ConfigurationWindow.WindowMode.Custom;
                     foreach (Configuracion configuracion in profile.Configurations)
                     {
-                        window.Configurations.Add(configuracion);
+                        window.Configuraciones.Add(configuracion);
                     }
                     nullable = window.ShowDialog();
                     if (nullable == true)
@@ -598,7 +598,7 @@ namespace Holders
                             // The import is all-or-nothing. One name clash with an existing
                             // configuration aborts everything, only the first clash is reported,
                             // and nothing is added.
-                            foreach (Configuracion importedItem in window.Configurations)
+                            foreach (Configuracion importedItem in window.Configuraciones)
                             {
                                 // A cast failure here lands in the catch below and is reported as
                                 // an import error.
@@ -627,7 +627,7 @@ namespace Holders
                             }
                             if (proceed)
                             {
-                                foreach (Configuracion configuracion in window.Configurations)
+                                foreach (Configuracion configuracion in window.Configuraciones)
                                 {
                                     AppConfig.DeviceProfile.Add(configuracion);
                                 }
@@ -651,7 +651,7 @@ namespace Holders
         private void SaveAsMenuItem_Click(object sender, RoutedEventArgs e)
         {
             ConfigurationWindow window = new ConfigurationWindow(this);
-            window.Mode = ConfigurationWindow.WindowMode.Export;
+            window.Modo = ConfigurationWindow.WindowMode.Standard;
             bool? nullable = window.ShowDialog();
             if (nullable == true)
             {
@@ -666,7 +666,7 @@ namespace Holders
                         // The export builds a separate profile at the chosen path and holds only
                         // the configurations returned by the dialog.
                         DeviceProfile profile = AppConfig.CreateDeviceProfile(saveFileDialog.FileName);
-                        foreach (Configuracion configuracion in window.Configurations)
+                        foreach (Configuracion configuracion in window.Configuraciones)
                         {
                             profile.Add(configuracion);
                         }

@@ -18,8 +18,7 @@ namespace Holders
         private ManualResetEvent ackEvent;
 
         /// <summary>
-        /// The header bytes that open each line are hidden values not in the source: it starts
-        /// empty.
+        /// Nothing in the source sets the header bytes that open each line, so it starts empty.
         /// </summary>
         public SysexPatchUploader(ControladorMIDI controller) : base(controller)
         {

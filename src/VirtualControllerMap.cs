@@ -309,7 +309,7 @@ namespace Holders
                         capaEfecto = CapasEfectosEnum.Ecualizador;
                         break;
                     case "<efecto 6>":
-                    // Effects 1 and 6 both map to PreampHPF.
+                    // Effects 1 and 6 both map to Pan.
                     case "<efecto 1>":
                         capaEfecto = CapasEfectosEnum.Pan;
                         break;
@@ -321,8 +321,8 @@ namespace Holders
                         break;
                 }
 
-                // Effect 1 comes first and takes PreampHPF, so adding effect 6 would repeat that
-                // key and Add would throw. PreampHPF therefore stays bound to effect 1, and effect
+                // Effect 1 comes first and takes Pan, so adding effect 6 would repeat that
+                // key and Add would throw. Pan therefore stays bound to effect 1, and effect
                 // 6 is registered below as the LR layer action.
                 if (efecto != "<efecto 6>")
                 {

@@ -3,17 +3,13 @@ using System.Windows;
 namespace Holders
 {
     /// <summary>
-    /// A dialog takes its parent, or else the application's main window, as owner.
+    /// A dialog takes its parent as owner.
     /// </summary>
     public static class WindowOwner
     {
         public static void InheritApp(Window window, Window parent)
         {
-            Window owner = parent ?? Application.Current.MainWindow;
-            if (owner != window)
-            {
-                window.Owner = owner;
-            }
+            window.Owner = parent;
         }
     }
 

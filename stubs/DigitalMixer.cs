@@ -1,6 +1,6 @@
 // Stand-in for the mixer's own editor program (DigitalMixer), a host program that the channel
-// listeners drive and that can't be had here: a plain in-memory editor for one mixer model, which
-// accepts the connection and the values sent to it.
+// listeners drive and that can't be had here: the editor program is not on this machine, so
+// connecting to it fails and the listeners send nothing.
 using System;
 using System.Diagnostics;
 
@@ -8,8 +8,6 @@ namespace Holders
 {
     public class DigitalMixer
     {
-        private bool connected;
-
         /// <summary>The editor for this mixer model (any enum; its number is kept as MixerType).</summary>
         public DigitalMixer(Enum model)
         {
@@ -27,8 +25,7 @@ namespace Holders
 
         public bool Connect()
         {
-            connected = true;
-            return true;
+            return false;
         }
 
         public bool TryConnect()
@@ -47,11 +44,10 @@ namespace Holders
             return false;
         }
 
-        /// <summary>Sends one pair of values to the editor; nothing goes out before Connect.</summary>
+        /// <summary>Sends one pair of values to the editor; with no editor, nothing goes out.</summary>
         public void Send(int first, int second)
         {
-            if (!connected)
-                throw new InvalidOperationException("The mixer editor is not connected.");
+            throw new InvalidOperationException("The mixer editor is not connected.");
         }
     }
 }

@@ -57,13 +57,6 @@ namespace Holders
         public int Data { get; private set; }
         public int Value { get; private set; }
         public byte[] Bytes { get; private set; }
-
-        public override string ToString()
-        {
-            return Kind == MidiMessageKind.SysEx
-                ? Kind + " " + BitConverter.ToString(Bytes ?? new byte[0])
-                : Kind + " ch" + (int)Channel + " " + Data + " " + Value;
-        }
     }
 
     /// <summary>A channel message received on an input port.</summary>

@@ -122,7 +122,8 @@ namespace Stubs.Toolkit
     }
 
     /// <summary>
-    /// A list whose items each carry a check box; the checked items are the SelectedItems.
+    /// A list whose items each carry a check box; the checked items are the SelectedItems. The box
+    /// is in the item container, so DisplayMemberPath and ItemTemplate still show the item.
     /// </summary>
     public class CheckListBox : ListBox
     {
@@ -130,13 +131,15 @@ namespace Stubs.Toolkit
         {
             SelectionMode = SelectionMode.Multiple;
             FrameworkElementFactory check = new FrameworkElementFactory(typeof(CheckBox));
-            check.SetBinding(ContentControl.ContentProperty, new Binding());
             check.SetBinding(ToggleButton.IsCheckedProperty, new Binding("IsSelected")
             {
-                RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor, typeof(ListBoxItem), 1),
+                RelativeSource = RelativeSource.TemplatedParent,
                 Mode = BindingMode.TwoWay
             });
-            ItemTemplate = new DataTemplate { VisualTree = check };
+            check.AppendChild(new FrameworkElementFactory(typeof(ContentPresenter)));
+            Style item = new Style(typeof(ListBoxItem));
+            item.Setters.Add(new Setter(Control.TemplateProperty, new ControlTemplate(typeof(ListBoxItem)) { VisualTree = check }));
+            ItemContainerStyle = item;
         }
     }
 }

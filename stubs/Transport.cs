@@ -46,12 +46,6 @@ namespace Holders
 		public EntryEventArgs( ControlMessage message ) { Message = message; }
 
 		public ControlMessage Message { get; private set; }
-
-		/// <summary>Same as Message.</summary>
-		public ControlMessage Entry { get { return Message; } }
-
-		/// <summary>Same as Message.</summary>
-		public ControlMessage ReceiveBuffer { get { return Message; } }
 	}
 
 	/// <summary>One OSC message: an address and its arguments.</summary>
@@ -64,7 +58,6 @@ namespace Holders
 		{
 			if ( address == null )
 				throw new ArgumentNullException( nameof( address ) );
-			EndPoint = endPoint;
 			Address = address;
 			var list = argument as MessageArguments;
 			if ( list != null )
@@ -73,18 +66,9 @@ namespace Holders
 				Append( argument );
 		}
 
-		/// <summary>The peer it was received from, or the one it was built for.</summary>
-		public IPEndPoint EndPoint { get; private set; }
-
 		public String Address { get; private set; }
 
 		public IList<Object> Data { get { return data; } }
-
-		/// <summary>Same as Address.</summary>
-		public String Text { get { return Address; } }
-
-		/// <summary>Same as Data.</summary>
-		public IList<Object> Systems { get { return data; } }
 
 		/// <summary>Adds an int, float, string or byte[] argument and returns its index.</summary>
 		public Int32 Append( Object value )
@@ -139,13 +123,13 @@ namespace Holders
 		}
 
 		/// <summary>Decodes one OSC message; throws FormatException when the packet is not one.</summary>
-		public static ControlMessage FromBytes( Byte[] packet, Int32 length, IPEndPoint from )
+		public static ControlMessage FromBytes( Byte[] packet, Int32 length )
 		{
 			Int32 position = 0;
 			var address = ReadString( packet, length, ref position );
 			if ( !address.StartsWith( "/" ) )
 				throw new FormatException( "Not an OSC message." );
-			var message = new ControlMessage( from, address, null );
+			var message = new ControlMessage( null, address, null );
 			// A message with no type tag string carries no arguments.
 			var tags = position < length ? ReadString( packet, length, ref position ) : ",";
 			if ( !tags.StartsWith( "," ) )
@@ -305,7 +289,7 @@ namespace Holders
 				{
 					EndPoint from = new IPEndPoint( IPAddress.Any, 0 );
 					Int32 length = socket.ReceiveFrom( buffer, ref from );
-					var message = ControlMessage.FromBytes( buffer, length, (IPEndPoint)from );
+					var message = ControlMessage.FromBytes( buffer, length );
 					EntryReceived?.Invoke( this, new EntryEventArgs( message ) );
 				}
 				catch ( SocketException e ) when ( e.SocketErrorCode == SocketError.ConnectionReset )

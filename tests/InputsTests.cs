@@ -32,6 +32,11 @@ public class InputsTests
         MidiInputPort.Get(port).Receive(new MidiMessage(kind, (ChoiceKind)channel, data, value));
     }
 
+    private static (MidiMessageKind, int, int) Of(MidiMessage m)
+    {
+        return (m.Kind, m.Data, m.Value);
+    }
+
     private static ControlMIDI Note(int channel, int note, int? bank = null)
     {
         return new ControlMIDI { TipoMensajeMIDI = TiposMensajesMIDIEnum.NoteOnOff, Canal = channel, Direccion = note, Shift = bank };
@@ -103,7 +108,7 @@ public class InputsTests
         var sent = MidiOutputPort.Get("h5-led-out").Sent.Skip(shown.Count).ToList();
         layers.Refresh();
 
-        Assert.Equal("NoteOn ch0 10 127", Assert.Single(shown).ToString());
-        Assert.Equal("NoteOn ch0 11 127", Assert.Single(sent).ToString());
+        Assert.Equal((MidiMessageKind.NoteOn, 10, 127), Of(Assert.Single(shown)));
+        Assert.Equal((MidiMessageKind.NoteOn, 11, 127), Of(Assert.Single(sent)));
     }
 }

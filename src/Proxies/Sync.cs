@@ -487,12 +487,12 @@ namespace Holders
     }
 
     /// <summary>
-    /// The controller a control belongs to, the key its source goes by.
+    /// The key its source goes by: the port name (the source's Caption) a MIDI control keeps.
     /// </summary>
     internal static class MidiControlKey
     {
-        public static string Invoke(Control control) { return control.IdDispositivo; }
-        public static string Call(Control control) { return control.IdDispositivo; }
+        public static string Invoke(Control control) { return (control as ControlMIDI)?.NombrePuerto ?? control.IdDispositivo; }
+        public static string Call(Control control) { return Invoke(control); }
     }
 
     internal static class Marker046

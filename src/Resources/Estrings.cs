@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Resources;
 
 namespace EvbeRo.Resources
@@ -9,8 +8,6 @@ namespace EvbeRo.Resources
     internal static class Estrings
     {
         private static ResourceManager resourceManager;
-
-        internal static CultureInfo Culture { get; set; }
 
         internal static ResourceManager ResourceManager
         {
@@ -26,17 +23,17 @@ namespace EvbeRo.Resources
 
         internal static string ControlRec
         {
-            get { return ResourceManager.GetString("ControlRec", Culture); }
+            get { return ResourceManager.GetString("ControlRec"); }
         }
 
         internal static string ControlMute
         {
-            get { return ResourceManager.GetString("ControlMute", Culture); }
+            get { return ResourceManager.GetString("ControlMute"); }
         }
 
         internal static string ControlSolo
         {
-            get { return ResourceManager.GetString("ControlSolo", Culture); }
+            get { return ResourceManager.GetString("ControlSolo"); }
         }
     }
 }
