@@ -356,7 +356,7 @@ namespace Holders
 
         private void Save(out bool failed)
         {
-            // Only Invalid or an exception sets failed. Any result other than Ok or Invalid leaves
+            // Only None or an exception sets failed. Any result other than Saved or None leaves
             // both the profile and the modified flag untouched.
             failed = false;
             try

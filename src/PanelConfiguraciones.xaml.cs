@@ -594,7 +594,7 @@ namespace Holders
                             "ACCION_PREFIJO_6",
                             "ACCION_PREFIJO_7",
                         };
-                        // Clears the action of every mapping whose action name parses with one of
+                        // Clears the control of every mapping whose action name parses with one of
                         // these prefixes. The break stops at the first matching prefix.
                         foreach (Mapeado mapeado in configuracion.Mapeados)
                         {

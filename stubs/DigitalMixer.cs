@@ -34,8 +34,8 @@ namespace Holders
         }
 
         /// <summary>
-        /// Where the editor's window stands, which the listeners scale their sends by; this
-        /// in-memory editor shows no window, so it has none and answers false.
+        /// Where the editor's window stands, which the listeners scale their sends by; with no
+        /// editor there is no window, so it answers false.
         /// </summary>
         public bool TryGetCoordinates(out int? x, out int? y)
         {
