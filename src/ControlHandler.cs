@@ -13,7 +13,7 @@ namespace Holders
     public class ControlHandler : ValueControlBase
     {
         private readonly ControladorMIDI settings;
-        private MidiInputPort input;
+        protected MidiInputPort input;
         private int? slot;
 
         public ControlHandler(ControladorMIDI controller)

@@ -11,8 +11,6 @@ namespace Holders
     /// </summary>
     public class ControlMidiSource : ControlHandler
     {
-        private MidiInputPort device;
-
         public ControlMidiSource(ControladorMIDI controller) : base(controller)
         {
         }
@@ -28,17 +26,16 @@ namespace Holders
         public override bool StartServices()
         {
             bool ret = base.StartServices();
-            device = MidiInputPort.Get(Settings.NombreDispositivo);
-            device.SysExReceived += OnSysExReceived;
+            input.SysExReceived += OnSysExReceived;
             RunTransfer();
             return ret;
         }
 
         public override void StopServices()
         {
-            if (device != null)
+            if (input != null)
             {
-                device.SysExReceived -= OnSysExReceived;
+                input.SysExReceived -= OnSysExReceived;
             }
             base.StopServices();
         }
