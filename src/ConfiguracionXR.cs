@@ -153,7 +153,7 @@ namespace Holders {
             List<string> aliases = new List<string>();
             foreach (ControladorMIDI controller in this.ControladoresMIDI) {
                 MidiControllerSettings settings = ((MidiControllerSettings)(controller));
-                aliases.Add(settings.Id);
+                aliases.Add(settings.NombreDispositivo);
             }
             aliases.Add("DEFAULT");
             foreach (Mapeado mapping in this.Mapeados.ToList()) {
@@ -266,7 +266,7 @@ namespace Holders {
                                 if ((mapping == null) 
                                             || (mapping.Control == null)) {
                                     control = new ControlMIDI();
-                                    control.IdDispositivo = settings.Id;
+                                    control.IdDispositivo = settings.NombreDispositivo;
                                     control.TipoMensajeMIDI = TiposMensajesMIDIEnum.NoteOnOff;
                                     control.Canal = recChannel;
                                     control.ValorMin = new Nullable<int>(14);
@@ -285,7 +285,7 @@ namespace Holders {
                             if ((mapping == null) 
                                         || (mapping.Control == null)) {
                                 control = new ControlMIDI();
-                                control.IdDispositivo = settings.Id;
+                                control.IdDispositivo = settings.NombreDispositivo;
                                 control.TipoMensajeMIDI = TiposMensajesMIDIEnum.NoteOnOff;
                                 control.Canal = 1;
                                 // Mute notes start at 16 on event channel 1: strip channel 1 gives
@@ -309,7 +309,7 @@ namespace Holders {
                             if ((mapping == null) 
                                         || (mapping.Control == null)) {
                                 control = new ControlMIDI();
-                                control.IdDispositivo = settings.Id;
+                                control.IdDispositivo = settings.NombreDispositivo;
                                 control.TipoMensajeMIDI = TiposMensajesMIDIEnum.NoteOnOff;
                                 control.Canal = 2;
                                 // Solo uses event channel 2 and notes from 24, so strip channel 3

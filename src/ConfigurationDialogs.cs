@@ -40,25 +40,26 @@ namespace Holders
     }
 
     /// <summary>
-    /// One choice of the controller panels' message combos: the first combo names the message kind,
-    /// the second the value it carries, and choosing in the first selects the same key in the second.
+    /// One choice of the controller panels' port combos: the first combo lists the input ports, the
+    /// second the output ports, and choosing in the first selects the port of the same device name
+    /// in the second.
     /// </summary>
     public class MidiOption
     {
-        public MidiOption(TiposMensajesMIDIEnum key)
+        public MidiOption(string key)
         {
             Key = key;
         }
 
-        public TiposMensajesMIDIEnum Key { get; }
+        public string Key { get; }
 
         public override string ToString()
         {
-            return Key.ToString();
+            return Key;
         }
 
-        public static readonly List<MidiOption> ControlOptions = Enum.GetValues(typeof(TiposMensajesMIDIEnum)).Cast<TiposMensajesMIDIEnum>().Select(k => new MidiOption(k)).ToList();
+        public static readonly List<MidiOption> ControlOptions = MidiInputPort.Names.Select(k => new MidiOption(k)).ToList();
 
-        public static readonly List<MidiOption> ValueOptions = Enum.GetValues(typeof(TiposMensajesMIDIEnum)).Cast<TiposMensajesMIDIEnum>().Select(k => new MidiOption(k)).ToList();
+        public static readonly List<MidiOption> ValueOptions = MidiOutputPort.Names.Select(k => new MidiOption(k)).ToList();
     }
 }

@@ -29,11 +29,12 @@ namespace Holders
         }
 
         /// <summary>
-        /// The controller's Id, written into every control it raises.
+        /// The input port name (the Caption, the key of SourcesByName), written into every control
+        /// it raises.
         /// </summary>
         public string Name
         {
-            get { return settings.Id; }
+            get { return Caption; }
         }
 
         public ControladorMIDI Settings

@@ -74,8 +74,8 @@ namespace Holders
                 wrap.Nombre = NameTextBox.Text;
                 // Each cast below needs a selection, or reading .Key on null throws. ValidateInput
                 // checks all three combo boxes, so call it before this getter.
-                wrap.TipoEventoControlador = ((MidiOption)ControlComboBox.SelectedItem).Key;
-                wrap.Canal = ((MidiOption)ValueComboBox.SelectedItem).Key;
+                wrap.NombreDispositivo = ((MidiOption)ControlComboBox.SelectedItem).Key;
+                wrap.NombreDispositivoSalida = ((MidiOption)ValueComboBox.SelectedItem).Key;
                 var preset = (MidiControllerPreset)ZoneComboBox.SelectedItem;
                 wrap.Modelo = preset.Model;
                 wrap.TipoControladoraMIDI = preset.ControllerType;
@@ -97,10 +97,10 @@ namespace Holders
                 controladorMidi = wrapControladorMidi;
                 NameTextBox.Text = wrapControladorMidi.Nombre;
 
-                ControlComboBox.SelectedItem = MidiOption.ControlOptions.Where(x => x.Key == wrapControladorMidi.TipoEventoControlador).FirstOrDefault();
+                ControlComboBox.SelectedItem = MidiOption.ControlOptions.Where(x => x.Key == wrapControladorMidi.NombreDispositivo).FirstOrDefault();
                 // Must follow the control selection, whose handler overwrites ValueComboBox with
                 // the option of the same key.
-                ValueComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == wrapControladorMidi.Canal).FirstOrDefault();
+                ValueComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == wrapControladorMidi.NombreDispositivoSalida).FirstOrDefault();
 
                 // Changing the preset runs ApplyPreset, which resets both radio buttons. The radio
                 // lines must stay after this line, or the stored MapeadoAbierto is lost.

@@ -116,8 +116,8 @@ namespace Holders
                 this.nameTextBox.Text = value.Nombre;
                 this.faderCountUpDown.Value = value.NumeroFaders;
 
-                this.firstComboBox.SelectedItem = MidiOption.ControlOptions.FirstOrDefault(item => item.Key == value.TipoEventoControlador);
-                this.secondComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == value.Canal);
+                this.firstComboBox.SelectedItem = MidiOption.ControlOptions.FirstOrDefault(item => item.Key == value.NombreDispositivo);
+                this.secondComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == value.NombreDispositivoSalida);
 
                 this.invertCheckBox.IsChecked = value.Invertido;
                 this.pitchCheckBox.IsChecked = value.PitchBend;
@@ -143,8 +143,8 @@ namespace Holders
                 settings.Nombre = this.nameTextBox.Text;
                 // The casts need a selection in all three combo boxes, so ValidateInput should
                 // return null before this getter is read.
-                settings.TipoEventoControlador = ((MidiOption)this.firstComboBox.SelectedItem).Key;
-                settings.Canal = ((MidiOption)this.secondComboBox.SelectedItem).Key;
+                settings.NombreDispositivo = ((MidiOption)this.firstComboBox.SelectedItem).Key;
+                settings.NombreDispositivoSalida = ((MidiOption)this.secondComboBox.SelectedItem).Key;
 
                 MidiControllerPreset preset = (MidiControllerPreset)this.settingsComboBox.SelectedItem;
                 settings.Modelo = preset.Model;

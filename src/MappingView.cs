@@ -174,7 +174,7 @@ namespace Holders
                         // Even when the control type fits, it must also come from the same device
                         // as the controller group that holds the selected item.
                         if (accept && midi != null)
-                            accept = group.Controller.Id == midi.IdDispositivo;
+                            accept = group.Controller.NombreDispositivo == midi.IdDispositivo;
 
                         if (accept && midi != null)
                         {

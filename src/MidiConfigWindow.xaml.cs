@@ -192,7 +192,7 @@ namespace Holders
                 {
                     // If no source has this name, nothing is selected and saving is refused until
                     // a device is picked.
-                    regla.SourcesByName.TryGetValue(controlMIDI.NombrePuerto, out dispositivo);
+                    regla.SourcesByName.TryGetValue(controlMIDI.IdDispositivo, out dispositivo);
                     DeviceComboBox.SelectedItem = dispositivo as ControlHandler;
                     // Only channels 0 to 15 are listed, so a stored channel outside that range
                     // leaves the combo empty.
@@ -367,9 +367,7 @@ namespace Holders
                 // The Caption is stored as the port name, and loading looks the port up by that
                 // name in SourcesByName. Both must stay the same string, or a saved port will not
                 // be found again.
-                controlMIDI.NombrePuerto = ((ControlHandler)DeviceComboBox.SelectedItem).Caption;
-                // The source raises its controls under its controller's Id, so the mapping matches them.
-                controlMIDI.IdDispositivo = ((ControlHandler)DeviceComboBox.SelectedItem).Name;
+                controlMIDI.IdDispositivo = ((ControlHandler)DeviceComboBox.SelectedItem).Caption;
                 controlMIDI.Canal = Convert.ToInt32(ControlComboBox.SelectedValue);
 
 

@@ -24,14 +24,10 @@ namespace Holders
 
         /// <summary>
         /// Message kind the controller's strip buttons send; NoteOnOff gets default rec/mute/solo
-        /// mappings (ConfiguracionXR.AssignDefaultMappings).
+        /// mappings (ConfiguracionXR.AssignDefaultMappings). No panel sets it, so it keeps its
+        /// default.
         /// </summary>
         public Core.Modelo.TiposMensajesMIDIEnum TipoEventoControlador { get; set; }
-
-        /// <summary>
-        /// The value kind chosen beside TipoEventoControlador in the editor panels (MidiOption key).
-        /// </summary>
-        public Core.Modelo.TiposMensajesMIDIEnum Canal { get; set; }
 
         // The strip switches of FaderPanel and the aftertouch choice of both editor panels.
         public bool Aftertouch { get; set; }

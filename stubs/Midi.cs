@@ -107,6 +107,12 @@ namespace Holders
             }
         }
 
+        /// <summary>The names of the ports held, one per device.</summary>
+        public static IList<string> Names
+        {
+            get { lock (ports) return new List<string>(ports.Keys); }
+        }
+
         public string Name { get; private set; }
         public bool IsOpen { get; private set; }
 
@@ -164,6 +170,12 @@ namespace Holders
                     ports[name] = port = new MidiOutputPort(name);
                 return port;
             }
+        }
+
+        /// <summary>The names of the ports held, one per device.</summary>
+        public static IList<string> Names
+        {
+            get { lock (ports) return new List<string>(ports.Keys); }
         }
 
         public string Name { get; private set; }

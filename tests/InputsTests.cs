@@ -43,19 +43,22 @@ public class InputsTests
     }
 
     [Fact]
-    public void MidiMessageComesOutAsValueChangedWithItsControlAndValue()
+    public void MidiMessageComesOutAsAControlWhoseKeyFindsItsSourceAndLightsGoToTheOutputPort()
     {
-        var controller = Controller("h5-cc");
-        var layers = Layers(controller);
+        var layers = Layers(Controller("h5-cc", feedback: true));
         var got = Start(layers);
         Send("h5-cc", MidiMessageKind.ControlChange, 2, 7, 100);
+        var e = Assert.Single(got);
+        var control = Assert.IsType<ControlMIDI>(e.Control);
+        var source = (ControlHandler)layers.SourcesByName[control.IdDispositivo];
+        source.ApplyControl(control, true);
         layers.Refresh();
         Send("h5-cc", MidiMessageKind.ControlChange, 2, 7, 50);
 
-        var e = Assert.Single(got);
-        var control = Assert.IsType<ControlMIDI>(e.Control);
-        Assert.Equal("ControlMIDI_" + controller.Id + "_7ControlChange_2_0", control.GetDeviceKey());
+        Assert.Single(got);
+        Assert.Equal("ControlMIDI_h5-cc_7ControlChange_2_0", control.GetDeviceKey());
         Assert.Equal(100, e.Valor);
+        Assert.Equal((MidiMessageKind.ControlChange, 7, 127), Of(Assert.Single(MidiOutputPort.Get("h5-cc-out").Sent)));
     }
 
     [Fact]

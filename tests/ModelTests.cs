@@ -21,10 +21,10 @@ public class ModelTests
     {
         string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "stages.xml");
         var types = new[] { typeof(ConfiguracionXR), typeof(MidiControllerSettings), typeof(ControlMIDI), typeof(ControlTeclado), typeof(ControlXBox) };
-        var controller = new MidiControllerSettings { Nombre = "Surface", Modelo = ModelosControladoresMIDIEnum.XTouch, Color = "#FFFF0000", NumeroFaders = 9 };
+        var controller = new MidiControllerSettings { Nombre = "Surface", NombreDispositivo = "Surface In", NombreDispositivoSalida = "Surface Out", Modelo = ModelosControladoresMIDIEnum.XTouch, Color = "#FFFF0000", NumeroFaders = 9 };
         var stage = new ConfiguracionXR { Nombre = "Stage A", ModeloMezclador = EvbeRo.Modelo.ModeloMezcladorDigitalEnum.X32 };
         stage.ControladoresMIDI.Add(controller);
-        stage.Mapeados.Add(Map("Mute3", Cc(controller.Id, 16, 127)));
+        stage.Mapeados.Add(Map("Mute3", Cc(controller.NombreDispositivo, 16, 127)));
         stage.Mapeados.Add(Map("Solo3", new ControlTeclado { PulsadoShift = true }));
         var saved = new DeviceProfile(file, typeof(Configuraciones), types);
         saved.Add(stage);
@@ -42,6 +42,7 @@ public class ModelTests
         Assert.Equal(EvbeRo.Modelo.ModeloMezcladorDigitalEnum.X32, back.ModeloMezclador);
         var backController = Assert.IsType<MidiControllerSettings>(Assert.Single(back.ControladoresMIDI));
         Assert.Equal(controller.Id, backController.Id);
+        Assert.Equal(("Surface In", "Surface Out"), (backController.NombreDispositivo, backController.NombreDispositivoSalida));
         Assert.Equal(ModelosControladoresMIDIEnum.XTouch, backController.Modelo);
         Assert.Equal(9, backController.NumeroFaders);
         Assert.Equal(2, back.Mapeados.Count);
@@ -102,7 +103,8 @@ public class ConfiguracionXRTests
     public void PruneInvalidMappingsDropsControlsOfUnknownDevices()
     {
         var stage = Stage();
-        var known = new Mapeado(new Accion { Key = "Mute1" }, new ControlMIDI { IdDispositivo = stage.ControladoresMIDI[1].Id });
+        stage.ControladoresMIDI[1].NombreDispositivo = "nano";
+        var known = new Mapeado(new Accion { Key = "Mute1" }, new ControlMIDI { IdDispositivo = "nano" });
         var keyboard = new Mapeado(new Accion { Key = "Mute2" }, new ControlTeclado());
         var removed = new Mapeado(new Accion { Key = "Mute3" }, new ControlMIDI { IdDispositivo = "gone" });
         stage.Mapeados.AddRange(new[] { known, keyboard, removed });

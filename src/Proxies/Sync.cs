@@ -487,17 +487,17 @@ namespace Holders
     }
 
     /// <summary>
-    /// The key its source goes by: the port name (the source's Caption) a MIDI control keeps.
+    /// The key its source goes by: the input port name (the source's Caption) a control keeps.
     /// </summary>
     internal static class MidiControlKey
     {
-        public static string Invoke(Control control) { return (control as ControlMIDI)?.NombrePuerto ?? control.IdDispositivo; }
+        public static string Invoke(Control control) { return control.IdDispositivo; }
         public static string Call(Control control) { return Invoke(control); }
     }
 
     internal static class Marker046
     {
-        public static string Call(ControladorMIDI controller) { return controller.Id; }
+        public static string Call(ControladorMIDI controller) { return controller.NombreDispositivo; }
     }
 
     internal static class ChannelLayerGetter

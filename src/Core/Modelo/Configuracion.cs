@@ -84,11 +84,11 @@ namespace Core.Modelo
         public Color GetControlColor(Control control)
         {
             // Used for non-MIDI controls and for a ControlMIDI whose IdDispositivo matches no
-            // controller Id.
+            // controller's NombreDispositivo.
             Color res = Colors.LightGray;
             if (control is ControlMIDI)
             {
-                ControladorMIDI cmidi = this.ControladoresMIDI.Where(c => c.Id.Equals(control.IdDispositivo)).FirstOrDefault();
+                ControladorMIDI cmidi = this.ControladoresMIDI.Where(c => c.NombreDispositivo == control.IdDispositivo).FirstOrDefault();
                 if (cmidi != null)
                 {
                     // ColorConverter throws on a string it does not recognise, and nothing here

@@ -50,11 +50,6 @@ namespace Core.Modelo
         }
 
         /// <summary>
-        /// The input port (source caption) the trigger dialog picked for this control.
-        /// </summary>
-        public string NombrePuerto { get; set; }
-
-        /// <summary>
         /// Value of a pitch bend control, matched by ControlResolver.
         /// </summary>
         private int? _Valor;

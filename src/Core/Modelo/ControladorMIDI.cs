@@ -5,7 +5,7 @@ namespace Core.Modelo
 {
     /// <summary>
     /// A hardware controller in a profile. Controls refer to it when their IdDispositivo equals its
-    /// Id.
+    /// NombreDispositivo.
     /// </summary>
     public class ControladorMIDI
     {
