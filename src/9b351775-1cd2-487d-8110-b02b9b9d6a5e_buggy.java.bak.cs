@@ -90,9 +90,9 @@ namespace Holders
       deviceSession.EntryReceived += new System.EventHandler<EntryEventArgs>(OnEntryReceived);
       deviceSession.ValuesChanged += new System.EventHandler<ChannelSettingsEventArgs>(OnValuesChanged);
       deviceSession.Start();
-      configuration.ValueChanged += OnControlValueChanged;
 
       PrepareChannels();
+      configuration.ValueChanged += OnControlValueChanged;
 
       ApplyState(NumericConstants.Get(25664) != 0);
       ApplyMappings();

@@ -611,9 +611,9 @@ namespace Holders
         }
 
         /// <summary>
-        /// A surface control that a mapping names: a value action sends the value to the mixer
-        /// entry the action shows (held while its soft takeover waits), a pressed button runs its
-        /// action.
+        /// A surface control that a mapping names: an action that shows a mixer entry (a fader or
+        /// knob of the page) sends the value to it (held while its soft takeover waits), a button
+        /// pressed to its mapping's top value runs its action.
         /// </summary>
         private void OnControlValueChanged(object sender, ValueControlBase.ValueChangedEventArgs e)
         {
@@ -623,9 +623,9 @@ namespace Holders
             {
                 return;
             }
-            if (mapeado.Accion.TipoAccion == PhaseKind.Valor)
+            LayerEntry entry;
+            if (channelSettingsCache.TryGetValue(mapeado.Accion.Key, out entry))
             {
-                LayerEntry entry;
                 ChannelBinding binding;
                 float valor = deviceSession.GetNormalizedValue(mapeado.Control, e.Valor);
                 if (channelStatesByName != null && channelStatesByName.TryGetValue(mapeado.Accion.Key, out binding))
@@ -637,13 +637,10 @@ namespace Holders
                         return;
                     }
                 }
-                if (channelSettingsCache.TryGetValue(mapeado.Accion.Key, out entry))
-                {
-                    entry.FloatValue = valor;
-                    deviceSession.SendControlValue(entry);
-                }
+                entry.FloatValue = valor;
+                deviceSession.SendControlValue(entry);
             }
-            else if (e.Control.MatchesMaxValue(e.Valor))
+            else if (mapeado.Control.MatchesMaxValue(e.Valor))
             {
                 ApplyAction(mapeado.Accion);
             }

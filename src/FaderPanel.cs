@@ -119,12 +119,12 @@ namespace Holders
                 this.firstComboBox.SelectedItem = MidiOption.ControlOptions.FirstOrDefault(item => item.Key == value.NombreDispositivo);
                 this.secondComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == value.NombreDispositivoSalida);
 
-                this.invertCheckBox.IsChecked = value.Invertido;
-                this.pitchCheckBox.IsChecked = value.PitchBend;
-                this.resetCheckBox.IsChecked = value.UsarComReset;
-                this.lockCheckBox.IsChecked = value.Bloqueado;
-                this.muteCheckBox.IsChecked = value.Mute;
-                this.soloCheckBox.IsChecked = value.Solo;
+                this.invertCheckBox.IsChecked = value.Encoders;
+                this.pitchCheckBox.IsChecked = value.FadersMotorizados;
+                this.resetCheckBox.IsChecked = value.LCDs;
+                this.lockCheckBox.IsChecked = value.Meters;
+                this.muteCheckBox.IsChecked = value.TimecodeDisplay;
+                this.soloCheckBox.IsChecked = value.AssignmentDisplay;
 
                 // value.Color must be a string that ColorConverter can parse, such as "#FFFF0000".
                 // The getter writes it back in that "#AARRGGBB" form.
@@ -154,12 +154,12 @@ namespace Holders
                 // stored as false.
                 settings.Aftertouch = this.onRadioButton.IsChecked ?? false;
                 settings.NumeroFaders = this.faderCountUpDown.Value ?? 0;
-                settings.Invertido = this.invertCheckBox.IsChecked ?? false;
-                settings.PitchBend = this.pitchCheckBox.IsChecked ?? false;
-                settings.UsarComReset = this.resetCheckBox.IsChecked ?? false;
-                settings.Bloqueado = this.lockCheckBox.IsChecked ?? false;
-                settings.Mute = this.muteCheckBox.IsChecked ?? false;
-                settings.Solo = this.soloCheckBox.IsChecked ?? false;
+                settings.Encoders = this.invertCheckBox.IsChecked ?? false;
+                settings.FadersMotorizados = this.pitchCheckBox.IsChecked ?? false;
+                settings.LCDs = this.resetCheckBox.IsChecked ?? false;
+                settings.Meters = this.lockCheckBox.IsChecked ?? false;
+                settings.TimecodeDisplay = this.muteCheckBox.IsChecked ?? false;
+                settings.AssignmentDisplay = this.soloCheckBox.IsChecked ?? false;
 
                 // Color must hold a SolidColorBrush by now, because the bound background is read
                 // back through this cast.

@@ -29,14 +29,8 @@ namespace Holders
         /// </summary>
         public Core.Modelo.TiposMensajesMIDIEnum TipoEventoControlador { get; set; }
 
-        // The strip switches of FaderPanel and the aftertouch choice of both editor panels.
+        // The aftertouch choice of both editor panels.
         public bool Aftertouch { get; set; }
-        public bool Invertido { get; set; }
-        public bool PitchBend { get; set; }
-        public bool UsarComReset { get; set; }
-        public bool Bloqueado { get; set; }
-        public bool Mute { get; set; }
-        public bool Solo { get; set; }
         #endregion
     }
 }

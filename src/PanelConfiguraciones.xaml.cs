@@ -584,18 +584,9 @@ namespace Holders
 
                     if (canalesCambiados | modelosCambiados | habilitacionCambiada)
                     {
-                        List<string> prefijos = new List<string>
-                        {
-                            "ACCION_PREFIJO_1",
-                            "ACCION_PREFIJO_2",
-                            "ACCION_PREFIJO_3",
-                            "ACCION_PREFIJO_4",
-                            "ACCION_PREFIJO_5",
-                            "ACCION_PREFIJO_6",
-                            "ACCION_PREFIJO_7",
-                        };
+                        List<string> prefijos = new List<string>(VirtualControllerMap.formatosPista);
                         // Clears the control of every mapping whose action name parses with one of
-                        // these prefixes. The break stops at the first matching prefix.
+                        // the track-action formats. The break stops at the first matching format.
                         foreach (Mapeado mapeado in configuracion.Mapeados)
                         {
                             foreach (string prefijo in prefijos)

@@ -25,6 +25,17 @@ namespace Holders
         /// </summary>
         private static ActionCollection s_Tablas;
 
+        // Acciones de cada pista
+        internal static readonly string[] formatosPista = new string[] {
+            "Volume{0}",
+            "Mute{0}",
+            "Rec{0}",
+            "Solo{0}",
+            "KnobA{0}",
+            "KnobB{0}",
+            "Knob{0}"
+        };
+
         public VirtualControllerMap()
         {
             password = "<password>";
@@ -203,17 +214,6 @@ namespace Holders
             m_AccionesPorCapa = new Dictionary<CapasCanalesEnum, Accion>();
             m_AccionesPorEfecto = new Dictionary<string, Accion>();
             m_AccionesPorCapaEfectos = new Dictionary<CapasEfectosEnum, Accion>();
-
-            // Acciones de cada pista
-            string[] formatosPista = new string[] {
-                "Volume{0}",
-                "Mute{0}",
-                "Rec{0}",
-                "Solo{0}",
-                "KnobA{0}",
-                "KnobB{0}",
-                "Knob{0}"
-            };
 
             // Two tracks times seven formats gives 14 actions. Numbers are 1-based, so idPista 0
             // with "Volume{0}" yields "Volume1".
