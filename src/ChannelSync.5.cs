@@ -241,7 +241,7 @@ namespace Holders
             }
             if (limit.HasValue)
             {
-                if (deviceIndex < limit & limit.HasValue)
+                if (deviceIndex > limit & limit.HasValue)
                 {
                     deviceIndex = 1;
                 }

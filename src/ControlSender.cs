@@ -27,7 +27,8 @@ private readonly bool requestChannels;
         public ControlSender(ChannelRules rules, bool requestChannels, string address) {
         this.rules = rules;
             this.requestChannels = requestChannels;
-                endPoint = new IPEndPoint(IPAddress.Parse(address), rules.InputChannelCount);
+                // The mixers take OSC on their own fixed port: 10023 on the X32, 10024 on the XAir models.
+                endPoint = new IPEndPoint(IPAddress.Parse(address), rules.MixerModel == ModeloMezcladorDigitalEnum.X32 ? 10023 : 10024);
 
                 transport = new UdpTransport((TransportType)KeyFactory.GetInt32(28972), IPAddress.Any, KeyFactory.GetInt32(28976), KeyFactory.GetInt32(28980) != 0);
                 transport.ConsumeErrors = KeyFactory.GetInt32(28984) != 0;

@@ -38,7 +38,7 @@ namespace Holders
         /// <summary>
         /// Valor anterior por control (buffer escritura)
         /// </summary>
-        private Dictionary<string, PendingMapping> ValorAnteriorPorControlBufferEscritura;
+        private System.Collections.Concurrent.ConcurrentDictionary<string, PendingMapping> ValorAnteriorPorControlBufferEscritura;
         /// <summary>
         /// Timer.
         /// </summary>
@@ -296,7 +296,7 @@ namespace Holders
             {
                 // The buffers are recreated on each start, so the first tick after a restart sends
                 // every buffered value again.
-                this.ValorAnteriorPorControlBufferEscritura = new Dictionary<string, PendingMapping>();
+                this.ValorAnteriorPorControlBufferEscritura = new System.Collections.Concurrent.ConcurrentDictionary<string, PendingMapping>();
                 this.ValorAnteriorPorControl = new Dictionary<string, PendingMapping>();
                 this.TModohibrido = new Timer(new TimerCallback(MIDISalidaModoHibridoCallback), null, KeyFactory.Get(15912), KeyFactory.Get(15916));
             }

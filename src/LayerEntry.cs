@@ -580,15 +580,15 @@ namespace Holders {
         /// <summary>
         /// Call this repeatedly with the current time from the same millisecond clock that RampUp
         /// and RampDown use. Once more than the timeout has passed since the last ramp call, the
-        /// ramp ends and the last stored display value is written back through DisplayValue, which
-        /// then reaches RawValue. If this is never called, values received after a ramp never reach
+        /// ramp ends and the last stored display value, already inverted for linked entries, is
+        /// written to RawValue. If this is never called, values received after a ramp never reach
         /// RawValue.
         /// </summary>
         public void UpdateRamp(long pNow) {
             if (_ramping) {
                 if (pNow - _rampTimestamp > KeyFactory.GetInt32(27916)) {
                     _ramping = KeyFactory.GetInt32(27920) != 0;
-                    DisplayValue = _displayValue;
+                    RawValue = _displayValue;
                 }
             }
         }

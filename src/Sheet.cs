@@ -32,7 +32,8 @@ namespace Holders
 
 
         /// <summary>
-        /// Guards _CH, _VU and _VULastValues between the device event path and the watchdog timer.
+        /// Guards _CH, _VU and _VULastValues between the device event path, TryMap and the watchdog
+        /// timer.
         /// </summary>
         object _lck;
 
@@ -471,13 +472,16 @@ namespace Holders
         {
             ChoiceKind kind = (ChoiceKind)(StaticHolder072.Invoke(control) - KeyFactory.GetInt(14884));
             bool pressed;
-            // TryGetValue leaves pressed false for an unknown kind, so a kind never seen counts as
-            // released and its value is sent.
-            _VU.TryGetValue(kind, out pressed);
-            if (!pressed)
+            lock (_lck)
             {
-                SendValue(kind, value, KeyFactory.GetInt(14888) != 0);
-                return KeyFactory.GetInt(14892) != 0;
+                // TryGetValue leaves pressed false for an unknown kind, so a kind never seen counts as
+                // released and its value is sent.
+                _VU.TryGetValue(kind, out pressed);
+                if (!pressed)
+                {
+                    SendValue(kind, value, KeyFactory.GetInt(14888) != 0);
+                    return KeyFactory.GetInt(14892) != 0;
+                }
             }
             return KeyFactory.GetInt(14896) != 0;
         }

@@ -87,11 +87,17 @@ sender.Start();
 private void ProcessLoop() {
 while (running) {
 try {
+string message = null;
+// The receive thread adds under the same lock.
+lock (pendingMessages) {
 int count = pendingMessages.Count;
 if (count > 0) {
 // Only the newest message is acted on; older ones still in the list are dropped unprocessed.
-string message = pendingMessages[count - 1];
+message = pendingMessages[count - 1];
 pendingMessages.RemoveRange(0, count);
+}
+}
+if (message != null) {
 if (enabled) {
 CanalesEnum? channel;
 CapasCanalesEnum? layer;
@@ -169,7 +175,9 @@ private void OnEntryReceived(object source, EntryEventArgs args) {
 if (!enabled) {
 return;
 }
+lock (pendingMessages) {
 pendingMessages.Add(args.Message.Address);
+}
 }
 protected CapasCanalesEnum? ParseChannelLayer(ref string[] parts) {
 CapasCanalesEnum? layer;
