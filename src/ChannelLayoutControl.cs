@@ -106,6 +106,8 @@ namespace Holders
             canales.AddRange(canalesLayout);
 
             ChannelPanel.Children.Clear();
+            lastClicked = null;
+            lastIndexButtonPressed = Int32.MaxValue;
 
             foreach (var item in canalesLayout)
             {
@@ -224,9 +226,10 @@ namespace Holders
                     }
                 }
 
-                // Rebuilding the panel drops the old selection, but lastClicked and
-                // lastIndexButtonPressed still hold their old values.
+                // Rebuilding the panel drops the old selection, so it is cleared here too.
                 ChannelPanel.Children.Clear();
+                lastClicked = null;
+                lastIndexButtonPressed = Int32.MaxValue;
                 foreach (var canal in canales)
                 {
                     AddButton(canal);

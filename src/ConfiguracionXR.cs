@@ -100,14 +100,14 @@ namespace Holders {
 
         /// <summary>
         /// Sums the fader counts of the virtual controllers and subtracts one. Counts 8 and 4 give
-        /// 11, and no virtual controllers gives -1. The hard cast throws InvalidCastException on any entry
-        /// that is not MidiControllerSettings.
+        /// 11, and no virtual controllers gives -1. Entries that are not MidiControllerSettings are
+        /// skipped.
         /// </summary>
         public int CalculateChannelTotal() {
             int total = 0;
             foreach (ControladorMIDI controller in this.ControladoresMIDI) {
-                MidiControllerSettings settings = ((MidiControllerSettings)(controller));
-                if ((settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
+                MidiControllerSettings settings = controller as MidiControllerSettings;
+                if ((settings != null && settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
                     total = (total 
                                 + settings.NumeroFaders);
                 }
@@ -152,8 +152,8 @@ namespace Holders {
         public void PruneInvalidMappings() {
             List<string> aliases = new List<string>();
             foreach (ControladorMIDI controller in this.ControladoresMIDI) {
-                MidiControllerSettings settings = ((MidiControllerSettings)(controller));
-                aliases.Add(settings.NombreDispositivo);
+                MidiControllerSettings settings = controller as MidiControllerSettings;
+                aliases.Add(controller.NombreDispositivo);
             }
             aliases.Add("DEFAULT");
             foreach (Mapeado mapping in this.Mapeados.ToList()) {
@@ -171,14 +171,14 @@ namespace Holders {
             int actionIndex = 1;
             ControllerProfileBase profile = AppConfig.Profile;
             Dictionary<string, Mapeado> mappingsByAlias = new Dictionary<string, Mapeado>();
-            foreach (Mapeado mapping in this.Mapeados.ToList()) {
+            foreach (Mapeado mapping in this.Mapeados.Where(m => m.Accion != null).ToList()) {
                 mappingsByAlias.Add(mapping.Accion.Key, mapping);
             }
             foreach (ControladorMIDI controller in this.ControladoresMIDI) {
-                MidiControllerSettings settings = ((MidiControllerSettings)(controller));
-                if ((settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
-                    // Positions run from 1 to NumeroFaders-1, the strips AssignDefaultMappings fills.
-                    for (int position = 1; (position 
+                MidiControllerSettings settings = controller as MidiControllerSettings;
+                if ((settings != null && settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
+                    // Positions run from 0 to NumeroFaders-1, the strips AssignDefaultMappings fills.
+                    for (int position = 0; (position 
                                 < settings.NumeroFaders); position++) {
                         if ((settings.TipoEventoControlador == TiposMensajesMIDIEnum.NoteOnOff)) {
                             // The key is the resource text with actionIndex appended, one set of
@@ -230,20 +230,20 @@ namespace Holders {
             Mapeado mapping;
             // Add throws ArgumentException if two mappings share an action alias. Mappings created
             // below are not added to this dictionary.
-            foreach (Mapeado existing in this.Mapeados.ToList()) {
+            foreach (Mapeado existing in this.Mapeados.Where(m => m.Accion != null).ToList()) {
                 mappingsByAlias.Add(existing.Accion.Key, existing);
             }
             foreach (ControladorMIDI controller in this.ControladoresMIDI) {
-                MidiControllerSettings settings = ((MidiControllerSettings)(controller));
-                if ((settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
+                MidiControllerSettings settings = controller as MidiControllerSettings;
+                if ((settings != null && settings.TipoControladoraMIDI == TiposControladorasMIDIEnum.ControladorVirtual)) {
                     // The strip channel restarts at 1 for each virtual controller, while
                     // actionIndex keeps counting across controllers. With two virtual controllers
-                    // of 5 faders, the first gets actions 1–4 on channels 1–4 and the second gets
-                    // actions 5–8, again on channels 1–4.
+                    // of 5 faders, the first gets actions 1–5 on channels 1–5 and the second gets
+                    // actions 6–10, again on channels 1–5.
                     channel = (0 + 1);
-                    // Positions run from 1 to NumeroFaders-1, so a controller with n faders gets n-1
-                    // strips, and one with 1 or less gets none.
-                    int position = 1;
+                    // Positions run from 0 to NumeroFaders-1, so a controller with n faders gets n
+                    // strips, and one with 0 or less gets none.
+                    int position = 0;
                     while ((position 
                                 < settings.NumeroFaders)) {
                         if ((settings.TipoEventoControlador == TiposMensajesMIDIEnum.NoteOnOff)) {

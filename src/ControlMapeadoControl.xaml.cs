@@ -102,7 +102,7 @@ namespace Holders
             {
                 MessageTypeLabel.Content = "Key";
 
-                // This starts empty, so with no flag set the flags label is blank.
+                // This starts empty, so with no flag set the flags label reads "Any".
                 string n = "";
                 if (controlteclado.PulsadoShift)
                 {
@@ -117,7 +117,7 @@ namespace Holders
                     n = n + " Alt";
                 }
 
-                if (!string.IsNullOrEmpty(n))
+                if (string.IsNullOrEmpty(n))
                 {
                     n = n + "Any";
                 }

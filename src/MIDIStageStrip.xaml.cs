@@ -110,7 +110,7 @@ namespace Holders
             _controles.Add(ResetBox);
 
             // Only ControlSurface items are enabled. Other control types are left as they are.
-            foreach (ControlItem _control in ItemsPanel.Controles){
+            foreach (ControlItem _control in _controles){
                 if (_control is ControlSurface)
                 {
                     ((ControlSurface)_control).IsEnabled = true;

@@ -313,7 +313,7 @@ namespace Holders
                                     sError = VirtualControllerMap.Actions2.Textos.Obtener(25);
                                 }
                             }
-                            else if (Convert.ToInt32(minimo) >= Convert.ToInt32(maximo))
+                            else if (minimoVisible && Convert.ToInt32(minimo) >= Convert.ToInt32(maximo))
                             {
                                 sError = VirtualControllerMap.Actions2.Textos.Obtener(26);
                             }

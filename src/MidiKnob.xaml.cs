@@ -37,9 +37,9 @@ namespace Holders {
             }
             set {
                 base.Valor = value;
-                // With no range, or a zero-width one, the knob is set to 0.
+                // With no value, no range, or a zero-width one, the knob is set to 0.
                 int Valor = 0;
-                if ((this.DatoMax.HasValue && this.DatoMin.HasValue)) {
+                if ((this.DatoMax.HasValue && this.DatoMin.HasValue && value.HasValue)) {
                     if (((this.DatoMax.Value - this.DatoMin.Value) 
                                 != 0)) {
                         // Adds 440 plus the value times 440 over the range width; range 0..127 and

@@ -37,8 +37,8 @@ namespace Holders
             {
                 channels       = configuracion.GetControllerChannelIds();
                 compatibles    = configuracion.GetControllerModels();
-                // ToDictionary throws if two controllers share a name.
-                linencenses    = configuracion.ControladoresMIDI.ToDictionary(c => c.Nombre, c => c.Habilitado);
+                // Controllers that share a name keep the first one's flag.
+                linencenses    = configuracion.ControladoresMIDI.GroupBy(c => c.Nombre).ToDictionary(g => g.Key, g => g.First().Habilitado);
             }
             else
             {
@@ -592,7 +592,7 @@ namespace Holders
                             foreach (string prefijo in prefijos)
                             {
                                 int numero;
-                                if (Accion.TryParseSuffixedKey(mapeado.Accion.Key, prefijo, out numero))
+                                if (mapeado.Accion != null && Accion.TryParseSuffixedKey(mapeado.Accion.Key, prefijo, out numero))
                                 {
                                     mapeado.Control = null;
                                     break;

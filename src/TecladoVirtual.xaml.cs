@@ -104,12 +104,12 @@ namespace Holders
 
                                     ChannelRoute rutaDestino = null;
 
-                                    if ((int)capaCanal != ConstantPool.Get(27120) && (int)canalMapeado >= ConstantPool.Get(27124) && (int)canalMapeado <= ConstantPool.Get(27128))
+                                    if ((int)capaCanal != ConstantPool.Get(27120) && (int)canalMapeado >= ConstantPool.Get(27124) && (int)canalMapeado <= ConstantPool.Get(27128) && canalNota < listaRutasUsar.Count)
                                     {
                                         // The destination comes from the alternate route list at
-                                        // the same index as the key, so listaRutasUsar is expected
-                                        // to be at least as long as listaRutas; when no alternate
-                                        // layer is used both names refer to the same list.
+                                        // the same index as the key; a key past its end, such as
+                                        // the extra route's, gets none. When no alternate layer is
+                                        // used both names refer to the same list.
                                         rutaDestino = listaRutasUsar[canalNota];
                                     }
                                     else if (canalMapeado == 0)

@@ -168,7 +168,8 @@ namespace Holders
             }
 
             // All grid rows are 0 high in the XAML. Only the rows listed here are opened to 14
-            // pixels. XR18 uses rows 1, 3 and 4 (zero-based), and XR12 uses rows 0 and 2.
+            // pixels. XR18 uses rows 1, 3 and 4 (zero-based), XR12 uses rows 0 and 2, and any other
+            // model (X32) opens all five, its unsupported toggles being collapsed above.
             RowDefinition[] rowDefinitions = null;
 
             if (configuracion.ModeloMezclador == ModeloMezcladorDigitalEnum.XAIR)

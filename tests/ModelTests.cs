@@ -104,17 +104,20 @@ public class ConfiguracionXRTests
     {
         var stage = Stage();
         stage.ControladoresMIDI[1].NombreDispositivo = "nano";
+        stage.ControladoresMIDI.Add(new ControladorMIDI { NombreDispositivo = "plain" });
         var known = new Mapeado(new Accion { Key = "Mute1" }, new ControlMIDI { IdDispositivo = "nano" });
+        var plain = new Mapeado(new Accion { Key = "Mute4" }, new ControlMIDI { IdDispositivo = "plain" });
         var keyboard = new Mapeado(new Accion { Key = "Mute2" }, new ControlTeclado());
         var removed = new Mapeado(new Accion { Key = "Mute3" }, new ControlMIDI { IdDispositivo = "gone" });
-        stage.Mapeados.AddRange(new[] { known, keyboard, removed });
+        stage.Mapeados.AddRange(new[] { known, keyboard, removed, plain });
 
         stage.PruneInvalidMappings();
 
         Assert.NotNull(known.Control);
+        Assert.NotNull(plain.Control);
         Assert.NotNull(keyboard.Control);
         Assert.Null(removed.Control);
-        Assert.Equal(3, stage.Mapeados.Count);
+        Assert.Equal(4, stage.Mapeados.Count);
     }
 
     [Fact]
@@ -130,6 +133,7 @@ public class ConfiguracionXRTests
         stage.ControladoresMIDI.Add(new ControladorMIDI { TipoControladoraMIDI = TiposControladorasMIDIEnum.ControladorVirtual });
 
         Assert.Equal(new[] { 8, 4 }, stage.GetControllerChannelIds());
+        Assert.Equal(11, stage.CalculateChannelTotal());
         Assert.Equal(new List<ModelosControladoresMIDIEnum> { ModelosControladoresMIDIEnum.XTouch, ModelosControladoresMIDIEnum.TrackOn }, stage.GetControllerModels());
     }
 }
