@@ -41,10 +41,12 @@ namespace Holders
                     ConfigurationList.ItemsSource = seleccionadas;
                 }
                 // Labels are rebuilt on every settings change, not just once on load.
-                ActionCollection.ConfigChanged += delegate (object dsender, ConfigChangedEventArgs de)
+                ConfigChangedHandler alCambiar = delegate (object dsender, ConfigChangedEventArgs de)
                 {
                     resetUI();
                 };
+                ActionCollection.ConfigChanged += alCambiar;
+                this.Closed += delegate { ActionCollection.ConfigChanged -= alCambiar; };
 
                 resetUI();
             };

@@ -42,6 +42,7 @@ namespace Holders
             }
 
             this.Loaded += new RoutedEventHandler(MappingView2_Loaded);
+            this.Unloaded += delegate { ActionCollection.ConfigChanged -= new ConfigChangedHandler(ActionCollection_ConfigChanged); };
         }
 
         public List<ControlItem> Controles

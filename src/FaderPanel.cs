@@ -40,7 +40,8 @@ namespace Holders
             ResetControls();
             this.faderCountUpDown.Value = 2;
 
-            ActionCollection.ConfigChanged += new ConfigChangedHandler(MIDIConfig_ConfigCargada);
+            this.Loaded += delegate { ActionCollection.ConfigChanged += new ConfigChangedHandler(MIDIConfig_ConfigCargada); LoadLabels(); };
+            this.Unloaded += delegate { ActionCollection.ConfigChanged -= new ConfigChangedHandler(MIDIConfig_ConfigCargada); };
 
             LoadLabels();
 

@@ -37,6 +37,8 @@ namespace Holders
         private List<ControlItem> controlItems = new List<ControlItem>();
         private Dictionary<string, ControlItem> itemsByAction = new Dictionary<string, ControlItem>();
         private Dictionary<string, ControlItem> itemsByDeviceKey = new Dictionary<string, ControlItem>();
+        // Guards configuracion.Mapeados, which OnValueChanged adds to from a device thread.
+        private readonly object mapeadosLock = new object();
 
         #endregion
                
@@ -49,6 +51,7 @@ namespace Holders
                 return;
 
             Loaded += new RoutedEventHandler(OnLoaded);
+            Unloaded += new RoutedEventHandler(OnUnloaded);
         }
         #endregion
         
@@ -125,6 +128,14 @@ namespace Holders
 
             settingsView.Changed += new EventHandler(OnSettingsChanged);
             tabs.SelectionChanged += new SelectionChangedEventHandler(OnTabSelectionChanged);
+        }
+
+        void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            PreviewMouseDown -= new MouseButtonEventHandler(OnBackgroundMouseDown);
+            ActionCollection.ConfigChanged -= new ConfigChangedHandler(OnConfigChanged);
+            settingsView.Changed -= new EventHandler(OnSettingsChanged);
+            tabs.SelectionChanged -= new SelectionChangedEventHandler(OnTabSelectionChanged);
         }
 
         void OnValueChanged(object sender, ValueControlBase.ValueChangedEventArgs e)
@@ -207,8 +218,9 @@ namespace Holders
 
                             // The Contains check keeps the same Mapeado from being listed twice
                             // when a control is learned again for the same item.
-                            if (!configuracion.Mapeados.Contains(selected.Mapeado))
-                                configuracion.Mapeados.Add(selected.Mapeado);
+                            lock (mapeadosLock)
+                                if (!configuracion.Mapeados.Contains(selected.Mapeado))
+                                    configuracion.Mapeados.Add(selected.Mapeado);
                             
                             if (sender is Sheet)
                             {
@@ -221,8 +233,9 @@ namespace Holders
                                 {
                                     Application.Current.Dispatcher.Invoke(new Action(() => linked.ApplyColor(color)));
 
-                                    if (!configuracion.Mapeados.Contains(linked.Mapeado))
-                                        configuracion.Mapeados.Add(linked.Mapeado);
+                                    lock (mapeadosLock)
+                                        if (!configuracion.Mapeados.Contains(linked.Mapeado))
+                                            configuracion.Mapeados.Add(linked.Mapeado);
                                 }
                             }
 
@@ -488,13 +501,16 @@ namespace Holders
         {
             // Mapeados is rebuilt from scratch: only items that currently have a control are kept.
             // Entries for actions with no item here are dropped.
-            configuracion.Mapeados = new List<Mapeado>();
-
-            foreach (var item in controlItems)
+            lock (mapeadosLock)
             {
-                if (item.Mapeado.Control != null)
+                configuracion.Mapeados = new List<Mapeado>();
+
+                foreach (var item in controlItems)
                 {
-                    configuracion.Mapeados.Add(item.Mapeado);
+                    if (item.Mapeado.Control != null)
+                    {
+                        configuracion.Mapeados.Add(item.Mapeado);
+                    }
                 }
             }
 
@@ -516,7 +532,8 @@ namespace Holders
                 selectedItem.SetActive(KeyFactory.GetInt(31932) != 0);
                 // The mapping is removed and its slot released before saving, so the slot can be
                 // reused by the next assignment.
-                configuracion.Mapeados.Remove(selectedItem.Mapeado);
+                lock (mapeadosLock)
+                    configuracion.Mapeados.Remove(selectedItem.Mapeado);
 
                 if (layers != null)
                 {
@@ -615,7 +632,8 @@ namespace Holders
             bool valid = KeyFactory.GetInt(31952) != 0;
             if (configuracion != null)
             {
-                valid = configuracion.GetConflictingControls(out conflicts);
+                lock (mapeadosLock)
+                    valid = configuracion.GetConflictingControls(out conflicts);
 
                 if (!valid)
                 {

@@ -36,6 +36,7 @@ namespace Holders {
       this.SecondaryOptionSix.Mapeado = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo144Recibidos"], (Core.Modelo.Control)null);
       // Subscribing to config changes and the first text load wait until the panel is loaded.
       this.Loaded += this.Design;
+      this.Unloaded += delegate { ActionCollection.ConfigChanged -= new ConfigChangedHandler(this.OnConfigChanged); };
     }
     public System.Collections.Generic.List<ControlItem> Controles {
       get {
