@@ -51,13 +51,13 @@ namespace Holders {
             double result = KeyFactory.GetDouble(4604);
 
             // Before placing anything, steps past leading columns still covered from rows above.
-            // Each one it steps past uses up one row of its span, and the cursor moves to that
-            // column's start.
+            // Each one it steps past uses up one row of its span, and the cursor moves to the
+            // next column's start, if one is known.
             if (index < InstanceHolder76.Invoke(widths) && (double)InstanceHolder77.Invoke(values, index) == cursor) {
                 while (index < InstanceHolder76.Invoke(widths) && (int)InstanceHolder77.Invoke(widths, index) > KeyFactory.GetInt(4620)) {
                     InstanceHolder152.Invoke(widths, index, (int)InstanceHolder77.Invoke(widths, index) - KeyFactory.GetInt(4612));
                     index += KeyFactory.GetInt(4616);
-                    cursor = (double)InstanceHolder77.Invoke(values, index);
+                    cursor = index < InstanceHolder76.Invoke(values) ? (double)InstanceHolder77.Invoke(values, index) : cursor;
                 }
             }
 
@@ -99,7 +99,7 @@ namespace Holders {
                                 while (index < InstanceHolder76.Invoke(widths) && (int)InstanceHolder77.Invoke(widths, index) > KeyFactory.GetInt(4660)) {
                                     InstanceHolder152.Invoke(widths, index, (int)InstanceHolder77.Invoke(widths, index) - KeyFactory.GetInt(4652));
                                     index += KeyFactory.GetInt(4656);
-                                    cursor = (double)InstanceHolder77.Invoke(values, index);
+                                    cursor = index < InstanceHolder76.Invoke(values) ? (double)InstanceHolder77.Invoke(values, index) : cursor;
                                 }
                             }
                         }
@@ -146,7 +146,7 @@ namespace Holders {
         private static int FindSpanEnd(int start, double width, ArrayList values, ArrayList widths) {
             double startValue = (double)InstanceHolder77.Invoke(values, start);
             int index = start + KeyFactory.GetInt(4688);
-            while (index < InstanceHolder76.Invoke(values) && ((double)InstanceHolder77.Invoke(values, index) < startValue + width && index != KeyFactory.GetInt(4704))) {
+            while (index != KeyFactory.GetInt(4704) && index < InstanceHolder76.Invoke(values) && (double)InstanceHolder77.Invoke(values, index) < startValue + width) {
                 if ((int)InstanceHolder77.Invoke(widths, index) > KeyFactory.GetInt(4692)) {
                     index = KeyFactory.GetInt(4696);
                 }
