@@ -152,7 +152,6 @@ namespace Holders {
         public void PruneInvalidMappings() {
             List<string> aliases = new List<string>();
             foreach (ControladorMIDI controller in this.ControladoresMIDI) {
-                MidiControllerSettings settings = controller as MidiControllerSettings;
                 aliases.Add(controller.NombreDispositivo);
             }
             aliases.Add("DEFAULT");

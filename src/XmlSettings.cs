@@ -28,8 +28,8 @@ namespace Holders {
 		}
 
 		public void LoadElement(XmlElement element) {
-			// Elements matching the first name are ignored whole; sections matching the second are
-			// walked, others are parsed as rule text.
+			// Elements matching the first name are ignored whole; those matching the second are parsed
+			// as rule text, and others are walked.
 			if (!StringEqualityChecker.c8b8955ad74c1cb7bc866b2314c43275f(SharedHolder104.cbdeb2808645d989f6cf0c908ad1ce69d(StaticHolder034.cbdeb2808645d989f6cf0c908ad1ce69d(element)), Messages.cf05c16bbbb368e3bf42decd475542c05(5859))) {
 				if (DefaultHolder118.c8b8955ad74c1cb7bc866b2314c43275f(SharedHolder104.cbdeb2808645d989f6cf0c908ad1ce69d(StaticHolder034.cbdeb2808645d989f6cf0c908ad1ce69d(element)), Messages.cf05c16bbbb368e3bf42decd475542c05(16))) {
 					// Children are loaded in document order, so rules further down add later
@@ -187,7 +187,7 @@ namespace Holders {
 				ap = from;
 			}
 
-			// Each part that is present is tested in turn, and the first hit returns at once.
+			// Each part that is present is tested in turn, and the first that differs returns at once.
 			if (ap != null) {
 				if (DefaultHolder118.c8b8955ad74c1cb7bc866b2314c43275f(ap, StaticHolder034.cbdeb2808645d989f6cf0c908ad1ce69d(element))) {
 					return KeyFactory.c035b4ff836bed9af58c1348e95092974(1888) != 0;
