@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -101,8 +102,8 @@ namespace Holders
             // Saving it makes later runs skip this branch.
             if (string.IsNullOrEmpty(userConfigFile))
             {
-                userConfigFile = StringEqualityChecker.InvokeStatic(
-                    SharedHolder104.Invoke(InstanceHolder16.Invoke(StaticHolder080.InvokeStatic())),
+                userConfigFile = string.Equals(
+                    CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToUpper(),
                     Messages.GetString(14199))
                     ? Messages.GetString(14199)
                     : Messages.GetString(14204);
