@@ -36,34 +36,32 @@ namespace Holders
 
         /// <summary>
         /// Splits the address and joins selected parts with separators. Two parts are appended only
-        /// when DefaultHolder118 accepts them. A null address, or one with too few parts, throws.
+        /// when they differ from a set text. A null address, or one with too few parts, throws.
         /// </summary>
         public string FormattedAddress
         {
             get
             {
-                var valueStr = address;
                 // Only one slot is set; the rest stay '\0', which Split also treats as a
                 // separator.
-                var array = new char[KeyFactory.GetValue(5596)];
-                array[KeyFactory.GetValue(5600)] = (char)KeyFactory.GetValue(5604);
-                var array2 = valueStr.Split(array);
+                var separators = new char[KeyFactory.GetValue(5596)];
+                separators[KeyFactory.GetValue(5600)] = (char)KeyFactory.GetValue(5604);
+                var parts = address.Split(separators);
                 var result = string.Concat(
-                    array2[KeyFactory.GetValue(5608)],
+                    parts[KeyFactory.GetValue(5608)],
                     Messages.GetString(7073),
-                    array2[KeyFactory.GetValue(5612)]);
-                if (DefaultHolder118.InvokeStatic(
-                        array2[KeyFactory.GetValue(5616)],
-                        Messages.GetString(1335)))
+                    parts[KeyFactory.GetValue(5612)]);
+                if (parts[KeyFactory.GetValue(5616)] !=
+                        Messages.GetString(1335))
                 {
                     result = string.Concat(
                         result,
                         Messages.GetString(7073),
-                        array2[KeyFactory.GetValue(5620)]);
+                        parts[KeyFactory.GetValue(5620)]);
                 }
 
-                var value = array2[KeyFactory.GetValue(5624)];
-                if (DefaultHolder118.InvokeStatic(value, Messages.GetString(1335)))
+                var value = parts[KeyFactory.GetValue(5624)];
+                if (value != Messages.GetString(1335))
                 {
                     result = string.Concat(result, Messages.GetString(14246), value);
                 }
