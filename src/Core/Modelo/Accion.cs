@@ -34,8 +34,8 @@ namespace Core.Modelo
         }
 
         public Boolean IsSpecialAction()
-        { if ((int)Holders.SingletonHolder31.Invoke(this) != Holders.KeyFactory.GetInt32(9060))
-            { return (int)Holders.SingletonHolder31.Invoke(this) == Holders.KeyFactory.GetInt32(9064); }
+        { if ((int)TipoAccion != Holders.KeyFactory.GetInt32(9060))
+            { return (int)TipoAccion == Holders.KeyFactory.GetInt32(9064); }
             return Holders.KeyFactory.GetInt32(9068) != 0; }
 
         /// <summary>
@@ -62,39 +62,37 @@ namespace Core.Modelo
 
         public int? GetTrailingNumber()
         {
-            // _out is set only when the chosen part parses, so callers must handle null.
-            int? _out =null;
-            var am = Holders.Marker016.Invoke(this);
+            // result is set only when the chosen part parses, so callers must handle null.
+            int? result =null;
             char[] separators = new char[Holders.KeyFactory.GetInt32(9072)];
             separators[Holders.KeyFactory.GetInt32(9076)] = (char)Holders.KeyFactory.GetInt32(9080);
-            string[] splitted = Holders.SharedHolder04.Call(am, separators);
-            int an = 0;
+            string[] splitted = Key.Split(separators);
+            int number = 0;
             if (splitted.Length > Holders.KeyFactory.GetInt32(9084))
             {
-                if(Holders.SharedHolder96.Invoke(splitted[splitted.Length - Holders.KeyFactory.GetInt32(9088)],out an)){Holders.DefaultHolder36.Invoke(ref _out,an);}
+                if(int.TryParse(splitted[splitted.Length - Holders.KeyFactory.GetInt32(9088)],out number)){result = number;}
                     
             }
-            return _out;
+            return result;
         }
         public static Boolean TryParseSuffixedKey(string candidate, string template, out int number)
         {
 
-            if(Holders.InstanceHolder62.Call(template,Holders.Messages.Get(29212)))
+            if(template.Contains(Holders.Messages.Get(29212)))
             {
-                var am = candidate;
                 char[] separators = new char[Holders.KeyFactory.GetInt32(9092)];
                 separators[Holders.KeyFactory.GetInt32(9096)] = (char)Holders.KeyFactory.GetInt32(9100);
-                string[] splitted = Holders.SharedHolder04.Call(am, separators);
-                if (Holders.SharedHolder96.Invoke(splitted[splitted.Length - Holders.KeyFactory.GetInt32(9104)], out number))
+                string[] splitted = candidate.Split(separators);
+                if (int.TryParse(splitted[splitted.Length - Holders.KeyFactory.GetInt32(9104)], out number))
                 {
-                    // e is the template with every occurrence of the text tested above replaced.
-                    var e = Holders.ReplaceHolder.Call(template, Holders.Messages.Get(29212),Holders.EmptyStringHolder.Invoke());
-                    string am2 = null;
-                    // am2 stays null when candidate is shorter than e, and that null goes into the
+                    // prefix is the template with every occurrence of the text tested above replaced.
+                    var prefix = template.Replace(Holders.Messages.Get(29212),string.Empty);
+                    string candidatePrefix = null;
+                    // candidatePrefix stays null when candidate is shorter than prefix, and that null goes into the
                     // final comparison.
-                    if(Holders.LengthHolder.Call(candidate)>=Holders.LengthHolder.Call(e))
-                    {am2 = Holders.SingletonHolder81.Call(candidate, Holders.KeyFactory.GetInt32(9108), Holders.LengthHolder.Call(e));}
-                    return Holders.StringEqualityChecker.Invoke(am2, e);
+                    if(candidate.Length>=prefix.Length)
+                    {candidatePrefix = candidate.Substring(Holders.KeyFactory.GetInt32(9108), prefix.Length);}
+                    return string.Equals(candidatePrefix, prefix);
                     
                 }
                 // number was already assigned by the out call above, as the compiler requires on
@@ -102,7 +100,7 @@ namespace Core.Modelo
                 return Holders.KeyFactory.GetInt32(9112) != 0;
             }
             number = Holders.KeyFactory.GetInt32(9116);
-            return Holders.StringEqualityChecker.Invoke(candidate, template);
+            return string.Equals(candidate, template);
         }
 
 	}
