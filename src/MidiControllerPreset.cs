@@ -11,8 +11,7 @@ namespace Holders
         public Core.Modelo.TiposControladorasMIDIEnum ControllerType;
         public string Name;
         /// <summary>
-        /// This field is passed by reference to the InstanceHolder292 and StaticHolder037 calls in
-        /// ToString, so those calls can read or change it.
+        /// ToString reads this field's HasValue and Value to choose what to show.
         /// </summary>
         public int? Number;
         public int? Value;
@@ -102,14 +101,14 @@ namespace Holders
         /// </summary>
         private static void LoadPresets()
         {
-            System.Collections.Generic.List<MidiControllerPreset> list = ListFactory.Invoke();
+            System.Collections.Generic.List<MidiControllerPreset> list = new System.Collections.Generic.List<MidiControllerPreset>();
             // Name is resolved once, here, while the list is built. Changing the resource culture
             // later does not change this stored string.
             MidiControllerPreset preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9120),
                 ControllerType = (Core.Modelo.TiposControladorasMIDIEnum)KeyFactory.GetInt(9124),
-                Name = SharedHolder36.Invoke(AppConfig.ActionMap.ResourceAssembly, KeyFactory.GetInt(9128)),
+                Name = AppConfig.ActionMap.ResourceAssembly[KeyFactory.GetInt(9128)],
                 Number = new int?(KeyFactory.GetInt(9132)),
                 IsEnabled = ReadFlag(9136),
                 IsInverted = ReadFlag(9140),
@@ -120,21 +119,21 @@ namespace Holders
                 IsVisible = ReadFlag(9160),
                 IsActive = ReadFlag(9164)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             // Flags this entry does not set keep the field default of false, except IsLegacy,
             // which comes from the constructor.
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9168),
                 ControllerType = (Core.Modelo.TiposControladorasMIDIEnum)KeyFactory.GetInt(9172),
-                Name = SharedHolder36.Invoke(AppConfig.ActionMap.ResourceAssembly, KeyFactory.GetInt(9176)),
+                Name = AppConfig.ActionMap.ResourceAssembly[KeyFactory.GetInt(9176)],
                 Number = new int?(KeyFactory.GetInt(9180)),
                 IsEnabled = ReadFlag(9184),
                 IsInverted = ReadFlag(9188),
                 IsRelative = ReadFlag(9192),
                 IsLocked = ReadFlag(9196)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             // Object initializer assignments run in the order written. Placing Name before
             // ControllerType here has no effect, because neither value depends on the other.
             preset = new MidiControllerPreset
@@ -146,7 +145,7 @@ namespace Holders
                 IsEnabled = ReadFlag(9212),
                 IsRelative = ReadFlag(9216)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9220),
@@ -156,7 +155,7 @@ namespace Holders
                 IsEnabled = ReadFlag(9232),
                 IsRelative = ReadFlag(9236)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9240),
@@ -166,7 +165,7 @@ namespace Holders
                 IsEnabled = ReadFlag(9252),
                 IsRelative = ReadFlag(9256)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9260),
@@ -181,7 +180,7 @@ namespace Holders
                 IsPolyphonic = ReadFlag(9292),
                 IsHidden = ReadFlag(9296)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             // This is the only entry that sets Layer explicitly. Every other entry keeps the value
             // of key 9804 from the constructor.
             preset = new MidiControllerPreset
@@ -199,7 +198,7 @@ namespace Holders
                 IsHidden = ReadFlag(9336),
                 Layer = (byte)KeyFactory.GetInt(9340)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9344),
@@ -210,7 +209,7 @@ namespace Holders
                 IsRelative = ReadFlag(9360),
                 IsSmoothed = ReadFlag(9364)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9368),
@@ -221,7 +220,7 @@ namespace Holders
                 IsRelative = ReadFlag(9384),
                 IsSmoothed = ReadFlag(9388)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9392),
@@ -232,7 +231,7 @@ namespace Holders
                 IsRelative = ReadFlag(9408),
                 IsSmoothed = ReadFlag(9412)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9416),
@@ -243,7 +242,7 @@ namespace Holders
                 IsRelative = ReadFlag(9432),
                 IsSmoothed = ReadFlag(9436)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9440),
@@ -256,7 +255,7 @@ namespace Holders
                 IsPolyphonic = ReadFlag(9464),
                 IsToggle = ReadFlag(9468)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9472),
@@ -268,7 +267,7 @@ namespace Holders
                 IsAbsolute = ReadFlag(9492),
                 IsToggle = ReadFlag(9496)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9500),
@@ -281,7 +280,7 @@ namespace Holders
                 IsPolyphonic = ReadFlag(9524),
                 IsToggle = ReadFlag(9528)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9532),
@@ -293,7 +292,7 @@ namespace Holders
                 IsAbsolute = ReadFlag(9552),
                 IsToggle = ReadFlag(9556)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9560),
@@ -303,7 +302,7 @@ namespace Holders
                 IsEnabled = ReadFlag(9572),
                 IsRelative = ReadFlag(9576)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9580),
@@ -315,7 +314,7 @@ namespace Holders
                 IsAbsolute = ReadFlag(9600),
                 Priority = new int?(KeyFactory.GetInt(9604))
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             // This is the only entry that sets IsLegacy explicitly. Every other entry keeps the
             // value of key 9800 from the constructor.
             preset = new MidiControllerPreset
@@ -328,7 +327,7 @@ namespace Holders
                 IsRelative = ReadFlag(9624),
                 IsLegacy = ReadFlag(9628)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9632),
@@ -338,7 +337,7 @@ namespace Holders
                 IsEnabled = ReadFlag(9644),
                 IsRelative = ReadFlag(9648)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9652),
@@ -348,7 +347,7 @@ namespace Holders
                 IsEnabled = ReadFlag(9664),
                 IsRelative = ReadFlag(9668)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9672),
@@ -358,7 +357,7 @@ namespace Holders
                 IsEnabled = ReadFlag(9684),
                 IsRelative = ReadFlag(9688)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9692),
@@ -368,7 +367,7 @@ namespace Holders
                 IsEnabled = ReadFlag(9704),
                 IsRelative = ReadFlag(9708)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9712),
@@ -378,7 +377,7 @@ namespace Holders
                 IsEnabled = ReadFlag(9724),
                 IsRelative = ReadFlag(9728)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             // This entry sets MinValue and MaxValue instead of Value. Value stays null here, so
             // consumers must not assume Value is set on every preset.
             preset = new MidiControllerPreset
@@ -397,7 +396,7 @@ namespace Holders
                 IsFavorite = ReadFlag(9772),
                 IsReadOnly = ReadFlag(9776)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             preset = new MidiControllerPreset
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9780),
@@ -407,21 +406,21 @@ namespace Holders
                 IsEnabled = ReadFlag(9792),
                 IsRelative = ReadFlag(9796)
             };
-            ListProxy.Invoke(list, preset);
+            list.Add(preset);
             // The field is assigned only after every entry has been added, so Presets never
             // exposes a partly filled list.
             presets = list;
         }
         /// <summary>
-        /// A preset whose Number passes the InstanceHolder292 check is displayed through a resource
+        /// A preset whose Number has a value is displayed through a resource
         /// lookup based on Number. Every other preset falls back to the stored Name. Only the first
         /// two entries set Number, so the rest are shown by Name alone.
         /// </summary>
         public override string ToString()
         {
-            if (InstanceHolder292.Invoke(ref Number))
+            if (Number.HasValue)
             {
-                return SharedHolder36.Invoke(AppConfig.ActionMap.ResourceAssembly, StaticHolder037.Invoke(ref Number));
+                return AppConfig.ActionMap.ResourceAssembly[Number.Value];
             }
             return Name;
         }
