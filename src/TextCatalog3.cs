@@ -33,10 +33,10 @@ namespace Holders
             var texts = new System.Collections.Generic.Dictionary<int, string>();
             for (int i = 0; i < Entries.GetLength(0); i++)
             {
-                HistoryCatalog.AddEntry(texts, KeyFactory.GetKey(Entries[i, 0]), Messages.GetText(Entries[i, 1]));
+                texts[KeyFactory.GetKey(Entries[i, 0])] = Messages.GetText(Entries[i, 1]);
             }
             // The catalog is handed the table only after every row has been added.
-            ItemCatalog.Assign(this, texts);
+            Textos = texts;
         }
 
         public System.Collections.Generic.Dictionary<int, string> Textos
