@@ -13,7 +13,7 @@ namespace Holders
   public struct Vector2
   { public float X;
     public float Y;
-    public Vector2(Point point) : this(PointXAccessor.Invoke(ref point), DefaultHolder112.Invoke(ref point)) { }
+    public Vector2(Point point) : this(point.X, point.Y) { }
     public Vector2(float x, float y)
     { X = x; Y = y; }
     /// <summary>
@@ -57,7 +57,7 @@ namespace Holders
     public static float DistanceTo(Vector2 left, Vector2 right)
     { var dx = left.X - right.X;
       var dy = left.Y - right.Y;
-      return (float)DefaultHolder49.Invoke((dx * dx + dy * dy)); }
+      return (float)Math.Sqrt(dx * dx + dy * dy); }
     /// <summary>
     /// The argument arrives as a copy, so the caller's vector is never normalized.
     /// </summary>
@@ -71,7 +71,7 @@ namespace Holders
     public static float AngleBetween(Vector2 from, Vector2 to)
     { from.Normalize();
       to.Normalize();
-      float result = (float)ArcCosineHolder.Invoke((Dot(from, to)));
+      float result = (float)Math.Acos(Dot(from, to));
       if (to.X - from.X < KeyFactory.GetSingle(9036))
       { result *= KeyFactory.GetSingle(9040); }
       return result;
@@ -81,14 +81,14 @@ namespace Holders
     /// </summary>
     public static Vector2 Read(BinaryReader reader)
     { ArgumentGuard.NotNull(Messages.Get(29186), reader);
-      float x = InstanceHolder34.Call(reader);
-      float y = InstanceHolder34.Call(reader);
+      float x = reader.ReadSingle();
+      float y = reader.ReadSingle();
       return new Vector2(x, y);
     }
     public void Write(BinaryWriter writer)
     { ArgumentGuard.NotNull(Messages.Get(29199), writer);
-      TitleCatalog.Call(writer, X);
-      TitleCatalog.Call(writer, Y);
+      writer.Write(X);
+      writer.Write(Y);
     }
 	
     /// <summary>
@@ -97,7 +97,7 @@ namespace Holders
     /// </summary>
     public override bool Equals(object other) { if (!(other is Vector2)){ return KeyFactory.GetInt32(9044) != 0;}
       return IsEqual(this, (Vector2)(other)); }
-    public override int GetHashCode() { return HashCodeHolder.Invoke(this); }
+    public override int GetHashCode() { return X.GetHashCode() ^ Y.GetHashCode(); }
     /// <summary>
     /// A zero-length vector makes Length zero, and float division then yields a non-finite factor
     /// instead of throwing.
@@ -107,7 +107,7 @@ namespace Holders
       X *= factor; Y *= factor;
     }
     public float Length()
-    { return (float)DefaultHolder49.Invoke((X * X + Y * Y)); }
+    { return (float)Math.Sqrt(X * X + Y * Y); }
     /// <summary>
     /// The int casts truncate toward zero, e.g. (2.7, -2.7) becomes (2, -2).
     /// </summary>
