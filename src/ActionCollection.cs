@@ -6,7 +6,7 @@ using System.Windows;
 namespace Holders
 {
     /// <summary>
-    /// Selects one of the two text tables (TextCatalog3, TextTable2).
+    /// Selects one of the two text tables (CatalogTexts, TableTexts).
     /// </summary>
     public enum ActionKey
     {

@@ -89,10 +89,10 @@ namespace Holders
                 new Dictionary<ActionKey, ITextTable>();
             dictionary.Add(
                 (ActionKey)KeyFactory.GetValue(5588),
-                new TextCatalog3());
+                new CatalogTexts());
             dictionary.Add(
                 (ActionKey)KeyFactory.GetValue(5592),
-                new TextTable2());
+                new TableTexts());
             actionMap = new ActionCollection(dictionary);
             settings = applicationSettingsBase;
             profile = controllerProfile;

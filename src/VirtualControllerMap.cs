@@ -49,8 +49,8 @@ namespace Holders
             mappings.Add(Priority.Normal);
 
             Dictionary<ActionKey, ITextTable> tablas = new Dictionary<ActionKey, ITextTable>();
-            tablas.Add(ActionKey.Catalog, new TextCatalog3());
-            tablas.Add(ActionKey.Table, new TextTable2());
+            tablas.Add(ActionKey.Catalog, new CatalogTexts());
+            tablas.Add(ActionKey.Table, new TableTexts());
             s_Tablas = new ActionCollection(tablas);
 
             InicializarRutas();

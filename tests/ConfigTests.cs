@@ -4,17 +4,17 @@ using Xunit;
 
 public class ConfigTests
 {
-    private static ActionCollection NewCollection(out TextCatalog3 catalog, out TextTable2 table)
+    private static ActionCollection NewCollection(out CatalogTexts catalog, out TableTexts table)
     {
-        catalog = new TextCatalog3();
-        table = new TextTable2();
+        catalog = new CatalogTexts();
+        table = new TableTexts();
         return new ActionCollection(new Dictionary<ActionKey, ITextTable> { { ActionKey.Catalog, catalog }, { ActionKey.Table, table } });
     }
 
     [Fact]
     public void LoadingALanguageSwitchesTheTextTableAndRaisesTheEvent()
     {
-        ActionCollection actions = NewCollection(out TextCatalog3 catalog, out TextTable2 table);
+        ActionCollection actions = NewCollection(out CatalogTexts catalog, out TableTexts table);
         int raised = 0;
         ConfigChangedHandler handler = (sender, e) => raised++;
         ActionCollection.GuardadoCambiado += handler;

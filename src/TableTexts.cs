@@ -4,7 +4,7 @@ namespace Holders {
 	/// <summary>
 	/// Holds one table of numbered interface texts, filled once in the constructor.
 	/// </summary>
-	internal class TextTable2 : ITextTable {
+	internal class TableTexts : ITextTable {
 		public Dictionary<int, string> Textos {
 			get; set; 
 		}
@@ -12,7 +12,7 @@ namespace Holders {
 		/// Fills the table with 59 pairs and then hands it on; nothing is added after the hand-off
 		/// below.
 		/// </summary>
-		internal TextTable2() {
+		internal TableTexts() {
 			Dictionary<int, string> texts = new Dictionary<int, string>();
 			// Key arguments rise by 4 from 5876 to 6108, so 5876 + 4 × 58 = 6108 gives 59 entries.
 			// A new entry that keeps the pattern would take 6112.

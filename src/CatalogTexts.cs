@@ -1,6 +1,6 @@
 namespace Holders
 {
-    internal class TextCatalog3 : ITextTable
+    internal class CatalogTexts : ITextTable
     {
         /// <summary>
         /// Each row pairs a key source in column 0, passed to KeyFactory.GetKey, with a message
@@ -28,7 +28,7 @@ namespace Holders
 
         private System.Collections.Generic.Dictionary<int, string> textos;
 
-        internal TextCatalog3()
+        internal CatalogTexts()
         {
             var texts = new System.Collections.Generic.Dictionary<int, string>();
             for (int i = 0; i < Entries.GetLength(0); i++)
