@@ -29,39 +29,37 @@ namespace Holders
             espera = 200;
 
             ControlMIDI cMIDI = control as ControlMIDI;
-            ControlMIDI c1 = mapeado_1.Control as ControlMIDI;
-            ControlMIDI c2 = mapeado_2.Control as ControlMIDI;
+            ControlMIDI control1 = mapeado_1.Control as ControlMIDI;
+            ControlMIDI control2 = mapeado_2.Control as ControlMIDI;
 
-            if (cMIDI != null && c1 != null && c2 != null)
+            if (cMIDI != null && control1 != null && control2 != null)
             {
                 // Pitch bend on one shared device picks the mapping whose stored value is nearest,
                 // and a tie goes to the second. Example: valor 8000 against 6000 and 9000 gives
                 // distances 2000 and 1000, so the second wins with espera 1050.
-                if (c1.GetDeviceKey() == c2.GetDeviceKey() && cMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.PitchBend)
+                if (control1.GetDeviceKey() == control2.GetDeviceKey() && cMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.PitchBend)
                 {
-                    int v;
-                    int tmp = (int)valor;
-                    v = Math.Abs(tmp - c1.Valor.Value);
-                    int v2;
-                    tmp = (int)valor;
-                    v2 = Math.Abs(tmp - c2.Valor.Value);
+                    int distance1;
+                    distance1 = Math.Abs(valor - control1.Valor.Value);
+                    int distance2;
+                    distance2 = Math.Abs(valor - control2.Valor.Value);
 
-                    if (v < v2)
+                    if (distance1 < distance2)
                     {
                         m = mapeado_1;
-                        espera = v + 50;
+                        espera = distance1 + 50;
                     }
                     else
                     {
                         m = mapeado_2;
-                        espera = v2 + 50;
+                        espera = distance2 + 50;
                     }
 
                     return m;
                 }
 
                 // Any device other than the first's falls to the second mapping.
-                if (cMIDI.GetDeviceKey() == c1.GetDeviceKey())
+                if (cMIDI.GetDeviceKey() == control1.GetDeviceKey())
                 {
                     m = mapeado_1;
                 }

@@ -52,32 +52,32 @@ namespace Holders
         {
             add
             {
-                EventHandler<ValueChangedEventArgs> eventHandler = valueChanged;
-                EventHandler<ValueChangedEventArgs> eventHandler2;
+                EventHandler<ValueChangedEventArgs> current = valueChanged;
+                EventHandler<ValueChangedEventArgs> expected;
                 // Delegates are immutable, so each pass builds a new combined list and stores it
                 // only if the field still holds the list that was read. If another thread changed
                 // it meanwhile, the loop retries with the newer list, so no subscription is lost.
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ValueChangedEventArgs> value2 = (EventHandler<ValueChangedEventArgs>)System.Delegate.Combine(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange(ref valueChanged, value2, eventHandler2);
+                    expected = current;
+                    EventHandler<ValueChangedEventArgs> updated = (EventHandler<ValueChangedEventArgs>)System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref valueChanged, updated, expected);
                 }
-                while (eventHandler != eventHandler2);
+                while (current != expected);
             }
             remove
             {
-                EventHandler<ValueChangedEventArgs> eventHandler = valueChanged;
-                EventHandler<ValueChangedEventArgs> eventHandler2;
+                EventHandler<ValueChangedEventArgs> current = valueChanged;
+                EventHandler<ValueChangedEventArgs> expected;
                 // Same retry loop for removal. Removing a handler that was never added leaves the
                 // list as it was.
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ValueChangedEventArgs> value2 = (EventHandler<ValueChangedEventArgs>)System.Delegate.Remove(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange(ref valueChanged, value2, eventHandler2);
+                    expected = current;
+                    EventHandler<ValueChangedEventArgs> updated = (EventHandler<ValueChangedEventArgs>)System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref valueChanged, updated, expected);
                 }
-                while (eventHandler != eventHandler2);
+                while (current != expected);
             }
         }
 
@@ -115,10 +115,10 @@ namespace Holders
         {
             // Copying the list to a local first means an unsubscribe on another thread between the
             // null check and the call cannot leave it null.
-            EventHandler<ValueChangedEventArgs> eventHandler = valueChanged;
-            if (eventHandler != null)
+            EventHandler<ValueChangedEventArgs> handler = valueChanged;
+            if (handler != null)
             {
-                eventHandler(sender, e);
+                handler(sender, e);
             }
         }
 
