@@ -239,7 +239,7 @@ namespace Holders {
                     // actionIndex keeps counting across controllers. With two virtual controllers
                     // of 5 faders, the first gets actions 1–5 on channels 1–5 and the second gets
                     // actions 6–10, again on channels 1–5.
-                    channel = (0 + 1);
+                    channel = 1;
                     // Positions run from 0 to NumeroFaders-1, so a controller with n faders gets n
                     // strips, and one with 0 or less gets none.
                     int position = 0;

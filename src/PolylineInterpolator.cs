@@ -32,15 +32,15 @@ namespace Holders
             // first segment.
             for (int i = 1; i < puntos.Count; i += 1)
             {
-                Point right_curve = puntos[i];
-                if (right_curve.X >= x)
+                Point rightPoint = puntos[i];
+                if (rightPoint.X >= x)
                 {
-                    Point left_curve = puntos[i - 1];
+                    Point leftPoint = puntos[i - 1];
 
-                    double x1 = left_curve.X;
-                    double y1 = left_curve.Y;
-                    double x3 = right_curve.X;
-                    double y3 = right_curve.Y;
+                    double x1 = leftPoint.X;
+                    double y1 = leftPoint.Y;
+                    double x3 = rightPoint.X;
+                    double y3 = rightPoint.Y;
                     double m = (y3 - y1) / (x3 - x1);
 
                     double x2 = x;

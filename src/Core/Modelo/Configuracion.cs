@@ -127,8 +127,8 @@ namespace Core.Modelo
                     }
                     else
                     {
-                        ControlMIDI minActual = mapeado.Control as ControlMIDI;
-                        ControlMIDI minOtro = listaMapeados[id].Control as ControlMIDI;
+                        ControlMIDI midiActual = mapeado.Control as ControlMIDI;
+                        ControlMIDI midiOtro = listaMapeados[id].Control as ControlMIDI;
 
                         // Si está en la lista 
                         if (mapeado.Accion.HasCC() && listaMapeados[id].Accion.HasCC())
@@ -136,8 +136,8 @@ namespace Core.Modelo
                             // Two CC mappings on the same key can share it if their ValorMax
                             // differs, for example 0 and 127. Two null values count as equal and
                             // conflict.
-                            int? cc1 = minActual.ValorMax;
-                            int? cc2 = minOtro.ValorMax;
+                            int? cc1 = midiActual.ValorMax;
+                            int? cc2 = midiOtro.ValorMax;
 
                             // si los valores máximos son distintos no se repite
                             if (cc1 != cc2)
