@@ -8,7 +8,7 @@ namespace Holders
     /// <summary>
     /// Selects one of the two text tables (CatalogTexts, TableTexts).
     /// </summary>
-    public enum ActionKey
+    public enum TextTableKey
     {
         Catalog,
         Table
@@ -34,11 +34,11 @@ namespace Holders
     /// </summary>
     public class ActionCollection
     {
-        private static ActionKey current;
+        private static TextTableKey current;
         private static ResourceManager resourceManager;
-        private readonly Dictionary<ActionKey, ITextTable> tables;
+        private readonly Dictionary<TextTableKey, ITextTable> tables;
 
-        public ActionCollection(Dictionary<ActionKey, ITextTable> tables)
+        public ActionCollection(Dictionary<TextTableKey, ITextTable> tables)
         {
             this.tables = tables;
         }
@@ -63,8 +63,8 @@ namespace Holders
         /// </summary>
         public static void Load(string name)
         {
-            ActionKey key;
-            if (Enum.TryParse(name, true, out key) && Enum.IsDefined(typeof(ActionKey), key))
+            TextTableKey key;
+            if (Enum.TryParse(name, true, out key) && Enum.IsDefined(typeof(TextTableKey), key))
             {
                 current = key;
             }
@@ -98,11 +98,6 @@ namespace Holders
         }
 
         public Dictionary<int, string> Nombres
-        {
-            get { return Textos; }
-        }
-
-        public Dictionary<int, string> ResourceAssembly
         {
             get { return Textos; }
         }

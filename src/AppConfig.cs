@@ -24,11 +24,11 @@ namespace Holders
         private static ConnectionSettings connectionSettings;
         private static ApplicationSettingsBase settings;
         private static Type[] configurationTypes;
-        private static ActionCollection actionMap;
+        private static ActionCollection tables;
 
-        internal static ActionCollection ActionMap
+        internal static ActionCollection Tables
         {
-            get { return actionMap; }
+            get { return tables; }
         }
 
         public static SecurityProtocolType SecurityProtocol
@@ -85,15 +85,15 @@ namespace Holders
         /// </summary>
         public static void Initialize(ApplicationSettingsBase applicationSettingsBase, ControllerProfileBase controllerProfile, Type[] configTypes)
         {
-            Dictionary<ActionKey, ITextTable> dictionary =
-                new Dictionary<ActionKey, ITextTable>();
+            Dictionary<TextTableKey, ITextTable> dictionary =
+                new Dictionary<TextTableKey, ITextTable>();
             dictionary.Add(
-                (ActionKey)KeyFactory.GetValue(5588),
+                (TextTableKey)KeyFactory.GetValue(5588),
                 new CatalogTexts());
             dictionary.Add(
-                (ActionKey)KeyFactory.GetValue(5592),
+                (TextTableKey)KeyFactory.GetValue(5592),
                 new TableTexts());
-            actionMap = new ActionCollection(dictionary);
+            tables = new ActionCollection(dictionary);
             settings = applicationSettingsBase;
             profile = controllerProfile;
             configurationTypes = configTypes;

@@ -15,7 +15,7 @@ namespace Holders
         protected string password;
         protected string database;
         protected string path;
-        protected List<Priority> mappings;
+        protected List<Priority> inputSources;
         public static int RetryCount;
         public static string DefaultHost;
         protected Dictionary<string, Accion> actions = new Dictionary<string, Accion>();
@@ -98,9 +98,9 @@ namespace Holders
             get { return path; }
         }
 
-        public List<Priority> Mappings
+        public List<Priority> InputSources
         {
-            get { return mappings; }
+            get { return inputSources; }
         }
 
         public Dictionary<string, Accion> Actions

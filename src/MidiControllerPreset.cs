@@ -108,7 +108,7 @@ namespace Holders
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9120),
                 ControllerType = (Core.Modelo.TiposControladorasMIDIEnum)KeyFactory.GetInt(9124),
-                Name = AppConfig.ActionMap.ResourceAssembly[KeyFactory.GetInt(9128)],
+                Name = AppConfig.Tables.Textos[KeyFactory.GetInt(9128)],
                 Number = new int?(KeyFactory.GetInt(9132)),
                 IsEnabled = ReadFlag(9136),
                 IsInverted = ReadFlag(9140),
@@ -126,7 +126,7 @@ namespace Holders
             {
                 Model = (Core.Modelo.ModelosControladoresMIDIEnum)KeyFactory.GetInt(9168),
                 ControllerType = (Core.Modelo.TiposControladorasMIDIEnum)KeyFactory.GetInt(9172),
-                Name = AppConfig.ActionMap.ResourceAssembly[KeyFactory.GetInt(9176)],
+                Name = AppConfig.Tables.Textos[KeyFactory.GetInt(9176)],
                 Number = new int?(KeyFactory.GetInt(9180)),
                 IsEnabled = ReadFlag(9184),
                 IsInverted = ReadFlag(9188),
@@ -420,7 +420,7 @@ namespace Holders
         {
             if (Number.HasValue)
             {
-                return AppConfig.ActionMap.ResourceAssembly[Number.Value];
+                return AppConfig.Tables.Textos[Number.Value];
             }
             return Name;
         }

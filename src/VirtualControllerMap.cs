@@ -45,12 +45,12 @@ namespace Holders
             userName = "<user>";
             path = "<password>";
 
-            mappings = new List<Priority>();
-            mappings.Add(Priority.Normal);
+            inputSources = new List<Priority>();
+            inputSources.Add(Priority.Normal);
 
-            Dictionary<ActionKey, ITextTable> tablas = new Dictionary<ActionKey, ITextTable>();
-            tablas.Add(ActionKey.Catalog, new CatalogTexts());
-            tablas.Add(ActionKey.Table, new TableTexts());
+            Dictionary<TextTableKey, ITextTable> tablas = new Dictionary<TextTableKey, ITextTable>();
+            tablas.Add(TextTableKey.Catalog, new CatalogTexts());
+            tablas.Add(TextTableKey.Table, new TableTexts());
             s_Tablas = new ActionCollection(tablas);
 
             InicializarRutas();

@@ -8,7 +8,7 @@ public class ConfigTests
     {
         catalog = new CatalogTexts();
         table = new TableTexts();
-        return new ActionCollection(new Dictionary<ActionKey, ITextTable> { { ActionKey.Catalog, catalog }, { ActionKey.Table, table } });
+        return new ActionCollection(new Dictionary<TextTableKey, ITextTable> { { TextTableKey.Catalog, catalog }, { TextTableKey.Table, table } });
     }
 
     [Fact]
