@@ -32,13 +32,13 @@ namespace Holders
     /// Holds the text tables by key. Load picks the current table for every collection and raises
     /// ConfigChanged, so that whatever shows these texts refreshes.
     /// </summary>
-    public class ActionCollection
+    public class TextTables
     {
         private static TextTableKey current;
         private static ResourceManager resourceManager;
         private readonly Dictionary<TextTableKey, ITextTable> tables;
 
-        public ActionCollection(Dictionary<TextTableKey, ITextTable> tables)
+        public TextTables(Dictionary<TextTableKey, ITextTable> tables)
         {
             this.tables = tables;
         }
@@ -116,7 +116,7 @@ namespace Holders
             {
                 if (resourceManager == null)
                 {
-                    resourceManager = new ResourceManager("EvbeRo.Resources.ObdaVia", typeof(ActionCollection).Assembly);
+                    resourceManager = new ResourceManager("EvbeRo.Resources.ObdaVia", typeof(TextTables).Assembly);
                 }
                 return resourceManager;
             }

@@ -45,8 +45,8 @@ namespace Holders
                 {
                     resetUI();
                 };
-                ActionCollection.ConfigChanged += alCambiar;
-                this.Closed += delegate { ActionCollection.ConfigChanged -= alCambiar; };
+                TextTables.ConfigChanged += alCambiar;
+                this.Closed += delegate { TextTables.ConfigChanged -= alCambiar; };
 
                 resetUI();
             };

@@ -24,9 +24,9 @@ namespace Holders
         private static ConnectionSettings connectionSettings;
         private static ApplicationSettingsBase settings;
         private static Type[] configurationTypes;
-        private static ActionCollection tables;
+        private static TextTables tables;
 
-        internal static ActionCollection Tables
+        internal static TextTables Tables
         {
             get { return tables; }
         }
@@ -93,7 +93,7 @@ namespace Holders
             dictionary.Add(
                 (TextTableKey)KeyFactory.GetValue(5592),
                 new TableTexts());
-            tables = new ActionCollection(dictionary);
+            tables = new TextTables(dictionary);
             settings = applicationSettingsBase;
             profile = controllerProfile;
             configurationTypes = configTypes;
@@ -111,7 +111,7 @@ namespace Holders
                 Settings.Save();
             }
 
-            ActionCollection.Load(userConfigFile);
+            TextTables.Load(userConfigFile);
             deviceProfile = CreateDeviceProfile(Path.Combine(ConfigDirectory, Messages.GetString(14209)));
             // Only host, address and user name go to ConnectionSettings, together with the
             // configuration directory.

@@ -85,7 +85,7 @@ namespace Holders
             dict[CanalesEnum.Canal15] = "CH15";
             dict[CanalesEnum.Canal16] = "CH16";
 
-            ActionCollection.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
+            TextTables.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
 
         }
 

@@ -147,7 +147,7 @@ namespace Holders
 
             // The handler is static, so this subscription holds no instance alive. Until the event
             // first fires, _effectNames stays null and EffectNames returns null.
-            ActionCollection.ConfigChanged += new ConfigChangedHandler(OnConfigChanged);
+            TextTables.ConfigChanged += new ConfigChangedHandler(OnConfigChanged);
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace Holders
             ZoneComboBox.ItemsSource = MidiControllerPreset.Presets;
             ZoneComboBox.SelectionChanged += ZoneComboBox_SelectionChanged;
             ResetControls();
-            ActionCollection.ConfigChanged += new ConfigChangedHandler(OnConfigChanged);
+            TextTables.ConfigChanged += new ConfigChangedHandler(OnConfigChanged);
             UpdateLabels();
             ControlComboBox.SelectionChanged += ControlComboBox_SelectionChanged;
         }

@@ -89,7 +89,7 @@ namespace Holders
             vsiActualizarActivarPresetPrograma();
             vsiRefrescarPuertoMIDI();
             // Captions are re-applied whenever saved settings change while the dialog is open.
-            ActionCollection.GuardadoCambiado += OnGuardadoCambiado;
+            TextTables.GuardadoCambiado += OnGuardadoCambiado;
             vsiAplicarTextos();
             
         }

@@ -36,7 +36,7 @@ namespace Holders {
       this.SecondaryOptionSix.Mapeado = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo144Recibidos"], (Core.Modelo.Control)null);
       // Subscribing to config changes and the first text load wait until the panel is loaded.
       this.Loaded += this.Design;
-      this.Unloaded += delegate { ActionCollection.ConfigChanged -= new ConfigChangedHandler(this.OnConfigChanged); };
+      this.Unloaded += delegate { TextTables.ConfigChanged -= new ConfigChangedHandler(this.OnConfigChanged); };
     }
     public System.Collections.Generic.List<ControlItem> Controles {
       get {
@@ -44,7 +44,7 @@ namespace Holders {
       }
     }
     private void Design(object sender, System.Windows.RoutedEventArgs e) {
-      ActionCollection.ConfigChanged += new ConfigChangedHandler(this.OnConfigChanged);
+      TextTables.ConfigChanged += new ConfigChangedHandler(this.OnConfigChanged);
       this.RefreshTexts();
     }
     private void OnConfigChanged(object sender, ConfigChangedEventArgs e) {

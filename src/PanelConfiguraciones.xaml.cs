@@ -136,7 +136,7 @@ namespace Holders
             // Attached after filling, so the selections made while filling do not switch panels.
             lstStripsCanales.SelectionChanged += SongName_Got_Focus;
             lstBotonesCanales.SelectionChanged += SongName_Got_Focus;
-            ActionCollection.ConfigChanged += OnConfigChanged;
+            TextTables.ConfigChanged += OnConfigChanged;
             CargarTextos();
 
             // Index 0 is selected before highlighting because HighlightListboxItem indexes the

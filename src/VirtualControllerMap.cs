@@ -23,7 +23,7 @@ namespace Holders
         /// This field is static but assigned in the instance constructor, so each new
         /// VirtualControllerMap replaces the collection every caller sees through Actions2.
         /// </summary>
-        private static ActionCollection s_Tablas;
+        private static TextTables s_Tablas;
 
         // Acciones de cada pista
         internal static readonly string[] formatosPista = new string[] {
@@ -51,7 +51,7 @@ namespace Holders
             Dictionary<TextTableKey, ITextTable> tablas = new Dictionary<TextTableKey, ITextTable>();
             tablas.Add(TextTableKey.Catalog, new CatalogTexts());
             tablas.Add(TextTableKey.Table, new TableTexts());
-            s_Tablas = new ActionCollection(tablas);
+            s_Tablas = new TextTables(tablas);
 
             InicializarRutas();
             InicializarAcciones();
@@ -87,7 +87,7 @@ namespace Holders
             get { return m_AccionesPorCapaEfectos; }
         }
 
-        internal static ActionCollection Actions2
+        internal static TextTables Actions2
         {
             get { return s_Tablas; }
         }

@@ -4,41 +4,41 @@ using Xunit;
 
 public class ConfigTests
 {
-    private static ActionCollection NewCollection(out CatalogTexts catalog, out TableTexts table)
+    private static TextTables NewCollection(out CatalogTexts catalog, out TableTexts table)
     {
         catalog = new CatalogTexts();
         table = new TableTexts();
-        return new ActionCollection(new Dictionary<TextTableKey, ITextTable> { { TextTableKey.Catalog, catalog }, { TextTableKey.Table, table } });
+        return new TextTables(new Dictionary<TextTableKey, ITextTable> { { TextTableKey.Catalog, catalog }, { TextTableKey.Table, table } });
     }
 
     [Fact]
     public void LoadingALanguageSwitchesTheTextTableAndRaisesTheEvent()
     {
-        ActionCollection actions = NewCollection(out CatalogTexts catalog, out TableTexts table);
+        TextTables actions = NewCollection(out CatalogTexts catalog, out TableTexts table);
         int raised = 0;
         ConfigChangedHandler handler = (sender, e) => raised++;
-        ActionCollection.GuardadoCambiado += handler;
+        TextTables.GuardadoCambiado += handler;
         try
         {
-            ActionCollection.Load("Table");
+            TextTables.Load("Table");
             Assert.Same(table.Textos, actions.Texts);
             // An empty setting keeps the language and still refreshes the texts.
-            ActionCollection.Initialize("");
+            TextTables.Initialize("");
             Assert.Same(table.Textos, actions.Textos);
-            ActionCollection.Load("Catalog");
+            TextTables.Load("Catalog");
             Assert.Same(catalog.Textos, actions.Labels);
             Assert.Equal(3, raised);
         }
         finally
         {
-            ActionCollection.GuardadoCambiado -= handler;
+            TextTables.GuardadoCambiado -= handler;
         }
     }
 
     [Fact]
     public void EditorTextsAreReadFromTheEmbeddedResource()
     {
-        ActionCollection actions = NewCollection(out _, out _);
+        TextTables actions = NewCollection(out _, out _);
         Assert.Contains("|", actions.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion"));
     }
 
