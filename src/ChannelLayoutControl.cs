@@ -50,9 +50,9 @@ namespace Holders
         /// </summary>
         private void UpdateButtonContents()
         {
-            ConfigureButton.Content = VirtualControllerMap.Actions2.Texts[0];
-            ResetButton.Content = VirtualControllerMap.Actions2.Texts[1];
-            RemoveButton.Content = VirtualControllerMap.Actions2.Texts[2];
+            ConfigureButton.Content = VirtualControllerMap.Tables.Texts[0];
+            ResetButton.Content = VirtualControllerMap.Tables.Texts[1];
+            RemoveButton.Content = VirtualControllerMap.Tables.Texts[2];
         }
 
         public ChannelLayoutControl()

@@ -68,7 +68,7 @@ namespace Holders
         void OiluminarLabels()
         {
             // CONTROL LABEL estado
-           statusText.Text = VirtualControllerMap.Actions2.Labels[0];
+           statusText.Text = VirtualControllerMap.Tables.Labels[0];
         }
 
         public void HandleSettingsChanged(ConfiguracionXR configuracion)

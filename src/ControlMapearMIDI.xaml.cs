@@ -132,14 +132,14 @@ namespace Holders
 
         public void UpdateLabels()
         {
-            TitleLabel.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(100);
-            TypeLabel.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(101);
-            ValueLabel.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(102);
-            NameLabel.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(103);
-            StatusLabel.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(104);
-            ChannelLabel.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(105);
-            EnableRadioButton.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(106);
-            DisableRadioButton.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(107);
+            TitleLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(100);
+            TypeLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(101);
+            ValueLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(102);
+            NameLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(103);
+            StatusLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(104);
+            ChannelLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(105);
+            EnableRadioButton.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(106);
+            DisableRadioButton.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(107);
         }
 
         private void ZoneComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -154,22 +154,22 @@ namespace Holders
         {
             string error = null;
             if (string.IsNullOrEmpty(NameTextBox.Text))
-                error = string.Format(VirtualControllerMap.Actions2.Textos.ObtenerTexto(108), Orden);
+                error = string.Format(VirtualControllerMap.Tables.Textos.ObtenerTexto(108), Orden);
 
             if (error == null && ZoneComboBox.SelectedIndex < 0)
-                error = string.Format(VirtualControllerMap.Actions2.Textos.ObtenerTexto(109), Orden);
+                error = string.Format(VirtualControllerMap.Tables.Textos.ObtenerTexto(109), Orden);
 
             // IsVisible is false while the aftertouch borders are collapsed, so this check only
             // applies to presets that use aftertouch.
             if (error == null && EnableRadioButton.IsVisible &&
                 EnableRadioButton.IsChecked != true && DisableRadioButton.IsChecked != true)
-                error = string.Format(VirtualControllerMap.Actions2.Textos.ObtenerTexto(110), Orden);
+                error = string.Format(VirtualControllerMap.Tables.Textos.ObtenerTexto(110), Orden);
 
             if (error == null && ControlComboBox.SelectedIndex < 0)
-                error = string.Format(VirtualControllerMap.Actions2.Textos.ObtenerTexto(111), Orden);
+                error = string.Format(VirtualControllerMap.Tables.Textos.ObtenerTexto(111), Orden);
 
             if (error == null && ValueComboBox.SelectedIndex < 0)
-                error = string.Format(VirtualControllerMap.Actions2.Textos.ObtenerTexto(112), Orden);
+                error = string.Format(VirtualControllerMap.Tables.Textos.ObtenerTexto(112), Orden);
 
             return error;
         }

@@ -193,19 +193,19 @@ namespace Holders
         /// </summary>
         public void LoadLabels()
         {
-            this.captionLabel.Content = VirtualControllerMap.Actions2.Textos[0];
-            this.typeLabel.Content = VirtualControllerMap.Actions2.Textos[1];
-            this.firstComboLabel.Content = VirtualControllerMap.Actions2.Textos[2];
-            this.nameLabel.Content = VirtualControllerMap.Actions2.Textos[3];
-            this.colorLabel.Content = VirtualControllerMap.Actions2.Textos[4];
-            this.faderCountLabel.Content = VirtualControllerMap.Actions2.Textos[5];
-            this.invertLabel.Content = VirtualControllerMap.Actions2.Textos[6];
-            this.soloLabel.Content = VirtualControllerMap.Actions2.Textos[7];
-            this.zoneLabel.Content = VirtualControllerMap.Actions2.Textos[8];
-            this.onRadioButton.Content = VirtualControllerMap.Actions2.Textos[9];
-            this.offRadioButton.Content = VirtualControllerMap.Actions2.Textos[10];
-            this.descriptionLabel.Content = VirtualControllerMap.Actions2.Textos[11];
-            this.descriptionTextBlock.Text = VirtualControllerMap.Actions2.Textos[12];
+            this.captionLabel.Content = VirtualControllerMap.Tables.Textos[0];
+            this.typeLabel.Content = VirtualControllerMap.Tables.Textos[1];
+            this.firstComboLabel.Content = VirtualControllerMap.Tables.Textos[2];
+            this.nameLabel.Content = VirtualControllerMap.Tables.Textos[3];
+            this.colorLabel.Content = VirtualControllerMap.Tables.Textos[4];
+            this.faderCountLabel.Content = VirtualControllerMap.Tables.Textos[5];
+            this.invertLabel.Content = VirtualControllerMap.Tables.Textos[6];
+            this.soloLabel.Content = VirtualControllerMap.Tables.Textos[7];
+            this.zoneLabel.Content = VirtualControllerMap.Tables.Textos[8];
+            this.onRadioButton.Content = VirtualControllerMap.Tables.Textos[9];
+            this.offRadioButton.Content = VirtualControllerMap.Tables.Textos[10];
+            this.descriptionLabel.Content = VirtualControllerMap.Tables.Textos[11];
+            this.descriptionTextBlock.Text = VirtualControllerMap.Tables.Textos[12];
         }
 
         private void settingsComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -231,30 +231,30 @@ namespace Holders
             string texto = null;
 
             if (string.IsNullOrEmpty(this.nameTextBox.Text))
-                texto = string.Format(VirtualControllerMap.Actions2.Textos[13], (object)this.Orden);
+                texto = string.Format(VirtualControllerMap.Tables.Textos[13], (object)this.Orden);
 
             if (texto == null && this.settingsComboBox.SelectedIndex < 0)
-                texto = string.Format(VirtualControllerMap.Actions2.Textos[14], (object)this.Orden);
+                texto = string.Format(VirtualControllerMap.Tables.Textos[14], (object)this.Orden);
 
             // The aftertouch choice is required only while onRadioButton is enabled.
             if (texto == null && this.onRadioButton.IsEnabled)
             {
                 if (this.onRadioButton.IsChecked != true && this.offRadioButton.IsChecked != true)
-                    texto = string.Format(VirtualControllerMap.Actions2.Textos[15], (object)this.Orden);
+                    texto = string.Format(VirtualControllerMap.Tables.Textos[15], (object)this.Orden);
             }
 
             if (texto == null && this.firstComboBox.SelectedIndex < 0)
-                texto = string.Format(VirtualControllerMap.Actions2.Textos[16], (object)this.Orden);
+                texto = string.Format(VirtualControllerMap.Tables.Textos[16], (object)this.Orden);
 
             if (texto == null && this.secondComboBox.SelectedIndex < 0)
-                texto = string.Format(VirtualControllerMap.Actions2.Textos[17], (object)this.Orden);
+                texto = string.Format(VirtualControllerMap.Tables.Textos[17], (object)this.Orden);
 
             if (texto == null)
             {
                 // An empty spinner or a count below 2 is rejected, whatever Minimum the preset
                 // set.
                 if (this.faderCountUpDown.Value == null || this.faderCountUpDown.Value < 2)
-                    texto = string.Format(VirtualControllerMap.Actions2.Textos[18], (object)this.Orden);
+                    texto = string.Format(VirtualControllerMap.Tables.Textos[18], (object)this.Orden);
             }
 
             return texto;

@@ -301,13 +301,13 @@ namespace Holders
         {
 
             tabSingleControl.Visibility =
-                        VirtualControllerMap.Actions2.Permisos.GetVisibility(KeyFactory.GetInt(31664));
+                        VirtualControllerMap.Tables.Permisos.GetVisibility(KeyFactory.GetInt(31664));
 
             tabGroup.Visibility =
-                VirtualControllerMap.Actions2.Permisos.GetVisibility(KeyFactory.GetInt(31668));
+                VirtualControllerMap.Tables.Permisos.GetVisibility(KeyFactory.GetInt(31668));
 
             tabAxis.Visibility =
-                VirtualControllerMap.Actions2.Permisos.GetVisibility(KeyFactory.GetInt(31672));
+                VirtualControllerMap.Tables.Permisos.GetVisibility(KeyFactory.GetInt(31672));
 
             if (configuracion != null)
             {

@@ -152,23 +152,23 @@ namespace Holders
         /// </summary>
         private void vsiAplicarTextos()
         {
-            Title = VirtualControllerMap.Actions2.Textos.Obtener(0);
-            HeaderLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(1);
-            MidiModeRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(2);
-            KeyboardModeRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(3);
-            ChannelLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(4);
-            DeviceLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(5);
-            ControlLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(6);
-            NoteOnRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(7);
-            NoteOffRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(8);
-            ControlChangeRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(9);
-            ValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(10);
-            MinValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(11);
-            MaxValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(12);
-            ChannelNumberLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(13);
-            KeyLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(14);
-            OkButton.Content = VirtualControllerMap.Actions2.Textos.Obtener(15);
-            CancelButton.Content = VirtualControllerMap.Actions2.Textos.Obtener(16);
+            Title = VirtualControllerMap.Tables.Textos.Obtener(0);
+            HeaderLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(1);
+            MidiModeRadio.Content = VirtualControllerMap.Tables.Textos.Obtener(2);
+            KeyboardModeRadio.Content = VirtualControllerMap.Tables.Textos.Obtener(3);
+            ChannelLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(4);
+            DeviceLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(5);
+            ControlLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(6);
+            NoteOnRadio.Content = VirtualControllerMap.Tables.Textos.Obtener(7);
+            NoteOffRadio.Content = VirtualControllerMap.Tables.Textos.Obtener(8);
+            ControlChangeRadio.Content = VirtualControllerMap.Tables.Textos.Obtener(9);
+            ValueLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(10);
+            MinValueLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(11);
+            MaxValueLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(12);
+            ChannelNumberLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(13);
+            KeyLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(14);
+            OkButton.Content = VirtualControllerMap.Tables.Textos.Obtener(15);
+            CancelButton.Content = VirtualControllerMap.Tables.Textos.Obtener(16);
         }
 
         #endregion
@@ -241,7 +241,7 @@ namespace Holders
             // is shown.
             if ((KeyboardModeRadio.IsChecked != true) && (MidiModeRadio.IsChecked != true))
             {
-                sError = VirtualControllerMap.Actions2.Textos.Obtener(17);
+                sError = VirtualControllerMap.Tables.Textos.Obtener(17);
             }
 
             if (sError == null)
@@ -250,7 +250,7 @@ namespace Holders
                 {
                     if (KeyComboBox.SelectedIndex < 0)
                     {
-                        sError = VirtualControllerMap.Actions2.Textos.Obtener(18);
+                        sError = VirtualControllerMap.Tables.Textos.Obtener(18);
                     }
                 }
             }
@@ -266,13 +266,13 @@ namespace Holders
 
                     if (DeviceComboBox.SelectedIndex < 0)
                     {
-                        sError = VirtualControllerMap.Actions2.Textos.Obtener(19);
+                        sError = VirtualControllerMap.Tables.Textos.Obtener(19);
                     }
                     if (sError == null)
                     {
                         if (ControlComboBox.SelectedIndex < 0)
                         {
-                            sError = VirtualControllerMap.Actions2.Textos.Obtener(20);
+                            sError = VirtualControllerMap.Tables.Textos.Obtener(20);
                         }
                     }
                     if (sError == null)
@@ -283,11 +283,11 @@ namespace Holders
                             {
                                 if (minimoVisible)
                                 {
-                                    sError = VirtualControllerMap.Actions2.Textos.Obtener(21);
+                                    sError = VirtualControllerMap.Tables.Textos.Obtener(21);
                                 }
                                 else
                                 {
-                                    sError = VirtualControllerMap.Actions2.Textos.Obtener(22);
+                                    sError = VirtualControllerMap.Tables.Textos.Obtener(22);
                                 }
                             }
                             else if (minimoVisible)
@@ -296,7 +296,7 @@ namespace Holders
                                 // is rejected.
                                 if (Convert.ToInt32(minimo) >= Convert.ToInt32(maximo))
                                 {
-                                    sError = VirtualControllerMap.Actions2.Textos.Obtener(23);
+                                    sError = VirtualControllerMap.Tables.Textos.Obtener(23);
                                 }
                             }
                         }
@@ -306,23 +306,23 @@ namespace Holders
                             {
                                 if (minimoVisible)
                                 {
-                                    sError = VirtualControllerMap.Actions2.Textos.Obtener(24);
+                                    sError = VirtualControllerMap.Tables.Textos.Obtener(24);
                                 }
                                 else
                                 {
-                                    sError = VirtualControllerMap.Actions2.Textos.Obtener(25);
+                                    sError = VirtualControllerMap.Tables.Textos.Obtener(25);
                                 }
                             }
                             else if (minimoVisible && Convert.ToInt32(minimo) >= Convert.ToInt32(maximo))
                             {
-                                sError = VirtualControllerMap.Actions2.Textos.Obtener(26);
+                                sError = VirtualControllerMap.Tables.Textos.Obtener(26);
                             }
                         }
                         else if (ControlChangeRadio.IsChecked == true)
                         {
                             if (string.IsNullOrEmpty(numero))
                             {
-                                sError = VirtualControllerMap.Actions2.Textos.Obtener(27);
+                                sError = VirtualControllerMap.Tables.Textos.Obtener(27);
                             }
                         }
                     }

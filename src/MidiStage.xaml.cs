@@ -127,28 +127,28 @@ namespace Holders
         private void ApplyLocalization()
         {
             // The resource key on each line, not the control's name, decides the text shown.
-            this.AppMenu.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.MenuRibbonAplicacion");
+            this.AppMenu.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.MenuRibbonAplicacion");
             RibbonHelper.Refresh(this.AppMenu);
-            this.SaveMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NuevaConfiguracionItem");
-            this.NewMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AbrirConfiguracionItem");
-            this.OpenMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ImportarConfiguracionItem");
-            this.SaveAsMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ExportarConfiguracionItem");
-            this.ExitMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.CerrarProgramaItem");
-            this.MainTab.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonTabPrincipal");
-            this.FileGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupConfiguracion");
-            this.ValidateButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AsistenteConfiguracionRapidaButton");
-            this.EditGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupHerramientas");
-            this.ApplyButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.BuscarEquipoDispositivoButton");
-            this.InsertButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NuevoDispositivoButton");
-            this.RemoveButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.EditarDispositivoButton");
-            this.ToolsGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupOpciones");
-            this.SingleModeToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ModoRellenoButton");
-            this.MultipleModeToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ModoRellenoEquipoButton");
-            this.ReadOnlyToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AlineacionAbsolutaButton");
-            this.ViewGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupVistas");
-            this.ColorButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.VistaUsuarioButton");
-            this.RefreshButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.VistaTecnicaButton");
-            this.StatusLabel.Content = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.LabelMensajeActualizacion");
+            this.SaveMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.NuevaConfiguracionItem");
+            this.NewMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.AbrirConfiguracionItem");
+            this.OpenMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ImportarConfiguracionItem");
+            this.SaveAsMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ExportarConfiguracionItem");
+            this.ExitMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.CerrarProgramaItem");
+            this.MainTab.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.RibbonTabPrincipal");
+            this.FileGroup.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.RibbonGroupConfiguracion");
+            this.ValidateButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.AsistenteConfiguracionRapidaButton");
+            this.EditGroup.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.RibbonGroupHerramientas");
+            this.ApplyButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.BuscarEquipoDispositivoButton");
+            this.InsertButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.NuevoDispositivoButton");
+            this.RemoveButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.EditarDispositivoButton");
+            this.ToolsGroup.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.RibbonGroupOpciones");
+            this.SingleModeToggle.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ModoRellenoButton");
+            this.MultipleModeToggle.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ModoRellenoEquipoButton");
+            this.ReadOnlyToggle.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.AlineacionAbsolutaButton");
+            this.ViewGroup.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.RibbonGroupVistas");
+            this.ColorButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.VistaUsuarioButton");
+            this.RefreshButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.VistaTecnicaButton");
+            this.StatusLabel.Content = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.LabelMensajeActualizacion");
         }
 
         private void Editor_Changed(object sender, EventArgs e)
@@ -321,7 +321,7 @@ namespace Holders
                 // configuration. Answering No does nothing.
                 if (AppConfig.DeviceProfile.RequiresNewFile)
                 {
-                    string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.SguardarEnNuevoArchivo");
+                    string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.SguardarEnNuevoArchivo");
                     if (DialogHelper.AskYesNo(this, text) == MessageBoxResult.Yes)
                     {
                         this.CreateConfiguration();
@@ -364,7 +364,7 @@ namespace Holders
                 MappingView.SaveResult result = this.Editor.SaveMappings();
                 if (result == MappingView.SaveResult.None)
                 {
-                    string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivoModificado");
+                    string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ArchivoModificado");
                     DialogHelper.ShowInfo(this, text);
                     failed = true;
                 }
@@ -379,7 +379,7 @@ namespace Holders
             }
             catch (Exception)
             {
-                string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErrorGuardar");
+                string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ErrorGuardar");
                 MessageBox.Show(this, text);
                 failed = true;
             }
@@ -408,7 +408,7 @@ namespace Holders
             }
             catch (Exception)
             {
-                string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErrorCargarConfiguraciones");
+                string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ErrorCargarConfiguraciones");
                 DialogHelper.ShowInfo(this, text);
             }
         }
@@ -461,7 +461,7 @@ namespace Holders
 
         private void InsertButton_Click(object sender, RoutedEventArgs e)
         {
-            string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.PerderCambiosConfiguracion");
+            string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.PerderCambiosConfiguracion");
             text = string.Format(text, this.currentConfiguration.Nombre);
             if (DialogHelper.AskYesNo(this, text) == MessageBoxResult.Yes)
             {
@@ -474,7 +474,7 @@ namespace Holders
         {
             try
             {
-                string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.PerderCambiosConfiguracion");
+                string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.PerderCambiosConfiguracion");
                 text = string.Format(text, this.currentConfiguration.Nombre);
                 if (DialogHelper.AskYesNo(this, text) == MessageBoxResult.Yes)
                 {
@@ -487,7 +487,7 @@ namespace Holders
             }
             catch (Exception)
             {
-                string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErrorEliminarConfiguracion");
+                string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ErrorEliminarConfiguracion");
                 DialogHelper.ShowInfo(this, text);
             }
         }
@@ -509,10 +509,10 @@ namespace Holders
 
         private void UpdateTitle()
         {
-            string title = string.Concat(AppConfig.Profile.Password, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.Titulo"), AppConfig.Profile.FormattedAddress);
+            string title = string.Concat(AppConfig.Profile.Password, VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.Titulo"), AppConfig.Profile.FormattedAddress);
             if (this.configWatcher.IsReadOnly)
             {
-                title = string.Concat(title, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.SoloLeer"));
+                title = string.Concat(title, VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.SoloLeer"));
             }
             // Suffixes are appended in a fixed order: read-only text, then "[name]", then "*". For
             // example, a modified configuration named Drums ends with "[Drums]*".
@@ -535,7 +535,7 @@ namespace Holders
             {
                 if (this.ConfiguracionModificada)
                 {
-                    string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.GuardarConfiguracionCerrarPrograma");
+                    string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.GuardarConfiguracionCerrarPrograma");
                     MessageBoxResult result = DialogHelper.AskYesNoCancel(this, text);
                     if (result == MessageBoxResult.Yes)
                     {
@@ -557,8 +557,8 @@ namespace Holders
         private void OpenMenuItem_Click(object sender, RoutedEventArgs e)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
-            openFileDialog.Filter = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
-            openFileDialog.FileName = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NombreArchivoPorDefecto");
+            openFileDialog.Filter = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
+            openFileDialog.FileName = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.NombreArchivoPorDefecto");
             bool? nullable = openFileDialog.ShowDialog();
             if (nullable == true)
             {
@@ -572,14 +572,14 @@ namespace Holders
                     // that fails to load.
                     if (profile.Configurations.Count == 0)
                     {
-                        DialogHelper.ShowInfo(this, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivoSinConfiguraciones"));
+                        DialogHelper.ShowInfo(this, VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ArchivoSinConfiguraciones"));
                         proceed = false;
                     }
                 }
                 catch (Exception)
                 {
                     proceed = false;
-                    DialogHelper.ShowInfo(this, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErroArchivoConfiguracion"));
+                    DialogHelper.ShowInfo(this, VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ErroArchivoConfiguracion"));
                 }
                 if (proceed)
                 {
@@ -611,7 +611,7 @@ namespace Holders
                                     // clash.
                                     if (imported.Nombre == existing.Nombre)
                                     {
-                                        string text = string.Format(VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ConfiguracionExistente"), existing.Nombre);
+                                        string text = string.Format(VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ConfiguracionExistente"), existing.Nombre);
                                         DialogHelper.ShowInfo(this, text);
                                         proceed = false;
                                     }
@@ -634,13 +634,13 @@ namespace Holders
                                 // All imported configurations are added first and then saved once,
                                 // so a save failure is reported after they are already in memory.
                                 AppConfig.DeviceProfile.Save();
-                                string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivoConfiguracionImportado");
+                                string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ArchivoConfiguracionImportado");
                                 DialogHelper.ShowInfo(this, text);
                             }
                         }
                         catch (Exception)
                         {
-                            string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErrorArchivoIntentarImportarConfiguracion");
+                            string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ErrorArchivoIntentarImportarConfiguracion");
                             DialogHelper.ShowInfo(this, text);
                         }
                     }
@@ -656,8 +656,8 @@ namespace Holders
             if (nullable == true)
             {
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
-                saveFileDialog.Filter = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
-                saveFileDialog.FileName = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NombreArchivoPorDefecto");
+                saveFileDialog.Filter = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
+                saveFileDialog.FileName = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.NombreArchivoPorDefecto");
                 nullable = saveFileDialog.ShowDialog();
                 if (nullable == true)
                 {
@@ -671,11 +671,11 @@ namespace Holders
                             profile.Add(configuracion);
                         }
                         profile.Save();
-                        DialogHelper.ShowInfo(this, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ExportacionExitosa"));
+                        DialogHelper.ShowInfo(this, VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ExportacionExitosa"));
                     }
                     catch (Exception)
                     {
-                        DialogHelper.ShowInfo(this, VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ErrorArchivoIntentarExportarConfiguracion"));
+                        DialogHelper.ShowInfo(this, VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ErrorArchivoIntentarExportarConfiguracion"));
                     }
                 }
             }

@@ -213,7 +213,7 @@ namespace Holders
 
         private void ActualizarTitulo()
         {
-            this.Title = VirtualControllerMap.Actions2.Nombres[0];
+            this.Title = VirtualControllerMap.Tables.Nombres[0];
         }
 
         /// <summary>

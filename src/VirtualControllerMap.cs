@@ -21,7 +21,7 @@ namespace Holders
         private Dictionary<CapasEfectosEnum, Accion> m_AccionesPorCapaEfectos;
         /// <summary>
         /// This field is static but assigned in the instance constructor, so each new
-        /// VirtualControllerMap replaces the collection every caller sees through Actions2.
+        /// VirtualControllerMap replaces the collection every caller sees through Tables.
         /// </summary>
         private static TextTables s_Tablas;
 
@@ -87,7 +87,7 @@ namespace Holders
             get { return m_AccionesPorCapaEfectos; }
         }
 
-        internal static TextTables Actions2
+        internal static TextTables Tables
         {
             get { return s_Tablas; }
         }

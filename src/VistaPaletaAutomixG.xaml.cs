@@ -193,13 +193,13 @@ namespace Holders
         
         private void RefreshTexts()
         {
-            // Titles come from the current VirtualControllerMap.Actions2 items, not from the
+            // Titles come from the current VirtualControllerMap.Tables items, not from the
             // profile captured at construction.
-            InstanceHolder15.Invoke(this.Group1, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31276)));
-            InstanceHolder15.Invoke(this.Group2, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31280)));
-            InstanceHolder15.Invoke(this.Group3, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31284)));
-            InstanceHolder15.Invoke(this.Group4, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31288)));
-            InstanceHolder109.Invoke(this.StatusLabel, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31292)));
+            InstanceHolder15.Invoke(this.Group1, SharedHolder36.Invoke(VirtualControllerMap.Tables.Items, KeyFactory.GetValue(31276)));
+            InstanceHolder15.Invoke(this.Group2, SharedHolder36.Invoke(VirtualControllerMap.Tables.Items, KeyFactory.GetValue(31280)));
+            InstanceHolder15.Invoke(this.Group3, SharedHolder36.Invoke(VirtualControllerMap.Tables.Items, KeyFactory.GetValue(31284)));
+            InstanceHolder15.Invoke(this.Group4, SharedHolder36.Invoke(VirtualControllerMap.Tables.Items, KeyFactory.GetValue(31288)));
+            InstanceHolder109.Invoke(this.StatusLabel, SharedHolder36.Invoke(VirtualControllerMap.Tables.Items, KeyFactory.GetValue(31292)));
         }
         
         /// <summary>
