@@ -57,7 +57,7 @@ namespace Holders
             InicializarAcciones();
         }
 
-        public List<MixerDevice> Bindings
+        public List<MixerDevice> MixerDevices
         {
             get { return m_Equipos; }
         }
