@@ -89,7 +89,7 @@ namespace Holders
             isDebugMode = KeyFactory.GetValue(27324) != 0;
             VirtualControllerMap map = (VirtualControllerMap)AppConfig.Profile;
             activeChannels = device;
-            channelRules = map.MixerModelActions[device.Modelo];
+            channelRules = map.MixerChannelRules[device.Modelo];
             bool extendedLayout = IsExtendedLayout(layerConfiguration);
             configuration = layerConfiguration;
             configSource = config;

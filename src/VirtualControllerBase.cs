@@ -66,7 +66,7 @@ listener = channelListener;
 /// </summary>
 public static VirtualControllerBase Create(MixerDevice mixer, ChannelListener channelListener) {
 VirtualControllerBase controller = null;
-ChannelRules rules = ((VirtualControllerMap)AppConfig.Profile).MixerModelActions[mixer.Modelo];
+ChannelRules rules = ((VirtualControllerMap)AppConfig.Profile).MixerChannelRules[mixer.Modelo];
 if (mixer.Modelo == ModeloMezcladorDigitalEnum.XAIR) {
 controller = new ChannelCommandParser(rules, mixer, channelListener);
 } else if (mixer.Modelo == ModeloMezcladorDigitalEnum.X32) {

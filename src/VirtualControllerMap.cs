@@ -62,7 +62,7 @@ namespace Holders
             get { return m_Equipos; }
         }
 
-        public Dictionary<ModeloMezcladorDigitalEnum, ChannelRules> MixerModelActions
+        public Dictionary<ModeloMezcladorDigitalEnum, ChannelRules> MixerChannelRules
         {
             get { return m_RutasVirtualesMezcladores; }
         }

@@ -208,7 +208,7 @@ namespace Holders
         /// </summary>
         public void ApplyState(ConfiguracionXR configuration)
         {
-            ChannelRules rules = SingletonHolder74.Invoke(((VirtualControllerMap)((object)(AppConfig.Profile))).MixerModelActions, ConfigHolder.Invoke(configuration));
+            ChannelRules rules = SingletonHolder74.Invoke(((VirtualControllerMap)((object)(AppConfig.Profile))).MixerChannelRules, ConfigHolder.Invoke(configuration));
             System.Collections.Generic.List<ControlSurface> ordered;
             int output;
             // The control at position i is shown only while i is below the model's count. A count
