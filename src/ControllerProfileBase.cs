@@ -15,7 +15,7 @@ namespace Holders
         protected string password;
         protected string database;
         protected string path;
-        protected List<Priority> inputSources;
+        protected List<InputSource> inputSources;
         public static int RetryCount;
         public static string DefaultHost;
         protected Dictionary<string, Accion> actions = new Dictionary<string, Accion>();
@@ -98,7 +98,7 @@ namespace Holders
             get { return path; }
         }
 
-        public List<Priority> InputSources
+        public List<InputSource> InputSources
         {
             get { return inputSources; }
         }

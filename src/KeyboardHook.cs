@@ -21,7 +21,7 @@ namespace Holders
 
         public KeyboardHook()
         {
-            source = (Priority)2000;
+            source = (InputSource)2000;
             caption = "Sistema";
         }
 

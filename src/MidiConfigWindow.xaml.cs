@@ -39,7 +39,7 @@ namespace Holders
             // Only input sources are offered, sorted by the device's display name.
             var listaPuertosMidi = regla.Sources.OfType<ControlHandler>();
             listaPuertosMIDI = listaPuertosMidi
-                .Where((c) => (c.Source == Priority.Normal))
+                .Where((c) => (c.Source == InputSource.Normal))
                 .OrderBy((c) => (c.Settings.Nombre))
                 .ToList<ValueControlBase>();
             DeviceComboBox.ItemsSource = listaPuertosMIDI;

@@ -16,7 +16,7 @@ namespace Holders
     /// <summary>
     /// Source id of an input (ValueControlBase.Source); the hooks cast their own numbers to it.
     /// </summary>
-    public enum Priority
+    public enum InputSource
     {
         Normal = 0
     }

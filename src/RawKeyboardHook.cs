@@ -20,7 +20,7 @@ namespace Holders
 
         public RawKeyboardHook()
         {
-            source = (Priority)1000;
+            source = (InputSource)1000;
             caption = "Teclado";
 
             // Handlers are attached once here, and later calls only start and stop the source, so

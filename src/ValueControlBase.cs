@@ -41,7 +41,7 @@ namespace Holders
 
         private EventHandler<ValueChangedEventArgs> valueChanged;
         protected string caption;
-        protected Priority source;
+        protected InputSource source;
         /// <summary>
         /// Starts as null, the indeterminate third state, until a value is set.
         /// </summary>
@@ -86,7 +86,7 @@ namespace Holders
             get { return caption; }
         }
 
-        public Priority Source
+        public InputSource Source
         {
             get { return this.source; }
         }

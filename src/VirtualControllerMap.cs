@@ -45,8 +45,8 @@ namespace Holders
             userName = "<user>";
             path = "<password>";
 
-            inputSources = new List<Priority>();
-            inputSources.Add(Priority.Normal);
+            inputSources = new List<InputSource>();
+            inputSources.Add(InputSource.Normal);
 
             Dictionary<TextTableKey, ITextTable> tablas = new Dictionary<TextTableKey, ITextTable>();
             tablas.Add(TextTableKey.Catalog, new CatalogTexts());
