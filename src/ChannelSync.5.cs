@@ -140,7 +140,7 @@ namespace Holders
                             if (handler != null)
                             {
                                 Core.Modelo.Accion accion = mapping.Accion;
-                                if (accion.TipoAccion == PhaseKind.Pulsador || accion.TipoAccion == default(PhaseKind))
+                                if (accion.TipoAccion == ActionKind.Pulsador || accion.TipoAccion == default(ActionKind))
                                 {
                                     // Only 127, the top 7-bit value, counts as pressed. Any other
                                     // value, such as 0 or 64, is sent as a release.
@@ -151,7 +151,7 @@ namespace Holders
                                 {
                                     // Value and special actions need a raw value, so a null one is
                                     // dropped.
-                                    if (accion.TipoAccion == PhaseKind.Valor)
+                                    if (accion.TipoAccion == ActionKind.Valor)
                                     {
                                         if (bindings != null)
                                         {

@@ -201,7 +201,7 @@ namespace Holders
                 {
                     foreach (Core.Modelo.Mapeado IMapeado in Configuracion.Mapeados)
                     {
-                        if (IMapeado.Accion.TipoAccion == PhaseKind.Valor)
+                        if (IMapeado.Accion.TipoAccion == ActionKind.Valor)
                         {
                             IDDispositivosMIDISalidasActivos.Add(IMapeado.Control.GetDeviceKey());
                         }

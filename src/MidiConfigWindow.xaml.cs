@@ -477,7 +477,7 @@ namespace Holders
                     {
                         // Conmutar actions lose the program-change option; other actions lose the
                         // pitch-wheel option.
-                        if (accion.Mapeado.Accion.TipoAccion == PhaseKind.Conmutar)
+                        if (accion.Mapeado.Accion.TipoAccion == ActionKind.Conmutar)
                         {
                             ControlChangeRadio.IsEnabled = false;
                             return;

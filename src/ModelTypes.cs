@@ -5,7 +5,7 @@ namespace Holders
     /// <summary>
     /// Kind of an action (Accion.TipoAccion). Normal is 0, the value an action loaded from XML keeps.
     /// </summary>
-    public enum PhaseKind
+    public enum ActionKind
     {
         Normal,
         Pulsador,

@@ -417,7 +417,7 @@ namespace Holders
             return new Accion
             {
                 Key = mensaje,
-                TipoAccion = PhaseKind.Normal
+                TipoAccion = ActionKind.Normal
             };
         }
     }

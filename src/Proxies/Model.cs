@@ -8,7 +8,7 @@ namespace Holders
 {
     internal static class SingletonHolder31
     {
-        public static PhaseKind Invoke(Core.Modelo.Accion accion) { return accion.TipoAccion; }
+        public static ActionKind Invoke(Core.Modelo.Accion accion) { return accion.TipoAccion; }
     }
 
     internal static class Marker016

@@ -8,7 +8,7 @@ namespace Core.Modelo
     public class Accion
     {
 		private string key;
-		private Holders.PhaseKind tipoAccion;
+		private Holders.ActionKind tipoAccion;
         /// <summary>
         /// XmlSerializer needs a public parameterless constructor to create instances.
         /// </summary>
@@ -24,10 +24,10 @@ namespace Core.Modelo
         }
 
         /// <summary>
-        /// Not serialized, so after XML loading this holds the field's default PhaseKind value.
+        /// Not serialized, so after XML loading this holds the field's default ActionKind value.
         /// </summary>
         [XmlIgnore]
-        public PhaseKind TipoAccion
+        public ActionKind TipoAccion
         {
             get { return tipoAccion; } 
             set { tipoAccion = value;}
@@ -44,7 +44,7 @@ namespace Core.Modelo
         /// </summary>
         public Boolean HasCC()
         {
-            return TipoAccion != PhaseKind.Valor;
+            return TipoAccion != ActionKind.Valor;
         }
 
 
