@@ -7,7 +7,7 @@ namespace Holders
     /// <summary>
     /// The editor's modes.
     /// </summary>
-    public enum Choice
+    public enum EditorMode
     {
         Selection,
         Fill,
@@ -20,9 +20,9 @@ namespace Holders
         /// <summary>
         /// Only the selection mode lets a click select an item.
         /// </summary>
-        public static bool IsSelectable(Choice mode)
+        public static bool IsSelectable(EditorMode mode)
         {
-            return mode == Choice.Selection;
+            return mode == EditorMode.Selection;
         }
     }
 

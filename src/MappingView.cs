@@ -30,7 +30,7 @@ namespace Holders
 
         #region Atributos
 
-        private Choice modo;
+        private EditorMode modo;
         private ConfiguracionXR configuracion;
         private ControlItem selectedItem;
         private LayerConfiguration layers;
@@ -71,7 +71,7 @@ namespace Holders
             }
         }
 
-        public Choice Modo {
+        public EditorMode Modo {
             get { return modo; }
             set {
                 modo = value;

@@ -14,7 +14,7 @@ namespace Holders
         // Fields
         public static readonly DependencyProperty EsModoSeleccionableProperty;
         private ConfiguracionXR currentConfiguration;
-        private Choice mode;
+        private EditorMode mode;
         private ConfigWatcher configWatcher;
         private bool configurationModified;
         private bool groupFillSelected;
@@ -35,7 +35,7 @@ namespace Holders
                 return;
             }
             HelpViewer.Attach(this.PreviewBox);
-            this.Modo = Choice.Selection;
+            this.Modo = EditorMode.Selection;
             KeyboardHook.Initialize(this, true);
             this.Loaded += new RoutedEventHandler(this.Window_Loaded);
             this.Closing += new CancelEventHandler(this.Window_Closing);
@@ -60,7 +60,7 @@ namespace Holders
             }
         }
 
-        public Choice Modo
+        public EditorMode Modo
         {
             get
             {
@@ -167,19 +167,19 @@ namespace Holders
             // In the editing modes, the introduction is shown until the group-fill toggle has been
             // pressed once since the last configuration load. In any other mode, the current help
             // stays in place.
-            if (this.mode != Choice.Selection)
+            if (this.mode != EditorMode.Selection)
             {
                 if (!this.groupFillSelected)
                 {
                     HelpViewer.Show(HelpViewer.Topic.Introduction);
                     return;
                 }
-                if (this.mode == Choice.GroupFill)
+                if (this.mode == EditorMode.GroupFill)
                 {
                     HelpViewer.Show(HelpViewer.Topic.GroupFill);
                     return;
                 }
-                if (this.mode == Choice.Fill)
+                if (this.mode == EditorMode.Fill)
                 {
                     HelpViewer.Show(HelpViewer.Topic.Fill);
                     return;
@@ -272,7 +272,7 @@ namespace Holders
             // group-fill state are reset only when a configuration is present.
             this.currentConfiguration = configuration;
             this.Editor.Configuracion = configuration;
-            this.Modo = Choice.Selection;
+            this.Modo = EditorMode.Selection;
             this.ApplyColor();
             // This runs after Modo and ApplyColor, so a freshly loaded configuration always starts
             // clean, in Selection mode.
@@ -418,19 +418,19 @@ namespace Holders
             // This latch is what lets ShowHelp move past the introduction. Only loading a
             // configuration clears it.
             this.groupFillSelected = true;
-            this.Modo = Choice.GroupFill;
+            this.Modo = EditorMode.GroupFill;
             this.ApplyColor();
         }
 
         private void SingleModeToggle_Click(object sender, RoutedEventArgs e)
         {
-            this.Modo = Choice.Fill;
+            this.Modo = EditorMode.Fill;
             this.ApplyColor();
         }
 
         private void ReadOnlyToggle_Click(object sender, RoutedEventArgs e)
         {
-            this.Modo = Choice.Alignment;
+            this.Modo = EditorMode.Alignment;
             this.ApplyColor();
         }
 
@@ -499,9 +499,9 @@ namespace Holders
         private void ApplyColor()
         {
             bool loaded = this.currentConfiguration != null;
-            this.SingleModeToggle.IsChecked = this.mode == Choice.Fill;
-            this.MultipleModeToggle.IsChecked = this.mode == Choice.GroupFill;
-            this.ReadOnlyToggle.IsChecked = this.mode == Choice.Alignment;
+            this.SingleModeToggle.IsChecked = this.mode == EditorMode.Fill;
+            this.MultipleModeToggle.IsChecked = this.mode == EditorMode.GroupFill;
+            this.ReadOnlyToggle.IsChecked = this.mode == EditorMode.Alignment;
             this.ValidateButton.IsEnabled = this.ApplyButton.IsEnabled = this.InsertButton.IsEnabled = this.RemoveButton.IsEnabled = loaded;
             this.SingleModeToggle.IsEnabled = this.MultipleModeToggle.IsEnabled = this.ReadOnlyToggle.IsEnabled = this.RefreshButton.IsEnabled = loaded;
             this.ColorButton.IsEnabled = this.Editor.CtrlSeleccionado != null;
