@@ -409,7 +409,7 @@ namespace Holders
         }
 
         /// <summary>
-        /// Each call builds a new instance with phase Normal, so registering the same message twice
+        /// Each call builds a new instance of kind Normal, so registering the same message twice
         /// gives two distinct objects.
         /// </summary>
         private static Accion NuevaAccion(string mensaje)
