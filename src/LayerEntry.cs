@@ -51,10 +51,10 @@ namespace Holders {
         private float _increment;
         private static PolylineInterpolator _interpolator;
         private static bool _continuousEnums;
-        private static ChannelParameterKind[] _parametersGroup4;
-        private static ChannelParameterKind[] _parametersGroup1;
-        private static ChannelParameterKind[] _parametersGroup2;
-        private static ChannelParameterKind[] _parametersGroup3;
+        private static ChannelParameterKind[] _preampParameters;
+        private static ChannelParameterKind[] _gateParameters;
+        private static ChannelParameterKind[] _compressorParameters;
+        private static ChannelParameterKind[] _eqBandParameters;
 
         /// <summary>
         /// Sets only the rules, layer and parameter and runs no configuration. Label, value type,
@@ -234,7 +234,7 @@ namespace Holders {
             if (_valueType.IsEnum) {
                 Array _array = Enum.GetValues(_valueType);
                 float _maximumIndex = (int)_array.GetValue(_array.Length - KeyFactory.GetInt32(27384));
-                _rawValue = Convert.ToInt32((object)(_floatValue * _maximumIndex));
+                _rawValue = Convert.ToInt32(_floatValue * _maximumIndex);
             }
         }
 
@@ -262,16 +262,16 @@ namespace Holders {
         /// compressor, equalizer band and preamp.
         /// </summary>
         static LayerEntry() {
-            _parametersGroup1 = new[] { ChannelParameterKind.GateOn, ChannelParameterKind.GateThreshold, ChannelParameterKind.GateMode, ChannelParameterKind.GateRange, ChannelParameterKind.GateAttack, ChannelParameterKind.GateHold, ChannelParameterKind.GateRelease };
-            _parametersGroup2 = new[] { ChannelParameterKind.CompOn, ChannelParameterKind.CompThreshold, ChannelParameterKind.CompRatio, ChannelParameterKind.CompKnee, ChannelParameterKind.CompAttack, ChannelParameterKind.CompGain, ChannelParameterKind.CompRelease };
-            _parametersGroup3 = new[] { ChannelParameterKind.EqType, ChannelParameterKind.EqFrequency, ChannelParameterKind.EqGain, ChannelParameterKind.EqQ };
-            _parametersGroup4 = new[] { ChannelParameterKind.Gain, ChannelParameterKind.PhaseInvert, ChannelParameterKind.Delay };
+            _gateParameters = new[] { ChannelParameterKind.GateOn, ChannelParameterKind.GateThreshold, ChannelParameterKind.GateMode, ChannelParameterKind.GateRange, ChannelParameterKind.GateAttack, ChannelParameterKind.GateHold, ChannelParameterKind.GateRelease };
+            _compressorParameters = new[] { ChannelParameterKind.CompOn, ChannelParameterKind.CompThreshold, ChannelParameterKind.CompRatio, ChannelParameterKind.CompKnee, ChannelParameterKind.CompAttack, ChannelParameterKind.CompGain, ChannelParameterKind.CompRelease };
+            _eqBandParameters = new[] { ChannelParameterKind.EqType, ChannelParameterKind.EqFrequency, ChannelParameterKind.EqGain, ChannelParameterKind.EqQ };
+            _preampParameters = new[] { ChannelParameterKind.Gain, ChannelParameterKind.PhaseInvert, ChannelParameterKind.Delay };
         }
 
-        public static ChannelParameterKind[] ParametersGroup1 => _parametersGroup1;
-        public static ChannelParameterKind[] ParametersGroup2 => _parametersGroup2;
-        public static ChannelParameterKind[] ParametersGroup3 => _parametersGroup3;
-        public static ChannelParameterKind[] ParametersGroup4 => _parametersGroup4;
+        public static ChannelParameterKind[] ParametersGroup1 => _gateParameters;
+        public static ChannelParameterKind[] ParametersGroup2 => _compressorParameters;
+        public static ChannelParameterKind[] ParametersGroup3 => _eqBandParameters;
+        public static ChannelParameterKind[] ParametersGroup4 => _preampParameters;
 
         /// <summary>
         /// These factories fix the layer and kind. Every argument passed as null must be one the
