@@ -20,10 +20,10 @@ namespace Holders
             this.layerWeights = new Dictionary<CapasEfectosEnum, int>();
             this.layerOffsets = new Dictionary<CapasEfectosEnum, int>();
             LayerEntry canalMIDIIN;
-            ControlMIDIXR[] controlesTodos = LayerEntry.ParametersGroup1;
-            ControlMIDIXR[] controlesDato = LayerEntry.ParametersGroup2;
-            ControlMIDIXR[] controlesPosicion = LayerEntry.ParametersGroup3;
-            ControlMIDIXR[] controlesPower = LayerEntry.ParametersGroup4;
+            ControlMIDIXR[] controlesTodos = LayerEntry.GateParameters;
+            ControlMIDIXR[] controlesDato = LayerEntry.CompressorParameters;
+            ControlMIDIXR[] controlesPosicion = LayerEntry.EqBandParameters;
+            ControlMIDIXR[] controlesPower = LayerEntry.PreampParameters;
             // One more slot than stepCount per row. With stepCount 3, num is 4.
             int num = this.stepCount + 1;
             // Rounds up so a partial last row still counts. For example, 10 controls with num 4

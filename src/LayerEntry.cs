@@ -268,10 +268,10 @@ namespace Holders {
             _preampParameters = new[] { ChannelParameterKind.Gain, ChannelParameterKind.PhaseInvert, ChannelParameterKind.Delay };
         }
 
-        public static ChannelParameterKind[] ParametersGroup1 => _gateParameters;
-        public static ChannelParameterKind[] ParametersGroup2 => _compressorParameters;
-        public static ChannelParameterKind[] ParametersGroup3 => _eqBandParameters;
-        public static ChannelParameterKind[] ParametersGroup4 => _preampParameters;
+        public static ChannelParameterKind[] GateParameters => _gateParameters;
+        public static ChannelParameterKind[] CompressorParameters => _compressorParameters;
+        public static ChannelParameterKind[] EqBandParameters => _eqBandParameters;
+        public static ChannelParameterKind[] PreampParameters => _preampParameters;
 
         /// <summary>
         /// These factories fix the layer and kind. Every argument passed as null must be one the
