@@ -4,7 +4,7 @@ using Xunit;
 
 public class ConfigTests
 {
-    private static TextTables NewCollection(out CatalogTexts catalog, out TableTexts table)
+    private static TextTables NewTables(out CatalogTexts catalog, out TableTexts table)
     {
         catalog = new CatalogTexts();
         table = new TableTexts();
@@ -14,19 +14,19 @@ public class ConfigTests
     [Fact]
     public void LoadingALanguageSwitchesTheTextTableAndRaisesTheEvent()
     {
-        TextTables actions = NewCollection(out CatalogTexts catalog, out TableTexts table);
+        TextTables tables = NewTables(out CatalogTexts catalog, out TableTexts table);
         int raised = 0;
         ConfigChangedHandler handler = (sender, e) => raised++;
         TextTables.GuardadoCambiado += handler;
         try
         {
             TextTables.Load("Table");
-            Assert.Same(table.Textos, actions.Texts);
+            Assert.Same(table.Textos, tables.Texts);
             // An empty setting keeps the language and still refreshes the texts.
             TextTables.Initialize("");
-            Assert.Same(table.Textos, actions.Textos);
+            Assert.Same(table.Textos, tables.Textos);
             TextTables.Load("Catalog");
-            Assert.Same(catalog.Textos, actions.Labels);
+            Assert.Same(catalog.Textos, tables.Labels);
             Assert.Equal(3, raised);
         }
         finally
@@ -38,8 +38,8 @@ public class ConfigTests
     [Fact]
     public void EditorTextsAreReadFromTheEmbeddedResource()
     {
-        TextTables actions = NewCollection(out _, out _);
-        Assert.Contains("|", actions.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion"));
+        TextTables tables = NewTables(out _, out _);
+        Assert.Contains("|", tables.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion"));
     }
 
     [Fact]
