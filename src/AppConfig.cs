@@ -85,33 +85,33 @@ namespace Holders
         /// </summary>
         public static void Initialize(ApplicationSettingsBase applicationSettingsBase, ControllerProfileBase controllerProfile, Type[] configTypes)
         {
-            Dictionary<TextTableKey, ITextTable> dictionary =
+            Dictionary<TextTableKey, ITextTable> tablesByKey =
                 new Dictionary<TextTableKey, ITextTable>();
-            dictionary.Add(
+            tablesByKey.Add(
                 (TextTableKey)KeyFactory.GetValue(5588),
                 new CatalogTexts());
-            dictionary.Add(
+            tablesByKey.Add(
                 (TextTableKey)KeyFactory.GetValue(5592),
                 new TableTexts());
-            tables = new TextTables(dictionary);
+            tables = new TextTables(tablesByKey);
             settings = applicationSettingsBase;
             profile = controllerProfile;
             configurationTypes = configTypes;
-            string userConfigFile = Convert.ToString(Settings[Messages.GetString(14178)]);
+            string language = Convert.ToString(Settings[Messages.GetString(14178)]);
             // On first run the empty setting gets one of two defaults, chosen by the comparison.
             // Saving it makes later runs skip this branch.
-            if (string.IsNullOrEmpty(userConfigFile))
+            if (string.IsNullOrEmpty(language))
             {
-                userConfigFile = string.Equals(
+                language = string.Equals(
                     CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToUpper(),
                     Messages.GetString(14199))
                     ? Messages.GetString(14199)
                     : Messages.GetString(14204);
-                Settings[Messages.GetString(14178)] = userConfigFile;
+                Settings[Messages.GetString(14178)] = language;
                 Settings.Save();
             }
 
-            TextTables.Load(userConfigFile);
+            TextTables.Load(language);
             deviceProfile = CreateDeviceProfile(Path.Combine(ConfigDirectory, Messages.GetString(14209)));
             // Only host, address and user name go to ConnectionSettings, together with the
             // configuration directory.
