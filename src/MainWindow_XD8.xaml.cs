@@ -19,12 +19,12 @@ namespace Holders
 		private static extern int SetWindowLong(System.IntPtr hWnd, int nIndex, int dwNewLong);
 		internal ProgressWindow(VirtualControllerBase controller)
 		{
-			InstanceHolder120.Invoke(this);
+			InitializeComponent();
 			this.controller = controller;
-			SharedHolder97.Invoke(this, new System.Windows.RoutedEventHandler(Window_Loaded));
-			InstanceHolder66.Invoke(this, new System.EventHandler(Window_Activated));
-			SingletonHolder78.Invoke(this, new System.Windows.Input.MouseButtonEventHandler(Window_MouseButtonDown));
-			DeactivatedHolder.Invoke(this, new System.EventHandler(Window_Deactivated));
+			Loaded += new System.Windows.RoutedEventHandler(Window_Loaded);
+			Activated += new System.EventHandler(Window_Activated);
+			MouseDown += new System.Windows.Input.MouseButtonEventHandler(Window_MouseButtonDown);
+			Deactivated += new System.EventHandler(Window_Deactivated);
 		}
 		
 		private void Window_MouseButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
@@ -62,54 +62,50 @@ namespace Holders
 
 		private void Window_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
-			SettingHolder.Invoke(this, 
-			AppConfig.Profile.WindowSetting);
-			System.IntPtr handle = InstanceHolder93.Invoke(InteropHolder.Invoke(this));
+			this.Title = 
+			AppConfig.Profile.WindowSetting;
+			System.IntPtr handle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
 			SetWindowLong(handle, KeyFactory.GetInt32(16816), 
                 GetWindowLong(handle, KeyFactory.GetInt32(16820)) & KeyFactory.GetInt32(16824));
-			System.Windows.Rect workArea = WorkAreaHolder.Invoke();
-			if (SharedHolder70.Apply(this.controller.Kind) == 0)
+			System.Windows.Rect workArea = System.Windows.SystemParameters.WorkArea;
+			if ((int)this.controller.Kind.Modelo == 0)
 			{
-				Marker009.Invoke(this, Marker030.Invoke(ref workArea) - 
-                    WidthHolder.Invoke(this));
-				TopHolder.Invoke(this, DefaultHolder692.Invoke(ref workArea) - 
-                    StaticHolder105.Invoke(this));
+				this.Left = workArea.Right - 
+                    this.Width;
+				this.Top = workArea.Bottom - 
+                    this.Height;
 				return;
 			}
-			Marker009.Invoke(this, Marker030.Invoke(ref workArea) - 
-                WidthHolder.Invoke(this));
-			TopHolder.Invoke(this, 
-				KeyFactory.GetDouble(16828));
+			this.Left = workArea.Right - 
+                this.Width;
+			this.Top = 
+				KeyFactory.GetDouble(16828);
 		}
 		
 		private void Window_Activated(object sender, System.EventArgs e)
 		{
-			InstanceHolder107.Apply(
-				this.ContentBorder, 
+			this.ContentBorder.Visibility = 
 				(System.Windows.Visibility)
-				KeyFactory.GetInt32(16836));
-			InstanceHolder107.Apply(
-				this.RootGrid, 
+				KeyFactory.GetInt32(16836);
+			this.RootGrid.Visibility = 
 				(System.Windows.Visibility)
-				KeyFactory.GetInt32(16840));
+				KeyFactory.GetInt32(16840);
 			this.controller.IsEnabled =
 				KeyFactory.GetInt32(16844) != 0;
 		}
 
 		private void Window_Deactivated(object sender, System.EventArgs e)
 		{
-			if (ActiveHolder.Invoke(this))
+			if (this.DeshabilitarDeactivated)
 			{
 				return;
 			}
-			InstanceHolder107.Apply(
-				this.ContentBorder, 
+			this.ContentBorder.Visibility = 
 				(System.Windows.Visibility)
-				KeyFactory.GetInt32(16848));
-			InstanceHolder107.Apply(
-				this.RootGrid, 
+				KeyFactory.GetInt32(16848);
+			this.RootGrid.Visibility = 
 				(System.Windows.Visibility)
-				KeyFactory.GetInt32(16852));
+				KeyFactory.GetInt32(16852);
 			this.controller.IsEnabled =
 				KeyFactory.GetInt32(16856) != 0;
 		}
@@ -125,10 +121,10 @@ namespace Holders
 			this.contentLoaded = 
 				KeyFactory.GetInt32(16860) != 0;
 			System.Uri resourceLocator = 
-				DefaultHolder732.Invoke
+				new System.Uri
 				(Messages.GetString(44268), (System.UriKind)
 				KeyFactory.GetInt32(16864));
-			Marker010.Invoke(this, resourceLocator);
+			System.Windows.Application.LoadComponent(this, resourceLocator);
 		}
 		
 		[System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
