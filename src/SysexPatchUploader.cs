@@ -31,22 +31,22 @@ namespace Holders
             // Stored before the first send because OnDataReceived reads this list to pick the next
             // line once an acknowledgement arrives.
             lines = newLines;
-            SendLine(InstanceHolder102.Invoke(newLines, KeyFactory.GetInt32(14440)));
+            SendLine(newLines[KeyFactory.GetInt32(14440)]);
         }
 
         private void SendLine(String line)
         {
             // The message is the header, then the index bytes, then the line text, then one
             // closing byte.
-            List<Byte> message = ByteListFactory.Create();
-            InstanceHolder1022.Invoke(message, sysexHeader);
+            List<Byte> message = new List<Byte>();
+            message.AddRange(sysexHeader);
             Byte[] indexBytes = new Byte[KeyFactory.GetInt32(14444)];
             // The index goes out as a single byte cast from currentIndex.
             indexBytes[KeyFactory.GetInt32(14448)] = (Byte)currentIndex;
-            InstanceHolder1022.Invoke(message, ByteArrayWrapper.Create(indexBytes));
-            InstanceHolder1022.Invoke(message, Concatenator.Invoke(HeaderProvider.Create(), line));
-            ByteListAppender.Invoke(message, (Byte)KeyFactory.GetInt32(14452));
-            DataSender.Send(ByteArrayConverter.Invoke(message));
+            message.AddRange(indexBytes);
+            message.AddRange(System.Text.Encoding.ASCII.GetBytes(line));
+            message.Add((Byte)KeyFactory.GetInt32(14452));
+            DataSender.Send(message.ToArray());
         }
 
         protected override void RunTransfer()
@@ -54,24 +54,24 @@ namespace Holders
             base.RunTransfer();
             // Created before anything is sent so that an acknowledgement of the final line always
             // finds an event to signal.
-            ackEvent = SharedHolder111.Create(KeyFactory.GetInt32(14456) != 0);
-            List<String> e = ListFactory.Create();
-            PageTextCatalog.Invoke(e, Messages.Get(42218));
-            PageTextCatalog.Invoke(e, Messages.Get(42233));
-            PageTextCatalog.Invoke(e, Messages.Get(42248));
-            PageTextCatalog.Invoke(e, Messages.Get(42275));
-            // The panel and ranged lines go in only for devices that PanelCatalog accepts. The
+            ackEvent = new ManualResetEvent(KeyFactory.GetInt32(14456) != 0);
+            List<String> e = new List<String>();
+            e.Add(Messages.Get(42218));
+            e.Add(Messages.Get(42233));
+            e.Add(Messages.Get(42248));
+            e.Add(Messages.Get(42275));
+            // The panel and ranged lines go in only for fader-bank controllers. The
             // other lines are sent either way.
-            if (PanelCatalog.Invoke(Device))
+            if (Device.Zona == ZonasControladoresEnum.FaderBank)
             {
-                PageTextCatalog.Invoke(e, Messages.Get(42306));
-                PageTextCatalog.Invoke(e, Messages.Get(42321));
-                PageTextCatalog.Invoke(e, Messages.Get(42354));
-                PageTextCatalog.Invoke(e, Messages.Get(42385));
-                PageTextCatalog.Invoke(e, Messages.Get(42414));
-                PageTextCatalog.Invoke(e, Messages.Get(42439));
-                PageTextCatalog.Invoke(e, Messages.Get(42464));
-                PageTextCatalog.Invoke(e, Messages.Get(42485));
+                e.Add(Messages.Get(42306));
+                e.Add(Messages.Get(42321));
+                e.Add(Messages.Get(42354));
+                e.Add(Messages.Get(42385));
+                e.Add(Messages.Get(42414));
+                e.Add(Messages.Get(42439));
+                e.Add(Messages.Get(42464));
+                e.Add(Messages.Get(42485));
                 for (int am = KeyFactory.GetInt32(14460); am <= KeyFactory.GetInt32(14492); am += KeyFactory.GetInt32(14488))
                 {
                     bool an = am <= KeyFactory.GetInt32(14464) ? KeyFactory.GetInt32(14476) != 0 : (am < KeyFactory.GetInt32(14468) ? 1 : 0) == KeyFactory.GetInt32(14472);
@@ -81,8 +81,8 @@ namespace Holders
                     }
                     if (an)
                     {
-                        PageTextCatalog.Invoke(e, SharedHolder26.Create(Messages.Get(42500), am));
-                        PageTextCatalog.Invoke(e, SharedHolder26.Create(Messages.Get(42523), am));
+                        e.Add(String.Format(Messages.Get(42500), am));
+                        e.Add(String.Format(Messages.Get(42523), am));
                     }
                 }
                 for (int ao = KeyFactory.GetInt32(14496); ao <= KeyFactory.GetInt32(14552); ao += KeyFactory.GetInt32(14548))
@@ -94,19 +94,19 @@ namespace Holders
                     }
                     if (ap)
                     {
-                        PageTextCatalog.Invoke(e, SharedHolder26.Create(Messages.Get(42594), ao));
-                        PageTextCatalog.Invoke(e, TemplateFormatter.Create(Messages.Get(42657), KeyFactory.GetInt32(14524) + ao, ao >= KeyFactory.GetInt32(14528) && ao <= KeyFactory.GetInt32(14532) || ao >= KeyFactory.GetInt32(14536) && ao <= KeyFactory.GetInt32(14540) ? Messages.Get(42640) : Messages.Get(42619)));
-                        PageTextCatalog.Invoke(e, SharedHolder26.Create(Messages.Get(42732), ao <= KeyFactory.GetInt32(14544) ? Messages.Get(42716) : Messages.Get(42723)));
+                        e.Add(String.Format(Messages.Get(42594), ao));
+                        e.Add(String.Format(Messages.Get(42657), KeyFactory.GetInt32(14524) + ao, ao >= KeyFactory.GetInt32(14528) && ao <= KeyFactory.GetInt32(14532) || ao >= KeyFactory.GetInt32(14536) && ao <= KeyFactory.GetInt32(14540) ? Messages.Get(42640) : Messages.Get(42619)));
+                        e.Add(String.Format(Messages.Get(42732), ao <= KeyFactory.GetInt32(14544) ? Messages.Get(42716) : Messages.Get(42723)));
                     }
                 }
             }
             // Added after the conditional blocks, so this text is always the last line in the
             // list.
-            PageTextCatalog.Invoke(e, Messages.Get(42755));
+            e.Add(Messages.Get(42755));
             SendLines(e);
             // Blocks until the final acknowledgement or the wait ends, whichever comes first.
-            InstanceHolder54.Invoke(ackEvent, KeyFactory.GetInt32(14556));
-            SingletonHolderTen.Invoke(ackEvent);
+            ackEvent.WaitOne(KeyFactory.GetInt32(14556));
+            ackEvent.Close();
             // Cleared so that an acknowledgement arriving after the upload signals nothing.
             ackEvent = null;
         }
@@ -119,10 +119,10 @@ namespace Holders
             {
                 if (args.Data[KeyFactory.GetInt32(14564)] == KeyFactory.GetInt32(14568))
                 {
-                    if (currentIndex < Marker006.Invoke(lines) - KeyFactory.GetInt32(14572))
+                    if (currentIndex < lines.Count - KeyFactory.GetInt32(14572))
                     {
                         currentIndex += KeyFactory.GetInt32(14576);
-                        SendLine(InstanceHolder102.Invoke(lines, currentIndex));
+                        SendLine(lines[currentIndex]);
                     }
                     else
                     {
@@ -130,7 +130,7 @@ namespace Holders
                         {
                             if (ackEvent != null)
                             {
-                                SharedHolder152.Invoke(ackEvent);
+                                ackEvent.Set();
                             }
                         }
                         catch (Exception)
@@ -148,11 +148,11 @@ namespace Holders
 
         public override void OnControlValueChanged(ControlMIDI control, Single value)
         {
-            if ((int)SharedHolder83.Invoke(control) == 0)
+            if ((int)control.TipoMensajeMIDI == 0)
             {
                 // The incoming value is scaled by a fixed factor before it is turned into a whole
                 // MIDI value.
-                int e = DefaultHolder12.Create(value * KeyFactory.GetSingle(14592));
+                int e = Convert.ToInt32(value * KeyFactory.GetSingle(14592));
                 SendControlValue(control, e);
             }
         }
