@@ -208,7 +208,7 @@ namespace Holders
         /// </summary>
         internal MidiControllerPreset Preset
         {
-            get { return MidiControllerPreset.FindByModel(Marker033.Invoke(Settings)); }
+            get { return MidiControllerPreset.FindByModel(Settings.Modelo); }
         }
 
         public ControlMIDI GetControl(ChoiceKind kind)
@@ -216,9 +216,9 @@ namespace Holders
             // The control data is the kind plus a fixed offset, so distinct kinds never share a
             // data value.
             ControlMIDI _rr = new ControlMIDI();
-            ControlModelSetter.Invoke(_rr, Name);
-            ControlTypeSetter.Invoke(_rr, (TiposMensajesMIDIEnum)KeyFactory.GetInt(14668));
-            ControlDataSetter.Invoke(_rr, (int)kind + KeyFactory.GetInt(14672));
+            _rr.IdDispositivo = Name;
+            _rr.TipoMensajeMIDI = (TiposMensajesMIDIEnum)KeyFactory.GetInt(14668);
+            _rr.Direccion = (int)kind + KeyFactory.GetInt(14672);
             return _rr;
         }
         //
@@ -231,12 +231,12 @@ namespace Holders
             //
             _CH = new Dictionary<ChoiceKind, Sheet.PendingChange>();
             // The watchdog period keeps its fixed default unless the preset has a Priority, in
-            // which case LimitSelector's result replaces it.
+            // which case the larger of the two replaces it.
             int TimeOffsetWatchDog = KeyFactory.GetInt(14676);
-            MidiControllerPreset preset = MidiControllerPreset.FindByModel(Marker033.Invoke(Settings));
+            MidiControllerPreset preset = MidiControllerPreset.FindByModel(Settings.Modelo);
             if (preset.Priority.HasValue)
             {
-                TimeOffsetWatchDog = LimitSelector.Run(TimeOffsetWatchDog, preset.Priority.Value);
+                TimeOffsetWatchDog = Math.Max(TimeOffsetWatchDog, preset.Priority.Value);
             }
             Watchdog = new Timer(TimerWatchDogAction, null, KeyFactory.GetInt(14680), TimeOffsetWatchDog);
             //
@@ -254,9 +254,9 @@ namespace Holders
 
             // The serial timer is created only when a display or the bar is in use. Otherwise
             // nothing ever acts on the dirty flags.
-            if (InstanceHolder69.Invoke(Settings)
+            if (Settings.LCDs
                 || Preset.IsSustained
-                || (InstanceHolder127.Invoke(Settings) || Marker049.Invoke(Settings)))
+                || (Settings.TimecodeDisplay || Settings.AssignmentDisplay))
             {
                 TimerComandosSerial = new Timer(TimerCommandsSerialAction, null, KeyFactory.GetInt(14712), KeyFactory.GetInt(14716));
             }
@@ -274,7 +274,7 @@ namespace Holders
             }
             _LevelFlags = new Dictionary<ChoiceKind, bool>();
 
-            if (ModelCheck.Invoke(Settings))
+            if (Settings.Meters)
             {
                 // Created after _Levels and _LevelFlags so the first tick finds both.
                 TimerLevels = new Timer(TimerLevelsAction, null, KeyFactory.GetInt(14732), KeyFactory.GetInt(14736));
@@ -287,17 +287,17 @@ namespace Holders
         {
             // Defaults are sent directly here rather than through the serial timer, since that
             // timer is disposed below.
-            if (InstanceHolder69.Invoke(Settings))
+            if (Settings.LCDs)
             {
                 ResetPrimaryText(KeyFactory.GetInt(14740) != 0);
                 SendPreviewText(_PreviewMixText);
             }
-            if (InstanceHolder127.Invoke(Settings))
+            if (Settings.TimecodeDisplay)
             {
                 PreviewMixSubTitle = Messages.Get(42783);
                 SetPreviewSubTitulo(_PreviewMixSubTitle);
             }
-            if (Marker049.Invoke(Settings))
+            if (Settings.AssignmentDisplay)
             {
                 PreviewMixTitle = Messages.Get(42788);
                 SetPreviewTitulo(_PreviewMixTitle);
@@ -362,7 +362,7 @@ namespace Holders
             {
                 if (IsRunning)
                 {
-                    long now = InstanceHolder252.Run();
+                    long now = ZenbeviaUtils.Utils.UnixTimestampMS;
                     lock (_lck)
                     {
                         // Iterates a copy because calling _CH.Remove inside a foreach over the
@@ -407,7 +407,7 @@ namespace Holders
                 // A newer message on the same channel replaces the older pending change and
                 // restarts its timestamp. Only the latest value is ever sent by the watchdog.
                 _CH[message.Channel] = new PendingChange(message.Channel, message.Value);
-                if (InstanceHolder48.Invoke(Settings))
+                if (Settings.FadersMotorizados)
                 {
                     _VU[message.Channel] = KeyFactory.GetInt(14788) != 0;
                 }
@@ -423,31 +423,31 @@ namespace Holders
         {
             if (DataSender != null)
             {
-                if ((int)SharedHolder83.Invoke(control) == KeyFactory.GetInt(14792))
+                if ((int)control.TipoMensajeMIDI == KeyFactory.GetInt(14792))
                 {
                     // Only controls on the active bank light up on the device, but the state below
                     // is stored for any bank.
-                    if (StaticHolder028.Invoke(control) == Slot)
+                    if (control.Shift == Slot)
                     {
                         if (state)
                         {
-                            int kind = StaticHolder072.Invoke(control) - KeyFactory.GetInt(14796);
-                            int? button = SharedHolder17.Invoke(control);
+                            int kind = control.Canal - KeyFactory.GetInt(14796);
+                            int? button = control.Direccion;
                             // button.Value throws InvalidOperationException when the control has
                             // no button number.
                             DataSender.SetButton((ChoiceKind)kind, (ButtonKind)button.Value, KeyFactory.GetInt(14800));
                         }
                         else
                         {
-                            int kind = StaticHolder072.Invoke(control) - KeyFactory.GetInt(14804);
-                            int? button = SharedHolder17.Invoke(control);
+                            int kind = control.Canal - KeyFactory.GetInt(14804);
+                            int? button = control.Direccion;
                             DataSender.SetButton((ChoiceKind)kind, (ButtonKind)button.Value, KeyFactory.GetInt(14808));
                         }
                     }
                     if (store)
                     {
                         Dictionary<int, Dictionary<string, ControlState>> states = ControlStates;
-                        int? bank = StaticHolder028.Invoke(control);
+                        int? bank = control.Shift;
                         // A control without a bank is stored under a fixed default bank. The
                         // indexer throws if that bank has no entry in ControlStates.
                         states[bank ?? KeyFactory.GetInt(14812)][control.GetDeviceKey()] = new ControlState(control, state);
@@ -460,17 +460,17 @@ namespace Holders
         {
             if (DataSender != null)
             {
-                int? button = SharedHolder17.Invoke(control);
+                int? button = control.Direccion;
                 // The button number is rebased onto the ControlKind range by subtracting one base
                 // and adding another.
                 int target = button.Value - KeyFactory.GetInt(14816) + KeyFactory.GetInt(14820);
-                DataSender.SendControl((ChoiceKind)(StaticHolder072.Invoke(control) - KeyFactory.GetInt(14824)), (ControlKind)target, KeyFactory.GetInt(14828));
+                DataSender.SendControl((ChoiceKind)(control.Canal - KeyFactory.GetInt(14824)), (ControlKind)target, KeyFactory.GetInt(14828));
             }
         }
 
         public bool TryMap(ControlMIDI control, int value)
         {
-            ChoiceKind kind = (ChoiceKind)(StaticHolder072.Invoke(control) - KeyFactory.GetInt(14884));
+            ChoiceKind kind = (ChoiceKind)(control.Canal - KeyFactory.GetInt(14884));
             bool pressed;
             lock (_lck)
             {
@@ -495,7 +495,7 @@ namespace Holders
         {
             if (DataSender != null)
             {
-                if (InstanceHolder48.Invoke(Settings))
+                if (Settings.FadersMotorizados)
                 {
                     // Sends only when forced or when the value differs from the last one recorded
                     // for the kind. The first value for a kind always goes out.
@@ -582,21 +582,21 @@ namespace Holders
 
         public void UpdatePageText(ChoiceKind kind, Sheet.ChangeSource source, string text, bool updated = false)
         {
-            if (InstanceHolder69.Invoke(Settings))
+            if (Settings.LCDs)
             {
                 if ((int)kind <= KeyFactory.GetInt(14952))
                 {
-                    // Over-long text is cut before HeaderCatalog receives it with a fixed width
+                    // Over-long text is cut before it is padded on the right to a fixed width
                     // and fill character.
                     if (text.Length > KeyFactory.GetInt(14956))
                     {
                         text = text.Substring(KeyFactory.GetInt(14960), KeyFactory.GetInt(14964));
                     }
-                    text = HeaderCatalog.Invoke(text, KeyFactory.GetInt(14968), (char)KeyFactory.GetInt(14972));
+                    text = text.PadRight(KeyFactory.GetInt(14968), (char)KeyFactory.GetInt(14972));
                     //
                     int index = (int)kind * KeyFactory.GetInt(14976) + (int)source * KeyFactory.GetInt(14980);
                     //
-                    _PreviewMixText = InstanceHolder14.Invoke(_PreviewMixText, KeyFactory.GetInt(14984));
+                    _PreviewMixText = _PreviewMixText.PadRight(KeyFactory.GetInt(14984));
                     // Remove then Insert at the same index overwrites one slot in place.
                     // ChangeSource.Upper is 0 and Lower is 1, so for kind k with factors A and B
                     // above, the Upper slot starts at k*A and the Lower slot at k*A+B. The
@@ -623,12 +623,12 @@ namespace Holders
 
         void SendPreviewText(string text)
         {
-            if (DataSender != null && InstanceHolder69.Invoke(Settings))
+            if (DataSender != null && Settings.LCDs)
             {
                 List<byte> _tomsg = new List<byte>();
                 _tomsg.Add((byte)KeyFactory.GetInt(15004));
                 _tomsg.Add((byte)KeyFactory.GetInt(15008));
-                _tomsg.AddRange(Concatenator.Invoke(HeaderProvider.Run(), text));
+                _tomsg.AddRange(System.Text.Encoding.ASCII.GetBytes(text));
 
                 byte[] _msg = _PORTA_EMT_SEND(_tomsg.ToArray());
 
@@ -638,13 +638,13 @@ namespace Holders
 
         public void SetSecondaryText(string text)
         {
-            if (Marker049.Invoke(Settings))
+            if (Settings.AssignmentDisplay)
             {
                 if (text.Length > KeyFactory.GetInt(15012))
                 {
                     text = text.Substring(KeyFactory.GetInt(15016), KeyFactory.GetInt(15020));
                 }
-                text = HeaderCatalog.Invoke(text, KeyFactory.GetInt(15024), (char)KeyFactory.GetInt(15028));
+                text = text.PadRight(KeyFactory.GetInt(15024), (char)KeyFactory.GetInt(15028));
                 // Assigning through the property sets _PreviewTitle, so the serial timer sends the
                 // new title on its next tick.
                 PreviewMixTitle = text;
@@ -655,7 +655,7 @@ namespace Holders
         {
             if (DataSender != null)
             {
-                if (Marker049.Invoke(Settings))
+                if (Settings.AssignmentDisplay)
                 {
                     // The offset grows with each character and is subtracted from a base, so
                     // successive characters go to successive control numbers, counting down.
@@ -667,7 +667,7 @@ namespace Holders
                         // Only the first character of the conversion result is used. When it
                         // differs from the original letter, the shift changes, giving converted
                         // letters a different code.
-                        char converted = SharedHolder18.Invoke(letter.ToString())[KeyFactory.GetInt(15040)];
+                        char converted = letter.ToString().ToUpper()[KeyFactory.GetInt(15040)];
                         int shift = KeyFactory.GetInt(15044);
                         if (letter != converted)
                         {
@@ -694,13 +694,13 @@ namespace Holders
 
         public void SetTertiaryText(string text)
         {
-            if (InstanceHolder127.Invoke(Settings))
+            if (Settings.TimecodeDisplay)
             {
                 if (text.Length > KeyFactory.GetInt(15080))
                 {
                     text = text.Substring(KeyFactory.GetInt(15084), KeyFactory.GetInt(15088));
                 }
-                text = Marker119.Invoke(text, KeyFactory.GetInt(15092), (char)KeyFactory.GetInt(15096));
+                text = text.PadLeft(KeyFactory.GetInt(15092), (char)KeyFactory.GetInt(15096));
                 // Assigning through the property sets _PreviewSubTitle, so the serial timer sends
                 // the new subtitle on its next tick.
                 PreviewMixSubTitle = text;
@@ -711,7 +711,7 @@ namespace Holders
         {
             if (DataSender != null)
             {
-                if (InstanceHolder127.Invoke(Settings))
+                if (Settings.TimecodeDisplay)
                 {
                     int offset = KeyFactory.GetInt(15100);
                     int i = KeyFactory.GetInt(15104);
@@ -724,11 +724,11 @@ namespace Holders
                         if (letter >= KeyFactory.GetInt(15112))
                         {
                             char baseLetter = (char)KeyFactory.GetInt(15116);
-                            letter = (char)(letter - SharedHolder18.Invoke(baseLetter.ToString())[KeyFactory.GetInt(15120)]);
+                            letter = (char)(letter - baseLetter.ToString().ToUpper()[KeyFactory.GetInt(15120)]);
                             shift = KeyFactory.GetInt(15124);
                         }
                         // A conversion that changes the letter overrides the shift chosen above.
-                        char converted = SharedHolder18.Invoke(letter.ToString())[KeyFactory.GetInt(15128)];
+                        char converted = letter.ToString().ToUpper()[KeyFactory.GetInt(15128)];
                         if (letter != converted)
                         {
                             shift = KeyFactory.GetInt(15132);
@@ -749,11 +749,11 @@ namespace Holders
                 {
                     // Each dirty flag is cleared before its send, so a change made during the send
                     // sets it again and goes out on the next tick instead of being lost. While
-                    // CanvasCatalog.Run returns true, the flag stays set and the text is retried
+                    // the text is empty, the flag stays set and the text is retried
                     // on every tick.
-                    if (InstanceHolder69.Invoke(Settings) && _PreviewText)
+                    if (Settings.LCDs && _PreviewText)
                     {
-                        if (!CanvasCatalog.Run(_PreviewMixText))
+                        if (!string.IsNullOrEmpty(_PreviewMixText))
                         {
                             _PreviewText = KeyFactory.GetInt(15156) != 0;
                             SendPreviewText(_PreviewMixText);
@@ -764,15 +764,15 @@ namespace Holders
                         _PreviewBarraUpdated = KeyFactory.GetInt(15160) != 0;
                         SetPreviewBarra();
                     }
-                    if (Marker049.Invoke(Settings) && _PreviewTitle)
+                    if (Settings.AssignmentDisplay && _PreviewTitle)
                     {
-                        if (!CanvasCatalog.Run(_PreviewMixTitle))
+                        if (!string.IsNullOrEmpty(_PreviewMixTitle))
                         {
                             _PreviewTitle = KeyFactory.GetInt(15164) != 0;
                             SetPreviewTitulo(_PreviewMixTitle);
                         }
                     }
-                    if (InstanceHolder127.Invoke(Settings) && _PreviewSubTitle && !CanvasCatalog.Run(_PreviewMixSubTitle))
+                    if (Settings.TimecodeDisplay && _PreviewSubTitle && !string.IsNullOrEmpty(_PreviewMixSubTitle))
                     {
                         _PreviewSubTitle = KeyFactory.GetInt(15168) != 0;
                         SetPreviewSubTitulo(_PreviewMixSubTitle);
@@ -806,7 +806,7 @@ namespace Holders
                                     {
                                         level = KeyFactory.GetFloat(15188);
                                     }
-                                    int meter = DefaultHolder12.Run(level * KeyFactory.GetFloat(15192));
+                                    int meter = Convert.ToInt32(level * KeyFactory.GetFloat(15192));
                                     // The meter is capped at a fixed value above a threshold and
                                     // packed with the kind, shifted left, into one pressure value.
                                     DataSender.SendPressure((ChoiceKind)KeyFactory.GetInt(15196), (byte)kind << KeyFactory.GetInt(15200) | (meter > KeyFactory.GetInt(15204) ? KeyFactory.GetInt(15208) : meter));
@@ -868,7 +868,7 @@ namespace Holders
             /// </summary>
             public PendingChange(ChoiceKind channel, int value)
             {
-                Timestamp = InstanceHolder252.Run();
+                Timestamp = ZenbeviaUtils.Utils.UnixTimestampMS;
                 Channel = channel;
                 Value = value;
             }
