@@ -19,16 +19,16 @@ namespace Holders
             channelLayer = null;
             effectLayer = null;
 
-            string trimmed = Marker014.Invoke(message, KeyFactory.Get(20392));
+            string trimmed = message.Substring(KeyFactory.Get(20392));
             char[] separators = new char[KeyFactory.Get(20396)];
             separators[KeyFactory.Get(20400)] = (char)KeyFactory.Get(20404);
-            string[] parts = SharedHolder04.Invoke(trimmed, separators);
+            string[] parts = trimmed.Split(separators);
 
             // Ignored messages are checked before the command is read, so they never set a
             // channel.
             if (parts.Length >= KeyFactory.Get(20408))
             {
-                if (StringEqualityChecker.Invoke(parts[KeyFactory.Get(20412)], Messages.Get(109941)) || StringEqualityChecker.Invoke(parts[KeyFactory.Get(20416)], Messages.Get(109956)))
+                if (string.Equals(parts[KeyFactory.Get(20412)], Messages.Get(109941)) || string.Equals(parts[KeyFactory.Get(20416)], Messages.Get(109956)))
                 {
                     return;
                 }
@@ -36,11 +36,11 @@ namespace Holders
 
             string command = parts[KeyFactory.Get(20420)];
 
-            if (StringEqualityChecker.Invoke(command, Messages.Get(109963)))
+            if (string.Equals(command, Messages.Get(109963)))
             {
                 if (parts.Length >= KeyFactory.Get(20460))
                 {
-                    if (StringEqualityChecker.Invoke(parts[KeyFactory.Get(20464)], Messages.Get(110028)))
+                    if (string.Equals(parts[KeyFactory.Get(20464)], Messages.Get(110028)))
                     {
                         channel = (CanalesEnum)KeyFactory.Get(20468);
                         channelLayer = (CapasCanalesEnum)KeyFactory.Get(20472);
@@ -48,7 +48,7 @@ namespace Holders
                         // ParseEffectLayer at the end.
                         parts = parts.Skip(KeyFactory.Get(20476)).ToArray();
                     }
-                    else if (StringEqualityChecker.Invoke(parts[KeyFactory.Get(20480)], Messages.Get(31501)))
+                    else if (string.Equals(parts[KeyFactory.Get(20480)], Messages.Get(31501)))
                     {
                         channel = (CanalesEnum)KeyFactory.Get(20484);
                         channelLayer = (CapasCanalesEnum)KeyFactory.Get(20488);
@@ -56,10 +56,10 @@ namespace Holders
                     }
                 }
             }
-            else if (StringEqualityChecker.Invoke(command, Messages.Get(109972)))
+            else if (string.Equals(command, Messages.Get(109972)))
             {
                 int number = 0;
-                if (parts.Length >= KeyFactory.Get(20496) && SharedHolder96.Invoke(parts[KeyFactory.Get(20500)], out number))
+                if (parts.Length >= KeyFactory.Get(20496) && int.TryParse(parts[KeyFactory.Get(20500)], out number))
                 {
                     channel = (CanalesEnum)(KeyFactory.Get(20504) + number - KeyFactory.Get(20508));
                     parts = parts.Skip(KeyFactory.Get(20512)).ToArray();
@@ -68,24 +68,24 @@ namespace Holders
                     channelLayer = ParseChannelLayer(ref parts);
                 }
             }
-            else if (StringEqualityChecker.Invoke(command, Messages.Get(109977)))
+            else if (string.Equals(command, Messages.Get(109977)))
             {
                 int number = 0;
-                if (parts.Length >= KeyFactory.Get(20516) && SharedHolder96.Invoke(parts[KeyFactory.Get(20520)], out number))
+                if (parts.Length >= KeyFactory.Get(20516) && int.TryParse(parts[KeyFactory.Get(20520)], out number))
                 {
                     channel = (CanalesEnum)(KeyFactory.Get(20524) + number - KeyFactory.Get(20528));
                     parts = parts.Skip(KeyFactory.Get(20532)).ToArray();
                     channelLayer = ParseChannelLayer(ref parts);
                 }
             }
-            else if (StringEqualityChecker.Invoke(command, Messages.Get(109988)))
+            else if (string.Equals(command, Messages.Get(109988)))
             {
                 int number = 0;
                 // Unlike the other numbered commands, a number that fails to parse still skips the
                 // parts and parses a channel layer, leaving channel null.
                 if (parts.Length >= KeyFactory.Get(20536))
                 {
-                    if (SharedHolder96.Invoke(parts[KeyFactory.Get(20540)], out number))
+                    if (int.TryParse(parts[KeyFactory.Get(20540)], out number))
                     {
                         channel = (CanalesEnum)(KeyFactory.Get(20544) + number - KeyFactory.Get(20548));
                     }
@@ -93,10 +93,10 @@ namespace Holders
                     channelLayer = ParseChannelLayer(ref parts);
                 }
             }
-            else if (StringEqualityChecker.Invoke(command, Messages.Get(109999)))
+            else if (string.Equals(command, Messages.Get(109999)))
             {
                 int number = 0;
-                if (parts.Length >= KeyFactory.Get(20556) && SharedHolder96.Invoke(parts[KeyFactory.Get(20560)], out number))
+                if (parts.Length >= KeyFactory.Get(20556) && int.TryParse(parts[KeyFactory.Get(20560)], out number))
                 {
                     channel = (CanalesEnum)KeyFactory.Get(20564);
                     // Here the number picks the channel layer, while the channel itself is fixed.
@@ -104,20 +104,20 @@ namespace Holders
                     parts = parts.Skip(KeyFactory.Get(20576)).ToArray();
                 }
             }
-            else if (StringEqualityChecker.Invoke(command, Messages.Get(110006)))
+            else if (string.Equals(command, Messages.Get(110006)))
             {
                 int number = 0;
-                if (parts.Length >= KeyFactory.Get(20580) && SharedHolder96.Invoke(parts[KeyFactory.Get(20584)], out number))
+                if (parts.Length >= KeyFactory.Get(20580) && int.TryParse(parts[KeyFactory.Get(20584)], out number))
                 {
                     channel = (CanalesEnum)(KeyFactory.Get(20588) + number - KeyFactory.Get(20592));
                     channelLayer = (CapasCanalesEnum)KeyFactory.Get(20596);
                     parts = parts.Skip(KeyFactory.Get(20600)).ToArray();
                 }
             }
-            else if (StringEqualityChecker.Invoke(command, Messages.Get(110013)))
+            else if (string.Equals(command, Messages.Get(110013)))
             {
                 int number = 0;
-                if (parts.Length >= KeyFactory.Get(20604) && SharedHolder96.Invoke(parts[KeyFactory.Get(20608)], out number))
+                if (parts.Length >= KeyFactory.Get(20604) && int.TryParse(parts[KeyFactory.Get(20608)], out number))
                 {
                     // The number is added to the base with no offset subtracted, unlike the other
                     // numbered commands.
@@ -128,7 +128,7 @@ namespace Holders
 
             // The effect layer is parsed only when this check on the channel returns true.
             // Otherwise it stays null.
-            if (DefaultHolder722.Invoke(ref channel))
+            if (channel.HasValue)
             {
                 effectLayer = ParseEffectLayer(parts);
             }

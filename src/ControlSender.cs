@@ -149,7 +149,7 @@ private readonly bool requestChannels;
                                 // single-value channels.
                                 if ((int)channel >= KeyFactory.GetInt32(28636)) {
                                     settings.ChannelVolumes[channel] =
-                                        (SingletonHolder10.ReadMidiNRPN(values[index], values[index + KeyFactory.GetInt32(28640)]));
+                                        (Math.Max(values[index], values[index + KeyFactory.GetInt32(28640)]));
                                     index += KeyFactory.GetInt32(28644);
                                 }
                                 else {
@@ -176,7 +176,7 @@ private readonly bool requestChannels;
                                 // layers take one value each.
                                 if (layer == CapasCanalesEnum.LR) {
                                     settings.LayerChannelVolumes[layer] =
-                                        (SingletonHolder10.ReadMidiNRPN(values[index], values[index + KeyFactory.GetInt32(28696)]));
+                                        (Math.Max(values[index], values[index + KeyFactory.GetInt32(28696)]));
                                     index += KeyFactory.GetInt32(28700);
                                 } else {
                                     settings.LayerChannelVolumes[layer] = values[index];
@@ -232,7 +232,7 @@ private readonly bool requestChannels;
                             // This address carries two layer values at fixed positions rather than
                             // a running index.
                             settings.LayerChannelVolumes[(CapasCanalesEnum)KeyFactory.GetInt32(28824)] =
-                                SingletonHolder10.ReadMidiNRPN(values[KeyFactory.GetInt32(28828)], values[KeyFactory.GetInt32(28832)]);
+                                Math.Max(values[KeyFactory.GetInt32(28828)], values[KeyFactory.GetInt32(28832)]);
                             settings.LayerChannelVolumes[(CapasCanalesEnum)KeyFactory.GetInt32(28836)] = values[KeyFactory.GetInt32(28840)];
                         } else if (e.Message.Address == Messages.GetString(112951)) {
                             for (Int32 fxIndex = KeyFactory.GetInt32(28844); fxIndex < rules.FxReturnCount; fxIndex += KeyFactory.GetInt32(28856)) {

@@ -24,7 +24,7 @@ namespace Holders
             channel = null;
             layer = null;
             effectLayer = null;
-            string body = Marker014.Invoke(message, KeyFactory.Get(20620));
+            string body = message.Substring(KeyFactory.Get(20620));
             char[] Delimiter = new char[KeyFactory.Get(20624)];
             Delimiter[KeyFactory.Get(20628)] = (char)KeyFactory.Get(20632);
             string[] parts = body.Split(Delimiter);
@@ -99,7 +99,7 @@ namespace Holders
                     {
                         // The offset is shifted by a value taken from SourceKind. A result at or
                         // below the threshold falls back to the raw offset.
-                        int NuevoValor = offsetNumber + InstanceHolder702.Invoke(SourceKind) - KeyFactory.Get(20768);
+                        int NuevoValor = offsetNumber + SourceKind.NumeroCanalesPrevio - KeyFactory.Get(20768);
                         if (NuevoValor <= KeyFactory.Get(20772))
                         {
                             NuevoValor = offsetNumber;

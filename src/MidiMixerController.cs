@@ -73,13 +73,13 @@ namespace Holders
                 // first reading equal to a value and second reading below its limit". Adding
                 // parentheses around the || changes which firmware falls back to the other model
                 // index.
-                if (HarborHolder.Read(versionInfo) < KeyFactory.GetInt(0x5884) || HarborHolder.Read(versionInfo) == KeyFactory.GetInt(0x5888) && SharedHolder232.Read(versionInfo) < KeyFactory.GetInt(0x588C))
+                if (versionInfo.FileMajorPart < KeyFactory.GetInt(0x5884) || versionInfo.FileMajorPart == KeyFactory.GetInt(0x5888) && versionInfo.FileMinorPart < KeyFactory.GetInt(0x588C))
                     modelIndex = KeyFactory.GetInt(0x5890);
                 // The range is read only after modelIndex is settled, because CalculateLevelRange
                 // indexes the per-model tables with it.
                 connected = TryReadRange(out upper, out range);
                 if (connected)
-                    CalculateLevelRange(StaticHolder037.Invoke(ref upper), StaticHolder037.Invoke(ref range), out levelScale, out levelRatio, out levelOffset);
+                    CalculateLevelRange(upper.Value, range.Value, out levelScale, out levelRatio, out levelOffset);
             }
             else
             {
@@ -108,7 +108,7 @@ namespace Holders
                     {
                         channelState = (ChannelState)KeyFactory.GetInt(0x58EC);
                         SendMessage(levelAddressByModel[modelIndex], mainLevelValueByModel[modelIndex]);
-                        DelayHolder.Invoke(delay);
+                        System.Threading.Thread.Sleep(delay);
                         return;
                     }
                 }
@@ -122,7 +122,7 @@ namespace Holders
                         for (int i = KeyFactory.GetInt(0x5900); i < KeyFactory.GetInt(0x5908); i += KeyFactory.GetInt(0x5904))
                         {
                             SendMessage(levelAddressByModel[modelIndex], inputLevelValueByModel[modelIndex]);
-                            DelayHolder.Invoke(delay);
+                            System.Threading.Thread.Sleep(delay);
                         }
                         return;
                     }
@@ -135,7 +135,7 @@ namespace Holders
                         for (int j = KeyFactory.GetInt(0x591C); j < KeyFactory.GetInt(0x5924); j += KeyFactory.GetInt(0x5920))
                         {
                             SendMessage(levelAddressByModel[modelIndex], auxLevelValueByModel[modelIndex]);
-                            DelayHolder.Invoke(delay);
+                            System.Threading.Thread.Sleep(delay);
                         }
                         return;
                     }
@@ -146,7 +146,7 @@ namespace Holders
                     {
                         channelState = (ChannelState)KeyFactory.GetInt(0x5934);
                         SendMessage(levelAddressByModel[modelIndex], fxLevelValueByModel[modelIndex]);
-                        DelayHolder.Invoke(delay);
+                        System.Threading.Thread.Sleep(delay);
                         return;
                     }
                 }
@@ -179,7 +179,7 @@ namespace Holders
                         {
                             panIndex = KeyFactory.GetInt(0x595C) + (int)layer - KeyFactory.GetInt(0x5960);
                         }
-                        SendMessage(StaticHolder100.Invoke(panAddressTable, modelIndex, panIndex), panValueByModel[modelIndex]);
+                        SendMessage(panAddressTable[modelIndex, panIndex], panValueByModel[modelIndex]);
                         return;
                     }
                     else
@@ -187,8 +187,8 @@ namespace Holders
                         // In the two-message path both addresses are shifted down by the model
                         // base. The first message goes out and waits for the delay before the
                         // indexed one.
-                        SendMessage(StaticHolder100.Invoke(panAddressTable, modelIndex, KeyFactory.GetInt(0x5964)) - baseByModel[modelIndex], rangeByModel[modelIndex] - KeyFactory.GetInt(0x5968));
-                        DelayHolder.Invoke(delay);
+                        SendMessage(panAddressTable[modelIndex, KeyFactory.GetInt(0x5964)] - baseByModel[modelIndex], rangeByModel[modelIndex] - KeyFactory.GetInt(0x5968));
+                        System.Threading.Thread.Sleep(delay);
                         int offsetIndex;
                         if ((int)layer == KeyFactory.GetInt(0x596C))
                         {
@@ -198,14 +198,14 @@ namespace Holders
                         {
                             offsetIndex = KeyFactory.GetInt(0x5978) + (int)layer - KeyFactory.GetInt(0x597C);
                         }
-                        SendMessage(StaticHolder100.Invoke(panAddressTable, modelIndex, offsetIndex) - baseByModel[modelIndex], panValueByModel[modelIndex]);
+                        SendMessage(panAddressTable[modelIndex, offsetIndex] - baseByModel[modelIndex], panValueByModel[modelIndex]);
                         return;
                     }
                 }
                 else if ((int)channel >= KeyFactory.GetInt(0x5980) && (int)channel <= KeyFactory.GetInt(0x5984))
                 {
                     int inputIndex = (int)channel - KeyFactory.GetInt(0x5988);
-                    SendMessage(StaticHolder100.Invoke(panAddressTable, modelIndex, inputIndex), panValueByModel[modelIndex]);
+                    SendMessage(panAddressTable[modelIndex, inputIndex], panValueByModel[modelIndex]);
                     return;
                 }
                 else if ((int)channel >= KeyFactory.GetInt(0x598C) && (int)channel <= KeyFactory.GetInt(0x5990))
@@ -213,14 +213,14 @@ namespace Holders
                     // The constant added here moves aux channels to their own slots in
                     // panAddressTable, so they don't overlap the input slots.
                     int auxIndex = (int)channel - KeyFactory.GetInt(0x5994) + KeyFactory.GetInt(0x5998);
-                    SendMessage(StaticHolder100.Invoke(panAddressTable, modelIndex, auxIndex), panValueByModel[modelIndex]);
+                    SendMessage(panAddressTable[modelIndex, auxIndex], panValueByModel[modelIndex]);
                     return;
                 }
                 else if ((int)channel >= KeyFactory.GetInt(0x599C) && (int)channel <= KeyFactory.GetInt(0x59A0))
                 {
                     // Fx channels are shifted the same way to a separate block of table slots.
                     int fxIndex = (int)channel - KeyFactory.GetInt(0x59A4) + KeyFactory.GetInt(0x59A8);
-                    SendMessage(StaticHolder100.Invoke(panAddressTable, modelIndex, fxIndex), panValueByModel[modelIndex]);
+                    SendMessage(panAddressTable[modelIndex, fxIndex], panValueByModel[modelIndex]);
                 }
             }
         }

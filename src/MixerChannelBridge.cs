@@ -57,11 +57,11 @@ namespace Holders
                     modelo = KeyFactory.GetInt(24540);
                     // This branch needs both version results to be equal, while the next accepts a
                     // second result at or above its threshold.
-                    if (HarborHolder.Invoke(version) == KeyFactory.GetInt(24544) && SharedHolder232.Invoke(version) == KeyFactory.GetInt(24548))
+                    if (version.FileMajorPart == KeyFactory.GetInt(24544) && version.FileMinorPart == KeyFactory.GetInt(24548))
                     {
                         modelo = KeyFactory.GetInt(24552);
                     }
-                    else if (HarborHolder.Invoke(version) == KeyFactory.GetInt(24556) && SharedHolder232.Invoke(version) >= KeyFactory.GetInt(24560))
+                    else if (version.FileMajorPart == KeyFactory.GetInt(24556) && version.FileMinorPart >= KeyFactory.GetInt(24560))
                     {
                         modelo = KeyFactory.GetInt(24564);
                     }
@@ -69,7 +69,7 @@ namespace Holders
                 else if ((int)modeloMixer.MixerType == KeyFactory.GetInt(24568))
                 {
                     modelo = KeyFactory.GetInt(24572);
-                    if (HarborHolder.Invoke(version) == KeyFactory.GetInt(24576) && SharedHolder232.Invoke(version) >= KeyFactory.GetInt(24580))
+                    if (version.FileMajorPart == KeyFactory.GetInt(24576) && version.FileMinorPart >= KeyFactory.GetInt(24580))
                     {
                         modelo = KeyFactory.GetInt(24584);
                     }
@@ -81,7 +81,7 @@ namespace Holders
                 {
                     // This must come after modelo is chosen, since the scale ranges are looked up
                     // by it.
-                    ObtenerScalesYNumeradores(StaticHolder037.Invoke(ref posicionX), StaticHolder037.Invoke(ref posicionY), out levelScale, out levelRatio, out levelOffset);
+                    ObtenerScalesYNumeradores(posicionX.Value, posicionY.Value, out levelScale, out levelRatio, out levelOffset);
                 }
             }
             else
@@ -101,7 +101,7 @@ namespace Holders
             if (modeloMixer != null)
             {
                 int Grupo_int = (int)ChannelRules.ToXairChannel(Canal);
-                TransmitirPositivo(StaticHolder100.Invoke(Nombres, modelo, Grupo_int), CanalRemote[modelo]);
+                TransmitirPositivo(Nombres[modelo, Grupo_int], CanalRemote[modelo]);
             }
         }
 
