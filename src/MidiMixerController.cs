@@ -51,7 +51,7 @@ namespace Holders
             // throwing.
             ratio = (double)range / (double)rangeByModel[modelIndex];
             scale = ratio;
-            channelOffset = upper - RepositorySingleton.Invoke(baseByModel[modelIndex] * scale);
+            channelOffset = upper - Convert.ToInt32(baseByModel[modelIndex] * scale);
             // An offset below the model's minimum is replaced by a fixed value, so channelOffset
             // is never left under that minimum.
             if (channelOffset < minimumOffsetByModel[modelIndex])
