@@ -40,7 +40,7 @@ private readonly bool requestChannels;
         /// <summary>
         /// This is the endpoint messages are sent to, built from the constructor's address.
         /// </summary>
-        public IPEndPoint LocalEndPoint {
+        public IPEndPoint MixerEndPoint {
             get { return endPoint; }
         }
 
@@ -61,7 +61,6 @@ private readonly bool requestChannels;
                 // Ticks do nothing unless isRunning is set; Start and Stop set it.
                 if (isRunning) {
                     var message = new ControlMessage(endPoint, Messages.GetString(112820), null);
-                    Int32 length = message.GetLength();
                     SendMessage(message);
 
                     if (requestChannels) {
@@ -83,12 +82,12 @@ private readonly bool requestChannels;
                         foreach (var channel in channels) {
                                 message = new ControlMessage(endPoint, Messages.GetString(112837), null);
                                 String path = Messages.GetString(112852) + channel;
-                                Int32 pathLength = message.Append(path);
+                                message.Append(path);
 
                                 // Only this model and this channel get the two extra arguments.
                                 if ((int)rules.MixerModel == KeyFactory.GetInt32(28604) && channel == KeyFactory.GetInt32(28608)) {
-                                    Int32 first = message.Append(KeyFactory.GetInt32(28612));
-                                    Int32 second = message.Append(KeyFactory.GetInt32(28616));
+                                    message.Append(KeyFactory.GetInt32(28612));
+                                    message.Append(KeyFactory.GetInt32(28616));
                                 }
                                 SendMessage(message);
                             }
@@ -145,11 +144,11 @@ private readonly bool requestChannels;
                                 if (channel == CanalesEnum.Blank) continue;
 
                                 // Channels from this threshold up are sent as a pair of values
-                                // combined by ReadMidiNRPN and advance the index further than
+                                // combined by Math.Max and advance the index further than
                                 // single-value channels.
                                 if ((int)channel >= KeyFactory.GetInt32(28636)) {
                                     settings.ChannelVolumes[channel] =
-                                        (Math.Max(values[index], values[index + KeyFactory.GetInt32(28640)]));
+                                        Math.Max(values[index], values[index + KeyFactory.GetInt32(28640)]);
                                     index += KeyFactory.GetInt32(28644);
                                 }
                                 else {
@@ -176,7 +175,7 @@ private readonly bool requestChannels;
                                 // layers take one value each.
                                 if (layer == CapasCanalesEnum.LR) {
                                     settings.LayerChannelVolumes[layer] =
-                                        (Math.Max(values[index], values[index + KeyFactory.GetInt32(28696)]));
+                                        Math.Max(values[index], values[index + KeyFactory.GetInt32(28696)]);
                                     index += KeyFactory.GetInt32(28700);
                                 } else {
                                     settings.LayerChannelVolumes[layer] = values[index];
@@ -340,7 +339,7 @@ private readonly bool requestChannels;
             var message = new ControlMessage(endPoint, entry.Label, null);
 
             if (entry.ValueType == typeof(Single)) {
-                Int32 length = message.Append((Single)entry.RawValue);
+                message.Append((Single)entry.RawValue);
             }
             else if (entry.IsLinked) {
                 // Linked entries send the opposite of their stored on/off state; RawValue itself
