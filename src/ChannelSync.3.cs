@@ -196,11 +196,11 @@ namespace Holders
                     {
                         if (!this.bindingsByName.ContainsKey(bindings.Name))
                         {
-                            this.bindingsByName.Add(bindings.Name, new List<ChoiceKind>());
+                            this.bindingsByName.Add(bindings.Name, new List<MidiChannel>());
                         }
                         // The loop walks a copy of KeyStates, so changes to the source dictionary
                         // during the loop do not break the enumeration.
-                        foreach (KeyValuePair<ChoiceKind, bool> estado in new Dictionary<ChoiceKind, bool>(bindings.KeyStates))
+                        foreach (KeyValuePair<MidiChannel, bool> estado in new Dictionary<MidiChannel, bool>(bindings.KeyStates))
                         {
                             if (estado.Value)
                             {

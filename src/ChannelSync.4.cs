@@ -22,17 +22,17 @@ namespace Holders {
 				System.Threading.Monitor.Enter(backup, ref flag2);
                 List<LayerEntry> list = InstanceHolderFourteen.Invoke();
                 
-                using (Dictionary<string, List<ChoiceKind>>.Enumerator enumerator = this.bindingsByName.GetEnumerator())
+                using (Dictionary<string, List<MidiChannel>>.Enumerator enumerator = this.bindingsByName.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
-                        KeyValuePair<string, List<ChoiceKind>> keyValuePair = enumerator.Current;
+                        KeyValuePair<string, List<MidiChannel>> keyValuePair = enumerator.Current;
                         IMidiBindings bindings = SourceLookup.Call(this.configuration.SourcesByName, EncoderHolder.Invoke(ref keyValuePair)) as IMidiBindings;
                         if (bindings != null)
                         {
                             for (int i = CountHolder.Call(SingletonHolder063.Invoke(ref keyValuePair)) - KeyFactory.Get(25832); i >= KeyFactory.Get(25840); i -= KeyFactory.Get(25836))
                             {
-                                ChoiceKind choice = SharedHolder79.Call(SingletonHolder063.Invoke(ref keyValuePair), i);
+                                MidiChannel choice = SharedHolder79.Call(SingletonHolder063.Invoke(ref keyValuePair), i);
                                 // A choice passing both key-state checks is skipped before any
                                 // control is read for it.
                                 if (SharedHolder432.Call(bindings.KeyStates, choice))

@@ -349,9 +349,9 @@ namespace Holders
             if (InstanceHolder69.Execute(sheet.Settings)) {
                 string text = TextFormatter.Normalize(entry.ValueText);
                 // The page kind is a constant plus index, so consecutive indexes address
-                // consecutive ChoiceKind values. Casting an int to an enum does not check that the
+                // consecutive MidiChannel values. Casting an int to an enum does not check that the
                 // value is defined.
-                sheet.UpdatePageText(((ChoiceKind)((NumericConstants.Get(27064) + index))),
+                sheet.UpdatePageText(((MidiChannel)((NumericConstants.Get(27064) + index))),
                                 ((Sheet.ChangeSource)(NumericConstants.Get(27068))),
                                 text,
                                 (NumericConstants.Get(27072) != 0));

@@ -50,7 +50,7 @@ namespace Holders
         private CanalesEnum channel;
         private CapasCanalesEnum? activeChannelLayer;
         private Dictionary<string, int> controlOffsets;
-        private Dictionary<string, List<ChoiceKind>> bindingsByName;
+        private Dictionary<string, List<MidiChannel>> bindingsByName;
         private object syncRoot;
         private List<ChannelWorker> controlEntries;
         private ChannelListener channelListener;
@@ -151,7 +151,7 @@ namespace Holders
             }
 
             stepCount = configSource.CalculateChannelTotal();
-            bindingsByName = new Dictionary<string, List<ChoiceKind>>();
+            bindingsByName = new Dictionary<string, List<MidiChannel>>();
             entryIndex = new Dictionary<string, LayerEntry>();
             channelBindings = new Dictionary<CapasCanalesEnum, List<ChannelRoute>>();
             layerBindings = new Dictionary<CapasCanalesEnum, ChannelRoute>();
@@ -603,7 +603,7 @@ namespace Holders
                     ChannelRoute ruta = rutas[canal + i];
                     if (ruta != null && ruta.Channel.HasValue && e.Settings.ChannelVolumes.TryGetValue(ruta.Channel.Value, out nivel))
                     {
-                        hoja.SetLevel((ChoiceKind)i, nivel);
+                        hoja.SetLevel((MidiChannel)i, nivel);
                     }
                 }
                 canal += teclas;

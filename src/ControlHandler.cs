@@ -154,7 +154,7 @@ namespace Holders
             RaiseValue(TiposMensajesMIDIEnum.PitchBend, message.Channel, null, message.Value);
         }
 
-        protected void RaiseValue(TiposMensajesMIDIEnum type, ChoiceKind channel, int? data, int value)
+        protected void RaiseValue(TiposMensajesMIDIEnum type, MidiChannel channel, int? data, int value)
         {
             ControlMIDI control = new ControlMIDI();
             control.IdDispositivo = Name;

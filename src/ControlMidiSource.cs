@@ -101,7 +101,7 @@ namespace Holders
             {
                 return;
             }
-            ChoiceKind channel = (ChoiceKind)control.Canal;
+            MidiChannel channel = (MidiChannel)control.Canal;
             switch (control.TipoMensajeMIDI)
             {
                 case TiposMensajesMIDIEnum.ControlChange:

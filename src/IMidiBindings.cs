@@ -1,16 +1,16 @@
 namespace Holders
 {
     /// <summary>
-    /// Contract for binding MIDI controls to choices of kind ChoiceKind and tracking which of those
+    /// Contract for binding MIDI controls to choices of kind MidiChannel and tracking which of those
     /// choices are currently on.
     /// </summary>
     public interface IMidiBindings
     {
         string Name { get; }
 
-        System.Collections.Generic.Dictionary<ChoiceKind, bool> KeyStates { get; }
+        System.Collections.Generic.Dictionary<MidiChannel, bool> KeyStates { get; }
 
-        Core.Modelo.ControlMIDI GetControl(ChoiceKind kind);
+        Core.Modelo.ControlMIDI GetControl(MidiChannel kind);
 
         void Register(Core.Modelo.ControlMIDI control);
 

@@ -24,11 +24,11 @@ namespace Holders
         public static byte DefaultVelocity;
         public static byte ResetValue;
         //
-        Dictionary<ChoiceKind, Sheet.PendingChange> _CH;
+        Dictionary<MidiChannel, Sheet.PendingChange> _CH;
         Timer Watchdog;
-        Dictionary<ChoiceKind, bool> _VU;
-        Dictionary<ChoiceKind, bool> _VUEnabled;
-        Dictionary<ChoiceKind, int> _VULastValues;
+        Dictionary<MidiChannel, bool> _VU;
+        Dictionary<MidiChannel, bool> _VUEnabled;
+        Dictionary<MidiChannel, int> _VULastValues;
 
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Holders
         /// <summary>
         /// Returns the live dictionary, not a copy. It is null until StartServices runs.
         /// </summary>
-        public Dictionary<ChoiceKind, bool> KeyStates
+        public Dictionary<MidiChannel, bool> KeyStates
         {
             get
             {
@@ -78,8 +78,8 @@ namespace Holders
         bool _PreviewBarraUpdated;
 
         Timer TimerLevels;
-        Dictionary<ChoiceKind, float?> _Levels;
-        Dictionary<ChoiceKind, bool> _LevelFlags;
+        Dictionary<MidiChannel, float?> _Levels;
+        Dictionary<MidiChannel, bool> _LevelFlags;
         /// <summary>
         /// A separate lock for the meter state keeps SetLevel and the meter timer independent of
         /// _lck.
@@ -211,7 +211,7 @@ namespace Holders
             get { return MidiControllerPreset.FindByModel(Settings.Modelo); }
         }
 
-        public ControlMIDI GetControl(ChoiceKind kind)
+        public ControlMIDI GetControl(MidiChannel kind)
         {
             // The control data is the kind plus a fixed offset, so distinct kinds never share a
             // data value.
@@ -229,7 +229,7 @@ namespace Holders
             bool lRet = base.StartServices();
 
             //
-            _CH = new Dictionary<ChoiceKind, Sheet.PendingChange>();
+            _CH = new Dictionary<MidiChannel, Sheet.PendingChange>();
             // The watchdog period keeps its fixed default unless the preset has a Priority, in
             // which case the larger of the two replaces it.
             int TimeOffsetWatchDog = KeyFactory.GetInt(14676);
@@ -262,17 +262,17 @@ namespace Holders
             }
 
             //
-            _VU = new Dictionary<ChoiceKind, bool>();
-            _VUEnabled = new Dictionary<ChoiceKind, bool>();
-            _VULastValues = new Dictionary<ChoiceKind, int>();
-            _Levels = new Dictionary<ChoiceKind, float?>();
+            _VU = new Dictionary<MidiChannel, bool>();
+            _VUEnabled = new Dictionary<MidiChannel, bool>();
+            _VULastValues = new Dictionary<MidiChannel, int>();
+            _Levels = new Dictionary<MidiChannel, float?>();
             // Every kind in the metered range is added with null, because SetLevel reads
             // _Levels[kind] with the indexer, which throws on an absent key.
-            for (ChoiceKind _i = (ChoiceKind)KeyFactory.GetInt(14720); (int)_i <= KeyFactory.GetInt(14728); _i = (ChoiceKind)((int)_i + KeyFactory.GetInt(14724)))
+            for (MidiChannel _i = (MidiChannel)KeyFactory.GetInt(14720); (int)_i <= KeyFactory.GetInt(14728); _i = (MidiChannel)((int)_i + KeyFactory.GetInt(14724)))
             {
                 _Levels[_i] = null;
             }
-            _LevelFlags = new Dictionary<ChoiceKind, bool>();
+            _LevelFlags = new Dictionary<MidiChannel, bool>();
 
             if (Settings.Meters)
             {
@@ -339,11 +339,11 @@ namespace Holders
             return KeyFactory.GetInt(14756) != 0;
         }
 
-        ChoiceKind ToChoice(ButtonKind button)
+        MidiChannel ToChoice(ButtonKind button)
         {
             // Rebases a button onto the choice range by adding its distance from one base to
             // another base.
-            return (ChoiceKind)(KeyFactory.GetInt(14760) + ((int)button - KeyFactory.GetInt(14764)));
+            return (MidiChannel)(KeyFactory.GetInt(14760) + ((int)button - KeyFactory.GetInt(14764)));
         }
 
         protected override void ProcessEvent(MidiEventArgs args, int value)
@@ -435,13 +435,13 @@ namespace Holders
                             int? button = control.Direccion;
                             // button.Value throws InvalidOperationException when the control has
                             // no button number.
-                            DataSender.SetButton((ChoiceKind)kind, (ButtonKind)button.Value, KeyFactory.GetInt(14800));
+                            DataSender.SetButton((MidiChannel)kind, (ButtonKind)button.Value, KeyFactory.GetInt(14800));
                         }
                         else
                         {
                             int kind = control.Canal - KeyFactory.GetInt(14804);
                             int? button = control.Direccion;
-                            DataSender.SetButton((ChoiceKind)kind, (ButtonKind)button.Value, KeyFactory.GetInt(14808));
+                            DataSender.SetButton((MidiChannel)kind, (ButtonKind)button.Value, KeyFactory.GetInt(14808));
                         }
                     }
                     if (store)
@@ -464,13 +464,13 @@ namespace Holders
                 // The button number is rebased onto the ControlKind range by subtracting one base
                 // and adding another.
                 int target = button.Value - KeyFactory.GetInt(14816) + KeyFactory.GetInt(14820);
-                DataSender.SendControl((ChoiceKind)(control.Canal - KeyFactory.GetInt(14824)), (ControlKind)target, KeyFactory.GetInt(14828));
+                DataSender.SendControl((MidiChannel)(control.Canal - KeyFactory.GetInt(14824)), (ControlKind)target, KeyFactory.GetInt(14828));
             }
         }
 
         public bool TryMap(ControlMIDI control, int value)
         {
-            ChoiceKind kind = (ChoiceKind)(control.Canal - KeyFactory.GetInt(14884));
+            MidiChannel kind = (MidiChannel)(control.Canal - KeyFactory.GetInt(14884));
             bool pressed;
             lock (_lck)
             {
@@ -491,7 +491,7 @@ namespace Holders
             TryMap(control, KeyFactory.GetInt(14900));
         }
 
-        void SendValue(ChoiceKind kind, int value, bool force = false)
+        void SendValue(MidiChannel kind, int value, bool force = false)
         {
             if (DataSender != null)
             {
@@ -523,7 +523,7 @@ namespace Holders
             return _MSG.ToArray();
         }
 
-        public void QueueNoteMessage(ChoiceKind kind, byte note, bool updated = false)
+        public void QueueNoteMessage(MidiChannel kind, byte note, bool updated = false)
         {
             if (Preset.IsSustained)
             {
@@ -580,7 +580,7 @@ namespace Holders
             }
         }
 
-        public void UpdatePageText(ChoiceKind kind, Sheet.ChangeSource source, string text, bool updated = false)
+        public void UpdatePageText(MidiChannel kind, Sheet.ChangeSource source, string text, bool updated = false)
         {
             if (Settings.LCDs)
             {
@@ -673,7 +673,7 @@ namespace Holders
                         {
                             shift = KeyFactory.GetInt(15048);
                         }
-                        DataSender.SendControl((ChoiceKind)KeyFactory.GetInt(15052), (ControlKind)(KeyFactory.GetInt(15056) + (KeyFactory.GetInt(15060) - offset)), FonteBarra[converted] + shift);
+                        DataSender.SendControl((MidiChannel)KeyFactory.GetInt(15052), (ControlKind)(KeyFactory.GetInt(15056) + (KeyFactory.GetInt(15060) - offset)), FonteBarra[converted] + shift);
                         offset += KeyFactory.GetInt(15064);
                         i += KeyFactory.GetInt(15068);
                     }
@@ -733,7 +733,7 @@ namespace Holders
                         {
                             shift = KeyFactory.GetInt(15132);
                         }
-                        DataSender.SendControl((ChoiceKind)KeyFactory.GetInt(15136), (ControlKind)(KeyFactory.GetInt(15140) + (KeyFactory.GetInt(15144) - offset)), FonteBarra[converted] + shift);
+                        DataSender.SendControl((MidiChannel)KeyFactory.GetInt(15136), (ControlKind)(KeyFactory.GetInt(15140) + (KeyFactory.GetInt(15144) - offset)), FonteBarra[converted] + shift);
                         offset += KeyFactory.GetInt(15148);
                         i += KeyFactory.GetInt(15152);
                     }
@@ -794,11 +794,11 @@ namespace Holders
                     {
                         if (DataSender != null)
                         {
-                            foreach (KeyValuePair<ChoiceKind, float?> pair in _Levels)
+                            foreach (KeyValuePair<MidiChannel, float?> pair in _Levels)
                             {
                                 if (pair.Value.HasValue)
                                 {
-                                    ChoiceKind kind = pair.Key;
+                                    MidiChannel kind = pair.Key;
                                     // The level is a fixed offset plus the value over a divisor,
                                     // raised to a floor when below it.
                                     float level = KeyFactory.GetFloat(15176) + pair.Value.Value / KeyFactory.GetFloat(15180);
@@ -809,21 +809,21 @@ namespace Holders
                                     int meter = Convert.ToInt32(level * KeyFactory.GetFloat(15192));
                                     // The meter is capped at a fixed value above a threshold and
                                     // packed with the kind, shifted left, into one pressure value.
-                                    DataSender.SendPressure((ChoiceKind)KeyFactory.GetInt(15196), (byte)kind << KeyFactory.GetInt(15200) | (meter > KeyFactory.GetInt(15204) ? KeyFactory.GetInt(15208) : meter));
+                                    DataSender.SendPressure((MidiChannel)KeyFactory.GetInt(15196), (byte)kind << KeyFactory.GetInt(15200) | (meter > KeyFactory.GetInt(15204) ? KeyFactory.GetInt(15208) : meter));
                                     bool flag = (meter < KeyFactory.GetInt(15212) ? 1 : 0) == KeyFactory.GetInt(15216);
                                     // The flag message goes out only the first time a kind is
                                     // metered or when its flag changes.
                                     if (!_LevelFlags.ContainsKey(kind) || _LevelFlags[kind] != flag)
                                     {
                                         _LevelFlags[kind] = flag;
-                                        DataSender.SendPressure((ChoiceKind)KeyFactory.GetInt(15220), (byte)kind << KeyFactory.GetInt(15224) | (flag ? KeyFactory.GetInt(15232) : KeyFactory.GetInt(15228)));
+                                        DataSender.SendPressure((MidiChannel)KeyFactory.GetInt(15220), (byte)kind << KeyFactory.GetInt(15224) | (flag ? KeyFactory.GetInt(15232) : KeyFactory.GetInt(15228)));
                                     }
                                 }
                             }
                             // Clearing after the send makes each tick report the peak since the
                             // previous tick. A kind with no SetLevel call in between sends
                             // nothing.
-                            for (ChoiceKind kind = (ChoiceKind)KeyFactory.GetInt(15236); (int)kind <= KeyFactory.GetInt(15244); kind = (ChoiceKind)((int)kind + KeyFactory.GetInt(15240)))
+                            for (MidiChannel kind = (MidiChannel)KeyFactory.GetInt(15236); (int)kind <= KeyFactory.GetInt(15244); kind = (MidiChannel)((int)kind + KeyFactory.GetInt(15240)))
                             {
                                 _Levels[kind] = null;
                             }
@@ -839,7 +839,7 @@ namespace Holders
         /// <summary>
         /// Keeps the highest level seen between meter ticks. Kinds outside the range are dropped.
         /// </summary>
-        public void SetLevel(ChoiceKind kind, float level)
+        public void SetLevel(MidiChannel kind, float level)
         {
             lock (_levelLock)
             {
@@ -859,14 +859,14 @@ namespace Holders
         class PendingChange
         {
             public long Timestamp;
-            public ChoiceKind Channel;
+            public MidiChannel Channel;
             public int Value;
 
             /// <summary>
             /// The timestamp comes from the same clock the watchdog reads, so ages compare
             /// consistently.
             /// </summary>
-            public PendingChange(ChoiceKind channel, int value)
+            public PendingChange(MidiChannel channel, int value)
             {
                 Timestamp = ZenbeviaUtils.Utils.UnixTimestampMS;
                 Channel = channel;

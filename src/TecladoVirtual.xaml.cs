@@ -203,8 +203,8 @@ namespace Holders
 
                             // Both labels are written for every key even when no route applies, so
                             // stale text from an earlier sync is overwritten with empty strings.
-                            hoja.UpdatePageText((ChoiceKind)(ConstantPool.Get(27192) + indiceTecla), (Sheet.ChangeSource)ConstantPool.Get(27196), textoCanal, ConstantPool.Get(27200) != 0);
-                            hoja.UpdatePageText((ChoiceKind)(ConstantPool.Get(27204) + indiceTecla), (Sheet.ChangeSource)ConstantPool.Get(27208), textoDestino, ConstantPool.Get(27212) != 0);
+                            hoja.UpdatePageText((MidiChannel)(ConstantPool.Get(27192) + indiceTecla), (Sheet.ChangeSource)ConstantPool.Get(27196), textoCanal, ConstantPool.Get(27200) != 0);
+                            hoja.UpdatePageText((MidiChannel)(ConstantPool.Get(27204) + indiceTecla), (Sheet.ChangeSource)ConstantPool.Get(27208), textoDestino, ConstantPool.Get(27212) != 0);
 
                             // canalNota advances once per key so the next key reads the next
                             // route; blocks that are skipped advance by their whole key count
@@ -242,7 +242,7 @@ namespace Holders
                             if (channelSettingsByKey.TryGetValue(clave, out entradaCapa) && entradaCapa != null)
                             {
                                 string texto = TextFormatter.Normalize(entradaCapa.ValueText);
-                                hoja.UpdatePageText((ChoiceKind)(ConstantPool.Get(27240) + indiceTecla), (Sheet.ChangeSource)ConstantPool.Get(27244), texto, ConstantPool.Get(27248) != 0);
+                                hoja.UpdatePageText((MidiChannel)(ConstantPool.Get(27240) + indiceTecla), (Sheet.ChangeSource)ConstantPool.Get(27244), texto, ConstantPool.Get(27248) != 0);
                             }
 
                             numeroCanal += ConstantPool.Get(27252);
@@ -348,7 +348,7 @@ namespace Holders
                                 }
                             }
 
-                            elementoTexto.QueueNoteMessage((ChoiceKind)(ConstantPool.Get(27304) + indiceTecla), edoTecla, ConstantPool.Get(27308) != 0);
+                            elementoTexto.QueueNoteMessage((MidiChannel)(ConstantPool.Get(27304) + indiceTecla), edoTecla, ConstantPool.Get(27308) != 0);
 
                             canalNota += ConstantPool.Get(27312);
                         }

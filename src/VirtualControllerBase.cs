@@ -68,9 +68,9 @@ public static VirtualControllerBase Create(MixerDevice mixer, ChannelListener ch
 VirtualControllerBase controller = null;
 ChannelRules rules = ((VirtualControllerMap)AppConfig.Profile).MixerModelActions[mixer.Modelo];
 if (mixer.Modelo == ModeloMezcladorDigitalEnum.XAIR) {
-controller = new ChannelCommandParser(rules, mixer, channelListener);
+controller = new XAirCommandParser(rules, mixer, channelListener);
 } else if (mixer.Modelo == ModeloMezcladorDigitalEnum.X32) {
-controller = new ChannelCommandParser2(rules, mixer, channelListener);
+controller = new X32CommandParser(rules, mixer, channelListener);
 }
 return controller;
 }

@@ -3,9 +3,9 @@ using System.Linq;
 
 namespace Holders
 {
-    internal class ChannelCommandParser2 : VirtualControllerBase
+    internal class X32CommandParser : VirtualControllerBase
     {
-        internal ChannelCommandParser2(ChannelRules rules, MixerDevice mixer, ChannelListener listener) : base(rules, mixer, listener) { }
+        internal X32CommandParser(ChannelRules rules, MixerDevice mixer, ChannelListener listener) : base(rules, mixer, listener) { }
 
         /// <summary>
         /// Splits the message into parts and picks channel, channel layer and effect layer from

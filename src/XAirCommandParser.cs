@@ -4,9 +4,9 @@ using ControladorVirtual = EvbeRo.ControladorVirtual;
 
 namespace Holders
 {
-    internal class ChannelCommandParser : VirtualControllerBase
+    internal class XAirCommandParser : VirtualControllerBase
     {
-        internal ChannelCommandParser(ChannelRules rules,
+        internal XAirCommandParser(ChannelRules rules,
             MixerDevice device, ChannelListener listener)
             : base(rules, device, listener) { }
 

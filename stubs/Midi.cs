@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace Holders
 {
     /// <summary>A MIDI channel, 0 to 15 (cast from int). Surfaces also use it as the strip number.</summary>
-    public enum ChoiceKind
+    public enum MidiChannel
     {
     }
 
@@ -38,7 +38,7 @@ namespace Holders
     /// </summary>
     public class MidiMessage
     {
-        public MidiMessage(MidiMessageKind kind, ChoiceKind channel, int data, int value)
+        public MidiMessage(MidiMessageKind kind, MidiChannel channel, int data, int value)
         {
             Kind = kind;
             Channel = channel;
@@ -53,7 +53,7 @@ namespace Holders
         }
 
         public MidiMessageKind Kind { get; private set; }
-        public ChoiceKind Channel { get; private set; }
+        public MidiChannel Channel { get; private set; }
         public int Data { get; private set; }
         public int Value { get; private set; }
         public byte[] Bytes { get; private set; }
@@ -69,7 +69,7 @@ namespace Holders
 
         public MidiMessage Message { get; private set; }
         public MidiMessageKind Kind { get { return Message.Kind; } }
-        public ChoiceKind Channel { get { return Message.Channel; } }
+        public MidiChannel Channel { get { return Message.Channel; } }
         public int Data { get { return Message.Data; } }
         public int Value { get { return Message.Value; } }
     }
@@ -203,24 +203,24 @@ namespace Holders
             Put(new MidiMessage((byte[])sysEx.Clone()));
         }
 
-        public void SendControl(ChoiceKind channel, ControlKind control, int value)
+        public void SendControl(MidiChannel channel, ControlKind control, int value)
         {
             Put(new MidiMessage(MidiMessageKind.ControlChange, channel, (int)control, value));
         }
 
-        public void SendPressure(ChoiceKind channel, int value)
+        public void SendPressure(MidiChannel channel, int value)
         {
             Put(new MidiMessage(MidiMessageKind.ChannelPressure, channel, 0, value));
         }
 
         /// <summary>A note-on: on a surface it sets the LED of that button.</summary>
-        public void SetButton(ChoiceKind channel, ButtonKind note, int velocity)
+        public void SetButton(MidiChannel channel, ButtonKind note, int velocity)
         {
             Put(new MidiMessage(MidiMessageKind.NoteOn, channel, (int)note, velocity));
         }
 
         /// <summary>A pitch bend (0 to 16383): on a surface it moves the motor fader of that channel.</summary>
-        public void SendValue(ChoiceKind channel, int value)
+        public void SendValue(MidiChannel channel, int value)
         {
             Put(new MidiMessage(MidiMessageKind.PitchBend, channel, 0, value));
         }

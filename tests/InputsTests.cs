@@ -29,7 +29,7 @@ public class InputsTests
 
     private static void Send(string port, MidiMessageKind kind, int channel, int data, int value)
     {
-        MidiInputPort.Get(port).Receive(new MidiMessage(kind, (ChoiceKind)channel, data, value));
+        MidiInputPort.Get(port).Receive(new MidiMessage(kind, (MidiChannel)channel, data, value));
     }
 
     private static (MidiMessageKind, int, int) Of(MidiMessage m)
