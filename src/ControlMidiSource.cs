@@ -105,13 +105,13 @@ namespace Holders
             switch (control.TipoMensajeMIDI)
             {
                 case TiposMensajesMIDIEnum.ControlChange:
-                    DataSender.SendControl(channel, (ControlKind)control.Direccion.GetValueOrDefault(), value);
+                    DataSender.SendControl(channel, (ControllerNumber)control.Direccion.GetValueOrDefault(), value);
                     break;
                 case TiposMensajesMIDIEnum.NoteOnOff:
-                    DataSender.SetButton(channel, (ButtonKind)control.Direccion.GetValueOrDefault(), value);
+                    DataSender.SendNoteOn(channel, (MidiNote)control.Direccion.GetValueOrDefault(), value);
                     break;
                 case TiposMensajesMIDIEnum.PitchBend:
-                    DataSender.SendValue(channel, value);
+                    DataSender.SendPitchBend(channel, value);
                     break;
             }
         }

@@ -339,7 +339,7 @@ namespace Holders
             return KeyFactory.GetInt(14756) != 0;
         }
 
-        MidiChannel ToChoice(ButtonKind button)
+        MidiChannel ToChoice(MidiNote button)
         {
             // Rebases a button onto the choice range by adding its distance from one base to
             // another base.
@@ -435,13 +435,13 @@ namespace Holders
                             int? button = control.Direccion;
                             // button.Value throws InvalidOperationException when the control has
                             // no button number.
-                            DataSender.SetButton((MidiChannel)kind, (ButtonKind)button.Value, KeyFactory.GetInt(14800));
+                            DataSender.SendNoteOn((MidiChannel)kind, (MidiNote)button.Value, KeyFactory.GetInt(14800));
                         }
                         else
                         {
                             int kind = control.Canal - KeyFactory.GetInt(14804);
                             int? button = control.Direccion;
-                            DataSender.SetButton((MidiChannel)kind, (ButtonKind)button.Value, KeyFactory.GetInt(14808));
+                            DataSender.SendNoteOn((MidiChannel)kind, (MidiNote)button.Value, KeyFactory.GetInt(14808));
                         }
                     }
                     if (store)
@@ -461,10 +461,10 @@ namespace Holders
             if (DataSender != null)
             {
                 int? button = control.Direccion;
-                // The button number is rebased onto the ControlKind range by subtracting one base
+                // The button number is rebased onto the ControllerNumber range by subtracting one base
                 // and adding another.
                 int target = button.Value - KeyFactory.GetInt(14816) + KeyFactory.GetInt(14820);
-                DataSender.SendControl((MidiChannel)(control.Canal - KeyFactory.GetInt(14824)), (ControlKind)target, KeyFactory.GetInt(14828));
+                DataSender.SendControl((MidiChannel)(control.Canal - KeyFactory.GetInt(14824)), (ControllerNumber)target, KeyFactory.GetInt(14828));
             }
         }
 
@@ -502,7 +502,7 @@ namespace Holders
                     if (force || (!_VULastValues.ContainsKey(kind) || _VULastValues[kind] != value))
                     {
                         _VULastValues[kind] = value;
-                        DataSender.SendValue(kind, value);
+                        DataSender.SendPitchBend(kind, value);
                     }
                 }
             }
@@ -673,7 +673,7 @@ namespace Holders
                         {
                             shift = KeyFactory.GetInt(15048);
                         }
-                        DataSender.SendControl((MidiChannel)KeyFactory.GetInt(15052), (ControlKind)(KeyFactory.GetInt(15056) + (KeyFactory.GetInt(15060) - offset)), FonteBarra[converted] + shift);
+                        DataSender.SendControl((MidiChannel)KeyFactory.GetInt(15052), (ControllerNumber)(KeyFactory.GetInt(15056) + (KeyFactory.GetInt(15060) - offset)), FonteBarra[converted] + shift);
                         offset += KeyFactory.GetInt(15064);
                         i += KeyFactory.GetInt(15068);
                     }
@@ -733,7 +733,7 @@ namespace Holders
                         {
                             shift = KeyFactory.GetInt(15132);
                         }
-                        DataSender.SendControl((MidiChannel)KeyFactory.GetInt(15136), (ControlKind)(KeyFactory.GetInt(15140) + (KeyFactory.GetInt(15144) - offset)), FonteBarra[converted] + shift);
+                        DataSender.SendControl((MidiChannel)KeyFactory.GetInt(15136), (ControllerNumber)(KeyFactory.GetInt(15140) + (KeyFactory.GetInt(15144) - offset)), FonteBarra[converted] + shift);
                         offset += KeyFactory.GetInt(15148);
                         i += KeyFactory.GetInt(15152);
                     }

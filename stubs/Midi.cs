@@ -12,12 +12,12 @@ namespace Holders
     }
 
     /// <summary>A note number, 0 to 127 (cast from int).</summary>
-    public enum ButtonKind
+    public enum MidiNote
     {
     }
 
     /// <summary>A controller number, 0 to 127 (cast from int).</summary>
-    public enum ControlKind
+    public enum ControllerNumber
     {
     }
 
@@ -203,7 +203,7 @@ namespace Holders
             Put(new MidiMessage((byte[])sysEx.Clone()));
         }
 
-        public void SendControl(MidiChannel channel, ControlKind control, int value)
+        public void SendControl(MidiChannel channel, ControllerNumber control, int value)
         {
             Put(new MidiMessage(MidiMessageKind.ControlChange, channel, (int)control, value));
         }
@@ -214,13 +214,13 @@ namespace Holders
         }
 
         /// <summary>A note-on: on a surface it sets the LED of that button.</summary>
-        public void SetButton(MidiChannel channel, ButtonKind note, int velocity)
+        public void SendNoteOn(MidiChannel channel, MidiNote note, int velocity)
         {
             Put(new MidiMessage(MidiMessageKind.NoteOn, channel, (int)note, velocity));
         }
 
         /// <summary>A pitch bend (0 to 16383): on a surface it moves the motor fader of that channel.</summary>
-        public void SendValue(MidiChannel channel, int value)
+        public void SendPitchBend(MidiChannel channel, int value)
         {
             Put(new MidiMessage(MidiMessageKind.PitchBend, channel, 0, value));
         }
