@@ -68,7 +68,7 @@ namespace Holders
 			SetWindowLong(handle, KeyFactory.GetInt32(16816), 
                 GetWindowLong(handle, KeyFactory.GetInt32(16820)) & KeyFactory.GetInt32(16824));
 			System.Windows.Rect workArea = System.Windows.SystemParameters.WorkArea;
-			if ((int)this.controller.Kind.Modelo == 0)
+			if ((int)this.controller.MixerDevice.Modelo == 0)
 			{
 				this.Left = workArea.Right - 
                     this.Width;

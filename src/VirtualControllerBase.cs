@@ -8,8 +8,8 @@ using System.Windows;
 
 namespace Holders {
 internal abstract class VirtualControllerBase {
-protected ChannelRules Port;
-protected MixerDevice SourceKind;
+protected ChannelRules Rules;
+protected MixerDevice Mixer;
 private ChannelListener listener;
 private ProgressWindow gate;
 private ControlSender sender;
@@ -46,19 +46,19 @@ set {
 gate = value;
 }
 }
-public MixerDevice Kind {
+public MixerDevice MixerDevice {
 get {
-return SourceKind;
+return Mixer;
 }
 set {
-SourceKind = value;
+Mixer = value;
 }
 }
-protected VirtualControllerBase(ChannelRules port, MixerDevice mixer, ChannelListener channelListener) {
+protected VirtualControllerBase(ChannelRules rules, MixerDevice mixer, ChannelListener channelListener) {
 enabled = true;
-sender = new ControlSender(port, true, mixer.DireccionIP);
-Port = port;
-SourceKind = mixer;
+sender = new ControlSender(rules, true, mixer.DireccionIP);
+Rules = rules;
+Mixer = mixer;
 listener = channelListener;
 }
 /// <summary>
@@ -186,7 +186,7 @@ int number = default;
 if (parts.Length >= 2) {
 if (parts[0] == Messages.Get(109817)) {
 if (int.TryParse(parts[1], out number)) {
-if (SourceKind.Modelo == ModeloMezcladorDigitalEnum.XAIR) {
+if (Mixer.Modelo == ModeloMezcladorDigitalEnum.XAIR) {
 // The message number is 1-based; "2" becomes enum index 1, and XAir values are then mapped onto
 // the shared layer enum.
 CapasCanalesXAIREnum xairLayer = (CapasCanalesXAIREnum)(number - 1);

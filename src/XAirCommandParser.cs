@@ -97,9 +97,9 @@ namespace Holders
                 {
                     if (int.TryParse(parts[KeyFactory.Get(20764)], out offsetNumber))
                     {
-                        // The offset is shifted by a value taken from SourceKind. A result at or
+                        // The offset is shifted by the mixer's NumeroCanalesPrevio. A result at or
                         // below the threshold falls back to the raw offset.
-                        int NuevoValor = offsetNumber + SourceKind.NumeroCanalesPrevio - KeyFactory.Get(20768);
+                        int NuevoValor = offsetNumber + Mixer.NumeroCanalesPrevio - KeyFactory.Get(20768);
                         if (NuevoValor <= KeyFactory.Get(20772))
                         {
                             NuevoValor = offsetNumber;
