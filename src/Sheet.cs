@@ -215,11 +215,11 @@ namespace Holders
         {
             // The control data is the kind plus a fixed offset, so distinct kinds never share a
             // data value.
-            ControlMIDI _rr = new ControlMIDI();
-            _rr.IdDispositivo = Name;
-            _rr.TipoMensajeMIDI = (TiposMensajesMIDIEnum)KeyFactory.GetInt(14668);
-            _rr.Direccion = (int)kind + KeyFactory.GetInt(14672);
-            return _rr;
+            ControlMIDI control = new ControlMIDI();
+            control.IdDispositivo = Name;
+            control.TipoMensajeMIDI = (TiposMensajesMIDIEnum)KeyFactory.GetInt(14668);
+            control.Direccion = (int)kind + KeyFactory.GetInt(14672);
+            return control;
         }
         //
 
@@ -328,7 +328,7 @@ namespace Holders
         /// </summary>
         bool ShouldIgnore(MidiEventArgs args)
         {
-            int data = (int)args.Data;
+            int data = args.Data;
             if ((int)args.Channel == 0)
             {
                 if (data >= KeyFactory.GetInt(14744))
@@ -339,9 +339,9 @@ namespace Holders
             return KeyFactory.GetInt(14756) != 0;
         }
 
-        MidiChannel ToChoice(MidiNote button)
+        MidiChannel ToChannel(MidiNote button)
         {
-            // Rebases a button onto the choice range by adding its distance from one base to
+            // Rebases a button onto the channel range by adding its distance from one base to
             // another base.
             return (MidiChannel)(KeyFactory.GetInt(14760) + ((int)button - KeyFactory.GetInt(14764)));
         }
@@ -512,7 +512,7 @@ namespace Holders
         /// Frames a payload as one leading byte, then the fixed header, a position byte, the
         /// payload and one trailing byte. Without _pos, the position byte is Preset.Layer.
         /// </summary>
-        byte[] _PORTA_EMT_SEND(byte[] _msg, byte? _pos = null)
+        byte[] FrameMessage(byte[] _msg, byte? _pos = null)
         {
             List<byte> _MSG = new List<byte>();
             _MSG.Add((byte)KeyFactory.GetInt(14904));
@@ -573,7 +573,7 @@ namespace Holders
                     List<byte> _tomsg = new List<byte>();
                     _tomsg.Add((byte)KeyFactory.GetInt(14948));
                     _tomsg.AddRange(BarraPreview);
-                    byte[] _msg = _PORTA_EMT_SEND(_tomsg.ToArray());
+                    byte[] _msg = FrameMessage(_tomsg.ToArray());
 
                     DataSender.Send(_msg);
                 }
@@ -630,7 +630,7 @@ namespace Holders
                 _tomsg.Add((byte)KeyFactory.GetInt(15008));
                 _tomsg.AddRange(System.Text.Encoding.ASCII.GetBytes(text));
 
-                byte[] _msg = _PORTA_EMT_SEND(_tomsg.ToArray());
+                byte[] _msg = FrameMessage(_tomsg.ToArray());
 
                 DataSender.Send(_msg);
             }
