@@ -1,8 +1,8 @@
 namespace Holders
 {
     /// <summary>
-    /// Contract for binding MIDI controls to choices of kind MidiChannel and tracking which of those
-    /// choices are currently on.
+    /// Contract for binding MIDI controls to MIDI channels (MidiChannel) and tracking which of those
+    /// channels are currently on.
     /// </summary>
     public interface IMidiBindings
     {
@@ -10,7 +10,7 @@ namespace Holders
 
         System.Collections.Generic.Dictionary<MidiChannel, bool> KeyStates { get; }
 
-        Core.Modelo.ControlMIDI GetControl(MidiChannel kind);
+        Core.Modelo.ControlMIDI GetControl(MidiChannel channel);
 
         void Register(Core.Modelo.ControlMIDI control);
 

@@ -211,14 +211,14 @@ namespace Holders
             get { return MidiControllerPreset.FindByModel(Settings.Modelo); }
         }
 
-        public ControlMIDI GetControl(MidiChannel kind)
+        public ControlMIDI GetControl(MidiChannel channel)
         {
-            // The control data is the kind plus a fixed offset, so distinct kinds never share a
+            // The control data is the channel plus a fixed offset, so distinct channels never share a
             // data value.
             ControlMIDI control = new ControlMIDI();
             control.IdDispositivo = Name;
             control.TipoMensajeMIDI = (TiposMensajesMIDIEnum)KeyFactory.GetInt(14668);
-            control.Direccion = (int)kind + KeyFactory.GetInt(14672);
+            control.Direccion = (int)channel + KeyFactory.GetInt(14672);
             return control;
         }
         //
@@ -266,8 +266,8 @@ namespace Holders
             _VUEnabled = new Dictionary<MidiChannel, bool>();
             _VULastValues = new Dictionary<MidiChannel, int>();
             _Levels = new Dictionary<MidiChannel, float?>();
-            // Every kind in the metered range is added with null, because SetLevel reads
-            // _Levels[kind] with the indexer, which throws on an absent key.
+            // Every channel in the metered range is added with null, because SetLevel reads
+            // _Levels[channel] with the indexer, which throws on an absent key.
             for (MidiChannel _i = (MidiChannel)KeyFactory.GetInt(14720); (int)_i <= KeyFactory.GetInt(14728); _i = (MidiChannel)((int)_i + KeyFactory.GetInt(14724)))
             {
                 _Levels[_i] = null;
@@ -431,17 +431,17 @@ namespace Holders
                     {
                         if (state)
                         {
-                            int kind = control.Canal - KeyFactory.GetInt(14796);
+                            int channel = control.Canal - KeyFactory.GetInt(14796);
                             int? button = control.Direccion;
                             // button.Value throws InvalidOperationException when the control has
                             // no button number.
-                            DataSender.SendNoteOn((MidiChannel)kind, (MidiNote)button.Value, KeyFactory.GetInt(14800));
+                            DataSender.SendNoteOn((MidiChannel)channel, (MidiNote)button.Value, KeyFactory.GetInt(14800));
                         }
                         else
                         {
-                            int kind = control.Canal - KeyFactory.GetInt(14804);
+                            int channel = control.Canal - KeyFactory.GetInt(14804);
                             int? button = control.Direccion;
-                            DataSender.SendNoteOn((MidiChannel)kind, (MidiNote)button.Value, KeyFactory.GetInt(14808));
+                            DataSender.SendNoteOn((MidiChannel)channel, (MidiNote)button.Value, KeyFactory.GetInt(14808));
                         }
                     }
                     if (store)
@@ -470,16 +470,16 @@ namespace Holders
 
         public bool TryMap(ControlMIDI control, int value)
         {
-            MidiChannel kind = (MidiChannel)(control.Canal - KeyFactory.GetInt(14884));
+            MidiChannel channel = (MidiChannel)(control.Canal - KeyFactory.GetInt(14884));
             bool pressed;
             lock (_lck)
             {
-                // TryGetValue leaves pressed false for an unknown kind, so a kind never seen counts as
+                // TryGetValue leaves pressed false for an unknown channel, so a channel never seen counts as
                 // released and its value is sent.
-                _VU.TryGetValue(kind, out pressed);
+                _VU.TryGetValue(channel, out pressed);
                 if (!pressed)
                 {
-                    SendValue(kind, value, KeyFactory.GetInt(14888) != 0);
+                    SendValue(channel, value, KeyFactory.GetInt(14888) != 0);
                     return KeyFactory.GetInt(14892) != 0;
                 }
             }
@@ -491,18 +491,18 @@ namespace Holders
             TryMap(control, KeyFactory.GetInt(14900));
         }
 
-        void SendValue(MidiChannel kind, int value, bool force = false)
+        void SendValue(MidiChannel channel, int value, bool force = false)
         {
             if (DataSender != null)
             {
                 if (Settings.FadersMotorizados)
                 {
                     // Sends only when forced or when the value differs from the last one recorded
-                    // for the kind. The first value for a kind always goes out.
-                    if (force || (!_VULastValues.ContainsKey(kind) || _VULastValues[kind] != value))
+                    // for the channel. The first value for a channel always goes out.
+                    if (force || (!_VULastValues.ContainsKey(channel) || _VULastValues[channel] != value))
                     {
-                        _VULastValues[kind] = value;
-                        DataSender.SendPitchBend(kind, value);
+                        _VULastValues[channel] = value;
+                        DataSender.SendPitchBend(channel, value);
                     }
                 }
             }
@@ -523,14 +523,14 @@ namespace Holders
             return _MSG.ToArray();
         }
 
-        public void QueueNoteMessage(MidiChannel kind, byte note, bool updated = false)
+        public void QueueNoteMessage(MidiChannel channel, byte note, bool updated = false)
         {
             if (Preset.IsSustained)
             {
-                // The kind is rebased to a slot in BarraPreview. Only the upper bound is checked,
-                // so a kind below the base gives a negative index, and the list throws
+                // The channel is rebased to a slot in BarraPreview. Only the upper bound is checked,
+                // so a channel below the base gives a negative index, and the list throws
                 // ArgumentOutOfRangeException.
-                int beat = (int)kind - KeyFactory.GetInt(14912);
+                int beat = (int)channel - KeyFactory.GetInt(14912);
                 if (beat < KeyFactory.GetInt(14916))
                 {
                     // Stores the note reduced modulo a fixed count. A remainder of 0 is replaced
@@ -580,11 +580,11 @@ namespace Holders
             }
         }
 
-        public void UpdatePageText(MidiChannel kind, Sheet.ChangeSource source, string text, bool updated = false)
+        public void UpdatePageText(MidiChannel channel, Sheet.ChangeSource source, string text, bool updated = false)
         {
             if (Settings.LCDs)
             {
-                if ((int)kind <= KeyFactory.GetInt(14952))
+                if ((int)channel <= KeyFactory.GetInt(14952))
                 {
                     // Over-long text is cut before it is padded on the right to a fixed width
                     // and fill character.
@@ -594,11 +594,11 @@ namespace Holders
                     }
                     text = text.PadRight(KeyFactory.GetInt(14968), (char)KeyFactory.GetInt(14972));
                     //
-                    int index = (int)kind * KeyFactory.GetInt(14976) + (int)source * KeyFactory.GetInt(14980);
+                    int index = (int)channel * KeyFactory.GetInt(14976) + (int)source * KeyFactory.GetInt(14980);
                     //
                     _PreviewMixText = _PreviewMixText.PadRight(KeyFactory.GetInt(14984));
                     // Remove then Insert at the same index overwrites one slot in place.
-                    // ChangeSource.Upper is 0 and Lower is 1, so for kind k with factors A and B
+                    // ChangeSource.Upper is 0 and Lower is 1, so for channel k with factors A and B
                     // above, the Upper slot starts at k*A and the Lower slot at k*A+B. The
                     // inserted text must be as long as the part removed, or every later slot
                     // shifts. Remove throws ArgumentOutOfRangeException if index plus count passes
@@ -798,7 +798,7 @@ namespace Holders
                             {
                                 if (pair.Value.HasValue)
                                 {
-                                    MidiChannel kind = pair.Key;
+                                    MidiChannel channel = pair.Key;
                                     // The level is a fixed offset plus the value over a divisor,
                                     // raised to a floor when below it.
                                     float level = KeyFactory.GetFloat(15176) + pair.Value.Value / KeyFactory.GetFloat(15180);
@@ -808,24 +808,24 @@ namespace Holders
                                     }
                                     int meter = Convert.ToInt32(level * KeyFactory.GetFloat(15192));
                                     // The meter is capped at a fixed value above a threshold and
-                                    // packed with the kind, shifted left, into one pressure value.
-                                    DataSender.SendPressure((MidiChannel)KeyFactory.GetInt(15196), (byte)kind << KeyFactory.GetInt(15200) | (meter > KeyFactory.GetInt(15204) ? KeyFactory.GetInt(15208) : meter));
+                                    // packed with the channel, shifted left, into one pressure value.
+                                    DataSender.SendPressure((MidiChannel)KeyFactory.GetInt(15196), (byte)channel << KeyFactory.GetInt(15200) | (meter > KeyFactory.GetInt(15204) ? KeyFactory.GetInt(15208) : meter));
                                     bool flag = (meter < KeyFactory.GetInt(15212) ? 1 : 0) == KeyFactory.GetInt(15216);
-                                    // The flag message goes out only the first time a kind is
+                                    // The flag message goes out only the first time a channel is
                                     // metered or when its flag changes.
-                                    if (!_LevelFlags.ContainsKey(kind) || _LevelFlags[kind] != flag)
+                                    if (!_LevelFlags.ContainsKey(channel) || _LevelFlags[channel] != flag)
                                     {
-                                        _LevelFlags[kind] = flag;
-                                        DataSender.SendPressure((MidiChannel)KeyFactory.GetInt(15220), (byte)kind << KeyFactory.GetInt(15224) | (flag ? KeyFactory.GetInt(15232) : KeyFactory.GetInt(15228)));
+                                        _LevelFlags[channel] = flag;
+                                        DataSender.SendPressure((MidiChannel)KeyFactory.GetInt(15220), (byte)channel << KeyFactory.GetInt(15224) | (flag ? KeyFactory.GetInt(15232) : KeyFactory.GetInt(15228)));
                                     }
                                 }
                             }
                             // Clearing after the send makes each tick report the peak since the
-                            // previous tick. A kind with no SetLevel call in between sends
+                            // previous tick. A channel with no SetLevel call in between sends
                             // nothing.
-                            for (MidiChannel kind = (MidiChannel)KeyFactory.GetInt(15236); (int)kind <= KeyFactory.GetInt(15244); kind = (MidiChannel)((int)kind + KeyFactory.GetInt(15240)))
+                            for (MidiChannel channel = (MidiChannel)KeyFactory.GetInt(15236); (int)channel <= KeyFactory.GetInt(15244); channel = (MidiChannel)((int)channel + KeyFactory.GetInt(15240)))
                             {
-                                _Levels[kind] = null;
+                                _Levels[channel] = null;
                             }
                         }
                     }
@@ -837,20 +837,20 @@ namespace Holders
         }
 
         /// <summary>
-        /// Keeps the highest level seen between meter ticks. Kinds outside the range are dropped.
+        /// Keeps the highest level seen between meter ticks. Channels outside the range are dropped.
         /// </summary>
-        public void SetLevel(MidiChannel kind, float level)
+        public void SetLevel(MidiChannel channel, float level)
         {
             lock (_levelLock)
             {
-                if ((int)kind >= KeyFactory.GetInt(15252) && (int)kind <= KeyFactory.GetInt(15256))
+                if ((int)channel >= KeyFactory.GetInt(15252) && (int)channel <= KeyFactory.GetInt(15256))
                 {
-                    // The indexer throws KeyNotFoundException unless StartServices added this kind
+                    // The indexer throws KeyNotFoundException unless StartServices added this channel
                     // to _Levels.
-                    float? current = _Levels[kind];
+                    float? current = _Levels[channel];
                     if (!current.HasValue || current < level)
                     {
-                        _Levels[kind] = level;
+                        _Levels[channel] = level;
                     }
                 }
             }
