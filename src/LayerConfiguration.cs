@@ -22,7 +22,7 @@ namespace Holders
         /// <summary>
         /// Fuentes de valores por nombre
         /// </summary>
-        private Dictionary<string, ValueControlBase> ControladoresPorPuertoSalida;
+        private Dictionary<string, ValueControlBase> FuentesPorNombre;
         /// <summary>
         /// Modo híbrido (valores de salida en buffer)
         /// </summary>
@@ -90,7 +90,7 @@ namespace Holders
         /// <summary>
         /// Paginado activo
         /// </summary>
-        private bool ActivarModoHibrido;
+        private bool PaginadoActivo;
         /// <summary>
         /// Fuentes de valores por nombre
         /// </summary>
@@ -98,7 +98,7 @@ namespace Holders
         {
             get
             {
-                return this.ControladoresPorPuertoSalida;
+                return this.FuentesPorNombre;
             }
         }
         /// <summary>
@@ -118,15 +118,15 @@ namespace Holders
         {
             get
             {
-                return this.ActivarModoHibrido;
+                return this.PaginadoActivo;
             }
             set
             {
-                this.ActivarModoHibrido = value;
+                this.PaginadoActivo = value;
 
                 // Turning paging off clears the visible channel. Turning it on again does not
                 // restore it, and CanalesActivos keeps its flags.
-                if (!this.ActivarModoHibrido)
+                if (!this.PaginadoActivo)
                 {
                     this.CanalVisible = null;
                 }
@@ -180,7 +180,7 @@ namespace Holders
         /// </summary>
         public LayerConfiguration(Core.Modelo.Configuracion Configuracion, bool ActivoMIDISalidaModoHibrido = false)
         {
-            ActivarModoHibrido = KeyFactory.Get(15964) != 0;
+            PaginadoActivo = KeyFactory.Get(15964) != 0;
             Mapeados = new List<ValueControlBase>();
             ModoHibrido = ActivoMIDISalidaModoHibrido;
 
@@ -254,14 +254,14 @@ namespace Holders
             }
 
             //Fuentes por nombre
-            this.ControladoresPorPuertoSalida = new Dictionary<string, ValueControlBase>();
+            this.FuentesPorNombre = new Dictionary<string, ValueControlBase>();
             foreach (var IFuente in Mapeados)
             {
                 if (!string.IsNullOrEmpty(IFuente.Caption))
                 {
                     // Sources with an empty caption are left out. A duplicate caption makes Add
                     // throw ArgumentException.
-                    this.ControladoresPorPuertoSalida.Add(IFuente.Caption, IFuente);
+                    this.FuentesPorNombre.Add(IFuente.Caption, IFuente);
                 }
             }
         }
@@ -304,17 +304,17 @@ namespace Holders
             //Arranca fuentes
             if (this.Mapeados != null)
             {
-                foreach (var ControladorMIDI in this.Mapeados)
+                foreach (var Fuente in this.Mapeados)
                 {
                     try
                     {
                         // The handler is subscribed before the source starts, so a value the
                         // source raises while starting is already handled.
-                        ControladorMIDI.ValueChanged += controladorMIDIArrancado;
+                        Fuente.ValueChanged += OnSourceValueChanged;
                         // TryValidate is called before the && so every source is started even
                         // after an earlier one has failed; the result is false if any source fails
                         // or throws.
-                        ret = ControladorMIDI.TryValidate() && ret;
+                        ret = Fuente.TryValidate() && ret;
                     }
                     catch (Exception)
                     {
@@ -328,25 +328,25 @@ namespace Holders
         /// <summary>
         /// Valor de una fuente cambiado.
         /// </summary>
-        private void controladorMIDIArrancado(object sender, ValueChangedEventArgs cMIDIArrancadoSalida)
+        private void OnSourceValueChanged(object sender, ValueChangedEventArgs e)
         {
             // In hybrid mode, values from listed devices are only stored and not forwarded here. A
             // later value overwrites an earlier one, so the timer sends just the latest per
             // device.
             if (this.ModoHibrido)
             {
-                if (this.IDDispositivosMIDISalidasActivos.Contains(cMIDIArrancadoSalida.Control.GetDeviceKey()))
+                if (this.IDDispositivosMIDISalidasActivos.Contains(e.Control.GetDeviceKey()))
                 {
                     var ValControl = new PendingMapping();
                     ValControl.Source = (ValueControlBase)sender;
-                    ValControl.Target = cMIDIArrancadoSalida.Control;
-                    ValControl.Value = cMIDIArrancadoSalida.Valor;
-                    this.ValorAnteriorPorControlBufferEscritura[cMIDIArrancadoSalida.Control.GetDeviceKey()] = ValControl;
+                    ValControl.Target = e.Control;
+                    ValControl.Value = e.Valor;
+                    this.ValorAnteriorPorControlBufferEscritura[e.Control.GetDeviceKey()] = ValControl;
                     return;
                 }
             }
 
-            OnValueChanged(sender, cMIDIArrancadoSalida);
+            OnValueChanged(sender, e);
         }
 
         /// <summary>
@@ -357,12 +357,12 @@ namespace Holders
             isReadOnly = false;
             if (this.Mapeados != null)
             {
-                foreach (var ControladorMIDI in this.Mapeados)
+                foreach (var Fuente in this.Mapeados)
                 {
                     // The handler is unsubscribed before stopping, so values raised while a source
                     // stops are not forwarded.
-                    ControladorMIDI.ValueChanged -= controladorMIDIArrancado;
-                    ControladorMIDI.Refresh();
+                    Fuente.ValueChanged -= OnSourceValueChanged;
+                    Fuente.Refresh();
                 }
             }
 
@@ -404,17 +404,17 @@ namespace Holders
             }
         }
     
-        protected override void OnValueChanged(object sender, ValueChangedEventArgs cMIDIArrancadoSalida)
+        protected override void OnValueChanged(object sender, ValueChangedEventArgs e)
         {
             // Page buttons update the visible channel. Other MIDI controls have the visible
             // channel written into their Canal before they are forwarded.
             MappingEntry Valor;
-            bool AvalActivado = false;
-            var IDDispositivoMIDI = cMIDIArrancadoSalida.Control.GetDeviceKey();
-            if (ActivarModoHibrido && this.ControlesPorCanal.TryGetValue(IDDispositivoMIDI, out Valor))
+            bool EsBotonPagina = false;
+            var IDDispositivoMIDI = e.Control.GetDeviceKey();
+            if (PaginadoActivo && this.ControlesPorCanal.TryGetValue(IDDispositivoMIDI, out Valor))
             {
-                AvalActivado = true;
-                if (Valor.Target.MatchesMaxValue(cMIDIArrancadoSalida.Valor))
+                EsBotonPagina = true;
+                if (Valor.Target.MatchesMaxValue(e.Valor))
                 {
                     // The slot is shifted by a KeyFactory offset to index CanalesActivos. A slot
                     // outside the array range throws IndexOutOfRangeException.
@@ -441,16 +441,16 @@ namespace Holders
                     }
                 }
             }
-            else if (cMIDIArrancadoSalida.Control is Core.Modelo.ControlMIDI && this.CanalVisible.HasValue)
+            else if (e.Control is Core.Modelo.ControlMIDI && this.CanalVisible.HasValue)
             {
-                ((Core.Modelo.ControlMIDI)cMIDIArrancadoSalida.Control).Canal = this.CanalVisible.Value;
+                ((Core.Modelo.ControlMIDI)e.Control).Canal = this.CanalVisible.Value;
             }
 
             // Page-button values are consumed here while paging is on; all other values reach the
             // base handler.
-            if (!AvalActivado || !ActivarModoHibrido)
+            if (!EsBotonPagina || !PaginadoActivo)
             {
-                base.OnValueChanged(sender, cMIDIArrancadoSalida);
+                base.OnValueChanged(sender, e);
             }
         }
     }
