@@ -55,55 +55,55 @@ namespace Holders
             // Created before anything is sent so that an acknowledgement of the final line always
             // finds an event to signal.
             ackEvent = new ManualResetEvent(KeyFactory.GetInt32(14456) != 0);
-            List<String> e = new List<String>();
-            e.Add(Messages.Get(42218));
-            e.Add(Messages.Get(42233));
-            e.Add(Messages.Get(42248));
-            e.Add(Messages.Get(42275));
+            List<String> setupLines = new List<String>();
+            setupLines.Add(Messages.Get(42218));
+            setupLines.Add(Messages.Get(42233));
+            setupLines.Add(Messages.Get(42248));
+            setupLines.Add(Messages.Get(42275));
             // The panel and ranged lines go in only for fader-bank controllers. The
             // other lines are sent either way.
             if (Device.Zona == ZonasControladoresEnum.FaderBank)
             {
-                e.Add(Messages.Get(42306));
-                e.Add(Messages.Get(42321));
-                e.Add(Messages.Get(42354));
-                e.Add(Messages.Get(42385));
-                e.Add(Messages.Get(42414));
-                e.Add(Messages.Get(42439));
-                e.Add(Messages.Get(42464));
-                e.Add(Messages.Get(42485));
-                for (int am = KeyFactory.GetInt32(14460); am <= KeyFactory.GetInt32(14492); am += KeyFactory.GetInt32(14488))
+                setupLines.Add(Messages.Get(42306));
+                setupLines.Add(Messages.Get(42321));
+                setupLines.Add(Messages.Get(42354));
+                setupLines.Add(Messages.Get(42385));
+                setupLines.Add(Messages.Get(42414));
+                setupLines.Add(Messages.Get(42439));
+                setupLines.Add(Messages.Get(42464));
+                setupLines.Add(Messages.Get(42485));
+                for (int number = KeyFactory.GetInt32(14460); number <= KeyFactory.GetInt32(14492); number += KeyFactory.GetInt32(14488))
                 {
-                    bool an = am <= KeyFactory.GetInt32(14464) ? KeyFactory.GetInt32(14476) != 0 : (am < KeyFactory.GetInt32(14468) ? 1 : 0) == KeyFactory.GetInt32(14472);
-                    if (am == KeyFactory.GetInt32(14480))
+                    bool sendNumber = number <= KeyFactory.GetInt32(14464) ? KeyFactory.GetInt32(14476) != 0 : (number < KeyFactory.GetInt32(14468) ? 1 : 0) == KeyFactory.GetInt32(14472);
+                    if (number == KeyFactory.GetInt32(14480))
                     {
-                        an = KeyFactory.GetInt32(14484) != 0;
+                        sendNumber = KeyFactory.GetInt32(14484) != 0;
                     }
-                    if (an)
+                    if (sendNumber)
                     {
-                        e.Add(String.Format(Messages.Get(42500), am));
-                        e.Add(String.Format(Messages.Get(42523), am));
+                        setupLines.Add(String.Format(Messages.Get(42500), number));
+                        setupLines.Add(String.Format(Messages.Get(42523), number));
                     }
                 }
-                for (int ao = KeyFactory.GetInt32(14496); ao <= KeyFactory.GetInt32(14552); ao += KeyFactory.GetInt32(14548))
+                for (int entry = KeyFactory.GetInt32(14496); entry <= KeyFactory.GetInt32(14552); entry += KeyFactory.GetInt32(14548))
                 {
-                    bool ap = ao <= KeyFactory.GetInt32(14500) ? KeyFactory.GetInt32(14512) != 0 : (ao < KeyFactory.GetInt32(14504) ? 1 : 0) == KeyFactory.GetInt32(14508);
-                    if (ao >= KeyFactory.GetInt32(14516))
+                    bool sendEntry = entry <= KeyFactory.GetInt32(14500) ? KeyFactory.GetInt32(14512) != 0 : (entry < KeyFactory.GetInt32(14504) ? 1 : 0) == KeyFactory.GetInt32(14508);
+                    if (entry >= KeyFactory.GetInt32(14516))
                     {
-                        ap = KeyFactory.GetInt32(14520) != 0;
+                        sendEntry = KeyFactory.GetInt32(14520) != 0;
                     }
-                    if (ap)
+                    if (sendEntry)
                     {
-                        e.Add(String.Format(Messages.Get(42594), ao));
-                        e.Add(String.Format(Messages.Get(42657), KeyFactory.GetInt32(14524) + ao, ao >= KeyFactory.GetInt32(14528) && ao <= KeyFactory.GetInt32(14532) || ao >= KeyFactory.GetInt32(14536) && ao <= KeyFactory.GetInt32(14540) ? Messages.Get(42640) : Messages.Get(42619)));
-                        e.Add(String.Format(Messages.Get(42732), ao <= KeyFactory.GetInt32(14544) ? Messages.Get(42716) : Messages.Get(42723)));
+                        setupLines.Add(String.Format(Messages.Get(42594), entry));
+                        setupLines.Add(String.Format(Messages.Get(42657), KeyFactory.GetInt32(14524) + entry, entry >= KeyFactory.GetInt32(14528) && entry <= KeyFactory.GetInt32(14532) || entry >= KeyFactory.GetInt32(14536) && entry <= KeyFactory.GetInt32(14540) ? Messages.Get(42640) : Messages.Get(42619)));
+                        setupLines.Add(String.Format(Messages.Get(42732), entry <= KeyFactory.GetInt32(14544) ? Messages.Get(42716) : Messages.Get(42723)));
                     }
                 }
             }
             // Added after the conditional blocks, so this text is always the last line in the
             // list.
-            e.Add(Messages.Get(42755));
-            SendLines(e);
+            setupLines.Add(Messages.Get(42755));
+            SendLines(setupLines);
             // Blocks until the final acknowledgement or the wait ends, whichever comes first.
             ackEvent.WaitOne(KeyFactory.GetInt32(14556));
             ackEvent.Close();
@@ -152,8 +152,8 @@ namespace Holders
             {
                 // The incoming value is scaled by a fixed factor before it is turned into a whole
                 // MIDI value.
-                int e = Convert.ToInt32(value * KeyFactory.GetSingle(14592));
-                SendControlValue(control, e);
+                int midiValue = Convert.ToInt32(value * KeyFactory.GetSingle(14592));
+                SendControlValue(control, midiValue);
             }
         }
     }
