@@ -55,7 +55,7 @@ namespace Holders
             {
                 // The release carries the flags recorded at press time.
                 Core.Modelo.ControlTeclado ct = map[key];
-                bool x = map.Remove(key);
+                map.Remove(key);
                 this.OnValueChanged(this, new ValueChangedEventArgs(ct, 0));
             }
         }

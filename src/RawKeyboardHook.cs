@@ -91,7 +91,7 @@ namespace Holders
             if (map.ContainsKey(k))
             {
                 Core.Modelo.ControlTeclado ct = map[k];
-                bool x = map.Remove(k);
+                map.Remove(k);
                 OnValueChanged(this, new ValueChangedEventArgs(ct, 0));
             }
         }
