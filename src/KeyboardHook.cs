@@ -17,7 +17,7 @@ namespace Holders
         private Dictionary<Key, Core.Modelo.ControlTeclado> map = new Dictionary<Key, Core.Modelo.ControlTeclado>();
 
         public static bool IsHookEnabled { get { return todas; } }
-        public static List<Key> HeldKeys { get { return nosProcesar; } }
+        public static List<Key> IgnoredKeys { get { return nosProcesar; } }
 
         public KeyboardHook()
         {

@@ -66,11 +66,11 @@ namespace Holders
 
             List<string> listaTeclas = new List<string>();
 
-            // Keys in KeyboardHook.HeldKeys are left out of the list, so a stored key among them
+            // Keys in KeyboardHook.IgnoredKeys are left out of the list, so a stored key among them
             // shows no selection. Saving parses the chosen text back with Enum.Parse.
             foreach (Key tecla in Enum.GetValues(typeof(Key)))
             {
-                if (KeyboardHook.HeldKeys.Contains(tecla))
+                if (KeyboardHook.IgnoredKeys.Contains(tecla))
                 {
                     continue;
                 }
