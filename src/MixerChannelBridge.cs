@@ -30,13 +30,13 @@ namespace Holders
         private int[] CanalNRPN_Impar;
         private int[] CanalNRPN_Par;
 
-        private void ObtenerScalesYNumeradores(int canalRecibido, int CanalAM, out double X, out double Y, out int Z)
+        private void ObtenerScalesYNumeradores(int posicionX, int posicionY, out double escalaX, out double escalaY, out int origen)
         {
             // Both casts to double matter, because integer division would truncate to zero for any
             // value below the range. For example, 64 over a range of 128 gives 0.5.
-            X = (double)canalRecibido / (double)ScaleXrange[modelo];
-            Y = (double)CanalAM / (double)ScaleYrange[modelo];
-            Z = canalRecibido;
+            escalaX = (double)posicionX / (double)ScaleXrange[modelo];
+            escalaY = (double)posicionY / (double)ScaleYrange[modelo];
+            origen = posicionX;
         }
 
         public override bool Connect()
@@ -44,8 +44,8 @@ namespace Holders
             // A new mixer object is built on every call. On failure it is set back to null, and
             // SetChannelPan and SelectLayer then send nothing.
             modeloMixer = new DigitalMixer((EvbeRo.Modelo.ModeloMezcladorDigitalEnum)KeyFactory.GetInt(24536));
-            bool cambio = modeloMixer.TryConnect();
-            if (cambio == true)
+            bool conectado = modeloMixer.TryConnect();
+            if (conectado)
             {
                 int? posicionX, posicionY;
                 System.Diagnostics.FileVersionInfo version = modeloMixer.VersionInfo;
@@ -74,10 +74,10 @@ namespace Holders
                         modelo = KeyFactory.GetInt(24584);
                     }
                 }
-                // cambio is reassigned here, so the return value also reports whether the
+                // conectado is reassigned here, so the return value also reports whether the
                 // coordinates were found. When they are not, the scales keep their earlier values.
-                cambio = ObtenerCoordenadas(out posicionX, out posicionY);
-                if (cambio)
+                conectado = ObtenerCoordenadas(out posicionX, out posicionY);
+                if (conectado)
                 {
                     // This must come after modelo is chosen, since the scale ranges are looked up
                     // by it.
@@ -88,7 +88,7 @@ namespace Holders
             {
                 modeloMixer = null;
             }
-            return cambio;
+            return conectado;
         }
 
         public override void SetLevel(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal, bool UsarModelosDefinidos)
@@ -100,8 +100,8 @@ namespace Holders
         {
             if (modeloMixer != null)
             {
-                int Grupo_int = (int)ChannelRules.ToXairChannel(Canal);
-                TransmitirPositivo(Nombres[modelo, Grupo_int], CanalRemote[modelo]);
+                int CanalXair = (int)ChannelRules.ToXairChannel(Canal);
+                TransmitirPositivo(Nombres[modelo, CanalXair], CanalRemote[modelo]);
             }
         }
 
