@@ -48,13 +48,13 @@ namespace Holders
 		/// Called before the controller makes the editor take the focus: while set, losing the focus
 		/// does not switch following off.
 		/// </summary>
-		internal void Invalidate(bool disable)
+		internal void DisableDeactivated(bool disable)
 		{
 			this.DeshabilitarDeactivated = disable;
 		}
 
-		/// <summary>Takes the focus back once the editor has followed, and clears Invalidate.</summary>
-		internal void Commit()
+		/// <summary>Takes the focus back once the editor has followed, and clears DisableDeactivated.</summary>
+		internal void Reactivate()
 		{
 			this.Activate();
 			this.DeshabilitarDeactivated = false;

@@ -110,7 +110,7 @@ bool selectChannel = effect != CapasEfectosEnum.IndexProgramChange;
 // stays.
 bool selectLayer = effect == CapasEfectosEnum.ProgramChange || channel == CanalesEnum.Canal15;
 if (selectLayer && layer.HasValue && layer != lastLayer) {
-gate.Invalidate(true);
+gate.DisableDeactivated(true);
 changed = true;
 lastLayer = layer;
 listener.SelectLayer(layer.Value);
@@ -124,19 +124,19 @@ if (changed) {
 // to back.
 Thread.Sleep(50);
 }
-gate.Invalidate(true);
+gate.DisableDeactivated(true);
 changed = true;
 lastChannel = channel;
 listener.SelectChannel(layer.GetValueOrDefault(), channel.Value);
 }
 else if (effect.HasValue && channel.HasValue && channel != lastChannel) {
-gate.Invalidate(true);
+gate.DisableDeactivated(true);
 changed = true;
 lastChannel = channel;
 listener.SelectEffectChannel(layer.GetValueOrDefault(), channel.Value, false);
 }
 if (effect.HasValue && effect != lastEffect) {
-gate.Invalidate(true);
+gate.DisableDeactivated(true);
 changed = true;
 lastEffect = effect;
 listener.SelectEffect(effect.Value);
@@ -158,8 +158,8 @@ Thread.Sleep(10);
 }
 private void UpdateGate() {
 IsEnabled = true;
-gate.Invalidate(true);
-gate.Commit();
+gate.DisableDeactivated(true);
+gate.Reactivate();
 }
 public void Stop() {
 IsEnabled = false;
