@@ -24,15 +24,15 @@ namespace Holders
         public static byte DefaultVelocity;
         public static byte ResetValue;
         //
-        Dictionary<MidiChannel, Sheet.PendingChange> _CH;
+        Dictionary<MidiChannel, Sheet.PendingChange> _PendingChanges;
         Timer Watchdog;
-        Dictionary<MidiChannel, bool> _VU;
-        Dictionary<MidiChannel, bool> _VUEnabled;
-        Dictionary<MidiChannel, int> _VULastValues;
+        Dictionary<MidiChannel, bool> _Pressed;
+        Dictionary<MidiChannel, bool> _Held;
+        Dictionary<MidiChannel, int> _LastValues;
 
 
         /// <summary>
-        /// Guards _CH, _VU and _VULastValues between the device event path, TryMap and the watchdog
+        /// Guards _PendingChanges, _Pressed and _LastValues between the device event path, TryMap and the watchdog
         /// timer.
         /// </summary>
         object _lck;
@@ -62,7 +62,7 @@ namespace Holders
         {
             get
             {
-                return _VU;
+                return _Pressed;
             }
         }
 
@@ -229,7 +229,7 @@ namespace Holders
             bool lRet = base.StartServices();
 
             //
-            _CH = new Dictionary<MidiChannel, Sheet.PendingChange>();
+            _PendingChanges = new Dictionary<MidiChannel, Sheet.PendingChange>();
             // The watchdog period keeps its fixed default unless the preset has a Priority, in
             // which case the larger of the two replaces it.
             int TimeOffsetWatchDog = KeyFactory.GetInt(14676);
@@ -262,9 +262,9 @@ namespace Holders
             }
 
             //
-            _VU = new Dictionary<MidiChannel, bool>();
-            _VUEnabled = new Dictionary<MidiChannel, bool>();
-            _VULastValues = new Dictionary<MidiChannel, int>();
+            _Pressed = new Dictionary<MidiChannel, bool>();
+            _Held = new Dictionary<MidiChannel, bool>();
+            _LastValues = new Dictionary<MidiChannel, int>();
             _Levels = new Dictionary<MidiChannel, float?>();
             // Every channel in the metered range is added with null, because SetLevel reads
             // _Levels[channel] with the indexer, which throws on an absent key.
@@ -365,14 +365,14 @@ namespace Holders
                     long now = ZenbeviaUtils.Utils.UnixTimestampMS;
                     lock (_lck)
                     {
-                        // Iterates a copy because calling _CH.Remove inside a foreach over the
+                        // Iterates a copy because calling _PendingChanges.Remove inside a foreach over the
                         // live dictionary would throw InvalidOperationException.
-                        foreach (PendingChange change in _CH.Values.ToList())
+                        foreach (PendingChange change in _PendingChanges.Values.ToList())
                         {
                             bool enabled;
-                            // A channel flagged in _VUEnabled keeps its pending change untouched
+                            // A channel flagged in _Held keeps its pending change untouched
                             // until the flag clears.
-                            if (_VUEnabled.TryGetValue(change.Channel, out enabled))
+                            if (_Held.TryGetValue(change.Channel, out enabled))
                             {
                                 if (enabled)
                                 {
@@ -384,12 +384,12 @@ namespace Holders
                             // value.
                             if (now - change.Timestamp > KeyFactory.GetInt(14772))
                             {
-                                // OnEventQueued already stored this value in _VULastValues, so the
+                                // OnEventQueued already stored this value in _LastValues, so the
                                 // force argument alone decides whether SendValue's duplicate check
                                 // lets this send through.
                                 SendValue(change.Channel, change.Value, KeyFactory.GetInt(14776) != 0);
-                                _CH.Remove(change.Channel);
-                                _VU[change.Channel] = KeyFactory.GetInt(14780) != 0;
+                                _PendingChanges.Remove(change.Channel);
+                                _Pressed[change.Channel] = KeyFactory.GetInt(14780) != 0;
                             }
                         }
                     }
@@ -406,14 +406,14 @@ namespace Holders
             {
                 // A newer message on the same channel replaces the older pending change and
                 // restarts its timestamp. Only the latest value is ever sent by the watchdog.
-                _CH[message.Channel] = new PendingChange(message.Channel, message.Value);
+                _PendingChanges[message.Channel] = new PendingChange(message.Channel, message.Value);
                 if (Settings.FadersMotorizados)
                 {
-                    _VU[message.Channel] = KeyFactory.GetInt(14788) != 0;
+                    _Pressed[message.Channel] = KeyFactory.GetInt(14788) != 0;
                 }
                 // Recorded as the last value for the channel, so SendValue will not send the same
                 // value back unless forced.
-                _VULastValues[message.Channel] = message.Value;
+                _LastValues[message.Channel] = message.Value;
             }
             // The base call runs after the lock is released, so base processing never holds _lck.
             base.OnEventQueued(message);
@@ -476,7 +476,7 @@ namespace Holders
             {
                 // TryGetValue leaves pressed false for an unknown channel, so a channel never seen counts as
                 // released and its value is sent.
-                _VU.TryGetValue(channel, out pressed);
+                _Pressed.TryGetValue(channel, out pressed);
                 if (!pressed)
                 {
                     SendValue(channel, value, KeyFactory.GetInt(14888) != 0);
@@ -499,9 +499,9 @@ namespace Holders
                 {
                     // Sends only when forced or when the value differs from the last one recorded
                     // for the channel. The first value for a channel always goes out.
-                    if (force || (!_VULastValues.ContainsKey(channel) || _VULastValues[channel] != value))
+                    if (force || (!_LastValues.ContainsKey(channel) || _LastValues[channel] != value))
                     {
-                        _VULastValues[channel] = value;
+                        _LastValues[channel] = value;
                         DataSender.SendPitchBend(channel, value);
                     }
                 }
@@ -510,17 +510,17 @@ namespace Holders
 
         /// <summary>
         /// Frames a payload as one leading byte, then the fixed header, a position byte, the
-        /// payload and one trailing byte. Without _pos, the position byte is Preset.Layer.
+        /// payload and one trailing byte. Without position, the position byte is Preset.Layer.
         /// </summary>
-        byte[] FrameMessage(byte[] _msg, byte? _pos = null)
+        byte[] FrameMessage(byte[] payload, byte? position = null)
         {
-            List<byte> _MSG = new List<byte>();
-            _MSG.Add((byte)KeyFactory.GetInt(14904));
-            _MSG.AddRange(_header);
-            _MSG.Add(_pos.GetValueOrDefault(Preset.Layer));
-            _MSG.AddRange(_msg);
-            _MSG.Add((byte)KeyFactory.GetInt(14908));
-            return _MSG.ToArray();
+            List<byte> framed = new List<byte>();
+            framed.Add((byte)KeyFactory.GetInt(14904));
+            framed.AddRange(_header);
+            framed.Add(position.GetValueOrDefault(Preset.Layer));
+            framed.AddRange(payload);
+            framed.Add((byte)KeyFactory.GetInt(14908));
+            return framed.ToArray();
         }
 
         public void QueueNoteMessage(MidiChannel channel, byte note, bool updated = false)
