@@ -5,7 +5,7 @@ namespace Holders
     /// <summary>
     /// Drives the mixer's own editor program (DigitalMixer) so that it shows the layer and channel
     /// chosen on the controller (ChannelSync) or touched on the mixer (VirtualControllerBase).
-    /// MidiMixerController and MixerChannelBridge write the sends of their mixer model; every
+    /// X32ChannelListener and XAirChannelListener write the sends of their mixer model; every
     /// per-model table is indexed by modelIndex, which Connect picks.
     /// </summary>
     internal abstract class ChannelListener
@@ -20,7 +20,7 @@ namespace Holders
         protected double levelRatio;
         protected int levelOffset;
 
-        // MixerChannelBridge's names for the same members.
+        // XAirChannelListener's names for the same members.
         protected DigitalMixer modeloMixer { get { return mixer; } set { mixer = value; } }
         protected int modelo { get { return modelIndex; } set { modelIndex = value; } }
         protected int[] ScaleYrange { get { return rangeByModel; } }

@@ -5,7 +5,7 @@ namespace Holders
     /// Sends level, pan, layer and refresh messages to a digital mixer. Every per-model array below
     /// is indexed by modelIndex, so each must hold an entry for every index Connect can pick.
     /// </summary>
-    internal class MidiMixerController : ChannelListener
+    internal class X32ChannelListener : ChannelListener
     {
         private static int staticSlotA;
         private static int staticSlotB;

@@ -1,6 +1,6 @@
 namespace Holders
 {
-    internal partial class MixerChannelBridge : ChannelListener
+    internal partial class XAirChannelListener : ChannelListener
     {
         private static int CANAL_COMIENZO_LISTA_NOMBRES;
 
