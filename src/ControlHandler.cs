@@ -120,7 +120,7 @@ namespace Holders
         }
 
         /// <summary>
-        /// Pitch bend goes through OnEventQueued, notes and controllers through ProcessEvent (a
+        /// Pitch bend goes through OnPitchBend, notes and controllers through ProcessEvent (a
         /// note-off as value 0); other messages are not mapped here.
         /// </summary>
         protected virtual void OnMessageReceived(object sender, MidiEventArgs e)
@@ -132,7 +132,7 @@ namespace Holders
             switch (e.Kind)
             {
                 case MidiMessageKind.PitchBend:
-                    OnEventQueued(e.Message);
+                    OnPitchBend(e.Message);
                     break;
                 case MidiMessageKind.NoteOn:
                 case MidiMessageKind.ControlChange:
@@ -149,7 +149,7 @@ namespace Holders
             RaiseValue(args.Kind == MidiMessageKind.ControlChange ? TiposMensajesMIDIEnum.ControlChange : TiposMensajesMIDIEnum.NoteOnOff, args.Channel, args.Data, value);
         }
 
-        protected virtual void OnEventQueued(MidiMessage message)
+        protected virtual void OnPitchBend(MidiMessage message)
         {
             RaiseValue(TiposMensajesMIDIEnum.PitchBend, message.Channel, null, message.Value);
         }

@@ -12,7 +12,7 @@ namespace Holders
         {
         }
 
-        protected override void OnEventQueued(MidiMessage message)
+        protected override void OnPitchBend(MidiMessage message)
         {
             RaiseValue(TiposMensajesMIDIEnum.PitchBend, message.Channel, null, message.Value >> 7);
         }

@@ -226,7 +226,7 @@ namespace Holders
 
         public override bool StartServices()
         {
-            bool lRet = base.StartServices();
+            bool started = base.StartServices();
 
             //
             _PendingChanges = new Dictionary<MidiChannel, Sheet.PendingChange>();
@@ -280,7 +280,7 @@ namespace Holders
                 TimerLevels = new Timer(TimerLevelsAction, null, KeyFactory.GetInt(14732), KeyFactory.GetInt(14736));
             }
 
-            return lRet;
+            return started;
         }
 
         public override void StopServices()
@@ -384,7 +384,7 @@ namespace Holders
                             // value.
                             if (now - change.Timestamp > KeyFactory.GetInt(14772))
                             {
-                                // OnEventQueued already stored this value in _LastValues, so the
+                                // OnPitchBend already stored this value in _LastValues, so the
                                 // force argument alone decides whether SendValue's duplicate check
                                 // lets this send through.
                                 SendValue(change.Channel, change.Value, KeyFactory.GetInt(14776) != 0);
@@ -400,7 +400,7 @@ namespace Holders
             }
         }
 
-        protected override void OnEventQueued(MidiMessage message)
+        protected override void OnPitchBend(MidiMessage message)
         {
             lock (_lck)
             {
@@ -416,7 +416,7 @@ namespace Holders
                 _LastValues[message.Channel] = message.Value;
             }
             // The base call runs after the lock is released, so base processing never holds _lck.
-            base.OnEventQueued(message);
+            base.OnPitchBend(message);
         }
 
         public override void ApplyControl(ControlMIDI control, bool state, bool store = true)
@@ -570,12 +570,12 @@ namespace Holders
                 if (Preset.IsSustained)
                 {
                     //
-                    List<byte> _tomsg = new List<byte>();
-                    _tomsg.Add((byte)KeyFactory.GetInt(14948));
-                    _tomsg.AddRange(BarraPreview);
-                    byte[] _msg = FrameMessage(_tomsg.ToArray());
+                    List<byte> payload = new List<byte>();
+                    payload.Add((byte)KeyFactory.GetInt(14948));
+                    payload.AddRange(BarraPreview);
+                    byte[] framed = FrameMessage(payload.ToArray());
 
-                    DataSender.Send(_msg);
+                    DataSender.Send(framed);
                 }
             }
         }
@@ -625,14 +625,14 @@ namespace Holders
         {
             if (DataSender != null && Settings.LCDs)
             {
-                List<byte> _tomsg = new List<byte>();
-                _tomsg.Add((byte)KeyFactory.GetInt(15004));
-                _tomsg.Add((byte)KeyFactory.GetInt(15008));
-                _tomsg.AddRange(System.Text.Encoding.ASCII.GetBytes(text));
+                List<byte> payload = new List<byte>();
+                payload.Add((byte)KeyFactory.GetInt(15004));
+                payload.Add((byte)KeyFactory.GetInt(15008));
+                payload.AddRange(System.Text.Encoding.ASCII.GetBytes(text));
 
-                byte[] _msg = FrameMessage(_tomsg.ToArray());
+                byte[] framed = FrameMessage(payload.ToArray());
 
-                DataSender.Send(_msg);
+                DataSender.Send(framed);
             }
         }
 
