@@ -49,7 +49,7 @@ namespace Holders
         {
             // This is double division, so a zero model range gives Infinity or NaN rather than
             // throwing.
-            ratio = (double)range / (double)rangeByModel[modelIndex];
+            ratio = (double)range / rangeByModel[modelIndex];
             scale = ratio;
             channelOffset = upper - Convert.ToInt32(baseByModel[modelIndex] * scale);
             // An offset below the model's minimum is replaced by a fixed value, so channelOffset

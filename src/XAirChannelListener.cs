@@ -32,10 +32,10 @@ namespace Holders
 
         private void ObtenerScalesYNumeradores(int posicionX, int posicionY, out double escalaX, out double escalaY, out int origen)
         {
-            // Both casts to double matter, because integer division would truncate to zero for any
+            // The casts to double matter, because integer division would truncate to zero for any
             // value below the range. For example, 64 over a range of 128 gives 0.5.
-            escalaX = (double)posicionX / (double)ScaleXrange[modelo];
-            escalaY = (double)posicionY / (double)ScaleYrange[modelo];
+            escalaX = (double)posicionX / ScaleXrange[modelo];
+            escalaY = (double)posicionY / ScaleYrange[modelo];
             origen = posicionX;
         }
 
