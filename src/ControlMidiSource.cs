@@ -101,17 +101,17 @@ namespace Holders
             {
                 return;
             }
-            ChoiceKind channel = (ChoiceKind)control.Canal;
+            MidiChannel channel = (MidiChannel)control.Canal;
             switch (control.TipoMensajeMIDI)
             {
                 case TiposMensajesMIDIEnum.ControlChange:
-                    DataSender.SendControl(channel, (ControlKind)control.Direccion.GetValueOrDefault(), value);
+                    DataSender.SendControl(channel, (ControllerNumber)control.Direccion.GetValueOrDefault(), value);
                     break;
                 case TiposMensajesMIDIEnum.NoteOnOff:
-                    DataSender.SetButton(channel, (ButtonKind)control.Direccion.GetValueOrDefault(), value);
+                    DataSender.SendNoteOn(channel, (MidiNote)control.Direccion.GetValueOrDefault(), value);
                     break;
                 case TiposMensajesMIDIEnum.PitchBend:
-                    DataSender.SendValue(channel, value);
+                    DataSender.SendPitchBend(channel, value);
                     break;
             }
         }

@@ -17,7 +17,7 @@ namespace Holders
         private Dictionary<Key, Core.Modelo.ControlTeclado> map = new Dictionary<Key, Core.Modelo.ControlTeclado>();
 
         public static bool IsHookEnabled { get { return todas; } }
-        public static List<Key> HeldKeys { get { return nosProcesar; } }
+        public static List<Key> IgnoredKeys { get { return nosProcesar; } }
 
         public KeyboardHook()
         {
@@ -55,7 +55,7 @@ namespace Holders
             {
                 // The release carries the flags recorded at press time.
                 Core.Modelo.ControlTeclado ct = map[key];
-                bool x = map.Remove(key);
+                map.Remove(key);
                 this.OnValueChanged(this, new ValueChangedEventArgs(ct, 0));
             }
         }

@@ -24,15 +24,15 @@ namespace Holders
         public static byte DefaultVelocity;
         public static byte ResetValue;
         //
-        Dictionary<ChoiceKind, Sheet.PendingChange> _CH;
+        Dictionary<MidiChannel, Sheet.PendingChange> _PendingChanges;
         Timer Watchdog;
-        Dictionary<ChoiceKind, bool> _VU;
-        Dictionary<ChoiceKind, bool> _VUEnabled;
-        Dictionary<ChoiceKind, int> _VULastValues;
+        Dictionary<MidiChannel, bool> _Pressed;
+        Dictionary<MidiChannel, bool> _Held;
+        Dictionary<MidiChannel, int> _LastValues;
 
 
         /// <summary>
-        /// Guards _CH, _VU and _VULastValues between the device event path, TryMap and the watchdog
+        /// Guards _PendingChanges, _Pressed and _LastValues between the device event path, TryMap and the watchdog
         /// timer.
         /// </summary>
         object _lck;
@@ -58,11 +58,11 @@ namespace Holders
         /// <summary>
         /// Returns the live dictionary, not a copy. It is null until StartServices runs.
         /// </summary>
-        public Dictionary<ChoiceKind, bool> KeyStates
+        public Dictionary<MidiChannel, bool> KeyStates
         {
             get
             {
-                return _VU;
+                return _Pressed;
             }
         }
 
@@ -78,8 +78,8 @@ namespace Holders
         bool _PreviewBarraUpdated;
 
         Timer TimerLevels;
-        Dictionary<ChoiceKind, float?> _Levels;
-        Dictionary<ChoiceKind, bool> _LevelFlags;
+        Dictionary<MidiChannel, float?> _Levels;
+        Dictionary<MidiChannel, bool> _LevelFlags;
         /// <summary>
         /// A separate lock for the meter state keeps SetLevel and the meter timer independent of
         /// _lck.
@@ -208,35 +208,35 @@ namespace Holders
         /// </summary>
         internal MidiControllerPreset Preset
         {
-            get { return MidiControllerPreset.FindByModel(Marker033.Invoke(Settings)); }
+            get { return MidiControllerPreset.FindByModel(Settings.Modelo); }
         }
 
-        public ControlMIDI GetControl(ChoiceKind kind)
+        public ControlMIDI GetControl(MidiChannel channel)
         {
-            // The control data is the kind plus a fixed offset, so distinct kinds never share a
+            // The control data is the channel plus a fixed offset, so distinct channels never share a
             // data value.
-            ControlMIDI _rr = new ControlMIDI();
-            ControlModelSetter.Invoke(_rr, Name);
-            ControlTypeSetter.Invoke(_rr, (TiposMensajesMIDIEnum)KeyFactory.GetInt(14668));
-            ControlDataSetter.Invoke(_rr, (int)kind + KeyFactory.GetInt(14672));
-            return _rr;
+            ControlMIDI control = new ControlMIDI();
+            control.IdDispositivo = Name;
+            control.TipoMensajeMIDI = (TiposMensajesMIDIEnum)KeyFactory.GetInt(14668);
+            control.Direccion = (int)channel + KeyFactory.GetInt(14672);
+            return control;
         }
         //
 
 
         public override bool StartServices()
         {
-            bool lRet = base.StartServices();
+            bool started = base.StartServices();
 
             //
-            _CH = new Dictionary<ChoiceKind, Sheet.PendingChange>();
+            _PendingChanges = new Dictionary<MidiChannel, Sheet.PendingChange>();
             // The watchdog period keeps its fixed default unless the preset has a Priority, in
-            // which case LimitSelector's result replaces it.
+            // which case the larger of the two replaces it.
             int TimeOffsetWatchDog = KeyFactory.GetInt(14676);
-            MidiControllerPreset preset = MidiControllerPreset.FindByModel(Marker033.Invoke(Settings));
+            MidiControllerPreset preset = MidiControllerPreset.FindByModel(Settings.Modelo);
             if (preset.Priority.HasValue)
             {
-                TimeOffsetWatchDog = LimitSelector.Run(TimeOffsetWatchDog, preset.Priority.Value);
+                TimeOffsetWatchDog = Math.Max(TimeOffsetWatchDog, preset.Priority.Value);
             }
             Watchdog = new Timer(TimerWatchDogAction, null, KeyFactory.GetInt(14680), TimeOffsetWatchDog);
             //
@@ -254,50 +254,50 @@ namespace Holders
 
             // The serial timer is created only when a display or the bar is in use. Otherwise
             // nothing ever acts on the dirty flags.
-            if (InstanceHolder69.Invoke(Settings)
+            if (Settings.LCDs
                 || Preset.IsSustained
-                || (InstanceHolder127.Invoke(Settings) || Marker049.Invoke(Settings)))
+                || (Settings.TimecodeDisplay || Settings.AssignmentDisplay))
             {
                 TimerComandosSerial = new Timer(TimerCommandsSerialAction, null, KeyFactory.GetInt(14712), KeyFactory.GetInt(14716));
             }
 
             //
-            _VU = new Dictionary<ChoiceKind, bool>();
-            _VUEnabled = new Dictionary<ChoiceKind, bool>();
-            _VULastValues = new Dictionary<ChoiceKind, int>();
-            _Levels = new Dictionary<ChoiceKind, float?>();
-            // Every kind in the metered range is added with null, because SetLevel reads
-            // _Levels[kind] with the indexer, which throws on an absent key.
-            for (ChoiceKind _i = (ChoiceKind)KeyFactory.GetInt(14720); (int)_i <= KeyFactory.GetInt(14728); _i = (ChoiceKind)((int)_i + KeyFactory.GetInt(14724)))
+            _Pressed = new Dictionary<MidiChannel, bool>();
+            _Held = new Dictionary<MidiChannel, bool>();
+            _LastValues = new Dictionary<MidiChannel, int>();
+            _Levels = new Dictionary<MidiChannel, float?>();
+            // Every channel in the metered range is added with null, because SetLevel reads
+            // _Levels[channel] with the indexer, which throws on an absent key.
+            for (MidiChannel _i = (MidiChannel)KeyFactory.GetInt(14720); (int)_i <= KeyFactory.GetInt(14728); _i = (MidiChannel)((int)_i + KeyFactory.GetInt(14724)))
             {
                 _Levels[_i] = null;
             }
-            _LevelFlags = new Dictionary<ChoiceKind, bool>();
+            _LevelFlags = new Dictionary<MidiChannel, bool>();
 
-            if (ModelCheck.Invoke(Settings))
+            if (Settings.Meters)
             {
                 // Created after _Levels and _LevelFlags so the first tick finds both.
                 TimerLevels = new Timer(TimerLevelsAction, null, KeyFactory.GetInt(14732), KeyFactory.GetInt(14736));
             }
 
-            return lRet;
+            return started;
         }
 
         public override void StopServices()
         {
             // Defaults are sent directly here rather than through the serial timer, since that
             // timer is disposed below.
-            if (InstanceHolder69.Invoke(Settings))
+            if (Settings.LCDs)
             {
                 ResetPrimaryText(KeyFactory.GetInt(14740) != 0);
                 SendPreviewText(_PreviewMixText);
             }
-            if (InstanceHolder127.Invoke(Settings))
+            if (Settings.TimecodeDisplay)
             {
                 PreviewMixSubTitle = Messages.Get(42783);
                 SetPreviewSubTitulo(_PreviewMixSubTitle);
             }
-            if (Marker049.Invoke(Settings))
+            if (Settings.AssignmentDisplay)
             {
                 PreviewMixTitle = Messages.Get(42788);
                 SetPreviewTitulo(_PreviewMixTitle);
@@ -328,7 +328,7 @@ namespace Holders
         /// </summary>
         bool ShouldIgnore(MidiEventArgs args)
         {
-            int data = (int)args.Data;
+            int data = args.Data;
             if ((int)args.Channel == 0)
             {
                 if (data >= KeyFactory.GetInt(14744))
@@ -339,11 +339,11 @@ namespace Holders
             return KeyFactory.GetInt(14756) != 0;
         }
 
-        ChoiceKind ToChoice(ButtonKind button)
+        MidiChannel ToChannel(MidiNote button)
         {
-            // Rebases a button onto the choice range by adding its distance from one base to
+            // Rebases a button onto the channel range by adding its distance from one base to
             // another base.
-            return (ChoiceKind)(KeyFactory.GetInt(14760) + ((int)button - KeyFactory.GetInt(14764)));
+            return (MidiChannel)(KeyFactory.GetInt(14760) + ((int)button - KeyFactory.GetInt(14764)));
         }
 
         protected override void ProcessEvent(MidiEventArgs args, int value)
@@ -362,17 +362,17 @@ namespace Holders
             {
                 if (IsRunning)
                 {
-                    long now = InstanceHolder252.Run();
+                    long now = ZenbeviaUtils.Utils.UnixTimestampMS;
                     lock (_lck)
                     {
-                        // Iterates a copy because calling _CH.Remove inside a foreach over the
+                        // Iterates a copy because calling _PendingChanges.Remove inside a foreach over the
                         // live dictionary would throw InvalidOperationException.
-                        foreach (PendingChange change in _CH.Values.ToList())
+                        foreach (PendingChange change in _PendingChanges.Values.ToList())
                         {
                             bool enabled;
-                            // A channel flagged in _VUEnabled keeps its pending change untouched
+                            // A channel flagged in _Held keeps its pending change untouched
                             // until the flag clears.
-                            if (_VUEnabled.TryGetValue(change.Channel, out enabled))
+                            if (_Held.TryGetValue(change.Channel, out enabled))
                             {
                                 if (enabled)
                                 {
@@ -384,12 +384,12 @@ namespace Holders
                             // value.
                             if (now - change.Timestamp > KeyFactory.GetInt(14772))
                             {
-                                // OnEventQueued already stored this value in _VULastValues, so the
+                                // OnPitchBend already stored this value in _LastValues, so the
                                 // force argument alone decides whether SendValue's duplicate check
                                 // lets this send through.
                                 SendValue(change.Channel, change.Value, KeyFactory.GetInt(14776) != 0);
-                                _CH.Remove(change.Channel);
-                                _VU[change.Channel] = KeyFactory.GetInt(14780) != 0;
+                                _PendingChanges.Remove(change.Channel);
+                                _Pressed[change.Channel] = KeyFactory.GetInt(14780) != 0;
                             }
                         }
                     }
@@ -400,54 +400,54 @@ namespace Holders
             }
         }
 
-        protected override void OnEventQueued(MidiMessage message)
+        protected override void OnPitchBend(MidiMessage message)
         {
             lock (_lck)
             {
                 // A newer message on the same channel replaces the older pending change and
                 // restarts its timestamp. Only the latest value is ever sent by the watchdog.
-                _CH[message.Channel] = new PendingChange(message.Channel, message.Value);
-                if (InstanceHolder48.Invoke(Settings))
+                _PendingChanges[message.Channel] = new PendingChange(message.Channel, message.Value);
+                if (Settings.FadersMotorizados)
                 {
-                    _VU[message.Channel] = KeyFactory.GetInt(14788) != 0;
+                    _Pressed[message.Channel] = KeyFactory.GetInt(14788) != 0;
                 }
                 // Recorded as the last value for the channel, so SendValue will not send the same
                 // value back unless forced.
-                _VULastValues[message.Channel] = message.Value;
+                _LastValues[message.Channel] = message.Value;
             }
             // The base call runs after the lock is released, so base processing never holds _lck.
-            base.OnEventQueued(message);
+            base.OnPitchBend(message);
         }
 
         public override void ApplyControl(ControlMIDI control, bool state, bool store = true)
         {
             if (DataSender != null)
             {
-                if ((int)SharedHolder83.Invoke(control) == KeyFactory.GetInt(14792))
+                if ((int)control.TipoMensajeMIDI == KeyFactory.GetInt(14792))
                 {
                     // Only controls on the active bank light up on the device, but the state below
                     // is stored for any bank.
-                    if (StaticHolder028.Invoke(control) == Slot)
+                    if (control.Shift == Slot)
                     {
                         if (state)
                         {
-                            int kind = StaticHolder072.Invoke(control) - KeyFactory.GetInt(14796);
-                            int? button = SharedHolder17.Invoke(control);
+                            int channel = control.Canal - KeyFactory.GetInt(14796);
+                            int? button = control.Direccion;
                             // button.Value throws InvalidOperationException when the control has
                             // no button number.
-                            DataSender.SetButton((ChoiceKind)kind, (ButtonKind)button.Value, KeyFactory.GetInt(14800));
+                            DataSender.SendNoteOn((MidiChannel)channel, (MidiNote)button.Value, KeyFactory.GetInt(14800));
                         }
                         else
                         {
-                            int kind = StaticHolder072.Invoke(control) - KeyFactory.GetInt(14804);
-                            int? button = SharedHolder17.Invoke(control);
-                            DataSender.SetButton((ChoiceKind)kind, (ButtonKind)button.Value, KeyFactory.GetInt(14808));
+                            int channel = control.Canal - KeyFactory.GetInt(14804);
+                            int? button = control.Direccion;
+                            DataSender.SendNoteOn((MidiChannel)channel, (MidiNote)button.Value, KeyFactory.GetInt(14808));
                         }
                     }
                     if (store)
                     {
                         Dictionary<int, Dictionary<string, ControlState>> states = ControlStates;
-                        int? bank = StaticHolder028.Invoke(control);
+                        int? bank = control.Shift;
                         // A control without a bank is stored under a fixed default bank. The
                         // indexer throws if that bank has no entry in ControlStates.
                         states[bank ?? KeyFactory.GetInt(14812)][control.GetDeviceKey()] = new ControlState(control, state);
@@ -460,26 +460,26 @@ namespace Holders
         {
             if (DataSender != null)
             {
-                int? button = SharedHolder17.Invoke(control);
-                // The button number is rebased onto the ControlKind range by subtracting one base
+                int? button = control.Direccion;
+                // The button number is rebased onto the ControllerNumber range by subtracting one base
                 // and adding another.
                 int target = button.Value - KeyFactory.GetInt(14816) + KeyFactory.GetInt(14820);
-                DataSender.SendControl((ChoiceKind)(StaticHolder072.Invoke(control) - KeyFactory.GetInt(14824)), (ControlKind)target, KeyFactory.GetInt(14828));
+                DataSender.SendControl((MidiChannel)(control.Canal - KeyFactory.GetInt(14824)), (ControllerNumber)target, KeyFactory.GetInt(14828));
             }
         }
 
         public bool TryMap(ControlMIDI control, int value)
         {
-            ChoiceKind kind = (ChoiceKind)(StaticHolder072.Invoke(control) - KeyFactory.GetInt(14884));
+            MidiChannel channel = (MidiChannel)(control.Canal - KeyFactory.GetInt(14884));
             bool pressed;
             lock (_lck)
             {
-                // TryGetValue leaves pressed false for an unknown kind, so a kind never seen counts as
+                // TryGetValue leaves pressed false for an unknown channel, so a channel never seen counts as
                 // released and its value is sent.
-                _VU.TryGetValue(kind, out pressed);
+                _Pressed.TryGetValue(channel, out pressed);
                 if (!pressed)
                 {
-                    SendValue(kind, value, KeyFactory.GetInt(14888) != 0);
+                    SendValue(channel, value, KeyFactory.GetInt(14888) != 0);
                     return KeyFactory.GetInt(14892) != 0;
                 }
             }
@@ -491,18 +491,18 @@ namespace Holders
             TryMap(control, KeyFactory.GetInt(14900));
         }
 
-        void SendValue(ChoiceKind kind, int value, bool force = false)
+        void SendValue(MidiChannel channel, int value, bool force = false)
         {
             if (DataSender != null)
             {
-                if (InstanceHolder48.Invoke(Settings))
+                if (Settings.FadersMotorizados)
                 {
                     // Sends only when forced or when the value differs from the last one recorded
-                    // for the kind. The first value for a kind always goes out.
-                    if (force || (!_VULastValues.ContainsKey(kind) || _VULastValues[kind] != value))
+                    // for the channel. The first value for a channel always goes out.
+                    if (force || (!_LastValues.ContainsKey(channel) || _LastValues[channel] != value))
                     {
-                        _VULastValues[kind] = value;
-                        DataSender.SendValue(kind, value);
+                        _LastValues[channel] = value;
+                        DataSender.SendPitchBend(channel, value);
                     }
                 }
             }
@@ -510,27 +510,27 @@ namespace Holders
 
         /// <summary>
         /// Frames a payload as one leading byte, then the fixed header, a position byte, the
-        /// payload and one trailing byte. Without _pos, the position byte is Preset.Layer.
+        /// payload and one trailing byte. Without position, the position byte is Preset.Layer.
         /// </summary>
-        byte[] _PORTA_EMT_SEND(byte[] _msg, byte? _pos = null)
+        byte[] FrameMessage(byte[] payload, byte? position = null)
         {
-            List<byte> _MSG = new List<byte>();
-            _MSG.Add((byte)KeyFactory.GetInt(14904));
-            _MSG.AddRange(_header);
-            _MSG.Add(_pos.GetValueOrDefault(Preset.Layer));
-            _MSG.AddRange(_msg);
-            _MSG.Add((byte)KeyFactory.GetInt(14908));
-            return _MSG.ToArray();
+            List<byte> framed = new List<byte>();
+            framed.Add((byte)KeyFactory.GetInt(14904));
+            framed.AddRange(_header);
+            framed.Add(position.GetValueOrDefault(Preset.Layer));
+            framed.AddRange(payload);
+            framed.Add((byte)KeyFactory.GetInt(14908));
+            return framed.ToArray();
         }
 
-        public void QueueNoteMessage(ChoiceKind kind, byte note, bool updated = false)
+        public void QueueNoteMessage(MidiChannel channel, byte note, bool updated = false)
         {
             if (Preset.IsSustained)
             {
-                // The kind is rebased to a slot in BarraPreview. Only the upper bound is checked,
-                // so a kind below the base gives a negative index, and the list throws
+                // The channel is rebased to a slot in BarraPreview. Only the upper bound is checked,
+                // so a channel below the base gives a negative index, and the list throws
                 // ArgumentOutOfRangeException.
-                int beat = (int)kind - KeyFactory.GetInt(14912);
+                int beat = (int)channel - KeyFactory.GetInt(14912);
                 if (beat < KeyFactory.GetInt(14916))
                 {
                     // Stores the note reduced modulo a fixed count. A remainder of 0 is replaced
@@ -570,35 +570,35 @@ namespace Holders
                 if (Preset.IsSustained)
                 {
                     //
-                    List<byte> _tomsg = new List<byte>();
-                    _tomsg.Add((byte)KeyFactory.GetInt(14948));
-                    _tomsg.AddRange(BarraPreview);
-                    byte[] _msg = _PORTA_EMT_SEND(_tomsg.ToArray());
+                    List<byte> payload = new List<byte>();
+                    payload.Add((byte)KeyFactory.GetInt(14948));
+                    payload.AddRange(BarraPreview);
+                    byte[] framed = FrameMessage(payload.ToArray());
 
-                    DataSender.Send(_msg);
+                    DataSender.Send(framed);
                 }
             }
         }
 
-        public void UpdatePageText(ChoiceKind kind, Sheet.ChangeSource source, string text, bool updated = false)
+        public void UpdatePageText(MidiChannel channel, Sheet.ChangeSource source, string text, bool updated = false)
         {
-            if (InstanceHolder69.Invoke(Settings))
+            if (Settings.LCDs)
             {
-                if ((int)kind <= KeyFactory.GetInt(14952))
+                if ((int)channel <= KeyFactory.GetInt(14952))
                 {
-                    // Over-long text is cut before HeaderCatalog receives it with a fixed width
+                    // Over-long text is cut before it is padded on the right to a fixed width
                     // and fill character.
                     if (text.Length > KeyFactory.GetInt(14956))
                     {
                         text = text.Substring(KeyFactory.GetInt(14960), KeyFactory.GetInt(14964));
                     }
-                    text = HeaderCatalog.Invoke(text, KeyFactory.GetInt(14968), (char)KeyFactory.GetInt(14972));
+                    text = text.PadRight(KeyFactory.GetInt(14968), (char)KeyFactory.GetInt(14972));
                     //
-                    int index = (int)kind * KeyFactory.GetInt(14976) + (int)source * KeyFactory.GetInt(14980);
+                    int index = (int)channel * KeyFactory.GetInt(14976) + (int)source * KeyFactory.GetInt(14980);
                     //
-                    _PreviewMixText = InstanceHolder14.Invoke(_PreviewMixText, KeyFactory.GetInt(14984));
+                    _PreviewMixText = _PreviewMixText.PadRight(KeyFactory.GetInt(14984));
                     // Remove then Insert at the same index overwrites one slot in place.
-                    // ChangeSource.Upper is 0 and Lower is 1, so for kind k with factors A and B
+                    // ChangeSource.Upper is 0 and Lower is 1, so for channel k with factors A and B
                     // above, the Upper slot starts at k*A and the Lower slot at k*A+B. The
                     // inserted text must be as long as the part removed, or every later slot
                     // shifts. Remove throws ArgumentOutOfRangeException if index plus count passes
@@ -623,28 +623,28 @@ namespace Holders
 
         void SendPreviewText(string text)
         {
-            if (DataSender != null && InstanceHolder69.Invoke(Settings))
+            if (DataSender != null && Settings.LCDs)
             {
-                List<byte> _tomsg = new List<byte>();
-                _tomsg.Add((byte)KeyFactory.GetInt(15004));
-                _tomsg.Add((byte)KeyFactory.GetInt(15008));
-                _tomsg.AddRange(Concatenator.Invoke(HeaderProvider.Run(), text));
+                List<byte> payload = new List<byte>();
+                payload.Add((byte)KeyFactory.GetInt(15004));
+                payload.Add((byte)KeyFactory.GetInt(15008));
+                payload.AddRange(System.Text.Encoding.ASCII.GetBytes(text));
 
-                byte[] _msg = _PORTA_EMT_SEND(_tomsg.ToArray());
+                byte[] framed = FrameMessage(payload.ToArray());
 
-                DataSender.Send(_msg);
+                DataSender.Send(framed);
             }
         }
 
         public void SetSecondaryText(string text)
         {
-            if (Marker049.Invoke(Settings))
+            if (Settings.AssignmentDisplay)
             {
                 if (text.Length > KeyFactory.GetInt(15012))
                 {
                     text = text.Substring(KeyFactory.GetInt(15016), KeyFactory.GetInt(15020));
                 }
-                text = HeaderCatalog.Invoke(text, KeyFactory.GetInt(15024), (char)KeyFactory.GetInt(15028));
+                text = text.PadRight(KeyFactory.GetInt(15024), (char)KeyFactory.GetInt(15028));
                 // Assigning through the property sets _PreviewTitle, so the serial timer sends the
                 // new title on its next tick.
                 PreviewMixTitle = text;
@@ -655,7 +655,7 @@ namespace Holders
         {
             if (DataSender != null)
             {
-                if (Marker049.Invoke(Settings))
+                if (Settings.AssignmentDisplay)
                 {
                     // The offset grows with each character and is subtracted from a base, so
                     // successive characters go to successive control numbers, counting down.
@@ -667,13 +667,13 @@ namespace Holders
                         // Only the first character of the conversion result is used. When it
                         // differs from the original letter, the shift changes, giving converted
                         // letters a different code.
-                        char converted = SharedHolder18.Invoke(letter.ToString())[KeyFactory.GetInt(15040)];
+                        char converted = letter.ToString().ToUpper()[KeyFactory.GetInt(15040)];
                         int shift = KeyFactory.GetInt(15044);
                         if (letter != converted)
                         {
                             shift = KeyFactory.GetInt(15048);
                         }
-                        DataSender.SendControl((ChoiceKind)KeyFactory.GetInt(15052), (ControlKind)(KeyFactory.GetInt(15056) + (KeyFactory.GetInt(15060) - offset)), FonteBarra[converted] + shift);
+                        DataSender.SendControl((MidiChannel)KeyFactory.GetInt(15052), (ControllerNumber)(KeyFactory.GetInt(15056) + (KeyFactory.GetInt(15060) - offset)), FonteBarra[converted] + shift);
                         offset += KeyFactory.GetInt(15064);
                         i += KeyFactory.GetInt(15068);
                     }
@@ -694,13 +694,13 @@ namespace Holders
 
         public void SetTertiaryText(string text)
         {
-            if (InstanceHolder127.Invoke(Settings))
+            if (Settings.TimecodeDisplay)
             {
                 if (text.Length > KeyFactory.GetInt(15080))
                 {
                     text = text.Substring(KeyFactory.GetInt(15084), KeyFactory.GetInt(15088));
                 }
-                text = Marker119.Invoke(text, KeyFactory.GetInt(15092), (char)KeyFactory.GetInt(15096));
+                text = text.PadLeft(KeyFactory.GetInt(15092), (char)KeyFactory.GetInt(15096));
                 // Assigning through the property sets _PreviewSubTitle, so the serial timer sends
                 // the new subtitle on its next tick.
                 PreviewMixSubTitle = text;
@@ -711,7 +711,7 @@ namespace Holders
         {
             if (DataSender != null)
             {
-                if (InstanceHolder127.Invoke(Settings))
+                if (Settings.TimecodeDisplay)
                 {
                     int offset = KeyFactory.GetInt(15100);
                     int i = KeyFactory.GetInt(15104);
@@ -724,16 +724,16 @@ namespace Holders
                         if (letter >= KeyFactory.GetInt(15112))
                         {
                             char baseLetter = (char)KeyFactory.GetInt(15116);
-                            letter = (char)(letter - SharedHolder18.Invoke(baseLetter.ToString())[KeyFactory.GetInt(15120)]);
+                            letter = (char)(letter - baseLetter.ToString().ToUpper()[KeyFactory.GetInt(15120)]);
                             shift = KeyFactory.GetInt(15124);
                         }
                         // A conversion that changes the letter overrides the shift chosen above.
-                        char converted = SharedHolder18.Invoke(letter.ToString())[KeyFactory.GetInt(15128)];
+                        char converted = letter.ToString().ToUpper()[KeyFactory.GetInt(15128)];
                         if (letter != converted)
                         {
                             shift = KeyFactory.GetInt(15132);
                         }
-                        DataSender.SendControl((ChoiceKind)KeyFactory.GetInt(15136), (ControlKind)(KeyFactory.GetInt(15140) + (KeyFactory.GetInt(15144) - offset)), FonteBarra[converted] + shift);
+                        DataSender.SendControl((MidiChannel)KeyFactory.GetInt(15136), (ControllerNumber)(KeyFactory.GetInt(15140) + (KeyFactory.GetInt(15144) - offset)), FonteBarra[converted] + shift);
                         offset += KeyFactory.GetInt(15148);
                         i += KeyFactory.GetInt(15152);
                     }
@@ -749,11 +749,11 @@ namespace Holders
                 {
                     // Each dirty flag is cleared before its send, so a change made during the send
                     // sets it again and goes out on the next tick instead of being lost. While
-                    // CanvasCatalog.Run returns true, the flag stays set and the text is retried
+                    // the text is empty, the flag stays set and the text is retried
                     // on every tick.
-                    if (InstanceHolder69.Invoke(Settings) && _PreviewText)
+                    if (Settings.LCDs && _PreviewText)
                     {
-                        if (!CanvasCatalog.Run(_PreviewMixText))
+                        if (!string.IsNullOrEmpty(_PreviewMixText))
                         {
                             _PreviewText = KeyFactory.GetInt(15156) != 0;
                             SendPreviewText(_PreviewMixText);
@@ -764,15 +764,15 @@ namespace Holders
                         _PreviewBarraUpdated = KeyFactory.GetInt(15160) != 0;
                         SetPreviewBarra();
                     }
-                    if (Marker049.Invoke(Settings) && _PreviewTitle)
+                    if (Settings.AssignmentDisplay && _PreviewTitle)
                     {
-                        if (!CanvasCatalog.Run(_PreviewMixTitle))
+                        if (!string.IsNullOrEmpty(_PreviewMixTitle))
                         {
                             _PreviewTitle = KeyFactory.GetInt(15164) != 0;
                             SetPreviewTitulo(_PreviewMixTitle);
                         }
                     }
-                    if (InstanceHolder127.Invoke(Settings) && _PreviewSubTitle && !CanvasCatalog.Run(_PreviewMixSubTitle))
+                    if (Settings.TimecodeDisplay && _PreviewSubTitle && !string.IsNullOrEmpty(_PreviewMixSubTitle))
                     {
                         _PreviewSubTitle = KeyFactory.GetInt(15168) != 0;
                         SetPreviewSubTitulo(_PreviewMixSubTitle);
@@ -794,11 +794,11 @@ namespace Holders
                     {
                         if (DataSender != null)
                         {
-                            foreach (KeyValuePair<ChoiceKind, float?> pair in _Levels)
+                            foreach (KeyValuePair<MidiChannel, float?> pair in _Levels)
                             {
                                 if (pair.Value.HasValue)
                                 {
-                                    ChoiceKind kind = pair.Key;
+                                    MidiChannel channel = pair.Key;
                                     // The level is a fixed offset plus the value over a divisor,
                                     // raised to a floor when below it.
                                     float level = KeyFactory.GetFloat(15176) + pair.Value.Value / KeyFactory.GetFloat(15180);
@@ -806,26 +806,26 @@ namespace Holders
                                     {
                                         level = KeyFactory.GetFloat(15188);
                                     }
-                                    int meter = DefaultHolder12.Run(level * KeyFactory.GetFloat(15192));
+                                    int meter = Convert.ToInt32(level * KeyFactory.GetFloat(15192));
                                     // The meter is capped at a fixed value above a threshold and
-                                    // packed with the kind, shifted left, into one pressure value.
-                                    DataSender.SendPressure((ChoiceKind)KeyFactory.GetInt(15196), (byte)kind << KeyFactory.GetInt(15200) | (meter > KeyFactory.GetInt(15204) ? KeyFactory.GetInt(15208) : meter));
+                                    // packed with the channel, shifted left, into one pressure value.
+                                    DataSender.SendPressure((MidiChannel)KeyFactory.GetInt(15196), (byte)channel << KeyFactory.GetInt(15200) | (meter > KeyFactory.GetInt(15204) ? KeyFactory.GetInt(15208) : meter));
                                     bool flag = (meter < KeyFactory.GetInt(15212) ? 1 : 0) == KeyFactory.GetInt(15216);
-                                    // The flag message goes out only the first time a kind is
+                                    // The flag message goes out only the first time a channel is
                                     // metered or when its flag changes.
-                                    if (!_LevelFlags.ContainsKey(kind) || _LevelFlags[kind] != flag)
+                                    if (!_LevelFlags.ContainsKey(channel) || _LevelFlags[channel] != flag)
                                     {
-                                        _LevelFlags[kind] = flag;
-                                        DataSender.SendPressure((ChoiceKind)KeyFactory.GetInt(15220), (byte)kind << KeyFactory.GetInt(15224) | (flag ? KeyFactory.GetInt(15232) : KeyFactory.GetInt(15228)));
+                                        _LevelFlags[channel] = flag;
+                                        DataSender.SendPressure((MidiChannel)KeyFactory.GetInt(15220), (byte)channel << KeyFactory.GetInt(15224) | (flag ? KeyFactory.GetInt(15232) : KeyFactory.GetInt(15228)));
                                     }
                                 }
                             }
                             // Clearing after the send makes each tick report the peak since the
-                            // previous tick. A kind with no SetLevel call in between sends
+                            // previous tick. A channel with no SetLevel call in between sends
                             // nothing.
-                            for (ChoiceKind kind = (ChoiceKind)KeyFactory.GetInt(15236); (int)kind <= KeyFactory.GetInt(15244); kind = (ChoiceKind)((int)kind + KeyFactory.GetInt(15240)))
+                            for (MidiChannel channel = (MidiChannel)KeyFactory.GetInt(15236); (int)channel <= KeyFactory.GetInt(15244); channel = (MidiChannel)((int)channel + KeyFactory.GetInt(15240)))
                             {
-                                _Levels[kind] = null;
+                                _Levels[channel] = null;
                             }
                         }
                     }
@@ -837,20 +837,20 @@ namespace Holders
         }
 
         /// <summary>
-        /// Keeps the highest level seen between meter ticks. Kinds outside the range are dropped.
+        /// Keeps the highest level seen between meter ticks. Channels outside the range are dropped.
         /// </summary>
-        public void SetLevel(ChoiceKind kind, float level)
+        public void SetLevel(MidiChannel channel, float level)
         {
             lock (_levelLock)
             {
-                if ((int)kind >= KeyFactory.GetInt(15252) && (int)kind <= KeyFactory.GetInt(15256))
+                if ((int)channel >= KeyFactory.GetInt(15252) && (int)channel <= KeyFactory.GetInt(15256))
                 {
-                    // The indexer throws KeyNotFoundException unless StartServices added this kind
+                    // The indexer throws KeyNotFoundException unless StartServices added this channel
                     // to _Levels.
-                    float? current = _Levels[kind];
+                    float? current = _Levels[channel];
                     if (!current.HasValue || current < level)
                     {
-                        _Levels[kind] = level;
+                        _Levels[channel] = level;
                     }
                 }
             }
@@ -859,16 +859,16 @@ namespace Holders
         class PendingChange
         {
             public long Timestamp;
-            public ChoiceKind Channel;
+            public MidiChannel Channel;
             public int Value;
 
             /// <summary>
             /// The timestamp comes from the same clock the watchdog reads, so ages compare
             /// consistently.
             /// </summary>
-            public PendingChange(ChoiceKind channel, int value)
+            public PendingChange(MidiChannel channel, int value)
             {
-                Timestamp = InstanceHolder252.Run();
+                Timestamp = ZenbeviaUtils.Utils.UnixTimestampMS;
                 Channel = channel;
                 Value = value;
             }

@@ -8,8 +8,8 @@ using System.Windows;
 
 namespace Holders {
 internal abstract class VirtualControllerBase {
-protected ChannelRules Port;
-protected MixerDevice SourceKind;
+protected ChannelRules Rules;
+protected MixerDevice Mixer;
 private ChannelListener listener;
 private ProgressWindow gate;
 private ControlSender sender;
@@ -46,19 +46,19 @@ set {
 gate = value;
 }
 }
-public MixerDevice Kind {
+public MixerDevice MixerDevice {
 get {
-return SourceKind;
+return Mixer;
 }
 set {
-SourceKind = value;
+Mixer = value;
 }
 }
-protected VirtualControllerBase(ChannelRules port, MixerDevice mixer, ChannelListener channelListener) {
+protected VirtualControllerBase(ChannelRules rules, MixerDevice mixer, ChannelListener channelListener) {
 enabled = true;
-sender = new ControlSender(port, true, mixer.DireccionIP);
-Port = port;
-SourceKind = mixer;
+sender = new ControlSender(rules, true, mixer.DireccionIP);
+Rules = rules;
+Mixer = mixer;
 listener = channelListener;
 }
 /// <summary>
@@ -68,9 +68,9 @@ public static VirtualControllerBase Create(MixerDevice mixer, ChannelListener ch
 VirtualControllerBase controller = null;
 ChannelRules rules = ((VirtualControllerMap)AppConfig.Profile).MixerChannelRules[mixer.Modelo];
 if (mixer.Modelo == ModeloMezcladorDigitalEnum.XAIR) {
-controller = new ChannelCommandParser(rules, mixer, channelListener);
+controller = new XAirCommandParser(rules, mixer, channelListener);
 } else if (mixer.Modelo == ModeloMezcladorDigitalEnum.X32) {
-controller = new ChannelCommandParser2(rules, mixer, channelListener);
+controller = new X32CommandParser(rules, mixer, channelListener);
 }
 return controller;
 }
@@ -110,7 +110,7 @@ bool selectChannel = effect != CapasEfectosEnum.IndexProgramChange;
 // stays.
 bool selectLayer = effect == CapasEfectosEnum.ProgramChange || channel == CanalesEnum.Canal15;
 if (selectLayer && layer.HasValue && layer != lastLayer) {
-gate.Invalidate(true);
+gate.DisableDeactivated(true);
 changed = true;
 lastLayer = layer;
 listener.SelectLayer(layer.Value);
@@ -124,19 +124,19 @@ if (changed) {
 // to back.
 Thread.Sleep(50);
 }
-gate.Invalidate(true);
+gate.DisableDeactivated(true);
 changed = true;
 lastChannel = channel;
 listener.SelectChannel(layer.GetValueOrDefault(), channel.Value);
 }
 else if (effect.HasValue && channel.HasValue && channel != lastChannel) {
-gate.Invalidate(true);
+gate.DisableDeactivated(true);
 changed = true;
 lastChannel = channel;
 listener.SelectEffectChannel(layer.GetValueOrDefault(), channel.Value, false);
 }
 if (effect.HasValue && effect != lastEffect) {
-gate.Invalidate(true);
+gate.DisableDeactivated(true);
 changed = true;
 lastEffect = effect;
 listener.SelectEffect(effect.Value);
@@ -158,8 +158,8 @@ Thread.Sleep(10);
 }
 private void UpdateGate() {
 IsEnabled = true;
-gate.Invalidate(true);
-gate.Commit();
+gate.DisableDeactivated(true);
+gate.Reactivate();
 }
 public void Stop() {
 IsEnabled = false;
@@ -186,7 +186,7 @@ int number = default;
 if (parts.Length >= 2) {
 if (parts[0] == Messages.Get(109817)) {
 if (int.TryParse(parts[1], out number)) {
-if (SourceKind.Modelo == ModeloMezcladorDigitalEnum.XAIR) {
+if (Mixer.Modelo == ModeloMezcladorDigitalEnum.XAIR) {
 // The message number is 1-based; "2" becomes enum index 1, and XAir values are then mapped onto
 // the shared layer enum.
 CapasCanalesXAIREnum xairLayer = (CapasCanalesXAIREnum)(number - 1);

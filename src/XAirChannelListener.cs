@@ -1,6 +1,6 @@
 namespace Holders
 {
-    internal partial class MixerChannelBridge : ChannelListener
+    internal partial class XAirChannelListener : ChannelListener
     {
         private static int CANAL_COMIENZO_LISTA_NOMBRES;
 
@@ -30,13 +30,13 @@ namespace Holders
         private int[] CanalNRPN_Impar;
         private int[] CanalNRPN_Par;
 
-        private void ObtenerScalesYNumeradores(int canalRecibido, int CanalAM, out double X, out double Y, out int Z)
+        private void ObtenerScalesYNumeradores(int posicionX, int posicionY, out double escalaX, out double escalaY, out int origen)
         {
-            // Both casts to double matter, because integer division would truncate to zero for any
+            // The casts to double matter, because integer division would truncate to zero for any
             // value below the range. For example, 64 over a range of 128 gives 0.5.
-            X = (double)canalRecibido / (double)ScaleXrange[modelo];
-            Y = (double)CanalAM / (double)ScaleYrange[modelo];
-            Z = canalRecibido;
+            escalaX = (double)posicionX / ScaleXrange[modelo];
+            escalaY = (double)posicionY / ScaleYrange[modelo];
+            origen = posicionX;
         }
 
         public override bool Connect()
@@ -44,8 +44,8 @@ namespace Holders
             // A new mixer object is built on every call. On failure it is set back to null, and
             // SetChannelPan and SelectLayer then send nothing.
             modeloMixer = new DigitalMixer((EvbeRo.Modelo.ModeloMezcladorDigitalEnum)KeyFactory.GetInt(24536));
-            bool cambio = modeloMixer.TryConnect();
-            if (cambio == true)
+            bool conectado = modeloMixer.TryConnect();
+            if (conectado)
             {
                 int? posicionX, posicionY;
                 System.Diagnostics.FileVersionInfo version = modeloMixer.VersionInfo;
@@ -57,11 +57,11 @@ namespace Holders
                     modelo = KeyFactory.GetInt(24540);
                     // This branch needs both version results to be equal, while the next accepts a
                     // second result at or above its threshold.
-                    if (HarborHolder.Invoke(version) == KeyFactory.GetInt(24544) && SharedHolder232.Invoke(version) == KeyFactory.GetInt(24548))
+                    if (version.FileMajorPart == KeyFactory.GetInt(24544) && version.FileMinorPart == KeyFactory.GetInt(24548))
                     {
                         modelo = KeyFactory.GetInt(24552);
                     }
-                    else if (HarborHolder.Invoke(version) == KeyFactory.GetInt(24556) && SharedHolder232.Invoke(version) >= KeyFactory.GetInt(24560))
+                    else if (version.FileMajorPart == KeyFactory.GetInt(24556) && version.FileMinorPart >= KeyFactory.GetInt(24560))
                     {
                         modelo = KeyFactory.GetInt(24564);
                     }
@@ -69,26 +69,26 @@ namespace Holders
                 else if ((int)modeloMixer.MixerType == KeyFactory.GetInt(24568))
                 {
                     modelo = KeyFactory.GetInt(24572);
-                    if (HarborHolder.Invoke(version) == KeyFactory.GetInt(24576) && SharedHolder232.Invoke(version) >= KeyFactory.GetInt(24580))
+                    if (version.FileMajorPart == KeyFactory.GetInt(24576) && version.FileMinorPart >= KeyFactory.GetInt(24580))
                     {
                         modelo = KeyFactory.GetInt(24584);
                     }
                 }
-                // cambio is reassigned here, so the return value also reports whether the
+                // conectado is reassigned here, so the return value also reports whether the
                 // coordinates were found. When they are not, the scales keep their earlier values.
-                cambio = ObtenerCoordenadas(out posicionX, out posicionY);
-                if (cambio)
+                conectado = ObtenerCoordenadas(out posicionX, out posicionY);
+                if (conectado)
                 {
                     // This must come after modelo is chosen, since the scale ranges are looked up
                     // by it.
-                    ObtenerScalesYNumeradores(StaticHolder037.Invoke(ref posicionX), StaticHolder037.Invoke(ref posicionY), out levelScale, out levelRatio, out levelOffset);
+                    ObtenerScalesYNumeradores(posicionX.Value, posicionY.Value, out levelScale, out levelRatio, out levelOffset);
                 }
             }
             else
             {
                 modeloMixer = null;
             }
-            return cambio;
+            return conectado;
         }
 
         public override void SetLevel(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal, bool UsarModelosDefinidos)
@@ -100,8 +100,8 @@ namespace Holders
         {
             if (modeloMixer != null)
             {
-                int Grupo_int = (int)ChannelRules.ToXairChannel(Canal);
-                TransmitirPositivo(StaticHolder100.Invoke(Nombres, modelo, Grupo_int), CanalRemote[modelo]);
+                int CanalXair = (int)ChannelRules.ToXairChannel(Canal);
+                TransmitirPositivo(Nombres[modelo, CanalXair], CanalRemote[modelo]);
             }
         }
 

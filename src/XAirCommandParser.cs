@@ -4,9 +4,9 @@ using ControladorVirtual = EvbeRo.ControladorVirtual;
 
 namespace Holders
 {
-    internal class ChannelCommandParser : VirtualControllerBase
+    internal class XAirCommandParser : VirtualControllerBase
     {
-        internal ChannelCommandParser(ChannelRules rules,
+        internal XAirCommandParser(ChannelRules rules,
             MixerDevice device, ChannelListener listener)
             : base(rules, device, listener) { }
 
@@ -24,7 +24,7 @@ namespace Holders
             channel = null;
             layer = null;
             effectLayer = null;
-            string body = Marker014.Invoke(message, KeyFactory.Get(20620));
+            string body = message.Substring(KeyFactory.Get(20620));
             char[] Delimiter = new char[KeyFactory.Get(20624)];
             Delimiter[KeyFactory.Get(20628)] = (char)KeyFactory.Get(20632);
             string[] parts = body.Split(Delimiter);
@@ -97,9 +97,9 @@ namespace Holders
                 {
                     if (int.TryParse(parts[KeyFactory.Get(20764)], out offsetNumber))
                     {
-                        // The offset is shifted by a value taken from SourceKind. A result at or
+                        // The offset is shifted by the mixer's NumeroCanalesPrevio. A result at or
                         // below the threshold falls back to the raw offset.
-                        int NuevoValor = offsetNumber + InstanceHolder702.Invoke(SourceKind) - KeyFactory.Get(20768);
+                        int NuevoValor = offsetNumber + Mixer.NumeroCanalesPrevio - KeyFactory.Get(20768);
                         if (NuevoValor <= KeyFactory.Get(20772))
                         {
                             NuevoValor = offsetNumber;
