@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Threading;
+using EvbeRo.ControladorVirtual;
+
 namespace Holders
 {
   internal partial class ChannelSync
@@ -9,24 +13,24 @@ namespace Holders
         return;
       }
       // The map is replaced on each build, so keys from earlier builds are dropped.
-      channelStatesByName = BindingMapFactory.Invoke();
+      channelStatesByName = new Dictionary<string, ChannelSync.ChannelBinding>();
       int labelIndex = NumericConstants.Get(25604);
       int settingsIndex = NumericConstants.Get(25608);
 
-      while (settingsIndex < StaticHolder012.Call(InstanceHolder124.Call(configSource)))
+      while (settingsIndex < configSource.ControladoresMIDI.Count)
       {
-        MidiControllerSettings settings = (MidiControllerSettings)(object)FlagCatalog.Call(InstanceHolder124.Call(configSource), settingsIndex);
+        MidiControllerSettings settings = (MidiControllerSettings)(object)configSource.ControladoresMIDI[settingsIndex];
         int controlIndex = NumericConstants.Get(25612);
 
-        while (controlIndex < HandleCatalog.Call(settings)) {
+        while (controlIndex < settings.NumeroFaders) {
           // Each control adds up to two keys, one for each flag that is false.
-          if (!InstanceHolder119.Call(settings)) {
-            string firstKey = StringFormatter.Invoke(StringTable.Get(43229), (object)labelIndex);
-            StateMapSetter.Call(channelStatesByName, firstKey, new ChannelSync.ChannelBinding());
+          if (!settings.Encoders) {
+            string firstKey = string.Format(StringTable.Get(43229), (object)labelIndex);
+            channelStatesByName[firstKey] = new ChannelSync.ChannelBinding();
           }
-          if (!InstanceHolder48.Call(settings)) {
-            string secondKey = StringFormatter.Invoke(StringTable.Get(43099), (object)labelIndex);
-            StateMapSetter.Call(channelStatesByName, secondKey, new ChannelSync.ChannelBinding());
+          if (!settings.FadersMotorizados) {
+            string secondKey = string.Format(StringTable.Get(43099), (object)labelIndex);
+            channelStatesByName[secondKey] = new ChannelSync.ChannelBinding();
           }
           // The label index runs across all controllers without resetting, so each control gets a
           // distinct label even when neither key is added for it.
@@ -39,52 +43,52 @@ namespace Holders
 
     private void LoadPageEntries() {
       if (enabled) {
-        System.Collections.Generic.List<string>.Enumerator keyEnumerator = KeyListEnumeratorGetter.Call(InstanceHolder110.Invoke(StateKeysGetter.Call(channelStatesByName)));
+        System.Collections.Generic.List<string>.Enumerator keyEnumerator = new List<string>(channelStatesByName.Keys).GetEnumerator();
         try {
-          while (KeyEnumeratorMoveNext.Invoke(ref keyEnumerator)) {
-            string key = KeyEnumeratorCurrent.Invoke(ref keyEnumerator);
+          while (keyEnumerator.MoveNext()) {
+            string key = keyEnumerator.Current;
             // Every existing key gets a fresh binding, so state held under that key is discarded
             // while the key set stays the same.
             ChannelSync.ChannelBinding binding = new ChannelSync.ChannelBinding();
             binding.Enabled = NumericConstants.Get(25628) != 0;
             binding.LastValue = default(System.Nullable<float>);
-            StateMapSetter.Call(channelStatesByName, key, binding);
+            channelStatesByName[key] = binding;
           } } finally { keyEnumerator.Dispose();
         }
       }
     }
 
     public void Start() {
-      labelNames = Holders.ListFactory.Create();
-      channelLayer = ChannelLayerGetter.Call(configSource);
-      effectLayer = StaticHolder079.Call(configSource);
-      channelOffsets = SingletonHolder1010.Invoke();
+      labelNames = new List<string>();
+      channelLayer = configSource.CapaFadersInicial;
+      effectLayer = configSource.FuncionKnobsInicial;
+      channelOffsets = new Dictionary<CapasCanalesEnum, int>();
       deviceIndex = NumericConstants.Get(25632);
       channel = (EvbeRo.ControladorVirtual.CanalesEnum)NumericConstants.Get(25636);
       BuildPageMap();
       RaiseChanged();
       isRunning = NumericConstants.Get(25640) != 0;
-      controlEntries = Insignia.Invoke();
+      controlEntries = new List<ChannelWorker>();
       for (int bus = NumericConstants.Get(25644); bus < channelRules.BusCount; bus += NumericConstants.Get(25656)) {
         ChannelWorker channelWorker = null;
-        string controlName = StringFormatter.Invoke(StringTable.Get(43415), (object)(bus + NumericConstants.Get(25648)));
+        string controlName = string.Format(StringTable.Get(43415), (object)(bus + NumericConstants.Get(25648)));
         Core.Modelo.Mapeado mapping = default(Core.Modelo.Mapeado);
-        if (DictionaryTryGet.Call(channelControls, controlName, ref mapping)) {
+        if (channelControls.TryGetValue(controlName, out mapping)) {
           ValueControlBase control = null;
-          if (InstanceHolder117.Call(configuration.SourcesByName, MidiControlKey.Call(ControlCaster.Call(mapping)), ref control) && control != null)
+          if (configuration.SourcesByName.TryGetValue(mapping.Control.IdDispositivo, out control) && control != null)
           {
-            channelWorker = new ChannelWorker(deviceSession, bus + NumericConstants.Get(25652), control, ControlCaster.Call(mapping));
+            channelWorker = new ChannelWorker(deviceSession, bus + NumericConstants.Get(25652), control, mapping.Control);
           }
         }
         // A null worker is added for unmapped buses, so list positions stay aligned with bus
         // numbers.
-        NoteCatalog.Call(controlEntries, channelWorker);
+        controlEntries.Add(channelWorker);
       }
 
       System.Threading.ThreadStart workerStart = new System.Threading.ThreadStart(RunWorker);
-      worker = InstanceHolder572.Invoke(workerStart);
-      InstanceHolder33.Call(worker, NumericConstants.Get(25660) != 0);
-      Marker082.Call(worker);
+      worker = new Thread(workerStart);
+      worker.IsBackground = NumericConstants.Get(25660) != 0;
+      worker.Start();
 
       // Handlers are attached before the session starts so that early entries reach them.
       deviceSession.EntryReceived += new System.EventHandler<EntryEventArgs>(OnEntryReceived);
@@ -100,7 +104,7 @@ namespace Holders
       ApplyChannelBindings();
       if (channelListener != null) {
         channelListener.SetEffectLayer(effectLayer);
-        DelayHelper.Invoke(NumericConstants.Get(25676));
+        Thread.Sleep(NumericConstants.Get(25676));
         channelListener.SetChannelLayer(channelLayer, channel);
       }
       SendEffectLabel();
@@ -108,20 +112,20 @@ namespace Holders
 
     public void Stop() {
       if (worker != null) {
-        InstanceHolder97.Call(worker);
+        worker.Abort();
       }
       isRunning = NumericConstants.Get(25680) != 0;
-      System.Collections.Generic.List<ChannelWorker>.Enumerator entryEnumerator = WorkerEnumeratorGetter.Call(controlEntries);
+      System.Collections.Generic.List<ChannelWorker>.Enumerator entryEnumerator = controlEntries.GetEnumerator();
       try {
-        while (SingletonHolder062.Invoke(ref entryEnumerator)) {
-          ChannelWorker entry = SingletonHolder46.Invoke(ref entryEnumerator);
+        while (entryEnumerator.MoveNext()) {
+          ChannelWorker entry = entryEnumerator.Current;
           // Null entries come from buses that had no mapping or control in Start.
           if (entry != null) {
             entry.Shutdown();
           }
         } } finally { entryEnumerator.Dispose();
       }
-      SharedHolder822.Call(controlEntries);
+      controlEntries.Clear();
 
       // Removing a new delegate instance works because delegate removal matches on target and
       // method.

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using EvbeRo.ControladorVirtual;
 using Core.Modelo;
@@ -12,19 +13,19 @@ namespace Holders {
                 // other layers use the ChannelOrder count less a fixed amount. The double casts
                 // keep the fraction for the outer calls, and a zero divisor gives infinity or NaN
                 // rather than throwing.
-                retVal = RepositorySingleton.Call(SingletonHolder06.Call((double)StaticHolder110.Invoke(SingletonHolder165.Invoke(channelBindings, layer)) / (double)(stepCount + KeyFactory.GetInt(25424))));
+                retVal = Convert.ToInt32(Math.Ceiling((double)channelBindings[layer].Count / (double)(stepCount + KeyFactory.GetInt(25424))));
             }
             else
             {
-                retVal = RepositorySingleton.Call(SingletonHolder06.Call((double)(LogoCatalog.Invoke(channelRules.ChannelOrder) - KeyFactory.GetInt(25428)) / (double)stepCount));
+                retVal = Convert.ToInt32(Math.Ceiling((double)(channelRules.ChannelOrder.Count - KeyFactory.GetInt(25428)) / (double)stepCount));
             }
             return retVal;
         }
         void BuildEntries() { 
             // Both label tables are recreated on every build, so a rebuild never mixes old control
             // paths with new ones.
-            channelSettingsByLabel = InstanceHolderOne.Call();
-            globalControls = DictionaryCreator.Call();
+            channelSettingsByLabel = new Dictionary<string, LayerEntry>();
+            globalControls = new Dictionary<string, Mapeado>();
             LayerEntry entry;
             int i = KeyFactory.GetInt(25432);
             while (i < channelRules.EffectSlotCount) {
@@ -32,26 +33,26 @@ namespace Holders {
                 entry = LayerEntry.CreateForAutomixNumber(channelRules, slot);
                 // Every entry goes into entryIndex under its Label and into channelSettingsByLabel
                 // under its control path; the last pass relies on the second table.
-                InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
-                string gainOscPath = SharedHolder26.Call(Messages.Get(43338), (object)((int)slot + KeyFactory.GetInt(25440)));
-                InstanceHolder042.Invoke(channelSettingsByLabel, gainOscPath, entry);
+                entryIndex[entry.Label] = entry;
+                string gainOscPath = string.Format(Messages.Get(43338), (object)((int)slot + KeyFactory.GetInt(25440)));
+                channelSettingsByLabel[gainOscPath] = entry;
                 i += KeyFactory.GetInt(25444);
             }
             for (AutomixGroupsEnum automixGroup = (AutomixGroupsEnum)KeyFactory.GetInt(25448); (int)automixGroup <= KeyFactory.GetInt(25456); automixGroup = (AutomixGroupsEnum)((int)automixGroup + KeyFactory.GetInt(25452))) {
                 entry = LayerEntry.CreateForAutomixGroup(channelRules, automixGroup);
-                InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
-                string automixAliveOscPath = SharedHolder26.Call(Messages.Get(43361), automixGroup.ToString());
-                InstanceHolder042.Invoke(channelSettingsByLabel, automixAliveOscPath, entry);
+                entryIndex[entry.Label] = entry;
+                string automixAliveOscPath = string.Format(Messages.Get(43361), automixGroup.ToString());
+                channelSettingsByLabel[automixAliveOscPath] = entry;
             }
             entry = LayerEntry.CreateDefault(channelRules);
-            InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
-            InstanceHolder042.Invoke(channelSettingsByLabel, Messages.Get(44056), entry);
+            entryIndex[entry.Label] = entry;
+            channelSettingsByLabel[Messages.Get(44056)] = entry;
             int j = KeyFactory.GetInt(25460);
             while (j < channelRules.BusCount) {
                 entry = LayerEntry.CreateWithIndex(channelRules, j + KeyFactory.GetInt(25464), (ChannelParameterKind)KeyFactory.GetInt(25468), null);
-                InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
-                string mixGaindOscPath = SharedHolder26.Call(Messages.Get(43384), (object)(j + KeyFactory.GetInt(25472)));
-                InstanceHolder042.Invoke(channelSettingsByLabel, mixGaindOscPath, entry);
+                entryIndex[entry.Label] = entry;
+                string mixGaindOscPath = string.Format(Messages.Get(43384), (object)(j + KeyFactory.GetInt(25472)));
+                channelSettingsByLabel[mixGaindOscPath] = entry;
                 j += KeyFactory.GetInt(25476);
             }
             int n;
@@ -59,21 +60,21 @@ namespace Holders {
             // activeChannels, not by channel value.
             if ((int)channelRules.MixerModel == 0) {
                 n = KeyFactory.GetInt(25480);
-                List<CanalesEnum>.Enumerator com0 = ListEnumeratorFactory.Invoke(InstanceHolderEight2.Invoke(activeChannels));
+                List<CanalesEnum>.Enumerator com0 = activeChannels.CanalesUSB.GetEnumerator();
                 try {
                     while (com0.MoveNext()) {
                         CanalesEnum channel = com0.Current;
                         entry = LayerEntry.CreateForChannel(channelRules, channel);
-                        InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
-                        string bankOscPath = SharedHolder26.Call(Messages.Get(110906), (object)(n + KeyFactory.GetInt(25484)));
-                        InstanceHolder042.Invoke(channelSettingsByLabel, bankOscPath, entry);
+                        entryIndex[entry.Label] = entry;
+                        string bankOscPath = string.Format(Messages.Get(110906), (object)(n + KeyFactory.GetInt(25484)));
+                        channelSettingsByLabel[bankOscPath] = entry;
                         n += KeyFactory.GetInt(25488);
                     }
                 } finally {
                     com0.Dispose();
                 }
             }
-            List<CanalesEnum>.Enumerator com1 = ListEnumeratorFactory.Invoke(channelRules.ActiveChannels);
+            List<CanalesEnum>.Enumerator com1 = channelRules.ActiveChannels.GetEnumerator();
             try {
                 while (com1.MoveNext()) {
                     CanalesEnum channel = com1.Current;
@@ -91,68 +92,68 @@ namespace Holders {
                             n2 -= KeyFactory.GetInt(25512);
                             n1 -= KeyFactory.GetInt(25516);
                         }
-                        DefaultHolder36.Call(ref femOscIndex, n1 - KeyFactory.GetInt(25520));
+                        femOscIndex = n1 - KeyFactory.GetInt(25520);
                     } else if ((int)channelRules.MixerModel == 0) {
-                        if (n1 <= InstanceHolder702.Invoke(activeChannels)) {
-                            DefaultHolder36.Call(ref femOscIndex, n1);
+                        if (n1 <= activeChannels.NumeroCanalesPrevio) {
+                            femOscIndex = n1;
                         } else {
                             // Indices past the active channel count wrap round. For example, with
                             // 16 active channels, n1 = 18 gives 2 plus a fixed offset.
-                            DefaultHolder36.Call(ref femOscIndex, n1 - InstanceHolder702.Invoke(activeChannels) + KeyFactory.GetInt(25524));
+                            femOscIndex = n1 - activeChannels.NumeroCanalesPrevio + KeyFactory.GetInt(25524);
                         }
                     }
                     // The by-id entry is built only when this check on femOscIndex passes.
-                    if (InstanceHolder292.Call(ref femOscIndex)) {
+                    if (femOscIndex.HasValue) {
                         entry = new LayerEntry(channelRules, (CapasCanalesEnum)KeyFactory.GetInt(25528), channel, null, (ChannelParameterKind)KeyFactory.GetInt(25532), femOscIndex, null, null);
                         entry = RegisterEntry(entry);
-                        SingletonHolder175.Invoke(channelSettingsById, n2, entry);
+                        channelSettingsById[n2] = entry;
                     }
                     entry = LayerEntry.CreateForChannelLayer(channelRules, channel);
-                    InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
-                    string nameOscPath = SharedHolder26.Call(Messages.Get(110949), (object)(n2 + KeyFactory.GetInt(25536)));
-                    InstanceHolder042.Invoke(channelSettingsByLabel, nameOscPath, entry);
+                    entryIndex[entry.Label] = entry;
+                    string nameOscPath = string.Format(Messages.Get(110949), (object)(n2 + KeyFactory.GetInt(25536)));
+                    channelSettingsByLabel[nameOscPath] = entry;
                 }
             } finally {
                 com1.Dispose();
             }
-            outputEntries = InstanceHolderFourteen.Call();
-            AuxEntries = InstanceHolderFourteen.Call();
+            outputEntries = new List<LayerEntry>();
+            AuxEntries = new List<LayerEntry>();
             // Output channels are gathered from the channel order, one layer's map and, if
             // present, a second layer's map, in that order.
-            List<CanalesEnum> media = SharedHolder44.Call();
-            Marker023.Invoke(media, channelRules.ChannelOrder);
-            Marker023.Invoke(media, SingletonHolder054.Invoke(channelRules.LayerChannelMap, (CapasCanalesEnum)KeyFactory.GetInt(25540)));
-            if (Marker018.Invoke(channelRules.LayerChannelMap, (CapasCanalesEnum)KeyFactory.GetInt(25544))) {
-                Marker023.Invoke(media, SingletonHolder054.Invoke(channelRules.LayerChannelMap, (CapasCanalesEnum)KeyFactory.GetInt(25548)));
+            List<CanalesEnum> media = new List<CanalesEnum>();
+            media.AddRange(channelRules.ChannelOrder);
+            media.AddRange(channelRules.LayerChannelMap[(CapasCanalesEnum)KeyFactory.GetInt(25540)]);
+            if (channelRules.LayerChannelMap.ContainsKey((CapasCanalesEnum)KeyFactory.GetInt(25544))) {
+                media.AddRange(channelRules.LayerChannelMap[(CapasCanalesEnum)KeyFactory.GetInt(25548)]);
             }
-            com1 = ListEnumeratorFactory.Invoke(media);
+            com1 = media.GetEnumerator();
             try {
                 while (com1.MoveNext()) {
                     CanalesEnum channel = com1.Current;
                     // Channel 0 gets no output entries; every other gathered channel gets two.
                     if ((int)channel != 0) {
                         entry = new LayerEntry(channelRules, (CapasCanalesEnum)KeyFactory.GetInt(25552), channel, null, (ChannelParameterKind)KeyFactory.GetInt(25556), null, null, null);
-                        InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
-                        SingletonHolder110.Invoke(outputEntries, entry);
+                        entryIndex[entry.Label] = entry;
+                        outputEntries.Add(entry);
                         entry = new LayerEntry(channelRules, (CapasCanalesEnum)KeyFactory.GetInt(25560), channel, null, (ChannelParameterKind)KeyFactory.GetInt(25564), null, null, null);
-                        InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
-                        SingletonHolder110.Invoke(outputEntries, entry);
+                        entryIndex[entry.Label] = entry;
+                        outputEntries.Add(entry);
                     }
                 }
             } finally {
                 com1.Dispose();
             }
-            List<CapasCanalesEnum>.Enumerator com2 = SingletonHolder53.Invoke(channelRules.VisibleLayers);
+            List<CapasCanalesEnum>.Enumerator com2 = channelRules.VisibleLayers.GetEnumerator();
             try {
                 while (com2.MoveNext()) {
                     CapasCanalesEnum layer = com2.Current;
                     // Each visible layer gets two aux entries, both with a fixed channel value.
                     entry = new LayerEntry(channelRules, layer, (CanalesEnum)KeyFactory.GetInt(25568), null, (ChannelParameterKind)KeyFactory.GetInt(25572), null, null, null);
-                    InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
-                    SingletonHolder110.Invoke(AuxEntries, entry);
+                    entryIndex[entry.Label] = entry;
+                    AuxEntries.Add(entry);
                     entry = new LayerEntry(channelRules, layer, (CanalesEnum)KeyFactory.GetInt(25576), null, (ChannelParameterKind)KeyFactory.GetInt(25580), null, null, null);
-                    InstanceHolder042.Invoke(entryIndex, entry.Label, entry);
-                    SingletonHolder110.Invoke(AuxEntries, entry);
+                    entryIndex[entry.Label] = entry;
+                    AuxEntries.Add(entry);
                 }
             } finally {
                 com2.Dispose();
@@ -160,14 +161,14 @@ namespace Holders {
             // This must run after all control paths are registered. Paths with no entry, or with
             // no control in channelControls, are left out of globalControls, which is keyed by
             // entry label.
-            Dictionary<string, LayerEntry>.Enumerator com3 = Marker100.Invoke(channelSettingsByLabel);
+            Dictionary<string, LayerEntry>.Enumerator com3 = channelSettingsByLabel.GetEnumerator();
             Mapeado control = default(Mapeado);
             try {
                 while (com3.MoveNext()) {
                     KeyValuePair<string, LayerEntry> pair = com3.Current;
                     if (pair.Value != null) {
-                        if (Marker080.Invoke(channelControls, pair.Key, ref control)) {
-                            LegendCatalog.Invoke(globalControls, pair.Value.Label, control);
+                        if (channelControls.TryGetValue(pair.Key, out control)) {
+                            globalControls[pair.Value.Label] = control;
                         }
                     }
                 }
@@ -193,8 +194,8 @@ namespace Holders {
             // A layer with no stored offset reports this starting value.
             int index = KeyFactory.GetInt(25592);
             layer = ResolveCurrentLayer();
-            if (Marker038.Invoke(channelOffsets, layer)) {
-                index = DictionaryIndexer.Invoke(channelOffsets, layer);
+            if (channelOffsets.ContainsKey(layer)) {
+                index = channelOffsets[layer];
             }
             return index;
         }
@@ -203,12 +204,12 @@ namespace Holders {
             // The new offset is stored under the resolved layer, not channelLayer. Outside the
             // primary and secondary modes, the redirected layers therefore share one offset.
             int j = GetCurrentLayerIndex(out layer) + KeyFactory.GetInt(25596);
-            InstanceHolderNine2.Invoke(channelOffsets, layer, j);
+            channelOffsets[layer] = j;
         }
         void DecrementLayerValue() { 
             CapasCanalesEnum layer;
             int j = GetCurrentLayerIndex(out layer) - KeyFactory.GetInt(25600);
-            InstanceHolderNine2.Invoke(channelOffsets, layer, j);
+            channelOffsets[layer] = j;
         }
     }
 }

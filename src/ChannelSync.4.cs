@@ -20,47 +20,47 @@ namespace Holders {
 				// The finally releases the lock only when flag2 reports it was taken, so a failed
 				// Enter never leads to an Exit.
 				System.Threading.Monitor.Enter(backup, ref flag2);
-                List<LayerEntry> list = InstanceHolderFourteen.Invoke();
+                List<LayerEntry> list = new List<LayerEntry>();
                 
                 using (Dictionary<string, List<ChoiceKind>>.Enumerator enumerator = this.bindingsByName.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
                         KeyValuePair<string, List<ChoiceKind>> keyValuePair = enumerator.Current;
-                        IMidiBindings bindings = SourceLookup.Call(this.configuration.SourcesByName, EncoderHolder.Invoke(ref keyValuePair)) as IMidiBindings;
+                        IMidiBindings bindings = this.configuration.SourcesByName[keyValuePair.Key] as IMidiBindings;
                         if (bindings != null)
                         {
-                            for (int i = CountHolder.Call(SingletonHolder063.Invoke(ref keyValuePair)) - KeyFactory.Get(25832); i >= KeyFactory.Get(25840); i -= KeyFactory.Get(25836))
+                            for (int i = keyValuePair.Value.Count - KeyFactory.Get(25832); i >= KeyFactory.Get(25840); i -= KeyFactory.Get(25836))
                             {
-                                ChoiceKind choice = SharedHolder79.Call(SingletonHolder063.Invoke(ref keyValuePair), i);
+                                ChoiceKind choice = keyValuePair.Value[i];
                                 // A choice passing both key-state checks is skipped before any
                                 // control is read for it.
-                                if (SharedHolder432.Call(bindings.KeyStates, choice))
+                                if (bindings.KeyStates.ContainsKey(choice))
                                 {
-                                    if (Marker003.Call(bindings.KeyStates, choice))
+                                    if (bindings.KeyStates[choice])
                                     {
                                         continue;
                                     }
 
                                 }
 
-                                bool isBroadcast = InstanceHolder32.Call(SingletonHolder063.Invoke(ref keyValuePair), choice);
+                                bool isBroadcast = keyValuePair.Value.Contains(choice);
                                 ControlMIDI controlMIDI = bindings.GetControl(choice);
                                 Core.Modelo.Mapeado mapped = default(Core.Modelo.Mapeado);
                                 // Controls whose device key is not in controlMidiByName are
                                 // neither collected nor registered.
-                                if (Marker080.Call(this.controlMidiByName, controlMIDI.GetDeviceKey(), ref mapped))
+                                if (this.controlMidiByName.TryGetValue(controlMIDI.GetDeviceKey(), out mapped))
                                 {
-                                    string text = Marker016.Call(Marker052.Call(mapped));
+                                    string text = mapped.Accion.Key;
                                     LayerEntry entry = null;
                                     // A cached entry is collected instead of registering the
                                     // control. If adding it throws, the choice is still skipped
                                     // without registering.
-                                    if (ImageCatalog.Call(this.channelSettingsCache, text, ref entry))
+                                    if (this.channelSettingsCache.TryGetValue(text, out entry))
                                     {
                                         try
                                         {
-                                            SingletonHolder110.Call(list, entry);
+                                            list.Add(entry);
                                             continue;
                                         }
                                         catch (Exception)
@@ -86,7 +86,7 @@ namespace Holders {
 			{
                 if (flag2)
                 {
-                    DefaultHolder092.Invoke(backup);
+                    System.Threading.Monitor.Exit(backup);
                 }
 			}
         }
@@ -101,51 +101,51 @@ namespace Holders {
             bool flag = (byte)KeyFactory.Get(25844) != 0;
             LayerEntry entry = null;
             // Only channels present in channelIndices get a send mode or an id-based entry.
-            if (InstanceHolder46.Call(this.channelIndices, SingletonHolder76.Invoke(ref route.Channel)))
+            if (this.channelIndices.ContainsKey(route.Channel.Value))
             {
-                int num = InstanceHolder85.Call(this.channelIndices, SingletonHolder76.Invoke(ref route.Channel));
+                int num = this.channelIndices[route.Channel.Value];
                 if ((int)this.channelRules.MixerModel == KeyFactory.Get(25848))
                 {
-                    if (DefaultHolder722.Invoke(ref route.Channel))
+                    if (route.Channel.HasValue)
                     {
                         // The send mode depends on whether the channel's index is below the
                         // KeyFactory threshold.
-                        SingletonHolder24.Call(this.channelModes, SingletonHolder76.Invoke(ref route.Channel), (LayerEntry.ModoCanalADUSBEnum)((num < KeyFactory.Get(25852)) ? KeyFactory.Get(25860) : KeyFactory.Get(25856)));
+                        this.channelModes[route.Channel.Value] = (LayerEntry.ModoCanalADUSBEnum)((num < KeyFactory.Get(25852)) ? KeyFactory.Get(25860) : KeyFactory.Get(25856));
                     }
                 }
                 // Reusing the entry stored by id keeps one entry per channel id.
-                if (SingletonHolder065.Call(this.channelSettingsById, num))
+                if (this.channelSettingsById.ContainsKey(num))
                 {
                     // Estaba incluido, entonces no es necesario crear otro
-                    entry = SingletonHolder083.Call(this.channelSettingsById, num);
+                    entry = this.channelSettingsById[num];
                 }
                 else if ((int)this.channelRules.MixerModel == KeyFactory.Get(25864))
                 {
                     // No estaba incluido, es necesario crear y añadir
-                    entry = new LayerEntry(this.channelRules, (EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25868), new System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum>(SingletonHolder76.Invoke(ref route.Channel)), default(System.Nullable<int>), (ChannelParameterKind)KeyFactory.Get(25872), new System.Nullable<int>(num), default(System.Nullable<AutomixGroup>), default(System.Nullable<EvbeRo.ControladorVirtual.AutomixGroupsEnum>));
+                    entry = new LayerEntry(this.channelRules, (EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25868), new System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum>(route.Channel.Value), default(System.Nullable<int>), (ChannelParameterKind)KeyFactory.Get(25872), new System.Nullable<int>(num), default(System.Nullable<AutomixGroup>), default(System.Nullable<EvbeRo.ControladorVirtual.AutomixGroupsEnum>));
                     // RegisterEntry's result is what gets stored, which need not be the object
                     // just built.
                     entry = this.RegisterEntry(entry);
-                    SingletonHolder175.Call(this.channelSettingsById, num, entry);
+                    this.channelSettingsById[num] = entry;
                 }
             }
             // When this holds it replaces any entry picked above.
-            if ((int)this.channelRules.MixerModel == 0 && InstanceHolder702.Call(this.activeChannels) >= KeyFactory.Get(25876))
+            if ((int)this.channelRules.MixerModel == 0 && this.activeChannels.NumeroCanalesPrevio >= KeyFactory.Get(25876))
             {
                 System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum> rc1 = route.Channel;
                 EvbeRo.ControladorVirtual.CanalesEnum rc2 = (EvbeRo.ControladorVirtual.CanalesEnum)KeyFactory.Get(25880);
-                if (SharedHolder48.Invoke(ref rc1) == rc2 & DefaultHolder722.Invoke(ref rc1))
+                if (rc1.GetValueOrDefault() == rc2 & rc1.HasValue)
                 {
-                    entry = SharedHolder712.Call(SingletonHolder165.Call(this.channelBindings, (EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25884)), KeyFactory.Get(25888)).PitchBend;
+                    entry = this.channelBindings[(EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25884)][KeyFactory.Get(25888)].PitchBend;
                 }
             }
             // This mode check can replace the entry with route.Aftertouch. It also clears flag,
             // and then route.PitchBend is left unchanged.
-            if (DefaultHolder722.Invoke(ref route.Channel))
+            if (route.Channel.HasValue)
             {
-                if (SingletonHolder194.Call(this.channelModes, SingletonHolder76.Invoke(ref route.Channel)))
+                if (this.channelModes.ContainsKey(route.Channel.Value))
                 {
-                    if ((int)YonderHolder.Call(this.channelModes, SingletonHolder76.Invoke(ref route.Channel)) == KeyFactory.Get(25892))
+                    if ((int)this.channelModes[route.Channel.Value] == KeyFactory.Get(25892))
                     {
                         entry = route.Aftertouch;
                         flag = (byte)KeyFactory.Get(25896) != 0;
@@ -158,27 +158,27 @@ namespace Holders {
             {
                 if (route.PitchBend != null)
                 {
-                    if (SharedHolder73.Call(this.controlIndexLists, route.PitchBend.Label))
+                    if (this.controlIndexLists.ContainsKey(route.PitchBend.Label))
                     {
-                        IndexRemover.Call(IndexListLookup.Call(this.controlIndexLists, route.PitchBend.Label), index);
+                        this.controlIndexLists[route.PitchBend.Label].Remove(index);
                     }
                 }
                 if (route.Aftertouch != null)
                 {
-                    if (SharedHolder73.Call(this.controlIndexLists, route.Aftertouch.Label))
+                    if (this.controlIndexLists.ContainsKey(route.Aftertouch.Label))
                     {
-                        bool removed = IndexRemover.Call(IndexListLookup.Call(this.controlIndexLists, route.Aftertouch.Label), index);
+                        bool removed = this.controlIndexLists[route.Aftertouch.Label].Remove(index);
                     }
                 }
             }
             if (entry != null)
             {
-                InstanceHolder042.Call(this.channelSettingsCache, key, entry);
-                if (!SharedHolder73.Call(this.controlIndexLists, entry.Label))
+                this.channelSettingsCache[key] = entry;
+                if (!this.controlIndexLists.ContainsKey(entry.Label))
                 {
-                    SectionCatalog.Call(this.controlIndexLists, entry.Label, Marker011.Invoke());
+                    this.controlIndexLists.Add(entry.Label, new List<int>());
                 }
-                IndexAppender.Call(IndexListLookup.Call(this.controlIndexLists, entry.Label), index);
+                this.controlIndexLists[entry.Label].Add(index);
             }
             // route.PitchBend takes the resolved entry, even when that entry is null.
             if (flag)
@@ -207,16 +207,14 @@ namespace Holders {
             ChannelSync.ChannelMatcher matcher = new ChannelSync.ChannelMatcher();
             matcher.ExpectedSlots = route;
             ChannelSync.ChannelRoute result = null;
-            List<ChannelSync.ChannelRoute> list = SingletonHolder165.Call(
-                                                                                                                                this.channelBindings, 
-                                                                                                                                (EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25904));
+            List<ChannelSync.ChannelRoute> list = this.channelBindings[(EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25904)];
             // Gives null when the note-on layer or the channel check excludes the route. Otherwise
             // gives the first route accepted by MatchesChannel, or null if none is.
             if ((int)matcher.ExpectedSlots.NoteOn.Layer != KeyFactory.Get(25908))
             {
                 System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum> rc1 = matcher.ExpectedSlots.Channel;
                 EvbeRo.ControladorVirtual.CanalesEnum rc2 = (EvbeRo.ControladorVirtual.CanalesEnum)KeyFactory.Get(25912);
-                if (!(SharedHolder48.Invoke(ref rc1) == rc2 & DefaultHolder722.Invoke(ref rc1)))
+                if (!(rc1.GetValueOrDefault() == rc2 & rc1.HasValue))
                 {
                     result = System.Linq.Enumerable.FirstOrDefault<ChannelSync.ChannelRoute>(System.Linq.Enumerable.Where<ChannelSync.ChannelRoute>(list, new System.Func<ChannelSync.ChannelRoute, bool>(matcher.MatchesChannel)));
                 }

@@ -132,7 +132,7 @@ namespace Holders
                     if (control != null)
                     {
                         ValueControlBase source;
-                        if (configuration.SourcesByName.TryGetValue(MidiControlKey.Invoke(control), out source))
+                        if (configuration.SourcesByName.TryGetValue(control.IdDispositivo, out source))
                         {
                             ControlHandler handler = source as ControlHandler;
                             Sheet sheet = source as Sheet;

@@ -23,7 +23,7 @@ namespace Holders
             ValueControlBase source;
             if (midiControl != null)
             {
-                if (this.configuration.SourcesByName.TryGetValue(MidiControlKey.Invoke(midiControl), out source))
+                if (this.configuration.SourcesByName.TryGetValue(midiControl.IdDispositivo, out source))
                 {
                     handler = source as ControlHandler;
                 }
@@ -81,8 +81,8 @@ namespace Holders
                         Core.Modelo.Mapeado mapping;
                         if (this.channelControls.TryGetValue(key, out mapping))
                         {
-                            Core.Modelo.ControlMIDI midiControl = ControlCaster.Invoke(mapping) as Core.Modelo.ControlMIDI;
-                            ControlHandler handler = this.GetMidiTarget(ControlCaster.Invoke(mapping));
+                            Core.Modelo.ControlMIDI midiControl = mapping.Control as Core.Modelo.ControlMIDI;
+                            ControlHandler handler = this.GetMidiTarget(mapping.Control);
                             if (handler != null)
                             {
                                 System.String name = key;
@@ -96,7 +96,7 @@ namespace Holders
                                 // Only the control matching the action is marked selected. All
                                 // others are sent false, which clears a light left from an earlier
                                 // layer.
-                                System.Boolean isSelected = name.Equals(Marker016.Invoke(action));
+                                System.Boolean isSelected = name.Equals(action.Key);
                                 handler.ApplyControl(midiControl, isSelected, KeyFactory.GetInt32(26732) != 0);
                             }
                         }
@@ -136,20 +136,20 @@ namespace Holders
                 {
                     foreach (System.String key in controllerMap.NamedEffectActions.Keys)
                     {
-                        if (DefaultHolder118.Invoke(key, Messages.GetString(43509)))
+                        if (key != Messages.GetString(43509))
                         {
                             Core.Modelo.Mapeado mapping;
                             if (this.channelControls.TryGetValue(key, out mapping))
                             {
-                                Core.Modelo.ControlMIDI midiControl = ControlCaster.Invoke(mapping) as Core.Modelo.ControlMIDI;
+                                Core.Modelo.ControlMIDI midiControl = mapping.Control as Core.Modelo.ControlMIDI;
                                 // Non-MIDI mappings are skipped here before the lookup.
                                 // GetMidiTarget would return null for them anyway.
                                 if (midiControl != null)
                                 {
-                                    ControlHandler handler = this.GetMidiTarget(ControlCaster.Invoke(mapping));
+                                    ControlHandler handler = this.GetMidiTarget(mapping.Control);
                                     if (handler != null)
                                     {
-                                        System.Boolean isSelected = key.Equals(Marker016.Invoke(action));
+                                        System.Boolean isSelected = key.Equals(action.Key);
                                         handler.ApplyControl(midiControl, isSelected, KeyFactory.GetInt32(26736) != 0);
                                     }
                                 }
@@ -263,8 +263,8 @@ namespace Holders
                     Core.Modelo.Mapeado mapping = null;
                     if (this.channelControls.TryGetValue(string.Format(Messages.GetString(43118), (step + KeyFactory.GetInt32(26792))), out mapping))
                     {
-                        Core.Modelo.ControlMIDI midiControl = ControlCaster.Invoke(mapping) as Core.Modelo.ControlMIDI;
-                        ControlHandler handler = this.GetMidiTarget(ControlCaster.Invoke(mapping));
+                        Core.Modelo.ControlMIDI midiControl = mapping.Control as Core.Modelo.ControlMIDI;
+                        ControlHandler handler = this.GetMidiTarget(mapping.Control);
                         if (handler != null)
                         {
                             System.Boolean isSelected;

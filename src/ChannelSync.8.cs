@@ -19,58 +19,58 @@ namespace Holders
                 // Channel 0 takes its label from the active channel layer rather than from a
                 // channel number.
                 if ((((int)(channel)) == 0)) {
-                    if (((((int)(DefaultHolder101.Invoke(ref activeChannelLayer))) == NumericConstants.Get(26824))
-                                    && NullableHasValue.Invoke(ref activeChannelLayer))) {
+                    if (((((int)(activeChannelLayer.GetValueOrDefault())) == NumericConstants.Get(26824))
+                                    && activeChannelLayer.HasValue)) {
                         label = StringTable.Get(110809);
                     }
                     else {
                         // Each comparison is turned into 1 or 0 and matched against a constant, so
                         // this pair acts as a range test on the layer value. It only passes
-                        // together with the NullableHasValue check on the same field.
-                        if (((((((int)(DefaultHolder101.Invoke(ref activeChannelLayer))) < NumericConstants.Get(26828)) ? 1 : 0) == NumericConstants.Get(26832))
-                                        && NullableHasValue.Invoke(ref activeChannelLayer))
-                                        && ((((((int)(DefaultHolder101.Invoke(ref activeChannelLayer))) > NumericConstants.Get(26836)) ? 1 : 0) == NumericConstants.Get(26840))
-                                        && NullableHasValue.Invoke(ref activeChannelLayer))) {
+                        // together with the HasValue check on the same field.
+                        if (((((((int)(activeChannelLayer.GetValueOrDefault())) < NumericConstants.Get(26828)) ? 1 : 0) == NumericConstants.Get(26832))
+                                        && activeChannelLayer.HasValue)
+                                        && ((((((int)(activeChannelLayer.GetValueOrDefault())) > NumericConstants.Get(26836)) ? 1 : 0) == NumericConstants.Get(26840))
+                                        && activeChannelLayer.HasValue)) {
                             string format = StringTable.Get(9584);
                             System.Nullable<int> layerNumber;
-                            if ((!NullableHasValue.Invoke(ref activeChannelLayer))) {
+                            if ((!activeChannelLayer.HasValue)) {
                                 layerNumber = null;
                             }
                             else {
                                 // The layer value is shifted by two constants so the shown number
                                 // starts from its own base. Keep both constants in step with the
                                 // range test above.
-                                layerNumber = new System.Nullable<int>(((((int)(DefaultHolder101.Invoke(ref activeChannelLayer)))
+                                layerNumber = new System.Nullable<int>(((((int)(activeChannelLayer.GetValueOrDefault()))
                                                 - NumericConstants.Get(26848))
                                                 + NumericConstants.Get(26844)));
                             }
-                            label = DefaultHolder51.Invoke(format, layerNumber.ToString());
+                            label = string.Format(format, layerNumber.ToString());
                         }
                         else {
                             // Checked only after the previous range fails, so overlapping ranges
                             // resolve to the earlier format.
-                            if (((((((int)(DefaultHolder101.Invoke(ref activeChannelLayer))) < NumericConstants.Get(26852)) ? 1 : 0) == NumericConstants.Get(26856))
-                                            && NullableHasValue.Invoke(ref activeChannelLayer))
-                                            && ((((((int)(DefaultHolder101.Invoke(ref activeChannelLayer))) > NumericConstants.Get(26860)) ? 1 : 0) == NumericConstants.Get(26864))
-                                            && NullableHasValue.Invoke(ref activeChannelLayer))) {
+                            if (((((((int)(activeChannelLayer.GetValueOrDefault())) < NumericConstants.Get(26852)) ? 1 : 0) == NumericConstants.Get(26856))
+                                            && activeChannelLayer.HasValue)
+                                            && ((((((int)(activeChannelLayer.GetValueOrDefault())) > NumericConstants.Get(26860)) ? 1 : 0) == NumericConstants.Get(26864))
+                                            && activeChannelLayer.HasValue)) {
                                 string format = StringTable.Get(111135);
                                 System.Nullable<int> layerNumber;
-                                if ((!NullableHasValue.Invoke(ref activeChannelLayer))) {
+                                if ((!activeChannelLayer.HasValue)) {
                                     layerNumber = null;
                                 }
                                 else {
-                                    layerNumber = new System.Nullable<int>(((((int)(DefaultHolder101.Invoke(ref activeChannelLayer)))
+                                    layerNumber = new System.Nullable<int>(((((int)(activeChannelLayer.GetValueOrDefault()))
                                                     - NumericConstants.Get(26872))
                                                     + NumericConstants.Get(26868)));
                                 }
-                                label = DefaultHolder51.Invoke(format, layerNumber.ToString());
+                                label = string.Format(format, layerNumber.ToString());
                             }
                         }
                     }
                 }
                 else {
                     // Channels in this range get a number of base plus channel minus offset, then
-                    // formatted by StaticHolder092. Changing the range bounds without the offset
+                    // formatted by ToString. Changing the range bounds without the offset
                     // shifts every displayed number.
                     if (((((int)(channel))
                                     >= NumericConstants.Get(26876))
@@ -79,7 +79,7 @@ namespace Holders
                         int number = NumericConstants.Get(26884);
                         number = (number + (((int)(channel))));
                         number = (number - NumericConstants.Get(26888));
-                        label = StaticHolder092.Invoke(ref number);
+                        label = number.ToString();
                     }
                     else {
                         if ((((int)(channel)) == NumericConstants.Get(26892))) {
@@ -96,9 +96,7 @@ namespace Holders
                                 int number = NumericConstants.Get(26904);
                                 number = (number + (((int)(channel))));
                                 number = (number - NumericConstants.Get(26908));
-                                label = DefaultHolder51.Invoke(
-                                        format,
-                                        StaticHolder092.Invoke(ref number));
+                                label = string.Format(format, number.ToString());
                             }
                         }
                     }
@@ -109,29 +107,29 @@ namespace Holders
                             == NumericConstants.Get(26912))) {
                     // Same channel 0 rule as the first model, with a different set of layer cases.
                     if ((((int)(channel)) == 0)) {
-                        if (((((int)(DefaultHolder101.Invoke(ref activeChannelLayer))) == NumericConstants.Get(26916))
-                                        && NullableHasValue.Invoke(ref activeChannelLayer))) {
+                        if (((((int)(activeChannelLayer.GetValueOrDefault())) == NumericConstants.Get(26916))
+                                        && activeChannelLayer.HasValue)) {
                             label = StringTable.Get(110809);
                         }
                         else {
-                            if (((((int)(DefaultHolder101.Invoke(ref activeChannelLayer))) == NumericConstants.Get(26920))
-                                            && NullableHasValue.Invoke(ref activeChannelLayer))) {
+                            if (((((int)(activeChannelLayer.GetValueOrDefault())) == NumericConstants.Get(26920))
+                                            && activeChannelLayer.HasValue)) {
                                 label = StringTable.Get(111146);
                             }
                             else {
                                 // The group checks run in this order and the first match wins. A
                                 // layer in more than one group always gets the earlier label.
-                                if (channelRules.IsThirdLayerGroup(DefaultHolder84.Invoke(ref activeChannelLayer))) {
+                                if (channelRules.IsThirdLayerGroup(activeChannelLayer.GetValueOrDefault())) {
                                     System.Nullable<int> layerNumber;
-                                    if ((!NullableHasValue.Invoke(ref activeChannelLayer))) {
+                                    if ((!activeChannelLayer.HasValue)) {
                                         layerNumber = null;
                                     }
                                     else {
-                                        layerNumber = new System.Nullable<int>(((((int)(DefaultHolder101.Invoke(ref activeChannelLayer)))
+                                        layerNumber = new System.Nullable<int>(((((int)(activeChannelLayer.GetValueOrDefault()))
                                                         - NumericConstants.Get(26928))
                                                         + NumericConstants.Get(26924)));
                                     }
-                                    label = SingletonHolder143.Execute(layerNumber.ToString(), NumericConstants.Get(26932));
+                                    label = layerNumber.ToString().PadLeft(NumericConstants.Get(26932));
                                     // Each ShiftText call works on the result of the previous one.
                                     // Changing the start, step or end position changes the final
                                     // text.
@@ -142,32 +140,32 @@ namespace Holders
                                     }
                                 }
                                 else {
-                                    if (channelRules.IsFourthLayerGroup(DefaultHolder84.Invoke(ref activeChannelLayer))) {
+                                    if (channelRules.IsFourthLayerGroup(activeChannelLayer.GetValueOrDefault())) {
                                         string format = StringTable.Get(111135);
                                         System.Nullable<int> layerNumber;
-                                        if ((!NullableHasValue.Invoke(ref activeChannelLayer))) {
+                                        if ((!activeChannelLayer.HasValue)) {
                                             layerNumber = null;
                                         }
                                         else {
-                                            layerNumber = new System.Nullable<int>(((((int)(DefaultHolder101.Invoke(ref activeChannelLayer)))
+                                            layerNumber = new System.Nullable<int>(((((int)(activeChannelLayer.GetValueOrDefault()))
                                                             - NumericConstants.Get(26952))
                                                             + NumericConstants.Get(26948)));
                                         }
-                                        label = DefaultHolder51.Invoke(format, layerNumber.ToString());
+                                        label = string.Format(format, layerNumber.ToString());
                                     }
                                     else {
-                                        if (channelRules.IsFifthLayerGroup(DefaultHolder84.Invoke(ref activeChannelLayer))) {
+                                        if (channelRules.IsFifthLayerGroup(activeChannelLayer.GetValueOrDefault())) {
                                             string format = StringTable.Get(31501);
                                             System.Nullable<int> layerNumber;
-                                            if ((!NullableHasValue.Invoke(ref activeChannelLayer))) {
+                                            if ((!activeChannelLayer.HasValue)) {
                                                 layerNumber = null;
                                             }
                                             else {
-                                                layerNumber = new System.Nullable<int>(((((int)(DefaultHolder101.Invoke(ref activeChannelLayer)))
+                                                layerNumber = new System.Nullable<int>(((((int)(activeChannelLayer.GetValueOrDefault()))
                                                                 - NumericConstants.Get(26960))
                                                                 + NumericConstants.Get(26956)));
                                             }
-                                            label = DefaultHolder51.Invoke(format, layerNumber.ToString());
+                                            label = string.Format(format, layerNumber.ToString());
                                         }
                                     }
                                 }
@@ -184,7 +182,7 @@ namespace Holders
                             int number = NumericConstants.Get(26972);
                             number = (number + (((int)(channel))));
                             number = (number - NumericConstants.Get(26976));
-                            label = StaticHolder092.Invoke(ref number);
+                            label = number.ToString();
                         }
                         else {
                             if (((((int)(channel))
@@ -195,9 +193,7 @@ namespace Holders
                                 int number = NumericConstants.Get(26988);
                                 number = (number + (((int)(channel))));
                                 number = (number - NumericConstants.Get(26992));
-                                label = DefaultHolder51.Invoke(
-                                        format,
-                                        StaticHolder092.Invoke(ref number));
+                                label = string.Format(format, number.ToString());
                             }
                             else {
                                 if ((((int)(channel)) == NumericConstants.Get(26996))) {
@@ -212,7 +208,7 @@ namespace Holders
                                                         >= NumericConstants.Get(27004))
                                                         && (((int)(channel))
                                                         <= NumericConstants.Get(27008)))) {
-                                            label = Marker014.Execute(channel.ToString(), NumericConstants.Get(27012));
+                                            label = channel.ToString().Substring(NumericConstants.Get(27012));
                                         }
                                     }
                                 }
@@ -222,8 +218,8 @@ namespace Holders
                 }
             }
             // Sheets are written only after the label is fully built, and only when
-            // CanvasCatalog.Invoke returns false for it.
-            if (!CanvasCatalog.Invoke(label)) {
+            // it is not null or empty.
+            if (!string.IsNullOrEmpty(label)) {
                 // ToList takes a snapshot of the matching sources, so the loop does not enumerate
                 // the live Sources collection while each sheet is updated.
                 foreach (Sheet item in configuration.Sources.OfType<Sheet>().Select(o => o).ToList()) {
@@ -246,7 +242,7 @@ namespace Holders
                 case CapasEfectosEnum.Ecualizador:
                     // The equalizer label carries both band values, so it changes whenever either
                     // band changes.
-                    effectName = TemplateFormatter.Invoke(StringTable.Get(111177), equalizerBandLow, equalizerBandHigh);
+                    effectName = string.Format(StringTable.Get(111177), equalizerBandLow, equalizerBandHigh);
                     break;
                 case CapasEfectosEnum.Gain:
                     effectName = StringTable.Get(43444);
@@ -264,11 +260,11 @@ namespace Holders
                     effectName = StringTable.Get(111203);
                     break;
             }
-            string text = InstanceHolder14.Execute(effectName, NumericConstants.Get(27016));
+            string text = effectName.PadRight(NumericConstants.Get(27016));
             string suffix = "";
             // The enum name of channelLayer is matched against table strings further down, once
             // all the fixed values have failed.
-            string layerName = SharedHolder104.Execute(channelLayer.ToString());
+            string layerName = channelLayer.ToString().ToUpper();
 
             // Fixed channelLayer values are checked first. Only values that match none of them
             // fall through to the name tests.
@@ -300,22 +296,22 @@ namespace Holders
                                         suffix = StringTable.Get(111245);
                                     }
                                     else {
-                                        if (SingletonHolderFive.Execute(layerName, StringTable.Get(109999))) {
+                                        if (layerName.StartsWith(StringTable.Get(109999))) {
                                             int number = ((((int)(channelLayer))
                                                             - NumericConstants.Get(27044))
                                                             + NumericConstants.Get(27048));
                                             // The same derived number picks one of two formats
                                             // depending on which side of the constant it falls.
                                             if ((number < NumericConstants.Get(27052))) {
-                                                suffix = StringFormatter.Invoke(StringTable.Get(111254), number);
+                                                suffix = string.Format(StringTable.Get(111254), number);
                                             }
                                             else {
-                                                suffix = StringFormatter.Invoke(StringTable.Get(111267), number);
+                                                suffix = string.Format(StringTable.Get(111267), number);
                                             }
                                         }
                                         else {
-                                            if (SingletonHolderFive.Execute(layerName, StringTable.Get(110855))) {
-                                                suffix = StringFormatter.Invoke(StringTable.Get(111278), ((((int)(channelLayer)) - NumericConstants.Get(27056)) + NumericConstants.Get(27060)));
+                                            if (layerName.StartsWith(StringTable.Get(110855))) {
+                                                suffix = string.Format(StringTable.Get(111278), ((((int)(channelLayer)) - NumericConstants.Get(27056)) + NumericConstants.Get(27060)));
                                             }
                                         }
                                     }
@@ -329,14 +325,14 @@ namespace Holders
             // This is where the suffix starts when right-aligned to the end of text. For example,
             // a text of length 16 and a suffix of length 4 give position 12. A suffix longer than
             // the text makes this negative.
-            int position = LengthAccess.Execute(text) - LengthAccess.Execute(suffix);
+            int position = text.Length - suffix.Length;
             // Slicing and inserting share the same position, so the suffix lands where the sliced
             // span was. An empty suffix gives position equal to the text length.
-            text = StringSlicer.Execute(text, position, LengthAccess.Execute(suffix));
-            text = StringInserter.Execute(text, position, suffix);
-            // Same rule as the channel label: sheets are written only when CanvasCatalog.Invoke
-            // returns false for the final text.
-            if (!CanvasCatalog.Invoke(text)) {
+            text = text.Remove(position, suffix.Length);
+            text = text.Insert(position, suffix);
+            // Same rule as the channel label: sheets are written only when the final text is
+            // not null or empty.
+            if (!string.IsNullOrEmpty(text)) {
                 foreach (Sheet item in configuration.Sources.OfType<Sheet>().Select(o => o).ToList()) {
                     item.SetSecondaryText(text);
                 }
@@ -344,9 +340,9 @@ namespace Holders
         }
 
         private void WriteTrackName(Sheet sheet, int index, LayerEntry entry) {
-            // The track name is written only when InstanceHolder69.Execute accepts the sheet
-            // settings. Otherwise the sheet is left unchanged.
-            if (InstanceHolder69.Execute(sheet.Settings)) {
+            // The track name is written only when the sheet settings have LCDs. Otherwise the
+            // sheet is left unchanged.
+            if (sheet.Settings.LCDs) {
                 string text = TextFormatter.Normalize(entry.ValueText);
                 // The page kind is a constant plus index, so consecutive indexes address
                 // consecutive ChoiceKind values. Casting an int to an enum does not check that the

@@ -14,16 +14,11 @@ namespace Holders {
             /// </summary>
             internal bool ShouldForward(Core.Modelo.Mapeado mapping)
             {
-                if (StringEqualityChecker.Invoke(MidiControlKey.Call
-                    (ControlCaster.Call
-                    (mapping)), 
-                    Marker046.Call(Controller)))
+                if (string.Equals(mapping.Control.IdDispositivo, Controller.NombreDispositivo))
                 {
-                    return StaticHolder026.Call
-                    (Marker016.Call
-                    (Marker052.Call
-                    (mapping)), SingletonHolder81.Invoke(StringTable.Get(43099), NumericConstants.GetInt32(33216),
-                        LengthAccess.Invoke(StringTable.Get(43099)) - NumericConstants.GetInt32(33220)));
+                    return mapping.Accion.Key.StartsWith(
+                    StringTable.Get(43099).Substring(NumericConstants.GetInt32(33216),
+                        StringTable.Get(43099).Length - NumericConstants.GetInt32(33220)));
                 }
                 return NumericConstants.GetInt32(33224) != 0;
             }
@@ -71,7 +66,7 @@ namespace Holders {
 
             public void CaptureTimestamp()
             {
-                this.Timestamp = new long?(InstanceHolder252.Invoke());
+                this.Timestamp = new long?(ZenbeviaUtils.Utils.UnixTimestampMS);
             }
 
             public bool IsWithinWindow()
@@ -79,17 +74,17 @@ namespace Holders {
                 bool result;
                 // With no captured timestamp, the fixed fallback decides the result instead of a
                 // time comparison.
-                if (NullableLongCheck.Invoke(ref this.Timestamp))
+                if (this.Timestamp.HasValue)
                 {
                     long? elapsed;
                     long limit;
-                    long now = InstanceHolder252.Invoke();
+                    long now = ZenbeviaUtils.Utils.UnixTimestampMS;
                     long? stamp = this.Timestamp;
-                    elapsed = (NullableLongCheck.Invoke(ref stamp) ? new long?(now - BeaconHolder.Invoke(ref stamp)) : default(long?));
+                    elapsed = (stamp.HasValue ? new long?(now - stamp.GetValueOrDefault()) : default(long?));
                     limit = NumericConstants.GetInt32(33172);
                     // A strict less-than, so an elapsed time equal to the limit falls outside the
                     // window.
-                    result = BeaconHolder.Invoke(ref elapsed) < limit & NullableLongCheck.Invoke(ref elapsed);
+                    result = elapsed.GetValueOrDefault() < limit & elapsed.HasValue;
                 }
                 else
                 {
@@ -108,20 +103,20 @@ namespace Holders {
                 {
                     // The new value counts as settled when it lies within the threshold of
                     // LastValue; otherwise the checks below decide.
-                    bool result = DefaultHolder77.Invoke(NullableFloatValue.Invoke(ref this.LastValue) - value) < NumericConstants.GetSingle(33180);
+                    bool result = Math.Abs(this.LastValue.GetValueOrDefault() - value) < NumericConstants.GetSingle(33180);
                     if (!result)
                     {
-                        if (NullableFloatCheck.Invoke(ref this.PreviousValue))
+                        if (this.PreviousValue.HasValue)
                         {
                             float? previous = this.PreviousValue;
                             float? last = this.LastValue;
                             bool crossedBelow = false;
                             // Movement from PreviousValue down toward LastValue, then past it.
                             // Example: previous 0.8, last 0.5, value 0.3 sets crossedBelow.
-                            if (StaticHolder107.Invoke(ref previous) > StaticHolder107.Invoke(ref last) & (NullableFloatCheck.Invoke(ref previous) & NullableFloatCheck.Invoke(ref last)))
+                            if (previous.GetValueOrDefault() > last.GetValueOrDefault() & (previous.HasValue & last.HasValue))
                             {
                                 last = this.LastValue;
-                                crossedBelow = value < StaticHolder107.Invoke(ref last) & NullableFloatCheck.Invoke(ref last);
+                                crossedBelow = value < last.GetValueOrDefault() & last.HasValue;
                             }
                             int flag;
                             if (crossedBelow)
@@ -135,10 +130,10 @@ namespace Holders {
                                 // The mirror case, upward past LastValue. Example: previous 0.2,
                                 // last 0.5, value 0.7 gives flag 1. A value that turns back before
                                 // reaching LastValue gives 0.
-                                if (StaticHolder107.Invoke(ref previous) < StaticHolder107.Invoke(ref last) & (NullableFloatCheck.Invoke(ref previous) & NullableFloatCheck.Invoke(ref last)))
+                                if (previous.GetValueOrDefault() < last.GetValueOrDefault() & (previous.HasValue & last.HasValue))
                                 {
                                     last = this.LastValue;
-                                    flag = value > StaticHolder107.Invoke(ref last) & NullableFloatCheck.Invoke(ref last) ? 1 : 0;
+                                    flag = value > last.GetValueOrDefault() & last.HasValue ? 1 : 0;
                                 }
                                 else
                                 {
@@ -165,9 +160,9 @@ namespace Holders {
             internal bool MatchesChannel(ChannelSync.ChannelRoute route)
             {
                 EvbeRo.ControladorVirtual.CanalesEnum? channel = route.Channel;
-                EvbeRo.ControladorVirtual.CanalesEnum expected = SingletonHolder76.Invoke(ref this.ExpectedSlots.Channel);
+                EvbeRo.ControladorVirtual.CanalesEnum expected = this.ExpectedSlots.Channel.Value;
                 // Uses & rather than &&, so both operands are always evaluated.
-                return SharedHolder48.Invoke(ref channel) == expected & DefaultHolder722.Invoke(ref channel);
+                return channel.GetValueOrDefault() == expected & channel.HasValue;
             }
         }
 
@@ -180,9 +175,9 @@ namespace Holders {
             /// </summary>
             internal bool ChannelMatches(ChannelSync.ChannelRoute route)
             {
-                EvbeRo.ControladorVirtual.CanalesEnum channel = SharedHolder48.Invoke(ref route.Channel);
+                EvbeRo.ControladorVirtual.CanalesEnum channel = route.Channel.GetValueOrDefault();
                 EvbeRo.ControladorVirtual.CanalesEnum? expected = this.Event.Channel;
-                return (channel == SingletonHolder76.Invoke(ref expected) ? true : false);
+                return (channel == expected.Value ? true : false);
             }
         }
 
@@ -195,7 +190,7 @@ namespace Holders {
             /// </summary>
             internal bool ContainsSource(LayerEntry entry)
             {
-                return (ListContains.Call(this.Candidates, entry.Parameter) ? true : false);
+                return (this.Candidates.Contains(entry.Parameter) ? true : false);
             }
         }
 
@@ -223,7 +218,7 @@ namespace Holders {
         [Serializable]
         internal sealed class SyncCache
         {
-            public static readonly ChannelSync.SyncCache Empty = SyncCacheFactory.Invoke();
+            public static readonly ChannelSync.SyncCache Empty = new ChannelSync.SyncCache();
             public static Func<Sheet, Sheet> Identity;
             public static Func<ControlHandler, bool> IsNoteOnMessage;
             public static Func<LayerEntry, bool> IsActiveEvent;
@@ -245,7 +240,7 @@ namespace Holders {
 
             internal bool IsNoteOnType(ControlHandler handler)
             {
-                return (int)StaticHolder091.Call(handler.Settings) == NumericConstants.GetInt32(33200);
+                return (int)handler.Settings.TipoControladoraMIDI == NumericConstants.GetInt32(33200);
             }
 
             internal bool IsActive(LayerEntry entry)
@@ -255,13 +250,13 @@ namespace Holders {
 
             internal bool IsNoteOffType(ControlHandler handler)
             {
-                return (int)StaticHolder091.Call(handler.Settings) == NumericConstants.GetInt32(33204);
+                return (int)handler.Settings.TipoControladoraMIDI == NumericConstants.GetInt32(33204);
             }
 
             internal EvbeRo.ControladorVirtual.CanalesEnum GetChannel(KeyValuePair<EvbeRo.ControladorVirtual.CanalesEnum, int> pair)
             {
                 KeyValuePair<EvbeRo.ControladorVirtual.CanalesEnum, int> current = pair;
-                return SingletonHolder97.Invoke(ref current);
+                return current.Key;
             }
 
             internal Sheet PassThroughValue(Sheet item)
@@ -276,12 +271,12 @@ namespace Holders {
 
             internal bool IsControlChangeType(ControlHandler handler)
             {
-                return (int)StaticHolder091.Call(handler.Settings) == NumericConstants.GetInt32(33208);
+                return (int)handler.Settings.TipoControladoraMIDI == NumericConstants.GetInt32(33208);
             }
 
             internal bool IsPitchBendType(ControlHandler handler)
             {
-                return (int)StaticHolder091.Call(handler.Settings) == NumericConstants.GetInt32(33212);
+                return (int)handler.Settings.TipoControladoraMIDI == NumericConstants.GetInt32(33212);
             }
         }
 
@@ -295,7 +290,7 @@ namespace Holders {
             internal bool MatchesKeyChannel(KeyValuePair<EvbeRo.ControladorVirtual.CanalesEnum, int> pair)
             {
                 KeyValuePair<EvbeRo.ControladorVirtual.CanalesEnum, int> current = pair;
-                return PairValueGetter.Invoke(ref current) == StaticHolder037.Invoke(ref this.ExpectedChannelId);
+                return current.Value == this.ExpectedChannelId.Value;
             }
         }
 

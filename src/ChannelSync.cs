@@ -595,7 +595,7 @@ namespace Holders
             int canal = firstControlIndex;
             foreach (ControlHandler fuente in configuration.Sources.OfType<ControlHandler>().Where(SyncCache.IsNoteOnMessage ?? (SyncCache.IsNoteOnMessage = SyncCache.Empty.IsNoteOnType)).ToList())
             {
-                int teclas = HandleCatalog.Invoke((MidiControllerSettings)fuente.Settings);
+                int teclas = ((MidiControllerSettings)fuente.Settings).NumeroFaders;
                 Sheet hoja = fuente as Sheet;
                 for (int i = 0; hoja != null && i < teclas && canal + i < rutas.Count; i++)
                 {

@@ -25,7 +25,7 @@ namespace Holders
                 foreach (var elementoMolde in listaMoldes)
                 {
                     var hoja = elementoMolde as Sheet;
-                    if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
+                    if (hoja != null && hoja.Settings.LCDs)
                     {
                         hoja.ResetPrimaryText(ConstantPool.Get(27092) != 0);
                     }
@@ -34,12 +34,12 @@ namespace Holders
 
             // The route list is read once per sync, so every key in this pass sees the same
             // routing.
-            var listaRutas = RouteListHolder.Invoke(channelBindings, channelLayer);
+            var listaRutas = channelBindings[channelLayer];
 
             List<ChannelRoute> listaRutasUsar;
             if (UsesAlternateLayer())
             {
-                listaRutasUsar = RouteListHolder.Invoke(channelBindings, (ControladorVirtual.CapasCanalesEnum)ConstantPool.Get(27096));
+                listaRutasUsar = channelBindings[(ControladorVirtual.CapasCanalesEnum)ConstantPool.Get(27096)];
             }
             else
             {
@@ -56,11 +56,11 @@ namespace Holders
 
                 foreach (var elementoMolde in listaMoldes)
                 {
-                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((MidiControllerSettings)elementoMolde.Settings);
+                    var cantidadTeclasPorBloque = ((MidiControllerSettings)elementoMolde.Settings).NumeroFaders;
 
                     var hoja = elementoMolde as Sheet;
 
-                    if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
+                    if (hoja != null && hoja.Settings.LCDs)
                     {
                         for (int indiceTecla = ConstantPool.Get(27104); indiceTecla < cantidadTeclasPorBloque; indiceTecla += ConstantPool.Get(27220))
                         {
@@ -83,7 +83,7 @@ namespace Holders
 
                                 if (esUltimaTecla)
                                 {
-                                    canalMidi = InstanceHolder43.Invoke(layerBindings, channelLayer);
+                                    canalMidi = layerBindings[channelLayer];
                                 }
                                 else
                                 {
@@ -123,11 +123,11 @@ namespace Holders
                                     // non-blank layer preset title for layer routes, then the
                                     // built-in default name, then a generated name from the layer
                                     // number.
-                                    if (canalMapeado != 0 && channelSlots.ContainsKey(canalMapeado) && !CanvasCatalog.Call(channelSlots[canalMapeado].Label))
+                                    if (canalMapeado != 0 && channelSlots.ContainsKey(canalMapeado) && !string.IsNullOrEmpty(channelSlots[canalMapeado].Label))
                                     {
                                         textoCanal = channelSlots[canalMapeado].Label;
                                     }
-                                    else if (canalMapeado == 0 && channelValuesByLayer.ContainsKey(capaCanal) && !CanvasCatalog.Call(channelValuesByLayer[capaCanal].Label))
+                                    else if (canalMapeado == 0 && channelValuesByLayer.ContainsKey(capaCanal) && !string.IsNullOrEmpty(channelValuesByLayer[capaCanal].Label))
                                     {
                                         textoCanal = channelValuesByLayer[capaCanal].Label;
                                     }
@@ -228,11 +228,11 @@ namespace Holders
 
                 foreach (var elementoMolde in listaMoldes)
                 {
-                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((MidiControllerSettings)elementoMolde.Settings);
+                    var cantidadTeclasPorBloque = ((MidiControllerSettings)elementoMolde.Settings).NumeroFaders;
 
                     var hoja = elementoMolde as Sheet;
 
-                    if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
+                    if (hoja != null && hoja.Settings.LCDs)
                     {
                         for (int indiceTecla = ConstantPool.Get(27232); indiceTecla < cantidadTeclasPorBloque; indiceTecla += ConstantPool.Get(27256))
                         {
@@ -262,7 +262,7 @@ namespace Holders
             foreach (var elementoMolde in listaMoldes)
             {
                 var hoja = elementoMolde as Sheet;
-                if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
+                if (hoja != null && hoja.Settings.LCDs)
                 {
                     hoja.ClearPrimaryDirty();
                 }
@@ -284,7 +284,7 @@ namespace Holders
 
             var listaMoldes = configuration.Sources.OfType<ControlHandler>().Where(SyncCache.IsNoteOffMessage ?? (SyncCache.IsNoteOffMessage = SyncCache.Empty.IsNoteOffType)).ToList();
 
-            var listaRutas = RouteListHolder.Invoke(channelBindings, channelLayer);
+            var listaRutas = channelBindings[channelLayer];
 
             if (esActivoSonido)
             {
@@ -296,7 +296,7 @@ namespace Holders
 
                 foreach (var elementoMolde in listaMoldes)
                 {
-                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((MidiControllerSettings)elementoMolde.Settings);
+                    var cantidadTeclasPorBloque = ((MidiControllerSettings)elementoMolde.Settings).NumeroFaders;
 
                     var elementoTexto = elementoMolde as Sheet;
 
@@ -318,7 +318,7 @@ namespace Holders
 
                                 if (esUltimaTecla)
                                 {
-                                    canalMidi = InstanceHolder43.Invoke(layerBindings, channelLayer);
+                                    canalMidi = layerBindings[channelLayer];
                                 }
                                 else
                                 {
