@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using EvbeRo;
 using EvbeRo.ControladorVirtual;
-using ControlMIDIXR = Holders.ChannelParameterKind;
 
 namespace Holders
 {
@@ -19,11 +18,11 @@ namespace Holders
             this.channelLayerEffects = new Dictionary<CapasCanalesEnum, Dictionary<CapasEfectosEnum, List<LayerEntry>>>();
             this.layerWeights = new Dictionary<CapasEfectosEnum, int>();
             this.layerOffsets = new Dictionary<CapasEfectosEnum, int>();
-            LayerEntry canalMIDIIN;
-            ControlMIDIXR[] controlesTodos = LayerEntry.ParametersGroup1;
-            ControlMIDIXR[] controlesDato = LayerEntry.ParametersGroup2;
-            ControlMIDIXR[] controlesPosicion = LayerEntry.ParametersGroup3;
-            ControlMIDIXR[] controlesPower = LayerEntry.ParametersGroup4;
+            LayerEntry entry;
+            ChannelParameterKind[] controlesTodos = LayerEntry.ParametersGroup1;
+            ChannelParameterKind[] controlesDato = LayerEntry.ParametersGroup2;
+            ChannelParameterKind[] controlesPosicion = LayerEntry.ParametersGroup3;
+            ChannelParameterKind[] controlesPower = LayerEntry.ParametersGroup4;
             // One more slot than stepCount per row. With stepCount 3, num is 4.
             int num = this.stepCount + 1;
             // Rounds up so a partial last row still counts. For example, 10 controls with num 4
@@ -63,13 +62,13 @@ namespace Holders
                         {
                             if (this.channelRules.IsLayerChannelPairValid(capasCanalesEnum, canalesEnum))
                             {
-                                foreach (ControlMIDIXR controlMIDIXR in controlesTodos)
+                                foreach (ChannelParameterKind parameter in controlesTodos)
                                 {
-                                    canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, controlMIDIXR, null, null, null);
+                                    entry = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, parameter, null, null, null);
                                     // Dictionary.Add throws if a Label repeats.
                                     // Every entry built here must get a distinct ID.
-                                    this.entryIndex.Add(canalMIDIIN.Label, canalMIDIIN);
-                                    this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                    this.entryIndex.Add(entry.Label, entry);
+                                    this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(entry);
                                 }
                             }
                         }
@@ -77,11 +76,11 @@ namespace Holders
                         {
                             if (this.channelRules.CanRouteLeft(capasCanalesEnum, canalesEnum))
                             {
-                                foreach (ControlMIDIXR controlMIDIXR2 in controlesPower)
+                                foreach (ChannelParameterKind parameter in controlesPower)
                                 {
-                                    canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, controlMIDIXR2, null, null, null);
-                                    this.entryIndex.Add(canalMIDIIN.Label, canalMIDIIN);
-                                    this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                    entry = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, parameter, null, null, null);
+                                    this.entryIndex.Add(entry.Label, entry);
+                                    this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(entry);
                                 }
                             }
                         }
@@ -89,20 +88,20 @@ namespace Holders
                         {
                             if (this.channelRules.CanRouteRight(capasCanalesEnum, canalesEnum))
                             {
-                                foreach (ControlMIDIXR controlMIDIXR3 in controlesDato)
+                                foreach (ChannelParameterKind parameter in controlesDato)
                                 {
-                                    canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, controlMIDIXR3, null, null, null);
-                                    this.entryIndex.Add(canalMIDIIN.Label, canalMIDIIN);
+                                    entry = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, parameter, null, null, null);
+                                    this.entryIndex.Add(entry.Label, entry);
                                     // Master entries are stored per layer in
                                     // channelLayerEffects, not per channel. Every other channel
                                     // goes into channelEffectLayers.
                                     if (canalesEnum == CanalesEnum.Master)
                                     {
-                                        this.channelLayerEffects[capasCanalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                        this.channelLayerEffects[capasCanalesEnum][capasEfectosEnum].Add(entry);
                                     }
                                     else
                                     {
-                                        this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                        this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(entry);
                                     }
                                 }
                             }
@@ -124,17 +123,17 @@ namespace Holders
                                 int l = 0;
                                 for (int i = 1; i <= ultimaPosicion; i++)
                                 {
-                                    foreach (ControlMIDIXR controlVirtualMIDI in controlesPosicion)
+                                    foreach (ChannelParameterKind parameter in controlesPosicion)
                                     {
-                                        canalMIDIIN = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, new int?(i), controlVirtualMIDI, null, null, null);
-                                        this.entryIndex.Add(canalMIDIIN.Label, canalMIDIIN);
+                                        entry = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, new int?(i), parameter, null, null, null);
+                                        this.entryIndex.Add(entry.Label, entry);
                                         if (canalesEnum == CanalesEnum.Master)
                                         {
-                                            this.channelLayerEffects[capasCanalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                            this.channelLayerEffects[capasCanalesEnum][capasEfectosEnum].Add(entry);
                                         }
                                         else
                                         {
-                                            this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(canalMIDIIN);
+                                            this.channelEffectLayers[canalesEnum][capasEfectosEnum].Add(entry);
                                         }
                                     }
                                     // l counts how many slots have been filled since the last

@@ -17,8 +17,8 @@ namespace Holders {
                 if (string.Equals(mapping.Control.IdDispositivo, Controller.NombreDispositivo))
                 {
                     return mapping.Accion.Key.StartsWith(
-                    StringTable.Get(43099).Substring(NumericConstants.GetInt32(33216),
-                        StringTable.Get(43099).Length - NumericConstants.GetInt32(33220)));
+                        StringTable.Get(43099).Substring(NumericConstants.GetInt32(33216),
+                            StringTable.Get(43099).Length - NumericConstants.GetInt32(33220)));
                 }
                 return NumericConstants.GetInt32(33224) != 0;
             }
