@@ -130,7 +130,7 @@ namespace Holders {
                 }
             }
             // When this holds it replaces any entry picked above.
-            if ((int)this.channelRules.MixerModel == 0 && this.activeChannels.NumeroCanalesPrevio >= KeyFactory.Get(25876))
+            if ((int)this.channelRules.MixerModel == 0 && this.mixerDevice.NumeroCanalesPrevio >= KeyFactory.Get(25876))
             {
                 System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum> rc1 = route.Channel;
                 EvbeRo.ControladorVirtual.CanalesEnum rc2 = (EvbeRo.ControladorVirtual.CanalesEnum)KeyFactory.Get(25880);

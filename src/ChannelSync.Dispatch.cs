@@ -93,7 +93,7 @@ namespace Holders
                     }
                     if (IsEffectSelected())
                     {
-                        RefreshChannelLabels(false);
+                        RefreshKeyColours(false);
                     }
                 }
             }

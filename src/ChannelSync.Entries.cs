@@ -57,10 +57,10 @@ namespace Holders {
             }
             int n;
             // Bank paths exist only for mixer model 0 and are numbered by position in
-            // activeChannels, not by channel value.
+            // the mixer device's USB channels, not by channel value.
             if ((int)channelRules.MixerModel == 0) {
                 n = KeyFactory.GetInt(25480);
-                List<CanalesEnum>.Enumerator com0 = activeChannels.CanalesUSB.GetEnumerator();
+                List<CanalesEnum>.Enumerator com0 = mixerDevice.CanalesUSB.GetEnumerator();
                 try {
                     while (com0.MoveNext()) {
                         CanalesEnum channel = com0.Current;
@@ -94,12 +94,12 @@ namespace Holders {
                         }
                         femOscIndex = n1 - KeyFactory.GetInt(25520);
                     } else if ((int)channelRules.MixerModel == 0) {
-                        if (n1 <= activeChannels.NumeroCanalesPrevio) {
+                        if (n1 <= mixerDevice.NumeroCanalesPrevio) {
                             femOscIndex = n1;
                         } else {
                             // Indices past the active channel count wrap round. For example, with
                             // 16 active channels, n1 = 18 gives 2 plus a fixed offset.
-                            femOscIndex = n1 - activeChannels.NumeroCanalesPrevio + KeyFactory.GetInt(25524);
+                            femOscIndex = n1 - mixerDevice.NumeroCanalesPrevio + KeyFactory.GetInt(25524);
                         }
                     }
                     // The by-id entry is built only when this check on femOscIndex passes.

@@ -270,7 +270,7 @@ namespace Holders
 
             // Colours are refreshed after labels with the same omitirLimpieza flag, so both follow
             // the same live or idle rule.
-            RefreshChannelLabels(omitirLimpieza);
+            RefreshKeyColours(omitirLimpieza);
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace Holders
         /// The panel list here uses a different filter from SyncChannels, so block counting may
         /// differ between the two passes.
         /// </summary>
-        private void RefreshChannelLabels(bool omitirLimpieza = false)
+        private void RefreshKeyColours(bool omitirLimpieza = false)
         {
             var esActivoSonido = IsOutputActive();
 
@@ -403,9 +403,9 @@ namespace Holders
         /// </summary>
         protected void RaiseChanged()
         {
-            if (changedHandler2 != null)
+            if (changedHandler != null)
             {
-                changedHandler2(this, EventArgs.Empty);
+                changedHandler(this, EventArgs.Empty);
             }
         }
     }

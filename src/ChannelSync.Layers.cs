@@ -9,8 +9,8 @@ namespace Holders
     {
         /// <summary>
         /// Fills the channel and layer lookup tables and entryIndex from the three enums, and
-        /// computes a weight and offset per effect. Weight is the number of rows of num (stepCount
-        /// + 1) slots that the effect's controls need.
+        /// computes a weight and offset per effect. Weight is the number of rows of rowSize
+        /// (stepCount + 1) slots that the effect's controls need.
         /// </summary>
         private void BuildLayers()
         {
@@ -23,15 +23,15 @@ namespace Holders
             ChannelParameterKind[] controlesDato = LayerEntry.ParametersGroup2;
             ChannelParameterKind[] controlesPosicion = LayerEntry.ParametersGroup3;
             ChannelParameterKind[] controlesPower = LayerEntry.ParametersGroup4;
-            // One more slot than stepCount per row. With stepCount 3, num is 4.
-            int num = this.stepCount + 1;
-            // Rounds up so a partial last row still counts. For example, 10 controls with num 4
+            // One more slot than stepCount per row. With stepCount 3, rowSize is 4.
+            int rowSize = this.stepCount + 1;
+            // Rounds up so a partial last row still counts. For example, 10 controls with rowSize 4
             // gives ceil(2.5) = 3.
-            this.layerWeights[CapasEfectosEnum.Gate] = Convert.ToInt32(Math.Ceiling((double)controlesTodos.Length / (double)num));
+            this.layerWeights[CapasEfectosEnum.Gate] = Convert.ToInt32(Math.Ceiling((double)controlesTodos.Length / (double)rowSize));
             this.layerOffsets[CapasEfectosEnum.Gate] = 0;
-            this.layerWeights[CapasEfectosEnum.Compresor] = Convert.ToInt32(Math.Ceiling((double)controlesDato.Length / (double)num));
+            this.layerWeights[CapasEfectosEnum.Compresor] = Convert.ToInt32(Math.Ceiling((double)controlesDato.Length / (double)rowSize));
             this.layerOffsets[CapasEfectosEnum.Compresor] = this.layerWeights[CapasEfectosEnum.Compresor];
-            this.layerWeights[CapasEfectosEnum.PreampHPF] = Convert.ToInt32(Math.Ceiling((double)controlesPower.Length / (double)num));
+            this.layerWeights[CapasEfectosEnum.PreampHPF] = Convert.ToInt32(Math.Ceiling((double)controlesPower.Length / (double)rowSize));
             this.layerOffsets[CapasEfectosEnum.PreampHPF] = 0;
             foreach (CapasEfectosEnum capasEfectosEnum in Enum.GetValues(typeof(CapasEfectosEnum)))
             {
@@ -140,15 +140,15 @@ namespace Holders
                                     // padding.
                                     l += controlesPosicion.Length;
                                     // Pads with null only when a row of position controls fits in
-                                    // num and adding one more row would go past num. For example,
-                                    // with 3 position controls and num 5, after the first row l is
-                                    // 3. Since 5 >= 3 and 5 < 6, m runs over 3 and 4, so two nulls
-                                    // are added and every row takes exactly num slots. If num is
-                                    // smaller than the number of position controls, no padding is
-                                    // ever added.
-                                    if (num >= controlesPosicion.Length && num < l + controlesPosicion.Length)
+                                    // rowSize and adding one more row would go past rowSize. For
+                                    // example, with 3 position controls and rowSize 5, after the
+                                    // first row l is 3. Since 5 >= 3 and 5 < 6, m runs over 3 and
+                                    // 4, so two nulls are added and every row takes exactly
+                                    // rowSize slots. If rowSize is smaller than the number of
+                                    // position controls, no padding is ever added.
+                                    if (rowSize >= controlesPosicion.Length && rowSize < l + controlesPosicion.Length)
                                     {
-                                        for (int m = l; m < num; m++)
+                                        for (int m = l; m < rowSize; m++)
                                         {
                                             if (canalesEnum == CanalesEnum.Master)
                                             {
@@ -171,10 +171,10 @@ namespace Holders
             }
             // Canal1's padded position list gives the row count for all ordinary channels. This
             // must run after the loop so the padding is already included.
-            this.layerWeights[CapasEfectosEnum.Ecualizador] = Convert.ToInt32(Math.Ceiling((double)this.channelEffectLayers[CanalesEnum.Canal1][CapasEfectosEnum.Ecualizador].Count / (double)num));
+            this.layerWeights[CapasEfectosEnum.Ecualizador] = Convert.ToInt32(Math.Ceiling((double)this.channelEffectLayers[CanalesEnum.Canal1][CapasEfectosEnum.Ecualizador].Count / (double)rowSize));
             // The offset comes from the LR layer's list, the same list the Master position
             // entries are stored in.
-            this.layerOffsets[CapasEfectosEnum.Ecualizador] = Convert.ToInt32(Math.Ceiling((double)this.channelLayerEffects[CapasCanalesEnum.LR][CapasEfectosEnum.Ecualizador].Count / (double)num));
+            this.layerOffsets[CapasEfectosEnum.Ecualizador] = Convert.ToInt32(Math.Ceiling((double)this.channelLayerEffects[CapasCanalesEnum.LR][CapasEfectosEnum.Ecualizador].Count / (double)rowSize));
         }
 
         /// <summary>

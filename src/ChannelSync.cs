@@ -12,7 +12,7 @@ namespace Holders
     internal partial class ChannelSync
     {
         //Almacenamiento del objeto de eventos
-        private EventHandler changedHandler2;
+        private EventHandler changedHandler;
 
         private static int instanceCounter;
         private static int lastSequence;
@@ -41,7 +41,7 @@ namespace Holders
         private ConfiguracionXR configSource;
         private ControlSender deviceSession;
         private LayerConfiguration configuration;
-        private MixerDevice activeChannels;
+        private MixerDevice mixerDevice;
         private ChannelRules channelRules;
         private int stepCount;
         private Dictionary<CapasEfectosEnum, int> layerWeights;
@@ -88,7 +88,7 @@ namespace Holders
             syncRoot = new object();
             isDebugMode = KeyFactory.GetValue(27324) != 0;
             VirtualControllerMap map = (VirtualControllerMap)AppConfig.Profile;
-            activeChannels = device;
+            mixerDevice = device;
             channelRules = map.MixerModelActions[device.Modelo];
             bool extendedLayout = IsExtendedLayout(layerConfiguration);
             configuration = layerConfiguration;
@@ -224,7 +224,7 @@ namespace Holders
             // newer value, so concurrent subscribers are never lost.
             add
             {
-                EventHandler actual = changedHandler2;
+                EventHandler actual = changedHandler;
                 EventHandler anterior;
                 do
                 {
@@ -232,20 +232,20 @@ namespace Holders
                     EventHandler nuevo = (EventHandler)Delegate.Combine(anterior, value);
                     // CompareExchange returns the value it found. If that is not "anterior",
                     // another thread changed the list in between and the combine is redone.
-                    actual = Interlocked.CompareExchange(ref changedHandler2, nuevo, anterior);
+                    actual = Interlocked.CompareExchange(ref changedHandler, nuevo, anterior);
                 } while (actual != anterior);
             }
             // Same retry loop as "add". Removing a handler that was never added leaves the list
             // unchanged.
             remove
             {
-                EventHandler actual = changedHandler2;
+                EventHandler actual = changedHandler;
                 EventHandler anterior;
                 do
                 {
                     anterior = actual;
                     EventHandler nuevo = (EventHandler)Delegate.Remove(anterior, value);
-                    actual = Interlocked.CompareExchange(ref changedHandler2, nuevo, anterior);
+                    actual = Interlocked.CompareExchange(ref changedHandler, nuevo, anterior);
                 } while (actual != anterior);
             }
         }
@@ -316,7 +316,7 @@ namespace Holders
         private void InitializeChannelIndices()
         {
             int indice = 1;
-            foreach (CanalesEnum canal in activeChannels.CanalesGain)
+            foreach (CanalesEnum canal in mixerDevice.CanalesGain)
             {
                 channelIndices[canal] = indice++;
             }
