@@ -34,7 +34,7 @@ namespace Holders {
                 // Every entry goes into entryIndex under its Label and into channelSettingsByLabel
                 // under its control path; the last pass relies on the second table.
                 entryIndex[entry.Label] = entry;
-                string gainOscPath = string.Format(Messages.Get(43338), (object)((int)slot + KeyFactory.GetInt(25440)));
+                string gainOscPath = string.Format(Messages.Get(43338), (int)slot + KeyFactory.GetInt(25440));
                 channelSettingsByLabel[gainOscPath] = entry;
                 i += KeyFactory.GetInt(25444);
             }
@@ -51,7 +51,7 @@ namespace Holders {
             while (j < channelRules.BusCount) {
                 entry = LayerEntry.CreateWithIndex(channelRules, j + KeyFactory.GetInt(25464), (ChannelParameterKind)KeyFactory.GetInt(25468), null);
                 entryIndex[entry.Label] = entry;
-                string mixGaindOscPath = string.Format(Messages.Get(43384), (object)(j + KeyFactory.GetInt(25472)));
+                string mixGaindOscPath = string.Format(Messages.Get(43384), j + KeyFactory.GetInt(25472));
                 channelSettingsByLabel[mixGaindOscPath] = entry;
                 j += KeyFactory.GetInt(25476);
             }
@@ -66,7 +66,7 @@ namespace Holders {
                         CanalesEnum channel = com0.Current;
                         entry = LayerEntry.CreateForChannel(channelRules, channel);
                         entryIndex[entry.Label] = entry;
-                        string bankOscPath = string.Format(Messages.Get(110906), (object)(n + KeyFactory.GetInt(25484)));
+                        string bankOscPath = string.Format(Messages.Get(110906), n + KeyFactory.GetInt(25484));
                         channelSettingsByLabel[bankOscPath] = entry;
                         n += KeyFactory.GetInt(25488);
                     }
@@ -110,7 +110,7 @@ namespace Holders {
                     }
                     entry = LayerEntry.CreateForChannelLayer(channelRules, channel);
                     entryIndex[entry.Label] = entry;
-                    string nameOscPath = string.Format(Messages.Get(110949), (object)(n2 + KeyFactory.GetInt(25536)));
+                    string nameOscPath = string.Format(Messages.Get(110949), n2 + KeyFactory.GetInt(25536));
                     channelSettingsByLabel[nameOscPath] = entry;
                 }
             } finally {

@@ -19,17 +19,17 @@ namespace Holders
 
       while (settingsIndex < configSource.ControladoresMIDI.Count)
       {
-        MidiControllerSettings settings = (MidiControllerSettings)(object)configSource.ControladoresMIDI[settingsIndex];
+        MidiControllerSettings settings = (MidiControllerSettings)configSource.ControladoresMIDI[settingsIndex];
         int controlIndex = NumericConstants.Get(25612);
 
         while (controlIndex < settings.NumeroFaders) {
           // Each control adds up to two keys, one for each flag that is false.
           if (!settings.Encoders) {
-            string firstKey = string.Format(StringTable.Get(43229), (object)labelIndex);
+            string firstKey = string.Format(StringTable.Get(43229), labelIndex);
             channelStatesByName[firstKey] = new ChannelSync.ChannelBinding();
           }
           if (!settings.FadersMotorizados) {
-            string secondKey = string.Format(StringTable.Get(43099), (object)labelIndex);
+            string secondKey = string.Format(StringTable.Get(43099), labelIndex);
             channelStatesByName[secondKey] = new ChannelSync.ChannelBinding();
           }
           // The label index runs across all controllers without resetting, so each control gets a
@@ -71,7 +71,7 @@ namespace Holders
       controlEntries = new List<ChannelWorker>();
       for (int bus = NumericConstants.Get(25644); bus < channelRules.BusCount; bus += NumericConstants.Get(25656)) {
         ChannelWorker channelWorker = null;
-        string controlName = string.Format(StringTable.Get(43415), (object)(bus + NumericConstants.Get(25648)));
+        string controlName = string.Format(StringTable.Get(43415), bus + NumericConstants.Get(25648));
         Core.Modelo.Mapeado mapping = default(Core.Modelo.Mapeado);
         if (channelControls.TryGetValue(controlName, out mapping)) {
           ValueControlBase control = null;

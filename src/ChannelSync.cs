@@ -211,7 +211,7 @@ namespace Holders
                 // Captions are keys, so a repeated caption keeps the last offset, while its count
                 // is still added to the running sum.
                 controlOffsets[control.Caption] = desplazamiento;
-                int cantidad = ((MidiControllerSettings)(object)control.Settings).NumeroFaders;
+                int cantidad = ((MidiControllerSettings)control.Settings).NumeroFaders;
                 desplazamiento += cantidad;
             }
         }
