@@ -51,85 +51,85 @@ namespace Holders {
             while (j < channelRules.BusCount) {
                 entry = LayerEntry.CreateWithIndex(channelRules, j + KeyFactory.GetInt(25464), (ChannelParameterKind)KeyFactory.GetInt(25468), null);
                 entryIndex[entry.Label] = entry;
-                string mixGaindOscPath = string.Format(Messages.Get(43384), j + KeyFactory.GetInt(25472));
-                channelSettingsByLabel[mixGaindOscPath] = entry;
+                string mixGainOscPath = string.Format(Messages.Get(43384), j + KeyFactory.GetInt(25472));
+                channelSettingsByLabel[mixGainOscPath] = entry;
                 j += KeyFactory.GetInt(25476);
             }
-            int n;
+            int bankNumber;
             // Bank paths exist only for mixer model 0 and are numbered by position in
             // the mixer device's USB channels, not by channel value.
             if ((int)channelRules.MixerModel == 0) {
-                n = KeyFactory.GetInt(25480);
-                List<CanalesEnum>.Enumerator com0 = mixerDevice.CanalesUSB.GetEnumerator();
+                bankNumber = KeyFactory.GetInt(25480);
+                List<CanalesEnum>.Enumerator usbChannelEnumerator = mixerDevice.CanalesUSB.GetEnumerator();
                 try {
-                    while (com0.MoveNext()) {
-                        CanalesEnum channel = com0.Current;
+                    while (usbChannelEnumerator.MoveNext()) {
+                        CanalesEnum channel = usbChannelEnumerator.Current;
                         entry = LayerEntry.CreateForChannel(channelRules, channel);
                         entryIndex[entry.Label] = entry;
-                        string bankOscPath = string.Format(Messages.Get(110906), n + KeyFactory.GetInt(25484));
+                        string bankOscPath = string.Format(Messages.Get(110906), bankNumber + KeyFactory.GetInt(25484));
                         channelSettingsByLabel[bankOscPath] = entry;
-                        n += KeyFactory.GetInt(25488);
+                        bankNumber += KeyFactory.GetInt(25488);
                     }
                 } finally {
-                    com0.Dispose();
+                    usbChannelEnumerator.Dispose();
                 }
             }
-            List<CanalesEnum>.Enumerator com1 = channelRules.ActiveChannels.GetEnumerator();
+            List<CanalesEnum>.Enumerator channelEnumerator = channelRules.ActiveChannels.GetEnumerator();
             try {
-                while (com1.MoveNext()) {
-                    CanalesEnum channel = com1.Current;
-                    // n2 is the channel's offset from a base value, and n1 sits a fixed step above
-                    // it.
-                    int n2 = (int)channel - KeyFactory.GetInt(25492);
-                    int n1 = n2 + KeyFactory.GetInt(25496);
-                    // femOscIndex stays null for mixer models other than the two handled below, so
+                while (channelEnumerator.MoveNext()) {
+                    CanalesEnum channel = channelEnumerator.Current;
+                    // channelId is the channel's offset from a base value, and channelNumber sits a
+                    // fixed step above it.
+                    int channelId = (int)channel - KeyFactory.GetInt(25492);
+                    int channelNumber = channelId + KeyFactory.GetInt(25496);
+                    // oscIndex stays null for mixer models other than the two handled below, so
                     // no entry is stored by id for them.
-                    int? femOscIndex = null;
+                    int? oscIndex = null;
                     if ((int)channelRules.MixerModel == KeyFactory.GetInt(25500)) {
-                        // On this model, channels in this range shift n2 and n1 back so they
-                        // continue the numbering of the channels before them.
+                        // On this model, channels in this range shift channelId and channelNumber back
+                        // so they continue the numbering of the channels before them.
                         if ((int)channel >= KeyFactory.GetInt(25504) && (int)channel <= KeyFactory.GetInt(25508)) {
-                            n2 -= KeyFactory.GetInt(25512);
-                            n1 -= KeyFactory.GetInt(25516);
+                            channelId -= KeyFactory.GetInt(25512);
+                            channelNumber -= KeyFactory.GetInt(25516);
                         }
-                        femOscIndex = n1 - KeyFactory.GetInt(25520);
+                        oscIndex = channelNumber - KeyFactory.GetInt(25520);
                     } else if ((int)channelRules.MixerModel == 0) {
-                        if (n1 <= mixerDevice.NumeroCanalesPrevio) {
-                            femOscIndex = n1;
+                        if (channelNumber <= mixerDevice.NumeroCanalesPrevio) {
+                            oscIndex = channelNumber;
                         } else {
                             // Indices past the active channel count wrap round. For example, with
-                            // 16 active channels, n1 = 18 gives 2 plus a fixed offset.
-                            femOscIndex = n1 - mixerDevice.NumeroCanalesPrevio + KeyFactory.GetInt(25524);
+                            // 16 active channels, channelNumber = 18 gives 2 plus a fixed offset.
+                            oscIndex = channelNumber - mixerDevice.NumeroCanalesPrevio + KeyFactory.GetInt(25524);
                         }
                     }
-                    // The by-id entry is built only when this check on femOscIndex passes.
-                    if (femOscIndex.HasValue) {
-                        entry = new LayerEntry(channelRules, (CapasCanalesEnum)KeyFactory.GetInt(25528), channel, null, (ChannelParameterKind)KeyFactory.GetInt(25532), femOscIndex, null, null);
+                    // The by-id entry is built only when this check on oscIndex passes.
+                    if (oscIndex.HasValue) {
+                        entry = new LayerEntry(channelRules, (CapasCanalesEnum)KeyFactory.GetInt(25528), channel, null, (ChannelParameterKind)KeyFactory.GetInt(25532), oscIndex, null, null);
                         entry = RegisterEntry(entry);
-                        channelSettingsById[n2] = entry;
+                        channelSettingsById[channelId] = entry;
                     }
                     entry = LayerEntry.CreateForChannelLayer(channelRules, channel);
                     entryIndex[entry.Label] = entry;
-                    string nameOscPath = string.Format(Messages.Get(110949), n2 + KeyFactory.GetInt(25536));
+                    string nameOscPath = string.Format(Messages.Get(110949), channelId + KeyFactory.GetInt(25536));
                     channelSettingsByLabel[nameOscPath] = entry;
                 }
             } finally {
-                com1.Dispose();
+                channelEnumerator.Dispose();
             }
             outputEntries = new List<LayerEntry>();
             AuxEntries = new List<LayerEntry>();
             // Output channels are gathered from the channel order, one layer's map and, if
             // present, a second layer's map, in that order.
-            List<CanalesEnum> media = new List<CanalesEnum>();
-            media.AddRange(channelRules.ChannelOrder);
-            media.AddRange(channelRules.LayerChannelMap[(CapasCanalesEnum)KeyFactory.GetInt(25540)]);
+            List<CanalesEnum> outputChannels = new List<CanalesEnum>();
+            outputChannels.AddRange(channelRules.ChannelOrder);
+            outputChannels.AddRange(channelRules.LayerChannelMap[(CapasCanalesEnum)KeyFactory.GetInt(25540)]);
             if (channelRules.LayerChannelMap.ContainsKey((CapasCanalesEnum)KeyFactory.GetInt(25544))) {
-                media.AddRange(channelRules.LayerChannelMap[(CapasCanalesEnum)KeyFactory.GetInt(25548)]);
+                outputChannels.AddRange(channelRules.LayerChannelMap[(CapasCanalesEnum)KeyFactory.GetInt(25548)]);
             }
-            com1 = media.GetEnumerator();
+            channelEnumerator = outputChannels.GetEnumerator();
             try {
-                while (com1.MoveNext()) {
-                    CanalesEnum channel = com1.Current;
+                while (channelEnumerator.MoveNext()) {
+                    CanalesEnum channel = channelEnumerator.Current;
                     // Channel 0 gets no output entries; every other gathered channel gets two.
                     if ((int)channel != 0) {
                         entry = new LayerEntry(channelRules, (CapasCanalesEnum)KeyFactory.GetInt(25552), channel, null, (ChannelParameterKind)KeyFactory.GetInt(25556), null, null, null);
@@ -141,12 +141,12 @@ namespace Holders {
                     }
                 }
             } finally {
-                com1.Dispose();
+                channelEnumerator.Dispose();
             }
-            List<CapasCanalesEnum>.Enumerator com2 = channelRules.VisibleLayers.GetEnumerator();
+            List<CapasCanalesEnum>.Enumerator layerEnumerator = channelRules.VisibleLayers.GetEnumerator();
             try {
-                while (com2.MoveNext()) {
-                    CapasCanalesEnum layer = com2.Current;
+                while (layerEnumerator.MoveNext()) {
+                    CapasCanalesEnum layer = layerEnumerator.Current;
                     // Each visible layer gets two aux entries, both with a fixed channel value.
                     entry = new LayerEntry(channelRules, layer, (CanalesEnum)KeyFactory.GetInt(25568), null, (ChannelParameterKind)KeyFactory.GetInt(25572), null, null, null);
                     entryIndex[entry.Label] = entry;
@@ -156,16 +156,16 @@ namespace Holders {
                     AuxEntries.Add(entry);
                 }
             } finally {
-                com2.Dispose();
+                layerEnumerator.Dispose();
             }
             // This must run after all control paths are registered. Paths with no entry, or with
             // no control in channelControls, are left out of globalControls, which is keyed by
             // entry label.
-            Dictionary<string, LayerEntry>.Enumerator com3 = channelSettingsByLabel.GetEnumerator();
+            Dictionary<string, LayerEntry>.Enumerator pathEnumerator = channelSettingsByLabel.GetEnumerator();
             Mapeado control = default(Mapeado);
             try {
-                while (com3.MoveNext()) {
-                    KeyValuePair<string, LayerEntry> pair = com3.Current;
+                while (pathEnumerator.MoveNext()) {
+                    KeyValuePair<string, LayerEntry> pair = pathEnumerator.Current;
                     if (pair.Value != null) {
                         if (channelControls.TryGetValue(pair.Key, out control)) {
                             globalControls[pair.Value.Label] = control;
@@ -173,7 +173,7 @@ namespace Holders {
                     }
                 }
             } finally {
-                com3.Dispose();
+                pathEnumerator.Dispose();
             }
         }
         CapasCanalesEnum ResolveCurrentLayer() { 
@@ -203,13 +203,13 @@ namespace Holders {
             CapasCanalesEnum layer;
             // The new offset is stored under the resolved layer, not channelLayer. Outside the
             // primary and secondary modes, the redirected layers therefore share one offset.
-            int j = GetCurrentLayerIndex(out layer) + KeyFactory.GetInt(25596);
-            channelOffsets[layer] = j;
+            int index = GetCurrentLayerIndex(out layer) + KeyFactory.GetInt(25596);
+            channelOffsets[layer] = index;
         }
         void DecrementLayerValue() { 
             CapasCanalesEnum layer;
-            int j = GetCurrentLayerIndex(out layer) - KeyFactory.GetInt(25600);
-            channelOffsets[layer] = j;
+            int index = GetCurrentLayerIndex(out layer) - KeyFactory.GetInt(25600);
+            channelOffsets[layer] = index;
         }
     }
 }
