@@ -13,14 +13,14 @@ namespace Holders {
         /// </summary>
         private void RefreshMappings()
         {
-            object backup = this.syncRoot;
-			bool flag2 = (KeyFactory.Get(25828) != 0);
+            object lockObject = this.syncRoot;
+			bool lockTaken = (KeyFactory.Get(25828) != 0);
 			try
 			{
-				// The finally releases the lock only when flag2 reports it was taken, so a failed
+				// The finally releases the lock only when lockTaken reports it was taken, so a failed
 				// Enter never leads to an Exit.
-				System.Threading.Monitor.Enter(backup, ref flag2);
-                List<LayerEntry> list = new List<LayerEntry>();
+				System.Threading.Monitor.Enter(lockObject, ref lockTaken);
+                List<LayerEntry> entries = new List<LayerEntry>();
                 
                 using (Dictionary<string, List<ChoiceKind>>.Enumerator enumerator = this.bindingsByName.GetEnumerator())
                 {
@@ -51,16 +51,16 @@ namespace Holders {
                                 // neither collected nor registered.
                                 if (this.controlMidiByName.TryGetValue(controlMIDI.GetDeviceKey(), out mapped))
                                 {
-                                    string text = mapped.Accion.Key;
+                                    string actionKey = mapped.Accion.Key;
                                     LayerEntry entry = null;
                                     // A cached entry is collected instead of registering the
                                     // control. If adding it throws, the choice is still skipped
                                     // without registering.
-                                    if (this.channelSettingsCache.TryGetValue(text, out entry))
+                                    if (this.channelSettingsCache.TryGetValue(actionKey, out entry))
                                     {
                                         try
                                         {
-                                            list.Add(entry);
+                                            entries.Add(entry);
                                             continue;
                                         }
                                         catch (Exception)
@@ -78,15 +78,15 @@ namespace Holders {
                         }
                     }
                 }
-                // Applied while the lock is still held, so the list matches the bindings it was
+                // Applied while the lock is still held, so the entries match the bindings they were
                 // built from.
-                this.ApplyEntries(list);
+                this.ApplyEntries(entries);
 			}
 			finally
 			{
-                if (flag2)
+                if (lockTaken)
                 {
-                    System.Threading.Monitor.Exit(backup);
+                    System.Threading.Monitor.Exit(lockObject);
                 }
 			}
         }
@@ -98,49 +98,49 @@ namespace Holders {
         /// </summary>
         private LayerEntry ResolveChannel(ChannelSync.ChannelRoute route, string key, int index)
         {
-            bool flag = (byte)KeyFactory.Get(25844) != 0;
+            bool updatePitchBend = (byte)KeyFactory.Get(25844) != 0;
             LayerEntry entry = null;
             // Only channels present in channelIndices get a send mode or an id-based entry.
             if (this.channelIndices.ContainsKey(route.Channel.Value))
             {
-                int num = this.channelIndices[route.Channel.Value];
+                int channelIndex = this.channelIndices[route.Channel.Value];
                 if ((int)this.channelRules.MixerModel == KeyFactory.Get(25848))
                 {
                     if (route.Channel.HasValue)
                     {
                         // The send mode depends on whether the channel's index is below the
                         // KeyFactory threshold.
-                        this.channelModes[route.Channel.Value] = (LayerEntry.ModoCanalADUSBEnum)((num < KeyFactory.Get(25852)) ? KeyFactory.Get(25860) : KeyFactory.Get(25856));
+                        this.channelModes[route.Channel.Value] = (LayerEntry.ModoCanalADUSBEnum)((channelIndex < KeyFactory.Get(25852)) ? KeyFactory.Get(25860) : KeyFactory.Get(25856));
                     }
                 }
                 // Reusing the entry stored by id keeps one entry per channel id.
-                if (this.channelSettingsById.ContainsKey(num))
+                if (this.channelSettingsById.ContainsKey(channelIndex))
                 {
                     // Estaba incluido, entonces no es necesario crear otro
-                    entry = this.channelSettingsById[num];
+                    entry = this.channelSettingsById[channelIndex];
                 }
                 else if ((int)this.channelRules.MixerModel == KeyFactory.Get(25864))
                 {
                     // No estaba incluido, es necesario crear y añadir
-                    entry = new LayerEntry(this.channelRules, (EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25868), new System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum>(route.Channel.Value), default(System.Nullable<int>), (ChannelParameterKind)KeyFactory.Get(25872), new System.Nullable<int>(num), default(System.Nullable<AutomixGroup>), default(System.Nullable<EvbeRo.ControladorVirtual.AutomixGroupsEnum>));
+                    entry = new LayerEntry(this.channelRules, (EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25868), new System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum>(route.Channel.Value), default(System.Nullable<int>), (ChannelParameterKind)KeyFactory.Get(25872), new System.Nullable<int>(channelIndex), default(System.Nullable<AutomixGroup>), default(System.Nullable<EvbeRo.ControladorVirtual.AutomixGroupsEnum>));
                     // RegisterEntry's result is what gets stored, which need not be the object
                     // just built.
                     entry = this.RegisterEntry(entry);
-                    this.channelSettingsById[num] = entry;
+                    this.channelSettingsById[channelIndex] = entry;
                 }
             }
             // When this holds it replaces any entry picked above.
             if ((int)this.channelRules.MixerModel == 0 && this.mixerDevice.NumeroCanalesPrevio >= KeyFactory.Get(25876))
             {
-                System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum> rc1 = route.Channel;
-                EvbeRo.ControladorVirtual.CanalesEnum rc2 = (EvbeRo.ControladorVirtual.CanalesEnum)KeyFactory.Get(25880);
-                if (rc1.GetValueOrDefault() == rc2 & rc1.HasValue)
+                System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum> routeChannel = route.Channel;
+                EvbeRo.ControladorVirtual.CanalesEnum fixedChannel = (EvbeRo.ControladorVirtual.CanalesEnum)KeyFactory.Get(25880);
+                if (routeChannel.GetValueOrDefault() == fixedChannel & routeChannel.HasValue)
                 {
                     entry = this.channelBindings[(EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25884)][KeyFactory.Get(25888)].PitchBend;
                 }
             }
-            // This mode check can replace the entry with route.Aftertouch. It also clears flag,
-            // and then route.PitchBend is left unchanged.
+            // This mode check can replace the entry with route.Aftertouch. It also clears
+            // updatePitchBend, and then route.PitchBend is left unchanged.
             if (route.Channel.HasValue)
             {
                 if (this.channelModes.ContainsKey(route.Channel.Value))
@@ -148,7 +148,7 @@ namespace Holders {
                     if ((int)this.channelModes[route.Channel.Value] == KeyFactory.Get(25892))
                     {
                         entry = route.Aftertouch;
-                        flag = (byte)KeyFactory.Get(25896) != 0;
+                        updatePitchBend = (byte)KeyFactory.Get(25896) != 0;
                     }
                 }
             }
@@ -181,7 +181,7 @@ namespace Holders {
                 this.controlIndexLists[entry.Label].Add(index);
             }
             // route.PitchBend takes the resolved entry, even when that entry is null.
-            if (flag)
+            if (updatePitchBend)
             {
                 route.PitchBend = entry;
             }
@@ -193,12 +193,12 @@ namespace Holders {
         /// </summary>
         private int GetLayerOffset(EvbeRo.ControladorVirtual.CapasCanalesEnum layer)
         {
-            int num = this.stepCount;
+            int offset = this.stepCount;
             if (!this.channelRules.HasLayer(layer))
             {
-                num += KeyFactory.Get(25900);
+                offset += KeyFactory.Get(25900);
             }
-            return num;
+            return offset;
         }
 
         // Valida si existe en la lista de layouts, la conexion solicitada y devuelve el layout correspondiente
@@ -207,16 +207,16 @@ namespace Holders {
             ChannelSync.ChannelMatcher matcher = new ChannelSync.ChannelMatcher();
             matcher.ExpectedSlots = route;
             ChannelSync.ChannelRoute result = null;
-            List<ChannelSync.ChannelRoute> list = this.channelBindings[(EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25904)];
+            List<ChannelSync.ChannelRoute> routes = this.channelBindings[(EvbeRo.ControladorVirtual.CapasCanalesEnum)KeyFactory.Get(25904)];
             // Gives null when the note-on layer or the channel check excludes the route. Otherwise
             // gives the first route accepted by MatchesChannel, or null if none is.
             if ((int)matcher.ExpectedSlots.NoteOn.Layer != KeyFactory.Get(25908))
             {
-                System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum> rc1 = matcher.ExpectedSlots.Channel;
-                EvbeRo.ControladorVirtual.CanalesEnum rc2 = (EvbeRo.ControladorVirtual.CanalesEnum)KeyFactory.Get(25912);
-                if (!(rc1.GetValueOrDefault() == rc2 & rc1.HasValue))
+                System.Nullable<EvbeRo.ControladorVirtual.CanalesEnum> expectedChannel = matcher.ExpectedSlots.Channel;
+                EvbeRo.ControladorVirtual.CanalesEnum fixedChannel = (EvbeRo.ControladorVirtual.CanalesEnum)KeyFactory.Get(25912);
+                if (!(expectedChannel.GetValueOrDefault() == fixedChannel & expectedChannel.HasValue))
                 {
-                    result = System.Linq.Enumerable.FirstOrDefault<ChannelSync.ChannelRoute>(System.Linq.Enumerable.Where<ChannelSync.ChannelRoute>(list, new System.Func<ChannelSync.ChannelRoute, bool>(matcher.MatchesChannel)));
+                    result = System.Linq.Enumerable.FirstOrDefault<ChannelSync.ChannelRoute>(System.Linq.Enumerable.Where<ChannelSync.ChannelRoute>(routes, new System.Func<ChannelSync.ChannelRoute, bool>(matcher.MatchesChannel)));
                 }
             }
             return result;
