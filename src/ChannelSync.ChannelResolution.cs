@@ -44,7 +44,6 @@ namespace Holders {
 
                                 }
 
-                                bool isBroadcast = keyValuePair.Value.Contains(choice);
                                 ControlMIDI controlMIDI = bindings.GetControl(choice);
                                 Core.Modelo.Mapeado mapped = default(Core.Modelo.Mapeado);
                                 // Controls whose device key is not in controlMidiByName are
@@ -167,7 +166,7 @@ namespace Holders {
                 {
                     if (this.controlIndexLists.ContainsKey(route.Aftertouch.Label))
                     {
-                        bool removed = this.controlIndexLists[route.Aftertouch.Label].Remove(index);
+                        this.controlIndexLists[route.Aftertouch.Label].Remove(index);
                     }
                 }
             }

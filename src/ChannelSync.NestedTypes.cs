@@ -177,7 +177,7 @@ namespace Holders {
             {
                 EvbeRo.ControladorVirtual.CanalesEnum channel = route.Channel.GetValueOrDefault();
                 EvbeRo.ControladorVirtual.CanalesEnum? expected = this.Event.Channel;
-                return (channel == expected.Value ? true : false);
+                return channel == expected.Value;
             }
         }
 
@@ -190,7 +190,7 @@ namespace Holders {
             /// </summary>
             internal bool ContainsSource(LayerEntry entry)
             {
-                return (this.Candidates.Contains(entry.Parameter) ? true : false);
+                return this.Candidates.Contains(entry.Parameter);
             }
         }
 
@@ -255,8 +255,7 @@ namespace Holders {
 
             internal EvbeRo.ControladorVirtual.CanalesEnum GetChannel(KeyValuePair<EvbeRo.ControladorVirtual.CanalesEnum, int> pair)
             {
-                KeyValuePair<EvbeRo.ControladorVirtual.CanalesEnum, int> current = pair;
-                return current.Key;
+                return pair.Key;
             }
 
             internal Sheet PassThroughValue(Sheet item)
@@ -289,8 +288,7 @@ namespace Holders {
             /// </summary>
             internal bool MatchesKeyChannel(KeyValuePair<EvbeRo.ControladorVirtual.CanalesEnum, int> pair)
             {
-                KeyValuePair<EvbeRo.ControladorVirtual.CanalesEnum, int> current = pair;
-                return current.Value == this.ExpectedChannelId.Value;
+                return pair.Value == this.ExpectedChannelId.Value;
             }
         }
 
