@@ -50,7 +50,7 @@ namespace Holders
             {
                 var canalNota = firstControlIndex;
 
-                var ultimoCanalNota = channelRules.IsLayerVisible(channelLayer);
+                var capaVisible = channelRules.IsLayerVisible(channelLayer);
 
                 var numeroBloque = ConstantPool.Get(27100);
 
@@ -70,7 +70,7 @@ namespace Holders
                             // The extra route is used only for the final key of a block when the
                             // current layer is one channelRules includes, and only in the final
                             // block of the filtered list.
-                            bool esUltimaTecla = (!ultimoCanalNota || indiceTecla != cantidadTeclasPorBloque - ConstantPool.Get(27108))
+                            bool esUltimaTecla = (!capaVisible || indiceTecla != cantidadTeclasPorBloque - ConstantPool.Get(27108))
                                 ? ConstantPool.Get(27116) != 0
                                 : numeroBloque == listaMoldes.Count - ConstantPool.Get(27112);
 
@@ -79,18 +79,18 @@ namespace Holders
                             // non-short-circuit | evaluates both sides, which is harmless here.
                             if (canalNota < listaRutas.Count | esUltimaTecla)
                             {
-                                ChannelRoute canalMidi;
+                                ChannelRoute ruta;
 
                                 if (esUltimaTecla)
                                 {
-                                    canalMidi = layerBindings[channelLayer];
+                                    ruta = layerBindings[channelLayer];
                                 }
                                 else
                                 {
-                                    canalMidi = listaRutas[canalNota];
+                                    ruta = listaRutas[canalNota];
                                 }
 
-                                if (canalMidi == null)
+                                if (ruta == null)
                                 {
                                     textoCanal = String.Empty;
 
@@ -98,9 +98,9 @@ namespace Holders
                                 }
                                 else
                                 {
-                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)canalMidi.NoteOn.Channel;
+                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)ruta.NoteOn.Channel;
 
-                                    ControladorVirtual.CapasCanalesEnum capaCanal = canalMidi.NoteOn.Layer;
+                                    ControladorVirtual.CapasCanalesEnum capaCanal = ruta.NoteOn.Layer;
 
                                     ChannelRoute rutaDestino = null;
 
@@ -116,7 +116,7 @@ namespace Holders
                                     {
                                         // Channel zero means the route targets a layer as a whole,
                                         // so its own route supplies the destination endpoint.
-                                        rutaDestino = canalMidi;
+                                        rutaDestino = ruta;
                                     }
 
                                     // Name order: a non-blank channel preset title, then a
@@ -191,7 +191,7 @@ namespace Holders
                                     }
                                     else if ((int)effectLayer == ConstantPool.Get(27188))
                                     {
-                                        entradaDestino = canalMidi.NoteOn;
+                                        entradaDestino = ruta.NoteOn;
                                     }
 
                                     if (entradaDestino != null)
@@ -290,7 +290,7 @@ namespace Holders
             {
                 var canalNota = firstControlIndex;
 
-                var ultimoCanalNota = channelRules.IsLayerVisible(channelLayer);
+                var capaVisible = channelRules.IsLayerVisible(channelLayer);
 
                 var numeroBloque = ConstantPool.Get(27264);
 
@@ -308,24 +308,24 @@ namespace Holders
                             // preset.
                             byte edoTecla = (byte)ConstantPool.Get(27272);
 
-                            bool esUltimaTecla = (!ultimoCanalNota || indiceTecla != cantidadTeclasPorBloque - ConstantPool.Get(27276))
+                            bool esUltimaTecla = (!capaVisible || indiceTecla != cantidadTeclasPorBloque - ConstantPool.Get(27276))
                                 ? ConstantPool.Get(27284) != 0
                                 : numeroBloque == listaMoldes.Count - ConstantPool.Get(27280);
 
                             if (canalNota < listaRutas.Count | esUltimaTecla)
                             {
-                                ChannelRoute canalMidi = null;
+                                ChannelRoute ruta = null;
 
                                 if (esUltimaTecla)
                                 {
-                                    canalMidi = layerBindings[channelLayer];
+                                    ruta = layerBindings[channelLayer];
                                 }
                                 else
                                 {
-                                    canalMidi = listaRutas[canalNota];
+                                    ruta = listaRutas[canalNota];
                                 }
 
-                                if (canalMidi == null)
+                                if (ruta == null)
                                 {
                                     // A key whose extra or listed route is null gets its own fixed
                                     // colour index, distinct from the starting value.
@@ -333,9 +333,9 @@ namespace Holders
                                 }
                                 else
                                 {
-                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)canalMidi.NoteOn.Channel;
+                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)ruta.NoteOn.Channel;
 
-                                    ControladorVirtual.CapasCanalesEnum capaCanal = canalMidi.NoteOn.Layer;
+                                    ControladorVirtual.CapasCanalesEnum capaCanal = ruta.NoteOn.Layer;
 
                                     if (canalMapeado != 0 && channelSlots.ContainsKey(canalMapeado))
                                     {

@@ -222,7 +222,7 @@ namespace Holders
             if (!string.IsNullOrEmpty(label)) {
                 // ToList takes a snapshot of the matching sources, so the loop does not enumerate
                 // the live Sources collection while each sheet is updated.
-                foreach (Sheet item in configuration.Sources.OfType<Sheet>().Select(o => o).ToList()) {
+                foreach (Sheet item in configuration.Sources.OfType<Sheet>().ToList()) {
                     item.SetTertiaryText(label);
                 }
             }
@@ -333,7 +333,7 @@ namespace Holders
             // Same rule as the channel label: sheets are written only when the final text is
             // not null or empty.
             if (!string.IsNullOrEmpty(text)) {
-                foreach (Sheet item in configuration.Sources.OfType<Sheet>().Select(o => o).ToList()) {
+                foreach (Sheet item in configuration.Sources.OfType<Sheet>().ToList()) {
                     item.SetSecondaryText(text);
                 }
             }
