@@ -25,7 +25,7 @@ namespace Holders
                 foreach (var elementoMolde in listaMoldes)
                 {
                     var hoja = elementoMolde as Sheet;
-                    if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
+                    if (hoja != null && hoja.Settings.LCDs)
                     {
                         hoja.ResetPrimaryText(ConstantPool.Get(27092) != 0);
                     }
@@ -34,12 +34,12 @@ namespace Holders
 
             // The route list is read once per sync, so every key in this pass sees the same
             // routing.
-            var listaRutas = RouteListHolder.Invoke(channelBindings, channelLayer);
+            var listaRutas = channelBindings[channelLayer];
 
             List<ChannelRoute> listaRutasUsar;
             if (UsesAlternateLayer())
             {
-                listaRutasUsar = RouteListHolder.Invoke(channelBindings, (ControladorVirtual.CapasCanalesEnum)ConstantPool.Get(27096));
+                listaRutasUsar = channelBindings[(ControladorVirtual.CapasCanalesEnum)ConstantPool.Get(27096)];
             }
             else
             {
@@ -50,17 +50,17 @@ namespace Holders
             {
                 var canalNota = firstControlIndex;
 
-                var ultimoCanalNota = channelRules.IsLayerVisible(channelLayer);
+                var capaVisible = channelRules.IsLayerVisible(channelLayer);
 
                 var numeroBloque = ConstantPool.Get(27100);
 
                 foreach (var elementoMolde in listaMoldes)
                 {
-                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((MidiControllerSettings)elementoMolde.Settings);
+                    var cantidadTeclasPorBloque = ((MidiControllerSettings)elementoMolde.Settings).NumeroFaders;
 
                     var hoja = elementoMolde as Sheet;
 
-                    if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
+                    if (hoja != null && hoja.Settings.LCDs)
                     {
                         for (int indiceTecla = ConstantPool.Get(27104); indiceTecla < cantidadTeclasPorBloque; indiceTecla += ConstantPool.Get(27220))
                         {
@@ -70,7 +70,7 @@ namespace Holders
                             // The extra route is used only for the final key of a block when the
                             // current layer is one channelRules includes, and only in the final
                             // block of the filtered list.
-                            bool esUltimaTecla = (!ultimoCanalNota || indiceTecla != cantidadTeclasPorBloque - ConstantPool.Get(27108))
+                            bool esUltimaTecla = (!capaVisible || indiceTecla != cantidadTeclasPorBloque - ConstantPool.Get(27108))
                                 ? ConstantPool.Get(27116) != 0
                                 : numeroBloque == listaMoldes.Count - ConstantPool.Get(27112);
 
@@ -79,18 +79,18 @@ namespace Holders
                             // non-short-circuit | evaluates both sides, which is harmless here.
                             if (canalNota < listaRutas.Count | esUltimaTecla)
                             {
-                                ChannelRoute canalMidi;
+                                ChannelRoute ruta;
 
                                 if (esUltimaTecla)
                                 {
-                                    canalMidi = InstanceHolder43.Invoke(layerBindings, channelLayer);
+                                    ruta = layerBindings[channelLayer];
                                 }
                                 else
                                 {
-                                    canalMidi = listaRutas[canalNota];
+                                    ruta = listaRutas[canalNota];
                                 }
 
-                                if (canalMidi == null)
+                                if (ruta == null)
                                 {
                                     textoCanal = String.Empty;
 
@@ -98,9 +98,9 @@ namespace Holders
                                 }
                                 else
                                 {
-                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)canalMidi.NoteOn.Channel;
+                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)ruta.NoteOn.Channel;
 
-                                    ControladorVirtual.CapasCanalesEnum capaCanal = canalMidi.NoteOn.Layer;
+                                    ControladorVirtual.CapasCanalesEnum capaCanal = ruta.NoteOn.Layer;
 
                                     ChannelRoute rutaDestino = null;
 
@@ -116,18 +116,18 @@ namespace Holders
                                     {
                                         // Channel zero means the route targets a layer as a whole,
                                         // so its own route supplies the destination endpoint.
-                                        rutaDestino = canalMidi;
+                                        rutaDestino = ruta;
                                     }
 
                                     // Name order: a non-blank channel preset title, then a
                                     // non-blank layer preset title for layer routes, then the
                                     // built-in default name, then a generated name from the layer
                                     // number.
-                                    if (canalMapeado != 0 && channelSlots.ContainsKey(canalMapeado) && !CanvasCatalog.Call(channelSlots[canalMapeado].Label))
+                                    if (canalMapeado != 0 && channelSlots.ContainsKey(canalMapeado) && !string.IsNullOrEmpty(channelSlots[canalMapeado].Label))
                                     {
                                         textoCanal = channelSlots[canalMapeado].Label;
                                     }
-                                    else if (canalMapeado == 0 && channelValuesByLayer.ContainsKey(capaCanal) && !CanvasCatalog.Call(channelValuesByLayer[capaCanal].Label))
+                                    else if (canalMapeado == 0 && channelValuesByLayer.ContainsKey(capaCanal) && !string.IsNullOrEmpty(channelValuesByLayer[capaCanal].Label))
                                     {
                                         textoCanal = channelValuesByLayer[capaCanal].Label;
                                     }
@@ -191,7 +191,7 @@ namespace Holders
                                     }
                                     else if ((int)effectLayer == ConstantPool.Get(27188))
                                     {
-                                        entradaDestino = canalMidi.NoteOn;
+                                        entradaDestino = ruta.NoteOn;
                                     }
 
                                     if (entradaDestino != null)
@@ -228,11 +228,11 @@ namespace Holders
 
                 foreach (var elementoMolde in listaMoldes)
                 {
-                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((MidiControllerSettings)elementoMolde.Settings);
+                    var cantidadTeclasPorBloque = ((MidiControllerSettings)elementoMolde.Settings).NumeroFaders;
 
                     var hoja = elementoMolde as Sheet;
 
-                    if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
+                    if (hoja != null && hoja.Settings.LCDs)
                     {
                         for (int indiceTecla = ConstantPool.Get(27232); indiceTecla < cantidadTeclasPorBloque; indiceTecla += ConstantPool.Get(27256))
                         {
@@ -262,7 +262,7 @@ namespace Holders
             foreach (var elementoMolde in listaMoldes)
             {
                 var hoja = elementoMolde as Sheet;
-                if (hoja != null && InstanceHolder69.Invoke(hoja.Settings))
+                if (hoja != null && hoja.Settings.LCDs)
                 {
                     hoja.ClearPrimaryDirty();
                 }
@@ -270,7 +270,7 @@ namespace Holders
 
             // Colours are refreshed after labels with the same omitirLimpieza flag, so both follow
             // the same live or idle rule.
-            RefreshChannelLabels(omitirLimpieza);
+            RefreshKeyColours(omitirLimpieza);
         }
 
         /// <summary>
@@ -278,25 +278,25 @@ namespace Holders
         /// The panel list here uses a different filter from SyncChannels, so block counting may
         /// differ between the two passes.
         /// </summary>
-        private void RefreshChannelLabels(bool omitirLimpieza = false)
+        private void RefreshKeyColours(bool omitirLimpieza = false)
         {
             var esActivoSonido = IsOutputActive();
 
             var listaMoldes = configuration.Sources.OfType<ControlHandler>().Where(SyncCache.IsNoteOffMessage ?? (SyncCache.IsNoteOffMessage = SyncCache.Empty.IsNoteOffType)).ToList();
 
-            var listaRutas = RouteListHolder.Invoke(channelBindings, channelLayer);
+            var listaRutas = channelBindings[channelLayer];
 
             if (esActivoSonido)
             {
                 var canalNota = firstControlIndex;
 
-                var ultimoCanalNota = channelRules.IsLayerVisible(channelLayer);
+                var capaVisible = channelRules.IsLayerVisible(channelLayer);
 
                 var numeroBloque = ConstantPool.Get(27264);
 
                 foreach (var elementoMolde in listaMoldes)
                 {
-                    var cantidadTeclasPorBloque = HandleCatalog.Invoke((MidiControllerSettings)elementoMolde.Settings);
+                    var cantidadTeclasPorBloque = ((MidiControllerSettings)elementoMolde.Settings).NumeroFaders;
 
                     var elementoTexto = elementoMolde as Sheet;
 
@@ -308,24 +308,24 @@ namespace Holders
                             // preset.
                             byte edoTecla = (byte)ConstantPool.Get(27272);
 
-                            bool esUltimaTecla = (!ultimoCanalNota || indiceTecla != cantidadTeclasPorBloque - ConstantPool.Get(27276))
+                            bool esUltimaTecla = (!capaVisible || indiceTecla != cantidadTeclasPorBloque - ConstantPool.Get(27276))
                                 ? ConstantPool.Get(27284) != 0
                                 : numeroBloque == listaMoldes.Count - ConstantPool.Get(27280);
 
                             if (canalNota < listaRutas.Count | esUltimaTecla)
                             {
-                                ChannelRoute canalMidi = null;
+                                ChannelRoute ruta = null;
 
                                 if (esUltimaTecla)
                                 {
-                                    canalMidi = InstanceHolder43.Invoke(layerBindings, channelLayer);
+                                    ruta = layerBindings[channelLayer];
                                 }
                                 else
                                 {
-                                    canalMidi = listaRutas[canalNota];
+                                    ruta = listaRutas[canalNota];
                                 }
 
-                                if (canalMidi == null)
+                                if (ruta == null)
                                 {
                                     // A key whose extra or listed route is null gets its own fixed
                                     // colour index, distinct from the starting value.
@@ -333,9 +333,9 @@ namespace Holders
                                 }
                                 else
                                 {
-                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)canalMidi.NoteOn.Channel;
+                                    ControladorVirtual.CanalesEnum canalMapeado = (ControladorVirtual.CanalesEnum)ruta.NoteOn.Channel;
 
-                                    ControladorVirtual.CapasCanalesEnum capaCanal = canalMidi.NoteOn.Layer;
+                                    ControladorVirtual.CapasCanalesEnum capaCanal = ruta.NoteOn.Layer;
 
                                     if (canalMapeado != 0 && channelSlots.ContainsKey(canalMapeado))
                                     {
@@ -403,9 +403,9 @@ namespace Holders
         /// </summary>
         protected void RaiseChanged()
         {
-            if (changedHandler2 != null)
+            if (changedHandler != null)
             {
-                changedHandler2(this, EventArgs.Empty);
+                changedHandler(this, EventArgs.Empty);
             }
         }
     }
