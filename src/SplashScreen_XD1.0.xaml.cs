@@ -18,31 +18,31 @@ public class MessageWindow : System.Windows.Window, System.Windows.Markup.ICompo
 		
 		public MessageWindow(ConfiguracionXR configuration)
 		{
-			DefaultHolder20.Invoke(this);
+			this.InitializeComponent();
 			this.configuration = configuration;
-			InstanceHolder109.Apply(this.MessageLabel, "");
-			InstanceHolder109.Apply(this.DetailLabel, "");
-			SharedHolder97.Invoke(this, new System.Windows.RoutedEventHandler(Window_Loaded));
+			this.MessageLabel.Content = "";
+			this.DetailLabel.Content = "";
+			this.Loaded += new System.Windows.RoutedEventHandler(Window_Loaded);
 		}
 		
 		private void Window_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
-			SettingHolder.Invoke(this, AppConfig.Profile.WindowSetting);
-			System.IntPtr handle = InstanceHolder93.Invoke(InteropHolder.Invoke(this));
+			this.Title = AppConfig.Profile.WindowSetting;
+			System.IntPtr handle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
 			int previousStyle = SetWindowLong(handle, 
 				KeyFactory.GetInt32(16880), 
 				GetWindowLong
 				(handle, KeyFactory.GetInt32(16884)
 					) & KeyFactory.GetInt32(16888));
-			System.Windows.Rect workArea = WorkAreaHolder.Invoke();
-			if (LayoutHolder.Apply(this.configuration) == 0)
+			System.Windows.Rect workArea = System.Windows.SystemParameters.WorkArea;
+			if ((int)this.configuration.ModeloMezclador == 0)
 			{
-				Marker009.Invoke(this, Marker030.Invoke(ref workArea) - WidthHolder.Invoke(this));
-				TopHolder.Invoke(this, DefaultHolder692.Invoke(ref workArea) - StaticHolder105.Invoke(this));
+				this.Left = workArea.Right - this.Width;
+				this.Top = workArea.Bottom - this.Height;
 				return;
 			}
-			Marker009.Invoke(this, Marker030.Invoke(ref workArea) - WidthHolder.Invoke(this));
-			TopHolder.Invoke(this, KeyFactory.GetDouble(16892));
+			this.Left = workArea.Right - this.Width;
+			this.Top = KeyFactory.GetDouble(16892);
 		}
 
 		internal void ShowMessage(ChannelSync message)
@@ -50,7 +50,7 @@ public class MessageWindow : System.Windows.Window, System.Windows.Markup.ICompo
 			MessageWindow.MessageUpdate update = new MessageWindow.MessageUpdate();
 			update.owner = this;
 			update.message = message;
-			InvokeHolder.Apply(DispatcherHolder.Invoke(this), new System.Action(update.UpdateLabels), new object[KeyFactory.GetInt32(16900)]);
+			this.Dispatcher.Invoke(new System.Action(update.UpdateLabels), new object[KeyFactory.GetInt32(16900)]);
 		}
 
 		[System.Diagnostics.DebuggerNonUserCode]
@@ -62,8 +62,8 @@ public class MessageWindow : System.Windows.Window, System.Windows.Markup.ICompo
 				return;
 			}
 			this.contentLoaded = KeyFactory.GetInt32(16904) != 0;
-			System.Uri resourceLocator = DefaultHolder732.Invoke(Messages.GetString(44393), (System.UriKind)KeyFactory.GetInt32(16908));
-			Marker010.Invoke(this, resourceLocator);
+			System.Uri resourceLocator = new System.Uri(Messages.GetString(44393), (System.UriKind)KeyFactory.GetInt32(16908));
+			System.Windows.Application.LoadComponent(this, resourceLocator);
 		}
 		
 		[System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
@@ -93,9 +93,9 @@ public class MessageWindow : System.Windows.Window, System.Windows.Markup.ICompo
 			}
 			internal void UpdateLabels()
 			{
-				InstanceHolder109.Apply(this.owner.MessageLabel, this.message.EffectName);
+				this.owner.MessageLabel.Content = this.message.EffectName;
 
-				InstanceHolder109.Apply(this.owner.DetailLabel, this.message.Detail);
+				this.owner.DetailLabel.Content = this.message.Detail;
 			}
 		}
 	}

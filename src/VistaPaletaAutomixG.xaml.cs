@@ -27,10 +27,10 @@ namespace Holders
         /// </summary>
         public MixerView()
         {
-            InitHolder.Call(this);
+            this.InitializeComponent();
             // At design time this returns before any field is set, so Controles returns null and
             // ApplyState cannot be used.
-            if (DesignHolder.Call(this))
+            if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
             {
                 return;
             }
@@ -81,32 +81,32 @@ namespace Holders
             // This order differs from the layout order (Control1 after Control5, Control8 before
             // Control7). Keep it when adding controls, because Controles exposes this exact order.
             this.controls = new System.Collections.Generic.List<ControlItem>();
-            ListHolder.Invoke(this.controls, this.Control2);
-            ListHolder.Invoke(this.controls, this.Control3);
-            ListHolder.Invoke(this.controls, this.Control4);
-            ListHolder.Invoke(this.controls, this.Control5);
-            ListHolder.Invoke(this.controls, this.Control1);
-            ListHolder.Invoke(this.controls, this.Control6);
-            ListHolder.Invoke(this.controls, this.Control8);
-            ListHolder.Invoke(this.controls, this.Control10);
-            ListHolder.Invoke(this.controls, this.Control9);
-            ListHolder.Invoke(this.controls, this.Control11);
-            ListHolder.Invoke(this.controls, this.Control7);
-            ListHolder.Invoke(this.controls, this.Control12);
-            ListHolder.Invoke(this.controls, this.Control13);
-            InstanceHolder105.Invoke(this.controls, this.outputControls);
-            InstanceHolder105.Invoke(this.controls, auxControls);
-            ListHolder.Invoke(this.controls, this.Control14);
-            ListHolder.Invoke(this.controls, this.Control15);
-            ListHolder.Invoke(this.controls, this.Control19);
-            ListHolder.Invoke(this.controls, this.Control18);
-            ListHolder.Invoke(this.controls, this.Control16);
-            ListHolder.Invoke(this.controls, this.Control17);
-            InstanceHolder105.Invoke(this.controls, this.effectControls);
-            InstanceHolder105.Invoke(this.controls, this.busControls);
-            ListHolder.Invoke(this.controls, this.Control42);
-            ListHolder.Invoke(this.controls, this.Control51);
-            ListHolder.Invoke(this.controls, this.Control52);
+            this.controls.Add(this.Control2);
+            this.controls.Add(this.Control3);
+            this.controls.Add(this.Control4);
+            this.controls.Add(this.Control5);
+            this.controls.Add(this.Control1);
+            this.controls.Add(this.Control6);
+            this.controls.Add(this.Control8);
+            this.controls.Add(this.Control10);
+            this.controls.Add(this.Control9);
+            this.controls.Add(this.Control11);
+            this.controls.Add(this.Control7);
+            this.controls.Add(this.Control12);
+            this.controls.Add(this.Control13);
+            this.controls.AddRange(this.outputControls);
+            this.controls.AddRange(auxControls);
+            this.controls.Add(this.Control14);
+            this.controls.Add(this.Control15);
+            this.controls.Add(this.Control19);
+            this.controls.Add(this.Control18);
+            this.controls.Add(this.Control16);
+            this.controls.Add(this.Control17);
+            this.controls.AddRange(this.effectControls);
+            this.controls.AddRange(this.busControls);
+            this.controls.Add(this.Control42);
+            this.controls.Add(this.Control51);
+            this.controls.Add(this.Control52);
             ControllerProfileBase profile = AppConfig.Profile;
             AssignMapping(this.Control2, profile, Messages.GetText(43246));
             AssignMapping(this.Control3, profile, Messages.GetText(43265));
@@ -125,12 +125,12 @@ namespace Holders
             // action names follow array positions.
             for (int output = KeyFactory.GetValue(31500); (output < this.outputControls.Length); output = (output + KeyFactory.GetValue(31508)))
             {
-                string key = SharedHolder26.Call(Messages.GetText(43583), ((object)(output + KeyFactory.GetValue(31504))));
+                string key = string.Format(Messages.GetText(43583), ((object)(output + KeyFactory.GetValue(31504))));
                 AssignMapping(this.outputControls[output], profile, key);
             }
             for (int aux = KeyFactory.GetValue(31512); (aux < auxControls.Length); aux = (aux + KeyFactory.GetValue(31520)))
             {
-                string key = SharedHolder26.Call(Messages.GetText(43570), ((object)(aux + KeyFactory.GetValue(31516))));
+                string key = string.Format(Messages.GetText(43570), ((object)(aux + KeyFactory.GetValue(31516))));
                 AssignMapping(auxControls[aux], profile, key);
             }
             AssignMapping(this.Control14, profile, Messages.GetText(43633));
@@ -138,24 +138,24 @@ namespace Holders
             AssignMapping(this.Control19, profile, Messages.GetText(43613));
             AssignMapping(this.Control18, profile, Messages.GetText(43626));
             // Control16 and Control17 share one template and differ only by the number passed in.
-            AssignMapping(this.Control16, profile, SharedHolder26.Call(Messages.GetText(43657), ((object)(KeyFactory.GetValue(31524)))));
-            AssignMapping(this.Control17, profile, SharedHolder26.Call(Messages.GetText(43657), ((object)(KeyFactory.GetValue(31528)))));
+            AssignMapping(this.Control16, profile, string.Format(Messages.GetText(43657), ((object)(KeyFactory.GetValue(31524)))));
+            AssignMapping(this.Control17, profile, string.Format(Messages.GetText(43657), ((object)(KeyFactory.GetValue(31528)))));
             for (int effect = KeyFactory.GetValue(31532); (effect < this.effectControls.Length); effect = (effect + KeyFactory.GetValue(31540)))
             {
-                string key = SharedHolder26.Call(Messages.GetText(43338), ((object)(effect + KeyFactory.GetValue(31536))));
+                string key = string.Format(Messages.GetText(43338), ((object)(effect + KeyFactory.GetValue(31536))));
                 AssignMapping(this.effectControls[effect], profile, key);
             }
             AssignMapping(this.Control42, profile, Messages.GetText(44056));
             for (int bus = KeyFactory.GetValue(31544); (bus < this.busControls.Length); bus = (bus + KeyFactory.GetValue(31552)))
             {
-                string key = SharedHolder26.Call(Messages.GetText(43415), ((object)(bus + KeyFactory.GetValue(31548))));
+                string key = string.Format(Messages.GetText(43415), ((object)(bus + KeyFactory.GetValue(31548))));
                 AssignMapping(this.busControls[bus], profile, key);
             }
             // The key uses the enum member's name, so renaming an AutomixGroupsEnum member changes
             // which action is looked up.
-            AssignMapping(this.Control51, profile, SharedHolder26.Call(Messages.GetText(43361), ((EvbeRo.ControladorVirtual.AutomixGroupsEnum)(KeyFactory.GetValue(31556))).ToString()));
-            AssignMapping(this.Control52, profile, SharedHolder26.Call(Messages.GetText(43361), ((EvbeRo.ControladorVirtual.AutomixGroupsEnum)(KeyFactory.GetValue(31560))).ToString()));
-            SharedHolder97.Call(this, new System.Windows.RoutedEventHandler(this.OnLoaded));
+            AssignMapping(this.Control51, profile, string.Format(Messages.GetText(43361), ((EvbeRo.ControladorVirtual.AutomixGroupsEnum)(KeyFactory.GetValue(31556))).ToString()));
+            AssignMapping(this.Control52, profile, string.Format(Messages.GetText(43361), ((EvbeRo.ControladorVirtual.AutomixGroupsEnum)(KeyFactory.GetValue(31560))).ToString()));
+            this.Loaded += new System.Windows.RoutedEventHandler(this.OnLoaded);
             this.Unloaded += delegate { ActionCollection.ConfigChanged -= new ConfigChangedHandler(this.OnConfigChanged); };
         }
         
@@ -175,7 +175,7 @@ namespace Holders
         /// </summary>
         private static void AssignMapping(ControlItem control, ControllerProfileBase profile, string key)
         {
-            SharedHolder110.Invoke(control, new Core.Modelo.Mapeado(SetCatalog.Invoke(profile.Actions, key), ((Core.Modelo.Control)(null))));
+            control.Mapeado = new Core.Modelo.Mapeado(profile.Actions[key], ((Core.Modelo.Control)(null)));
         }
         
         private void OnLoaded(object sender, System.Windows.RoutedEventArgs e)
@@ -195,11 +195,11 @@ namespace Holders
         {
             // Titles come from the current VirtualControllerMap.Actions2 items, not from the
             // profile captured at construction.
-            InstanceHolder15.Invoke(this.Group1, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31276)));
-            InstanceHolder15.Invoke(this.Group2, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31280)));
-            InstanceHolder15.Invoke(this.Group3, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31284)));
-            InstanceHolder15.Invoke(this.Group4, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31288)));
-            InstanceHolder109.Invoke(this.StatusLabel, SharedHolder36.Invoke(VirtualControllerMap.Actions2.Items, KeyFactory.GetValue(31292)));
+            this.Group1.Header = VirtualControllerMap.Actions2.Items[KeyFactory.GetValue(31276)];
+            this.Group2.Header = VirtualControllerMap.Actions2.Items[KeyFactory.GetValue(31280)];
+            this.Group3.Header = VirtualControllerMap.Actions2.Items[KeyFactory.GetValue(31284)];
+            this.Group4.Header = VirtualControllerMap.Actions2.Items[KeyFactory.GetValue(31288)];
+            this.StatusLabel.Content = VirtualControllerMap.Actions2.Items[KeyFactory.GetValue(31292)];
         }
         
         /// <summary>
@@ -208,61 +208,61 @@ namespace Holders
         /// </summary>
         public void ApplyState(ConfiguracionXR configuration)
         {
-            ChannelRules rules = SingletonHolder74.Invoke(((VirtualControllerMap)((object)(AppConfig.Profile))).MixerModelActions, ConfigHolder.Invoke(configuration));
+            ChannelRules rules = ((VirtualControllerMap)((object)(AppConfig.Profile))).MixerModelActions[configuration.ModeloMezclador];
             System.Collections.Generic.List<ControlSurface> ordered;
             int output;
             // The control at position i is shown only while i is below the model's count. A count
             // at or above the array length shows every control in the group.
             for (output = KeyFactory.GetValue(31296); (output < this.outputControls.Length); output = (output + KeyFactory.GetValue(31300)))
             {
-                InstanceHolder107.Invoke(this.outputControls[output], VisibilityHolder.FromFlag((output < rules.OutputChannelCount)));
+                this.outputControls[output].Visibility = ((output < rules.OutputChannelCount) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
             }
             int effect;
             for (effect = KeyFactory.GetValue(31304); (effect < this.effectControls.Length); effect = (effect + KeyFactory.GetValue(31308)))
             {
-                InstanceHolder107.Invoke(this.effectControls[effect], VisibilityHolder.FromFlag((effect < rules.EffectSlotCount)));
+                this.effectControls[effect].Visibility = ((effect < rules.EffectSlotCount) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
             }
             int bus;
             for (bus = KeyFactory.GetValue(31312); (bus < this.busControls.Length); bus = (bus + KeyFactory.GetValue(31316)))
             {
-                InstanceHolder107.Invoke(this.busControls[bus], VisibilityHolder.FromFlag((bus < rules.BusCount)));
+                this.busControls[bus].Visibility = ((bus < rules.BusCount) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
             }
             // These three are set first because only some of them are listed again below. For the
             // model that takes the first branch, Control15 keeps this value. For the other models,
             // Control18 and Control19 keep theirs.
-            InstanceHolder107.Invoke(this.Control15, ((System.Windows.Visibility)(KeyFactory.GetValue(31320))));
-            InstanceHolder107.Invoke(this.Control19, ((System.Windows.Visibility)(KeyFactory.GetValue(31324))));
-            InstanceHolder107.Invoke(this.Control18, ((System.Windows.Visibility)(KeyFactory.GetValue(31328))));
+            this.Control15.Visibility = ((System.Windows.Visibility)(KeyFactory.GetValue(31320)));
+            this.Control19.Visibility = ((System.Windows.Visibility)(KeyFactory.GetValue(31324)));
+            this.Control18.Visibility = ((System.Windows.Visibility)(KeyFactory.GetValue(31328)));
             if (((int)(rules.MixerModel) == KeyFactory.GetValue(31332)))
             {
                 // The list order is significant, because each control gets its position in the
                 // list passed to it in the loop below.
-                System.Collections.Generic.List<ControlSurface> withSends = SingletonHolder184.Call();
-                InstanceHolder253.Invoke(withSends, this.Control13);
-                InstanceHolder253.Invoke(withSends, this.Control18);
-                InstanceHolder253.Invoke(withSends, this.Control19);
-                InstanceHolder253.Invoke(withSends, this.Control14);
-                InstanceHolder253.Invoke(withSends, this.Control16);
-                InstanceHolder253.Invoke(withSends, this.Control17);
+                System.Collections.Generic.List<ControlSurface> withSends = new System.Collections.Generic.List<ControlSurface>();
+                withSends.Add(this.Control13);
+                withSends.Add(this.Control18);
+                withSends.Add(this.Control19);
+                withSends.Add(this.Control14);
+                withSends.Add(this.Control16);
+                withSends.Add(this.Control17);
                 ordered = withSends;
             }
             else
             {
-                System.Collections.Generic.List<ControlSurface> standard = SingletonHolder184.Call();
-                InstanceHolder253.Invoke(standard, this.Control13);
-                InstanceHolder253.Invoke(standard, this.Control14);
-                InstanceHolder253.Invoke(standard, this.Control15);
-                InstanceHolder253.Invoke(standard, this.Control16);
-                InstanceHolder253.Invoke(standard, this.Control17);
+                System.Collections.Generic.List<ControlSurface> standard = new System.Collections.Generic.List<ControlSurface>();
+                standard.Add(this.Control13);
+                standard.Add(this.Control14);
+                standard.Add(this.Control15);
+                standard.Add(this.Control16);
+                standard.Add(this.Control17);
                 ordered = standard;
             }
             // Each listed control receives its list position and the same fixed visibility.
             // Reordering the lists above changes those positions.
             int index = KeyFactory.GetValue(31336);
-            while ((index < StaticHolder016.Invoke(ordered)))
+            while ((index < ordered.Count))
             {
-                InstanceHolder063.Call(Sigil.Invoke(ordered, index), index);
-                InstanceHolder107.Invoke(Sigil.Invoke(ordered, index), ((System.Windows.Visibility)(KeyFactory.GetValue(31340))));
+                ordered[index].TabIndex = index;
+                ordered[index].Visibility = ((System.Windows.Visibility)(KeyFactory.GetValue(31340)));
                 index = (index + KeyFactory.GetValue(31344));
             }
         }

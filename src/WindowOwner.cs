@@ -20,7 +20,7 @@ namespace Holders
     {
         public static void Apply(Window window, string caption)
         {
-            SettingHolder.Invoke(window, caption);
+            window.Title = caption;
         }
     }
 }
