@@ -44,7 +44,7 @@ namespace Holders
 			// Any other status opens the conflict window instead.
 			if ( status == StatusCode.Success || status == StatusCode.NoConflicts )
 			{
-				new MainWindow3().Show();
+				new StageWindow().Show();
 				return;
 			}
 
