@@ -9,7 +9,7 @@ namespace Holders
     using System.Windows.Controls.Ribbon;
     using System.Windows.Media;
 
-    public partial class MainWindow2 : Window
+    public partial class EditorWindow : Window
     {
         // Fields
         public static readonly DependencyProperty EsModoSeleccionableProperty;
@@ -22,7 +22,7 @@ namespace Holders
         private bool closingForced;
 
         // Methods
-        public MainWindow2(bool openOnStart = false)
+        public EditorWindow(bool openOnStart = false)
         {
             // InitializeComponent must run first: setting Modo below writes to Editor, which
             // exists only once the XAML has been loaded.
@@ -42,7 +42,7 @@ namespace Holders
             this.MainRibbon.Loaded += new RoutedEventHandler(this.Ribbon_Loaded);
         }
 
-        static MainWindow2()
+        static EditorWindow()
         {
             // New instances start as selectable (true) until Modo is first assigned.
             EsModoSeleccionableProperty = DependencyProperty.Register("EsModoSeleccionable", typeof(bool), typeof(Window), new PropertyMetadata(true));
