@@ -10,7 +10,7 @@ namespace Holders
 	/// <summary>
 	/// Interaction logic for Installer.xaml
 	/// </summary>
-	public partial class MainWindow : Window
+	public partial class DeviceSearchWindow : Window
 	{
 		private IPAddress groupIP;
 		private UdpTransport listener;
@@ -19,7 +19,7 @@ namespace Holders
 		private IList<Object> systems;
 		private DispatcherTimer timer;
 
-		public MainWindow()
+		public DeviceSearchWindow()
 		{
 			InitializeComponent();
 		}
@@ -28,7 +28,7 @@ namespace Holders
 		/// The design-mode check returns before Loaded is hooked, so the designer never runs the
 		/// text lookups or profile binding.
 		/// </summary>
-		public MainWindow( Window parent ) : this()
+		public DeviceSearchWindow( Window parent ) : this()
 		{
 			WindowOwner.InheritApp( this, parent );
 
