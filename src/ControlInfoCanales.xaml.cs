@@ -9,7 +9,7 @@ using Core.Modelo;
 
 namespace Holders
 {
-    public partial class MappingView2 : UserControl
+    public partial class ControlInfoCanales : UserControl
     {
         /// <summary>
         /// Both fields stay null in design mode, because the constructor returns before filling
@@ -18,7 +18,7 @@ namespace Holders
         private List<ControlItem> _controles;
         private ControlItem[] _slots;
 
-        public MappingView2()
+        public ControlInfoCanales()
         {
             InitializeComponent();
             if (DesignerProperties.GetIsInDesignMode(this))
@@ -41,7 +41,7 @@ namespace Holders
                 _slots[i].Mapeado = new Mapeado(profile.Actions[nombre], (Core.Modelo.Control)null);
             }
 
-            this.Loaded += new RoutedEventHandler(MappingView2_Loaded);
+            this.Loaded += new RoutedEventHandler(ControlInfoCanales_Loaded);
             this.Unloaded += delegate { ActionCollection.ConfigChanged -= new ConfigChangedHandler(ActionCollection_ConfigChanged); };
         }
 
@@ -52,7 +52,7 @@ namespace Holders
                 return _controles;
             }
         }
-        void MappingView2_Loaded(object sender, RoutedEventArgs e)
+        void ControlInfoCanales_Loaded(object sender, RoutedEventArgs e)
         {
             ActionCollection.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
             // Fills the status text once on load, so it shows before the first configuration
