@@ -7,10 +7,10 @@ namespace Holders
     /// <summary>
     /// Lógica de interacción para MIDIStageStrip.xaml
     /// </summary>
-    public partial class SelectionPanel : UserControl
+    public partial class MIDIStageStrip : UserControl
     {
 
-        public SelectionPanel()
+        public MIDIStageStrip()
         {
             InitializeComponent();
         }

@@ -411,7 +411,7 @@ namespace Holders
 
                         for (int index = KeyFactory.GetInt(31784); index < settings.NumeroFaders; index += KeyFactory.GetInt(31916))
                         {
-                            var panel = new SelectionPanel();
+                            var panel = new MIDIStageStrip();
                             bool showLabel = KeyFactory.GetInt(31788) != 0;
 
                             // Only the last controller gets the special border and padding on its
