@@ -54,37 +54,37 @@ namespace Holders
             _strip = strip;
             _master = master;
             _Clasic = modo;
-            string test;
+            string title;
             if (_master){
-                test = "Master";
+                title = "Master";
                 TitleLabel.FontWeight = FontWeights.Bold;
             }
             else
             {
-                test = "ST";
+                title = "ST";
                 // A numbered title, e.g. strip 4 gives "ST4".
-                test = test + strip;
+                title = title + strip;
                 TitleLabel.FontWeight = FontWeights.Normal;
             }
-            TitleLabel.Content = test;
+            TitleLabel.Content = title;
 
             // Each action key is a name plus the strip number, e.g. strip 4 reads "Volume4" and
             // "KnobA4". The master strip uses its number the same way.
             ControllerProfileBase profile = AppConfig.Profile;
 
-            SelectAllBox.Actions = new ActionPair(profile.Actions["Volume" + strip], null);
-            ShowAllBox.Actions = new ActionPair(profile.Actions["Mute" + strip], null);
-            ValueBadge.Actions = new ActionPair(profile.Actions["Rec" + strip], null);
-            ResetBox.Actions = new ActionPair(profile.Actions["Solo" + strip], null);
+            VolumeBox.Actions = new ActionPair(profile.Actions["Volume" + strip], null);
+            MuteBox.Actions = new ActionPair(profile.Actions["Mute" + strip], null);
+            RecBox.Actions = new ActionPair(profile.Actions["Rec" + strip], null);
+            SoloBox.Actions = new ActionPair(profile.Actions["Solo" + strip], null);
 
             // Only the layout in use gets new actions. The hidden one keeps what it had.
             if (_Clasic)
             {
-                ItemsPanel.SetActions(profile.Actions["KnobA" + strip], profile.Actions["KnobB" + strip]);
+                ClassicKnobPanel.SetActions(profile.Actions["KnobA" + strip], profile.Actions["KnobB" + strip]);
             }
             else
             {
-                EmptyView.Actions = new ActionPair(profile.Actions["Knob" + strip], null);
+                KnobView.Actions = new ActionPair(profile.Actions["Knob" + strip], null);
             }
 
             // A new list on each call, so a list read earlier from Controles keeps the old
@@ -93,21 +93,21 @@ namespace Holders
             if (_Clasic)
             {
                 // Both knob views share one grid cell, so only one is shown.
-                ItemsPanel.Visibility = System.Windows.Visibility.Visible;
-                EmptyView.Visibility = System.Windows.Visibility.Collapsed;
-                _controles.AddRange(ItemsPanel.Controles);
+                ClassicKnobPanel.Visibility = System.Windows.Visibility.Visible;
+                KnobView.Visibility = System.Windows.Visibility.Collapsed;
+                _controles.AddRange(ClassicKnobPanel.Controles);
             }
             else
             {
-                ItemsPanel.Visibility = System.Windows.Visibility.Collapsed;
-                EmptyView.Visibility = System.Windows.Visibility.Visible;
-                _controles.Add(EmptyView);
+                ClassicKnobPanel.Visibility = System.Windows.Visibility.Collapsed;
+                KnobView.Visibility = System.Windows.Visibility.Visible;
+                _controles.Add(KnobView);
             }
 
-            _controles.Add(SelectAllBox);
-            _controles.Add(ShowAllBox);
-            _controles.Add(ValueBadge);
-            _controles.Add(ResetBox);
+            _controles.Add(VolumeBox);
+            _controles.Add(MuteBox);
+            _controles.Add(RecBox);
+            _controles.Add(SoloBox);
 
             // Only ControlSurface items are enabled. Other control types are left as they are.
             foreach (ControlItem _control in _controles){
