@@ -110,7 +110,7 @@ namespace Holders
             this.Editor.ControlSelected += new EventHandler(this.Editor_ControlSelected);
             this.Editor.Changed += new EventHandler(this.Editor_Changed);
             this.LoadConfigurations();
-            this.ApplyColor();
+            this.UpdateRibbon();
             if (this.openOnStart)
             {
                 // Queued on the dispatcher so that the start-up dialog opens after Loaded has
@@ -129,25 +129,25 @@ namespace Holders
             // The resource key on each line, not the control's name, decides the text shown.
             this.AppMenu.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.MenuRibbonAplicacion");
             RibbonHelper.Refresh(this.AppMenu);
-            this.SaveMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NuevaConfiguracionItem");
-            this.NewMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AbrirConfiguracionItem");
-            this.OpenMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ImportarConfiguracionItem");
-            this.SaveAsMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ExportarConfiguracionItem");
+            this.NewConfigurationMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NuevaConfiguracionItem");
+            this.OpenConfigurationMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AbrirConfiguracionItem");
+            this.ImportMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ImportarConfiguracionItem");
+            this.ExportMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ExportarConfiguracionItem");
             this.ExitMenuItem.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.CerrarProgramaItem");
             this.MainTab.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonTabPrincipal");
             this.FileGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupConfiguracion");
-            this.ValidateButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AsistenteConfiguracionRapidaButton");
+            this.SaveButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AsistenteConfiguracionRapidaButton");
             this.EditGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupHerramientas");
-            this.ApplyButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.BuscarEquipoDispositivoButton");
-            this.InsertButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NuevoDispositivoButton");
-            this.RemoveButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.EditarDispositivoButton");
+            this.EditConfigurationButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.BuscarEquipoDispositivoButton");
+            this.ResetMappingsButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NuevoDispositivoButton");
+            this.DeleteConfigurationButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.EditarDispositivoButton");
             this.ToolsGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupOpciones");
-            this.SingleModeToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ModoRellenoButton");
-            this.MultipleModeToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ModoRellenoEquipoButton");
-            this.ReadOnlyToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AlineacionAbsolutaButton");
+            this.FillModeToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ModoRellenoButton");
+            this.GroupFillModeToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ModoRellenoEquipoButton");
+            this.AlignmentModeToggle.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.AlineacionAbsolutaButton");
             this.ViewGroup.Header = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.RibbonGroupVistas");
-            this.ColorButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.VistaUsuarioButton");
-            this.RefreshButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.VistaTecnicaButton");
+            this.ConfigureControlButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.VistaUsuarioButton");
+            this.UnmapButton.Label = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.VistaTecnicaButton");
             this.StatusLabel.Content = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.LabelMensajeActualizacion");
         }
 
@@ -158,7 +158,7 @@ namespace Holders
 
         private void Editor_ControlSelected(object sender, EventArgs e)
         {
-            this.ApplyColor();
+            this.UpdateRibbon();
             this.ShowHelp();
         }
 
@@ -273,8 +273,8 @@ namespace Holders
             this.currentConfiguration = configuration;
             this.Editor.Configuracion = configuration;
             this.Modo = Choice.Selection;
-            this.ApplyColor();
-            // This runs after Modo and ApplyColor, so a freshly loaded configuration always starts
+            this.UpdateRibbon();
+            // This runs after Modo and UpdateRibbon, so a freshly loaded configuration always starts
             // clean, in Selection mode.
             this.ConfiguracionModificada = false;
             if (this.currentConfiguration != null)
@@ -306,12 +306,12 @@ namespace Holders
             }
         }
 
-        private void SaveMenuItem_Click(object sender, RoutedEventArgs e)
+        private void NewConfigurationMenuItem_Click(object sender, RoutedEventArgs e)
         {
             this.CreateConfiguration();
         }
 
-        private void NewMenuItem_Click(object sender, RoutedEventArgs e)
+        private void OpenConfigurationMenuItem_Click(object sender, RoutedEventArgs e)
         {
             CancelEventArgs args = new CancelEventArgs();
             this.ConfirmDiscardChanges(args);
@@ -340,7 +340,7 @@ namespace Holders
             }
         }
 
-        private void ApplyButton_Click(object sender, RoutedEventArgs e)
+        private void EditConfigurationButton_Click(object sender, RoutedEventArgs e)
         {
             this.Editor.RemoveMappings();
             ControllerConfigWindow window = new ControllerConfigWindow(this, this.currentConfiguration);
@@ -385,7 +385,7 @@ namespace Holders
             }
         }
 
-        private void ValidateButton_Click(object sender, RoutedEventArgs e)
+        private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
             bool failed;
             // The failure flag is only needed by ConfirmDiscardChanges. Here, the dialogs already
@@ -413,33 +413,33 @@ namespace Holders
             }
         }
 
-        private void MultipleModeToggle_Click(object sender, RoutedEventArgs e)
+        private void GroupFillModeToggle_Click(object sender, RoutedEventArgs e)
         {
             // This latch is what lets ShowHelp move past the introduction. Only loading a
             // configuration clears it.
             this.groupFillSelected = true;
             this.Modo = Choice.GroupFill;
-            this.ApplyColor();
+            this.UpdateRibbon();
         }
 
-        private void SingleModeToggle_Click(object sender, RoutedEventArgs e)
+        private void FillModeToggle_Click(object sender, RoutedEventArgs e)
         {
             this.Modo = Choice.Fill;
-            this.ApplyColor();
+            this.UpdateRibbon();
         }
 
-        private void ReadOnlyToggle_Click(object sender, RoutedEventArgs e)
+        private void AlignmentModeToggle_Click(object sender, RoutedEventArgs e)
         {
             this.Modo = Choice.Alignment;
-            this.ApplyColor();
+            this.UpdateRibbon();
         }
 
-        private void RefreshButton_Click(object sender, RoutedEventArgs e)
+        private void UnmapButton_Click(object sender, RoutedEventArgs e)
         {
             this.Editor.ActivateSelected();
         }
 
-        private void ColorButton_Click(object sender, RoutedEventArgs e)
+        private void ConfigureControlButton_Click(object sender, RoutedEventArgs e)
         {
             ControlItem selected = this.Editor.CtrlSeleccionado;
             if (selected != null)
@@ -459,7 +459,7 @@ namespace Holders
             }
         }
 
-        private void InsertButton_Click(object sender, RoutedEventArgs e)
+        private void ResetMappingsButton_Click(object sender, RoutedEventArgs e)
         {
             string text = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.PerderCambiosConfiguracion");
             text = string.Format(text, this.currentConfiguration.Nombre);
@@ -470,7 +470,7 @@ namespace Holders
             }
         }
 
-        private void RemoveButton_Click(object sender, RoutedEventArgs e)
+        private void DeleteConfigurationButton_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -496,15 +496,15 @@ namespace Holders
         /// Brings the ribbon in line with the editor: the toggles show the current mode, and the
         /// commands that need a configuration, or a selected control, are enabled only then.
         /// </summary>
-        private void ApplyColor()
+        private void UpdateRibbon()
         {
             bool loaded = this.currentConfiguration != null;
-            this.SingleModeToggle.IsChecked = this.mode == Choice.Fill;
-            this.MultipleModeToggle.IsChecked = this.mode == Choice.GroupFill;
-            this.ReadOnlyToggle.IsChecked = this.mode == Choice.Alignment;
-            this.ValidateButton.IsEnabled = this.ApplyButton.IsEnabled = this.InsertButton.IsEnabled = this.RemoveButton.IsEnabled = loaded;
-            this.SingleModeToggle.IsEnabled = this.MultipleModeToggle.IsEnabled = this.ReadOnlyToggle.IsEnabled = this.RefreshButton.IsEnabled = loaded;
-            this.ColorButton.IsEnabled = this.Editor.CtrlSeleccionado != null;
+            this.FillModeToggle.IsChecked = this.mode == Choice.Fill;
+            this.GroupFillModeToggle.IsChecked = this.mode == Choice.GroupFill;
+            this.AlignmentModeToggle.IsChecked = this.mode == Choice.Alignment;
+            this.SaveButton.IsEnabled = this.EditConfigurationButton.IsEnabled = this.ResetMappingsButton.IsEnabled = this.DeleteConfigurationButton.IsEnabled = loaded;
+            this.FillModeToggle.IsEnabled = this.GroupFillModeToggle.IsEnabled = this.AlignmentModeToggle.IsEnabled = this.UnmapButton.IsEnabled = loaded;
+            this.ConfigureControlButton.IsEnabled = this.Editor.CtrlSeleccionado != null;
         }
 
         private void UpdateTitle()
@@ -554,7 +554,7 @@ namespace Holders
             }
         }
 
-        private void OpenMenuItem_Click(object sender, RoutedEventArgs e)
+        private void ImportMenuItem_Click(object sender, RoutedEventArgs e)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Filter = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
@@ -648,7 +648,7 @@ namespace Holders
             }
         }
 
-        private void SaveAsMenuItem_Click(object sender, RoutedEventArgs e)
+        private void ExportMenuItem_Click(object sender, RoutedEventArgs e)
         {
             ConfigurationWindow window = new ConfigurationWindow(this);
             window.Modo = ConfigurationWindow.WindowMode.Standard;
@@ -683,9 +683,9 @@ namespace Holders
 
         private void OpenConfigurationOnStart()
         {
-            // Start-up opening reuses the handler of SaveMenuItem, which creates a new
+            // Start-up opening reuses the handler of NewConfigurationMenuItem, which creates a new
             // configuration.
-            this.SaveMenuItem_Click(this, new RoutedEventArgs());
+            this.NewConfigurationMenuItem_Click(this, new RoutedEventArgs());
         }
     }
 }
