@@ -289,7 +289,7 @@ namespace Holders
                 Core.Agente.AG_Keyboard.SetMode((Core.Agente.AG_Keyboard.KeyboardMode)KeyFactory.GetInt(31656));
             }
 
-            layers.PagingEnabled = (tabs.SelectedItem == tabAxis ? 1 : 0) == KeyFactory.GetInt(31660);
+            layers.PagingEnabled = (tabs.SelectedItem == tabChannelInfo ? 1 : 0) == KeyFactory.GetInt(31660);
         }        
 
         private void OnConfigChanged(object sender, ConfigChangedEventArgs e)
@@ -300,13 +300,13 @@ namespace Holders
         void UpdateTabs()
         {
 
-            tabSingleControl.Visibility =
+            tabControllers.Visibility =
                         VirtualControllerMap.Actions2.Permisos.GetVisibility(KeyFactory.GetInt(31664));
 
-            tabGroup.Visibility =
+            tabMixer.Visibility =
                 VirtualControllerMap.Actions2.Permisos.GetVisibility(KeyFactory.GetInt(31668));
 
-            tabAxis.Visibility =
+            tabChannelInfo.Visibility =
                 VirtualControllerMap.Actions2.Permisos.GetVisibility(KeyFactory.GetInt(31672));
 
             if (configuracion != null)
@@ -448,9 +448,9 @@ namespace Holders
 
                 // Items from the other tabs are appended after the controller groups, so they
                 // share one selection and one action index.
-                controlItems.AddRange(buttonsView.Controles);
-                controlItems.AddRange(axesView.Controles);
-                controlItems.AddRange(encoderView.Controles);
+                controlItems.AddRange(mixerView.Controles);
+                controlItems.AddRange(channelInfoView.Controles);
+                controlItems.AddRange(optionsView.Controles);
 
                 foreach (var item in controlItems)
                 {
@@ -479,9 +479,9 @@ namespace Holders
                 }
 
 
-                encoderView.UpdateVisibility(configuracion);
-                buttonsView.ApplyState(configuracion);
-                axesView.HandleSettingsChanged(configuracion);
+                optionsView.UpdateVisibility(configuracion);
+                mixerView.ApplyState(configuracion);
+                channelInfoView.HandleSettingsChanged(configuracion);
                 settingsView.ApplyState(configuracion);
             }
         }
@@ -558,9 +558,9 @@ namespace Holders
 
         protected virtual void SelectControl(ControlItem control)
         {
-            // Paging starts from whether the axis tab is showing. An action name with the slot
+            // Paging starts from whether the channel info tab is showing. An action name with the slot
             // suffix overrides this.
-            bool value = (tabs.SelectedItem == tabAxis ? 1 : 0) == KeyFactory.GetInt(31936);
+            bool value = (tabs.SelectedItem == tabChannelInfo ? 1 : 0) == KeyFactory.GetInt(31936);
 
             // The selection changes only when the mode allows it, or when clearing. Paging and
             // ControlSelected are still applied in every mode.
