@@ -558,8 +558,8 @@ namespace Holders
 
         protected virtual void SelectControl(ControlItem control)
         {
-            // Paging starts from whether the channel info tab is showing. An action name with the slot
-            // suffix overrides this.
+            // Paging starts from whether the channel info tab is showing. An action name with the
+            // slot suffix overrides this.
             bool value = (tabs.SelectedItem == tabChannelInfo ? 1 : 0) == KeyFactory.GetInt(31936);
 
             // The selection changes only when the mode allows it, or when clearing. Paging and
