@@ -497,7 +497,7 @@ namespace Holders
             SelectControl(null);
         }
 
-        public void RemoveMappings()
+        public void StoreMappings()
         {
             // Mapeados is rebuilt from scratch: only items that currently have a control are kept.
             // Entries for actions with no item here are dropped.
@@ -514,7 +514,7 @@ namespace Holders
                 }
             }
 
-            settingsView.RemoveMappings(configuracion);
+            settingsView.StoreSettings(configuracion);
         }
 
         public void ResetActiveState()
@@ -525,7 +525,7 @@ namespace Holders
             settingsView.ResetActiveState();
         }
 
-        public void ActivateSelected()
+        public void UnmapSelected()
         {
             if (selectedItem != null)
             {
@@ -621,9 +621,9 @@ namespace Holders
 
         internal SaveResult SaveMappings()
         {
-            // RemoveMappings runs first, so conflicts are checked against the list rebuilt from
+            // StoreMappings runs first, so conflicts are checked against the list rebuilt from
             // the items.
-            RemoveMappings();
+            StoreMappings();
             var result = (SaveResult)KeyFactory.GetInt(31948);
             // Old conflict flags are cleared before recomputing, so an item no longer in conflict
             // loses its highlight.

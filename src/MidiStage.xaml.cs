@@ -342,7 +342,7 @@ namespace Holders
 
         private void EditConfigurationButton_Click(object sender, RoutedEventArgs e)
         {
-            this.Editor.RemoveMappings();
+            this.Editor.StoreMappings();
             ControllerConfigWindow window = new ControllerConfigWindow(this, this.currentConfiguration);
             bool? nullable = window.ShowDialog();
             if (nullable == true)
@@ -436,7 +436,7 @@ namespace Holders
 
         private void UnmapButton_Click(object sender, RoutedEventArgs e)
         {
-            this.Editor.ActivateSelected();
+            this.Editor.UnmapSelected();
         }
 
         private void ConfigureControlButton_Click(object sender, RoutedEventArgs e)

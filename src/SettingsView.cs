@@ -37,7 +37,7 @@ namespace Holders
         /// Writes the boxes into the configuration, as the editor does with its mappings before
         /// saving.
         /// </summary>
-        public void RemoveMappings(ConfiguracionXR configuracion)
+        public void StoreSettings(ConfiguracionXR configuracion)
         {
             configuracion.HabTeclado = teclado.IsChecked == true;
             configuracion.HabMIDI = midi.IsChecked == true;
