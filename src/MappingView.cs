@@ -142,7 +142,7 @@ namespace Holders
         {
             var source = (ValueControlBase)sender;
             Core.Modelo.Control control = e.Control;
-            int kind = e.Valor;
+            int valor = e.Valor;
 
             if ((int)modo == KeyFactory.GetInt(31620))
             {
@@ -210,7 +210,7 @@ namespace Holders
                         // TryAssign decides whether the moved control is bound. If it returns
                         // false, nothing is recolored, saved or raised, and the method falls
                         // through.
-                        if (MappingRules.TryAssign(source, selected, control, kind))
+                        if (MappingRules.TryAssign(source, selected, control, valor))
                         {
                             // Dispatcher.Invoke blocks until the UI thread has run the delegate,
                             // so the color is applied before the mapping is recorded below.
@@ -243,9 +243,9 @@ namespace Holders
                             {
                                 // The slot number comes from the action name's suffix. The control
                                 // is bound to that slot only for MIDI controls and only when the
-                                // value kind also matches.
+                                // value also matches.
                                 if (Accion.TryParseSuffixedKey(selected.Mapeado.Accion.Key, Messages.Get(42809), out slot)
-                                    && kind == KeyFactory.GetInt(31648))
+                                    && valor == KeyFactory.GetInt(31648))
                                     layers.BindControlToSlot(control, slot);
                             }
 
@@ -268,7 +268,7 @@ namespace Holders
                 // device key with no entry shows no feedback.
                 if (itemsByDeviceKey.TryGetValue(control.GetDeviceKey(), out item))
                 {
-                    Application.Current.Dispatcher.Invoke(new Action(() => ControlFeedback.Show(item, kind)));
+                    Application.Current.Dispatcher.Invoke(new Action(() => ControlFeedback.Show(item, valor)));
                 }
             }
         }
@@ -539,14 +539,14 @@ namespace Holders
                 {
                     if (selectedItem.Mapeado != null)
                     {
-                        int value;
+                        int slot;
 
                         if(
-                            Core.Modelo.Accion.TryParseSuffixedKey(selectedItem.Mapeado.Accion.Key, Messages.Get(42809), out value
+                            Core.Modelo.Accion.TryParseSuffixedKey(selectedItem.Mapeado.Accion.Key, Messages.Get(42809), out slot
                         )
                         )
                         {
-                            layers.ReleaseSlot(value);
+                            layers.ReleaseSlot(slot);
                         }
                     }
                 }
@@ -560,7 +560,7 @@ namespace Holders
         {
             // Paging starts from whether the channel info tab is showing. An action name with the
             // slot suffix overrides this.
-            bool value = (tabs.SelectedItem == tabChannelInfo ? 1 : 0) == KeyFactory.GetInt(31936);
+            bool paging = (tabs.SelectedItem == tabChannelInfo ? 1 : 0) == KeyFactory.GetInt(31936);
 
             // The selection changes only when the mode allows it, or when clearing. Paging and
             // ControlSelected are still applied in every mode.
@@ -573,7 +573,7 @@ namespace Holders
 
                     if (Core.Modelo.Accion.TryParseSuffixedKey(mapeado.Accion.Key, Messages.Get(42809), out slot))
                     {
-                        value = KeyFactory.GetInt(31940) != 0;
+                        paging = KeyFactory.GetInt(31940) != 0;
                     }
                 }
 
@@ -588,7 +588,7 @@ namespace Holders
 
             if (layers != null)
             {
-                layers.PagingEnabled = value;
+                layers.PagingEnabled = paging;
             }
 
             if (ControlSelected != null)
