@@ -125,12 +125,12 @@ namespace Holders
             // action names follow array positions.
             for (int output = KeyFactory.GetValue(31500); (output < this.outputControls.Length); output = (output + KeyFactory.GetValue(31508)))
             {
-                string key = string.Format(Messages.GetText(43583), ((object)(output + KeyFactory.GetValue(31504))));
+                string key = string.Format(Messages.GetText(43583), output + KeyFactory.GetValue(31504));
                 AssignMapping(this.outputControls[output], profile, key);
             }
             for (int aux = KeyFactory.GetValue(31512); (aux < auxControls.Length); aux = (aux + KeyFactory.GetValue(31520)))
             {
-                string key = string.Format(Messages.GetText(43570), ((object)(aux + KeyFactory.GetValue(31516))));
+                string key = string.Format(Messages.GetText(43570), aux + KeyFactory.GetValue(31516));
                 AssignMapping(auxControls[aux], profile, key);
             }
             AssignMapping(this.Control14, profile, Messages.GetText(43633));
@@ -138,17 +138,17 @@ namespace Holders
             AssignMapping(this.Control19, profile, Messages.GetText(43613));
             AssignMapping(this.Control18, profile, Messages.GetText(43626));
             // Control16 and Control17 share one template and differ only by the number passed in.
-            AssignMapping(this.Control16, profile, string.Format(Messages.GetText(43657), ((object)(KeyFactory.GetValue(31524)))));
-            AssignMapping(this.Control17, profile, string.Format(Messages.GetText(43657), ((object)(KeyFactory.GetValue(31528)))));
+            AssignMapping(this.Control16, profile, string.Format(Messages.GetText(43657), KeyFactory.GetValue(31524)));
+            AssignMapping(this.Control17, profile, string.Format(Messages.GetText(43657), KeyFactory.GetValue(31528)));
             for (int effect = KeyFactory.GetValue(31532); (effect < this.effectControls.Length); effect = (effect + KeyFactory.GetValue(31540)))
             {
-                string key = string.Format(Messages.GetText(43338), ((object)(effect + KeyFactory.GetValue(31536))));
+                string key = string.Format(Messages.GetText(43338), effect + KeyFactory.GetValue(31536));
                 AssignMapping(this.effectControls[effect], profile, key);
             }
             AssignMapping(this.Control42, profile, Messages.GetText(44056));
             for (int bus = KeyFactory.GetValue(31544); (bus < this.busControls.Length); bus = (bus + KeyFactory.GetValue(31552)))
             {
-                string key = string.Format(Messages.GetText(43415), ((object)(bus + KeyFactory.GetValue(31548))));
+                string key = string.Format(Messages.GetText(43415), bus + KeyFactory.GetValue(31548));
                 AssignMapping(this.busControls[bus], profile, key);
             }
             // The key uses the enum member's name, so renaming an AutomixGroupsEnum member changes
@@ -175,7 +175,7 @@ namespace Holders
         /// </summary>
         private static void AssignMapping(ControlItem control, ControllerProfileBase profile, string key)
         {
-            control.Mapeado = new Core.Modelo.Mapeado(profile.Actions[key], ((Core.Modelo.Control)(null)));
+            control.Mapeado = new Core.Modelo.Mapeado(profile.Actions[key], null);
         }
         
         private void OnLoaded(object sender, System.Windows.RoutedEventArgs e)
@@ -208,7 +208,7 @@ namespace Holders
         /// </summary>
         public void ApplyState(ConfiguracionXR configuration)
         {
-            ChannelRules rules = ((VirtualControllerMap)((object)(AppConfig.Profile))).MixerModelActions[configuration.ModeloMezclador];
+            ChannelRules rules = ((VirtualControllerMap)AppConfig.Profile).MixerModelActions[configuration.ModeloMezclador];
             System.Collections.Generic.List<ControlSurface> ordered;
             int output;
             // The control at position i is shown only while i is below the model's count. A count
