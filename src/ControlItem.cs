@@ -189,7 +189,7 @@ namespace Holders
     /// <summary>
     /// The group of strips of one fader controller.
     /// </summary>
-    public class SelectedControl : GroupBox
+    public class ControllerGroup : GroupBox
     {
         public MidiControllerSettings Controller { get; set; }
     }

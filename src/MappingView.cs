@@ -150,10 +150,10 @@ namespace Holders
 
                 if (selected != null)
                 {
-                    // group is non-null only when the selected item sits inside a SelectedControl,
+                    // group is non-null only when the selected item sits inside a ControllerGroup,
                     // as BuildControls builds one per controller. Items in the other tabs are then
                     // checked by the group rules only if they have such an ancestor.
-                    SelectedControl group = VisualTreeExtensions.FindAncestor<SelectedControl>(selected);
+                    ControllerGroup group = VisualTreeExtensions.FindAncestor<ControllerGroup>(selected);
                     var inGroup = group != null;
                     ActionPanel panel = VisualTreeExtensions.FindAncestor<ActionPanel>(selected);
                     bool accept = KeyFactory.GetInt(31624) != 0;
@@ -389,7 +389,7 @@ namespace Holders
                     if (settings.Zona == 0)
                     {
                         ValueControlBase source = layers.SourcesByName[settings.NombreDispositivo];
-                        var group = new SelectedControl();
+                        var group = new ControllerGroup();
                         group.Controller = settings;
                         group.Header = settings.Nombre;
                         // ColorConverter.ConvertFromString throws a FormatException for a string

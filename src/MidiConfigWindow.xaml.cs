@@ -424,13 +424,13 @@ namespace Holders
         }
 
         /// <summary>
-        /// When the action sits under a SelectedControl, the mode is locked to MIDI and the device
+        /// When the action sits under a ControllerGroup, the mode is locked to MIDI and the device
         /// is locked to that control's source. If no listed port has that source's name, the loaded
         /// device stays selected but cannot be changed.
         /// </summary>
         private void vsiActualizarActivarPresetPrograma()
         {
-            SelectedControl controlSeleccionado = accion.FindAncestor<SelectedControl>();
+            ControllerGroup controlSeleccionado = accion.FindAncestor<ControllerGroup>();
             if (controlSeleccionado != null)
             {
                 ControlHandler puerto = null;
@@ -489,7 +489,7 @@ namespace Holders
             }
             else
             {
-                // Outside a SelectedControl, the pitch-wheel option is never offered.
+                // Outside a ControllerGroup, the pitch-wheel option is never offered.
                 NoteOffRadio.IsEnabled = false;
             }
         }
