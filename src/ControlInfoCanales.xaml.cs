@@ -57,15 +57,15 @@ namespace Holders
             ActionCollection.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
             // Fills the status text once on load, so it shows before the first configuration
             // change.
-            OiluminarLabels();
+            UpdateLabels();
         }
 
         private void ActionCollection_ConfigChanged(object sender, ConfigChangedEventArgs e)
         {
-            OiluminarLabels();
+            UpdateLabels();
         }
 
-        void OiluminarLabels()
+        void UpdateLabels()
         {
             // CONTROL LABEL estado
            statusText.Text = VirtualControllerMap.Actions2.Labels[0];

@@ -30,7 +30,7 @@ namespace Holders
 		/// </summary>
 		public DeviceSearchWindow( Window parent ) : this()
 		{
-			WindowOwner.InheritApp( this, parent );
+			WindowOwner.SetOwner( this, parent );
 
 			if ( DesignerProperties.GetIsInDesignMode( this ) )
 				return;

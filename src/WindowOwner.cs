@@ -7,7 +7,7 @@ namespace Holders
     /// </summary>
     public static class WindowOwner
     {
-        public static void InheritApp(Window window, Window parent)
+        public static void SetOwner(Window window, Window parent)
         {
             window.Owner = parent;
         }
