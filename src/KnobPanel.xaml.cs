@@ -38,13 +38,13 @@ namespace Holders {
         /// <summary>
         /// Modifica el estado del control
         /// </summary>
-        /// <param name="NuevoSuperMIDI">Nuevo Evento a manejar</param>
-        /// <param name="ActualSuperMIDI">Evento Actual</param>
-        public void SetActions(Core.Modelo.Accion NuevoSuperMIDI, Core.Modelo.Accion ActualSuperMIDI) {
+        /// <param name="accionFuente">Nuevo Evento a manejar</param>
+        /// <param name="accionDestino">Evento Actual</param>
+        public void SetActions(Core.Modelo.Accion accionFuente, Core.Modelo.Accion accionDestino) {
             // The first action goes to the source button and the second to the destination; both
             // must be non-null since Clonar is called on each.
-            this.actionPanel.PulsadorFuente.ActualizarEvento(NuevoSuperMIDI.Clonar(null));
-            this.actionPanel.PulsadorDestino.ActualizarEvento(ActualSuperMIDI.Clonar(null));
+            this.actionPanel.PulsadorFuente.ActualizarEvento(accionFuente.Clonar(null));
+            this.actionPanel.PulsadorDestino.ActualizarEvento(accionDestino.Clonar(null));
         }
         
         /// <summary>

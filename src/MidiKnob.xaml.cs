@@ -38,17 +38,17 @@ namespace Holders {
             set {
                 base.Valor = value;
                 // With no value, no range, or a zero-width one, the knob is set to 0.
-                int Valor = 0;
+                int rotacion = 0;
                 if ((this.DatoMax.HasValue && this.DatoMin.HasValue && value.HasValue)) {
                     if (((this.DatoMax.Value - this.DatoMin.Value) 
                                 != 0)) {
                         // Adds 440 plus the value times 440 over the range width; range 0..127 and
                         // value 64 give 440 + 221.7, rounded to 662.
-                        Valor = ((int)(Math.Round(440.0 + ((440.0 / (this.DatoMax.Value - this.DatoMin.Value)) 
+                        rotacion = ((int)(Math.Round(440.0 + ((440.0 / (this.DatoMax.Value - this.DatoMin.Value)) 
                                     * value.Value))));
                     }
                 }
-                this.knobElement.SemiTonos = Valor;
+                this.knobElement.SemiTonos = rotacion;
             }
         }
         /// <summary>

@@ -15,27 +15,27 @@ namespace Holders {
       }
       // Controles holds the primary six at indices 0 to 5 and the secondary six at 6 to 11, so the
       // two AddRange calls must stay in this order.
-      ControlItem[] temp = new ControlItem[]{this.PrimaryOptionOne, this.PrimaryOptionTwo, this.PrimaryOptionThree, this.PrimaryOptionFour, this.PrimaryOptionFive, this.PrimaryOptionSix};
+      ControlItem[] options = new ControlItem[]{this.PrimaryOptionOne, this.PrimaryOptionTwo, this.PrimaryOptionThree, this.PrimaryOptionFour, this.PrimaryOptionFive, this.PrimaryOptionSix};
       this.list = new System.Collections.Generic.List<ControlItem>();
-      this.list.AddRange(temp);
-      ControllerProfileBase m = AppConfig.Profile;
+      this.list.AddRange(options);
+      ControllerProfileBase profile = AppConfig.Profile;
       // The cast to Control picks the Mapeado constructor overload for a null control.
-      this.PrimaryOptionOne.Mapeado = new Core.Modelo.Mapeado(m.Actions["MostrarTipo"], (Core.Modelo.Control)null);
-      this.PrimaryOptionTwo.Mapeado = new Core.Modelo.Mapeado(m.Actions["MostrarNoteNumer"], (Core.Modelo.Control)null);
-      this.PrimaryOptionThree.Mapeado = new Core.Modelo.Mapeado(m.Actions["ModeSearch"], (Core.Modelo.Control)null);
-      this.PrimaryOptionFour.Mapeado = new Core.Modelo.Mapeado(m.Actions["ModePlay"], (Core.Modelo.Control)null);
-      this.PrimaryOptionFive.Mapeado = new Core.Modelo.Mapeado(m.Actions["ModeWriteButton"], (Core.Modelo.Control)null);
-      this.PrimaryOptionSix.Mapeado = new Core.Modelo.Mapeado(m.Actions["ModeWriteNote"], (Core.Modelo.Control)null);
-      temp = new ControlItem[]{this.SecondaryOptionOne, this.SecondaryOptionTwo, this.SecondaryOptionThree, this.SecondaryOptionFour, this.SecondaryOptionFive, this.SecondaryOptionSix};
-      this.list.AddRange(temp);
-      this.SecondaryOptionOne.Mapeado = new Core.Modelo.Mapeado(m.Actions["NSincroSeleccionado"], (Core.Modelo.Control)null);
-      this.SecondaryOptionTwo.Mapeado = new Core.Modelo.Mapeado(m.Actions["NShortCutsMidiRecibidos"], (Core.Modelo.Control)null);
-      this.SecondaryOptionThree.Mapeado = new Core.Modelo.Mapeado(m.Actions["NMapeadosValidos"], (Core.Modelo.Control)null);
-      this.SecondaryOptionFour.Mapeado = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo0Recibidos"], (Core.Modelo.Control)null);
-      this.SecondaryOptionFive.Mapeado = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo128Recibidos"], (Core.Modelo.Control)null);
-      this.SecondaryOptionSix.Mapeado = new Core.Modelo.Mapeado(m.Actions["NShortcutsTipo144Recibidos"], (Core.Modelo.Control)null);
+      this.PrimaryOptionOne.Mapeado = new Core.Modelo.Mapeado(profile.Actions["MostrarTipo"], (Core.Modelo.Control)null);
+      this.PrimaryOptionTwo.Mapeado = new Core.Modelo.Mapeado(profile.Actions["MostrarNoteNumer"], (Core.Modelo.Control)null);
+      this.PrimaryOptionThree.Mapeado = new Core.Modelo.Mapeado(profile.Actions["ModeSearch"], (Core.Modelo.Control)null);
+      this.PrimaryOptionFour.Mapeado = new Core.Modelo.Mapeado(profile.Actions["ModePlay"], (Core.Modelo.Control)null);
+      this.PrimaryOptionFive.Mapeado = new Core.Modelo.Mapeado(profile.Actions["ModeWriteButton"], (Core.Modelo.Control)null);
+      this.PrimaryOptionSix.Mapeado = new Core.Modelo.Mapeado(profile.Actions["ModeWriteNote"], (Core.Modelo.Control)null);
+      options = new ControlItem[]{this.SecondaryOptionOne, this.SecondaryOptionTwo, this.SecondaryOptionThree, this.SecondaryOptionFour, this.SecondaryOptionFive, this.SecondaryOptionSix};
+      this.list.AddRange(options);
+      this.SecondaryOptionOne.Mapeado = new Core.Modelo.Mapeado(profile.Actions["NSincroSeleccionado"], (Core.Modelo.Control)null);
+      this.SecondaryOptionTwo.Mapeado = new Core.Modelo.Mapeado(profile.Actions["NShortCutsMidiRecibidos"], (Core.Modelo.Control)null);
+      this.SecondaryOptionThree.Mapeado = new Core.Modelo.Mapeado(profile.Actions["NMapeadosValidos"], (Core.Modelo.Control)null);
+      this.SecondaryOptionFour.Mapeado = new Core.Modelo.Mapeado(profile.Actions["NShortcutsTipo0Recibidos"], (Core.Modelo.Control)null);
+      this.SecondaryOptionFive.Mapeado = new Core.Modelo.Mapeado(profile.Actions["NShortcutsTipo128Recibidos"], (Core.Modelo.Control)null);
+      this.SecondaryOptionSix.Mapeado = new Core.Modelo.Mapeado(profile.Actions["NShortcutsTipo144Recibidos"], (Core.Modelo.Control)null);
       // Subscribing to config changes and the first text load wait until the panel is loaded.
-      this.Loaded += this.Design;
+      this.Loaded += this.OnLoaded;
       this.Unloaded += delegate { ActionCollection.ConfigChanged -= new ConfigChangedHandler(this.OnConfigChanged); };
     }
     public System.Collections.Generic.List<ControlItem> Controles {
@@ -43,7 +43,7 @@ namespace Holders {
         return this.list;
       }
     }
-    private void Design(object sender, System.Windows.RoutedEventArgs e) {
+    private void OnLoaded(object sender, System.Windows.RoutedEventArgs e) {
       ActionCollection.ConfigChanged += new ConfigChangedHandler(this.OnConfigChanged);
       this.RefreshTexts();
     }
