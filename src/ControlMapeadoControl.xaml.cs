@@ -82,9 +82,7 @@ namespace Holders
 
             if (controlorigen != null)
             {
-                int? c = controlorigen.Direccion;
-                
-                if (c != null && MostrarNumero)
+                if (controlorigen.Direccion != null && MostrarNumero)
                 {
                     ChannelLabel.Content = "CC: " + controlorigen.Direccion.ToString();
                     ChannelLabel.Visibility = System.Windows.Visibility.Visible;
@@ -92,8 +90,7 @@ namespace Holders
 
                 MessageTypeLabel.Content = GetMessageTypeName(controlorigen.TipoMensajeMIDI);
                 // For a MIDI source, the flags label holds the channel number.
-                int num = controlorigen.Canal;
-                FlagsLabel.Content = num.ToString();
+                FlagsLabel.Content = controlorigen.Canal.ToString();
                 SetLabelValue(KeyLabel, controlorigen.ValorMin);
                 SetLabelValue(ValueLabel, controlorigen.ValorMax);
                 SetLabelValue(SecondaryValueLabel, controlorigen.Valor);
@@ -103,29 +100,27 @@ namespace Holders
                 MessageTypeLabel.Content = "Key";
 
                 // This starts empty, so with no flag set the flags label reads "Any".
-                string n = "";
+                string modifiers = "";
                 if (controlteclado.PulsadoShift)
                 {
-                    n = n + "Shift";
+                    modifiers = modifiers + "Shift";
                 }
                 if (controlteclado.PulsadoControl)
                 {
-                    n = n + " Ctrl";
+                    modifiers = modifiers + " Ctrl";
                 }
                 if (controlteclado.PulsadoAlt)
                 {
-                    n = n + " Alt";
+                    modifiers = modifiers + " Alt";
                 }
 
-                if (string.IsNullOrEmpty(n))
+                if (string.IsNullOrEmpty(modifiers))
                 {
-                    n = n + "Any";
+                    modifiers = modifiers + "Any";
                 }
 
-                string num = controlteclado.Tecla.ToString();
-
-                FlagsLabel.Content = n;
-                KeyLabel.Content = num;
+                FlagsLabel.Content = modifiers;
+                KeyLabel.Content = controlteclado.Tecla.ToString();
                 SetLabelValue(ValueLabel, null);
                 SetLabelValue(SecondaryValueLabel, null);
             }
@@ -146,15 +141,14 @@ namespace Holders
         /// A null value collapses the label and leaves its previous content in place. A value is
         /// zero-padded to three digits, e.g. 7 becomes "007" and 127 stays "127".
         /// </summary>
-        protected void SetLabelValue(Label l, int? v)
+        protected void SetLabelValue(Label label, int? value)
         {
-            if (v != null)
+            if (value != null)
             {
-                int v3 = v ?? 0;
-                l.Content = v3.ToString("d3");
+                label.Content = value.Value.ToString("d3");
             }
 
-            l.Visibility = (v != null) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            label.Visibility = (value != null) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
         }
 
         /// <summary>
