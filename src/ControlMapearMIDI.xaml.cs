@@ -37,24 +37,24 @@ namespace Holders
 
             // Lets the XAML binding {Binding Color} on ColorBorder resolve against this control.
             DataContext = this;
-            ControlComboBox.ItemsSource = MidiOption.ControlOptions;
-            ValueComboBox.ItemsSource = MidiOption.ValueOptions;
-            ZoneComboBox.ItemsSource = MidiControllerPreset.Presets;
-            ZoneComboBox.SelectionChanged += ZoneComboBox_SelectionChanged;
+            InputPortComboBox.ItemsSource = MidiOption.ControlOptions;
+            OutputPortComboBox.ItemsSource = MidiOption.ValueOptions;
+            PresetComboBox.ItemsSource = MidiControllerPreset.Presets;
+            PresetComboBox.SelectionChanged += PresetComboBox_SelectionChanged;
             ResetControls();
             ActionCollection.ConfigChanged += new ConfigChangedHandler(OnConfigChanged);
             UpdateLabels();
-            ControlComboBox.SelectionChanged += ControlComboBox_SelectionChanged;
+            InputPortComboBox.SelectionChanged += InputPortComboBox_SelectionChanged;
         }
 
         public void ResetControls()
         {
             NameTextBox.Text = string.Empty;
-            ZoneComboBox.SelectedItem = null;
-            ControlComboBox.SelectedItem = null;
-            ValueComboBox.SelectedItem = null;
-            EnableRadioButton.IsChecked = null;
-            DisableRadioButton.IsChecked = null;
+            PresetComboBox.SelectedItem = null;
+            InputPortComboBox.SelectedItem = null;
+            OutputPortComboBox.SelectedItem = null;
+            AftertouchOnRadioButton.IsChecked = null;
+            AftertouchOffRadioButton.IsChecked = null;
             LeftBorder.Visibility = RightBorder.Visibility = Visibility.Collapsed;
             controladorMidi = null;
         }
@@ -69,60 +69,60 @@ namespace Holders
                 // The same instance passed to the setter is updated and returned, so fields not
                 // written here keep their earlier values.
                 if (controladorMidi == null) controladorMidi = new MidiControllerSettings();
-                var wrap = controladorMidi;
-                wrap.Zona = ZonasControladoresEnum.Buttons;
-                wrap.Nombre = NameTextBox.Text;
+                var controlador = controladorMidi;
+                controlador.Zona = ZonasControladoresEnum.Buttons;
+                controlador.Nombre = NameTextBox.Text;
                 // Each cast below needs a selection, or reading .Key on null throws. ValidateInput
                 // checks all three combo boxes, so call it before this getter.
-                wrap.NombreDispositivo = ((MidiOption)ControlComboBox.SelectedItem).Key;
-                wrap.NombreDispositivoSalida = ((MidiOption)ValueComboBox.SelectedItem).Key;
-                var preset = (MidiControllerPreset)ZoneComboBox.SelectedItem;
-                wrap.Modelo = preset.Model;
-                wrap.TipoControladoraMIDI = preset.ControllerType;
+                controlador.NombreDispositivo = ((MidiOption)InputPortComboBox.SelectedItem).Key;
+                controlador.NombreDispositivoSalida = ((MidiOption)OutputPortComboBox.SelectedItem).Key;
+                var preset = (MidiControllerPreset)PresetComboBox.SelectedItem;
+                controlador.Modelo = preset.Model;
+                controlador.TipoControladoraMIDI = preset.ControllerType;
 
-                bool? estado = EnableRadioButton.IsChecked;
+                bool? aftertouch = AftertouchOnRadioButton.IsChecked;
                 // A null IsChecked, as left by ResetControls, counts as false.
-                wrap.Aftertouch = estado.GetValueOrDefault();
+                controlador.Aftertouch = aftertouch.GetValueOrDefault();
 
                 // Requires the background to be a SolidColorBrush. It is bound to Color, so a
                 // gradient or other brush assigned to Color makes this cast throw.
                 var color = ((SolidColorBrush) ColorBorder.Background).Color;
-                wrap.Color = color.ToString();
+                controlador.Color = color.ToString();
 
-                return wrap;
+                return controlador;
             }
             set
             {
-                var wrapControladorMidi = value;
-                controladorMidi = wrapControladorMidi;
-                NameTextBox.Text = wrapControladorMidi.Nombre;
+                var controlador = value;
+                controladorMidi = controlador;
+                NameTextBox.Text = controlador.Nombre;
 
-                ControlComboBox.SelectedItem = MidiOption.ControlOptions.Where(x => x.Key == wrapControladorMidi.NombreDispositivo).FirstOrDefault();
-                // Must follow the control selection, whose handler overwrites ValueComboBox with
+                InputPortComboBox.SelectedItem = MidiOption.ControlOptions.Where(x => x.Key == controlador.NombreDispositivo).FirstOrDefault();
+                // Must follow the control selection, whose handler overwrites OutputPortComboBox with
                 // the option of the same key.
-                ValueComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == wrapControladorMidi.NombreDispositivoSalida).FirstOrDefault();
+                OutputPortComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == controlador.NombreDispositivoSalida).FirstOrDefault();
 
                 // Changing the preset runs ApplyPreset, which resets both radio buttons. The radio
                 // lines must stay after this line, or the stored MapeadoAbierto is lost.
-                ZoneComboBox.SelectedItem = MidiControllerPreset.FindByModel(wrapControladorMidi.Modelo);
+                PresetComboBox.SelectedItem = MidiControllerPreset.FindByModel(controlador.Modelo);
 
-                EnableRadioButton.IsChecked = wrapControladorMidi.Aftertouch;
-                DisableRadioButton.IsChecked = wrapControladorMidi.Aftertouch == false;
+                AftertouchOnRadioButton.IsChecked = controlador.Aftertouch;
+                AftertouchOffRadioButton.IsChecked = controlador.Aftertouch == false;
 
                 // Throws if Ilustracion is null or not a colour string. The getter writes
                 // Color.ToString(), e.g. Transparent gives "#00FFFFFF", which converts back.
-                Color color = (Color) ColorConverter.ConvertFromString(wrapControladorMidi.Color);
+                Color color = (Color) ColorConverter.ConvertFromString(controlador.Color);
                 Color = new SolidColorBrush(color);
             }
         }
 
-        private void ControlComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void InputPortComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var seleccionado = ControlComboBox.SelectedItem as MidiOption;
+            var seleccionado = InputPortComboBox.SelectedItem as MidiOption;
             // If no value option shares the key, FirstOrDefault gives null and the value selection
             // is cleared.
             if (seleccionado != null)
-                ValueComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == seleccionado.Key).FirstOrDefault();
+                OutputPortComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == seleccionado.Key).FirstOrDefault();
         }
 
         private void OnConfigChanged(object sender, ConfigChangedEventArgs e)
@@ -138,11 +138,11 @@ namespace Holders
             NameLabel.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(103);
             StatusLabel.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(104);
             ChannelLabel.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(105);
-            EnableRadioButton.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(106);
-            DisableRadioButton.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(107);
+            AftertouchOnRadioButton.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(106);
+            AftertouchOffRadioButton.Content = VirtualControllerMap.Actions2.Textos.ObtenerTexto(107);
         }
 
-        private void ZoneComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void PresetComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ApplyPreset();
         }
@@ -156,19 +156,19 @@ namespace Holders
             if (string.IsNullOrEmpty(NameTextBox.Text))
                 error = string.Format(VirtualControllerMap.Actions2.Textos.ObtenerTexto(108), Orden);
 
-            if (error == null && ZoneComboBox.SelectedIndex < 0)
+            if (error == null && PresetComboBox.SelectedIndex < 0)
                 error = string.Format(VirtualControllerMap.Actions2.Textos.ObtenerTexto(109), Orden);
 
             // IsVisible is false while the aftertouch borders are collapsed, so this check only
             // applies to presets that use aftertouch.
-            if (error == null && EnableRadioButton.IsVisible &&
-                EnableRadioButton.IsChecked != true && DisableRadioButton.IsChecked != true)
+            if (error == null && AftertouchOnRadioButton.IsVisible &&
+                AftertouchOnRadioButton.IsChecked != true && AftertouchOffRadioButton.IsChecked != true)
                 error = string.Format(VirtualControllerMap.Actions2.Textos.ObtenerTexto(110), Orden);
 
-            if (error == null && ControlComboBox.SelectedIndex < 0)
+            if (error == null && InputPortComboBox.SelectedIndex < 0)
                 error = string.Format(VirtualControllerMap.Actions2.Textos.ObtenerTexto(111), Orden);
 
-            if (error == null && ValueComboBox.SelectedIndex < 0)
+            if (error == null && OutputPortComboBox.SelectedIndex < 0)
                 error = string.Format(VirtualControllerMap.Actions2.Textos.ObtenerTexto(112), Orden);
 
             return error;
@@ -176,15 +176,15 @@ namespace Holders
 
         private void ApplyPreset()
         {
-            var preset = (MidiControllerPreset)ZoneComboBox.SelectedItem;
+            var preset = (MidiControllerPreset)PresetComboBox.SelectedItem;
             if (preset != null)
             {
                 LeftBorder.Visibility = preset.UsesAftertouch ? Visibility.Visible : Visibility.Collapsed;
                 RightBorder.Visibility = preset.UsesAftertouch ? Visibility.Visible : Visibility.Collapsed;
-                // A preset that uses aftertouch starts with it enabled. Otherwise Disable is
+                // A preset that uses aftertouch starts with it enabled. Otherwise Off is
                 // checked.
-                EnableRadioButton.IsChecked = preset.UsesAftertouch;
-                DisableRadioButton.IsChecked = preset.UsesAftertouch == false;
+                AftertouchOnRadioButton.IsChecked = preset.UsesAftertouch;
+                AftertouchOffRadioButton.IsChecked = preset.UsesAftertouch == false;
             }
         }
 
