@@ -75,7 +75,7 @@ namespace Holders
 
 		private void enableCheckBox_Click( object sender, RoutedEventArgs e )
 		{
-			rootGrid.Visibility = enableCheckBox.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
+			addressGrid.Visibility = enableCheckBox.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
 		}
 
 		private Boolean Validate_Form()
@@ -115,7 +115,7 @@ namespace Holders
 			// listener.
 			Set_Enabled( false );
 
-			buttonPanel.Visibility = Visibility.Visible;
+			searchPanel.Visibility = Visibility.Visible;
 
 			primaryEndPoint = new IPEndPoint( groupIP, KeyFactory.GetInt32( 16964 ) );
 			secondaryEndPoint = new IPEndPoint( groupIP, KeyFactory.GetInt32( 16968 ) );
