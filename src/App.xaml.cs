@@ -32,7 +32,7 @@ namespace Holders
 					message = Messages.Get( 44637 );
 				}
 
-				var answer = MessageBox.Show( message, DialogHelper.Caption, MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK, MessageBoxOptions.None );
+				MessageBox.Show( message, DialogHelper.Caption, MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK, MessageBoxOptions.None );
 
 				Current.Shutdown();
 

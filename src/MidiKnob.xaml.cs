@@ -57,13 +57,13 @@ namespace Holders {
         /// <param name="color">Color a modificar</param>
         public override void ApplyColor(Color color) {
             base.ApplyColor(color);
-            Core.Modelo.ControlMIDI Evento = (this.Mapeado.Control as Core.Modelo.ControlMIDI);
+            Core.Modelo.ControlMIDI controlMidi = (this.Mapeado.Control as Core.Modelo.ControlMIDI);
             this.valueLabel.Mapeado = this.Mapeado;
             // Only a ControlMIDI event updates the range; other events keep the last one, which
             // later Valor sets scale by.
-            if ((Evento != null)) {
-                this.DatoMax = Evento.ValorMax;
-                this.DatoMin = Evento.ValorMin;
+            if ((controlMidi != null)) {
+                this.DatoMax = controlMidi.ValorMax;
+                this.DatoMin = controlMidi.ValorMin;
             }
         }
     }
