@@ -293,8 +293,8 @@ namespace Holders
             if (!e.Cancel)
             {
                 ControllerConfigWindow window = new ControllerConfigWindow(this, null);
-                bool? nullable = window.ShowDialog();
-                if (nullable == true)
+                bool? accepted = window.ShowDialog();
+                if (accepted == true)
                 {
                     // The new configuration is written to the profile immediately, before it is
                     // loaded, so it persists even if the user never saves its mappings.
@@ -331,8 +331,8 @@ namespace Holders
                 else
                 {
                     ConfigurationSelectorWindow window = new ConfigurationSelectorWindow(this);
-                    bool? nullable = window.ShowDialog();
-                    if (nullable == true)
+                    bool? accepted = window.ShowDialog();
+                    if (accepted == true)
                     {
                         this.LoadConfiguration((ConfiguracionXR) window.SelectedConfiguration);
                     }
@@ -344,8 +344,8 @@ namespace Holders
         {
             this.Editor.StoreMappings();
             ControllerConfigWindow window = new ControllerConfigWindow(this, this.currentConfiguration);
-            bool? nullable = window.ShowDialog();
-            if (nullable == true)
+            bool? accepted = window.ShowDialog();
+            if (accepted == true)
             {
                 // LoadConfiguration clears the modified flag, so it has to be raised again
                 // afterwards to mark the edited configuration as unsaved.
@@ -444,8 +444,8 @@ namespace Holders
             ControlItem selected = this.Editor.CtrlSeleccionado;
             if (selected != null)
             {
-                bool? nullable = new MidiConfigWindow(this, this.Editor.DispositivosEntrada, selected).ShowDialog();
-                if (nullable == true)
+                bool? accepted = new MidiConfigWindow(this, this.Editor.DispositivosEntrada, selected).ShowDialog();
+                if (accepted == true)
                 {
                     // The colour is read back from the configuration after the dialog, not taken
                     // from the dialog itself.
@@ -559,8 +559,8 @@ namespace Holders
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Filter = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
             openFileDialog.FileName = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NombreArchivoPorDefecto");
-            bool? nullable = openFileDialog.ShowDialog();
-            if (nullable == true)
+            bool? accepted = openFileDialog.ShowDialog();
+            if (accepted == true)
             {
                 bool proceed = true;
                 DeviceProfile profile = null;
@@ -589,8 +589,8 @@ namespace Holders
                     {
                         window.Configuraciones.Add(configuracion);
                     }
-                    nullable = window.ShowDialog();
-                    if (nullable == true)
+                    accepted = window.ShowDialog();
+                    if (accepted == true)
                     {
                         try
                         {
@@ -652,14 +652,14 @@ namespace Holders
         {
             ConfigurationWindow window = new ConfigurationWindow(this);
             window.Modo = ConfigurationWindow.WindowMode.Standard;
-            bool? nullable = window.ShowDialog();
-            if (nullable == true)
+            bool? accepted = window.ShowDialog();
+            if (accepted == true)
             {
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 saveFileDialog.Filter = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
                 saveFileDialog.FileName = VirtualControllerMap.Actions2.ResourceManager.GetString("ObdaVia.NombreArchivoPorDefecto");
-                nullable = saveFileDialog.ShowDialog();
-                if (nullable == true)
+                accepted = saveFileDialog.ShowDialog();
+                if (accepted == true)
                 {
                     try
                     {
