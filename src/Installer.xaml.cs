@@ -10,7 +10,7 @@ namespace Holders
 	/// <summary>
 	/// Interaction logic for Installer.xaml
 	/// </summary>
-	public partial class MainWindow : Window
+	public partial class DeviceSearchWindow : Window
 	{
 		private IPAddress groupIP;
 		private UdpTransport listener;
@@ -19,7 +19,7 @@ namespace Holders
 		private IList<Object> systems;
 		private DispatcherTimer timer;
 
-		public MainWindow()
+		public DeviceSearchWindow()
 		{
 			InitializeComponent();
 		}
@@ -28,9 +28,9 @@ namespace Holders
 		/// The design-mode check returns before Loaded is hooked, so the designer never runs the
 		/// text lookups or profile binding.
 		/// </summary>
-		public MainWindow( Window parent ) : this()
+		public DeviceSearchWindow( Window parent ) : this()
 		{
-			WindowOwner.InheritApp( this, parent );
+			WindowOwner.SetOwner( this, parent );
 
 			if ( DesignerProperties.GetIsInDesignMode( this ) )
 				return;
@@ -75,7 +75,7 @@ namespace Holders
 
 		private void enableCheckBox_Click( object sender, RoutedEventArgs e )
 		{
-			rootGrid.Visibility = enableCheckBox.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
+			addressGrid.Visibility = enableCheckBox.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
 		}
 
 		private Boolean Validate_Form()
@@ -115,7 +115,7 @@ namespace Holders
 			// listener.
 			Set_Enabled( false );
 
-			buttonPanel.Visibility = Visibility.Visible;
+			searchPanel.Visibility = Visibility.Visible;
 
 			primaryEndPoint = new IPEndPoint( groupIP, KeyFactory.GetInt32( 16964 ) );
 			secondaryEndPoint = new IPEndPoint( groupIP, KeyFactory.GetInt32( 16968 ) );

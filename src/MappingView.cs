@@ -142,7 +142,7 @@ namespace Holders
         {
             var source = (ValueControlBase)sender;
             Core.Modelo.Control control = e.Control;
-            int kind = e.Valor;
+            int valor = e.Valor;
 
             if ((int)modo == KeyFactory.GetInt(31620))
             {
@@ -150,10 +150,10 @@ namespace Holders
 
                 if (selected != null)
                 {
-                    // group is non-null only when the selected item sits inside a SelectedControl,
+                    // group is non-null only when the selected item sits inside a ControllerGroup,
                     // as BuildControls builds one per controller. Items in the other tabs are then
                     // checked by the group rules only if they have such an ancestor.
-                    SelectedControl group = VisualTreeExtensions.FindAncestor<SelectedControl>(selected);
+                    ControllerGroup group = VisualTreeExtensions.FindAncestor<ControllerGroup>(selected);
                     var inGroup = group != null;
                     ActionPanel panel = VisualTreeExtensions.FindAncestor<ActionPanel>(selected);
                     bool accept = KeyFactory.GetInt(31624) != 0;
@@ -210,7 +210,7 @@ namespace Holders
                         // TryAssign decides whether the moved control is bound. If it returns
                         // false, nothing is recolored, saved or raised, and the method falls
                         // through.
-                        if (MappingRules.TryAssign(source, selected, control, kind))
+                        if (MappingRules.TryAssign(source, selected, control, valor))
                         {
                             // Dispatcher.Invoke blocks until the UI thread has run the delegate,
                             // so the color is applied before the mapping is recorded below.
@@ -243,9 +243,9 @@ namespace Holders
                             {
                                 // The slot number comes from the action name's suffix. The control
                                 // is bound to that slot only for MIDI controls and only when the
-                                // value kind also matches.
+                                // value also matches.
                                 if (Accion.TryParseSuffixedKey(selected.Mapeado.Accion.Key, Messages.Get(42809), out slot)
-                                    && kind == KeyFactory.GetInt(31648))
+                                    && valor == KeyFactory.GetInt(31648))
                                     layers.BindControlToSlot(control, slot);
                             }
 
@@ -268,7 +268,7 @@ namespace Holders
                 // device key with no entry shows no feedback.
                 if (itemsByDeviceKey.TryGetValue(control.GetDeviceKey(), out item))
                 {
-                    Application.Current.Dispatcher.Invoke(new Action(() => ControlFeedback.Show(item, kind)));
+                    Application.Current.Dispatcher.Invoke(new Action(() => ControlFeedback.Show(item, valor)));
                 }
             }
         }
@@ -289,7 +289,7 @@ namespace Holders
                 Core.Agente.AG_Keyboard.SetMode((Core.Agente.AG_Keyboard.KeyboardMode)KeyFactory.GetInt(31656));
             }
 
-            layers.PagingEnabled = (tabs.SelectedItem == tabAxis ? 1 : 0) == KeyFactory.GetInt(31660);
+            layers.PagingEnabled = (tabs.SelectedItem == tabChannelInfo ? 1 : 0) == KeyFactory.GetInt(31660);
         }        
 
         private void OnConfigChanged(object sender, ConfigChangedEventArgs e)
@@ -300,13 +300,13 @@ namespace Holders
         void UpdateTabs()
         {
 
-            tabSingleControl.Visibility =
+            tabControllers.Visibility =
                         VirtualControllerMap.Tables.Permisos.GetVisibility(KeyFactory.GetInt(31664));
 
-            tabGroup.Visibility =
+            tabMixer.Visibility =
                 VirtualControllerMap.Tables.Permisos.GetVisibility(KeyFactory.GetInt(31668));
 
-            tabAxis.Visibility =
+            tabChannelInfo.Visibility =
                 VirtualControllerMap.Tables.Permisos.GetVisibility(KeyFactory.GetInt(31672));
 
             if (configuracion != null)
@@ -389,7 +389,7 @@ namespace Holders
                     if (settings.Zona == 0)
                     {
                         ValueControlBase source = layers.SourcesByName[settings.NombreDispositivo];
-                        var group = new SelectedControl();
+                        var group = new ControllerGroup();
                         group.Controller = settings;
                         group.Header = settings.Nombre;
                         // ColorConverter.ConvertFromString throws a FormatException for a string
@@ -411,7 +411,7 @@ namespace Holders
 
                         for (int index = KeyFactory.GetInt(31784); index < settings.NumeroFaders; index += KeyFactory.GetInt(31916))
                         {
-                            var panel = new SelectionPanel();
+                            var panel = new MIDIStageStrip();
                             bool showLabel = KeyFactory.GetInt(31788) != 0;
 
                             // Only the last controller gets the special border and padding on its
@@ -448,9 +448,9 @@ namespace Holders
 
                 // Items from the other tabs are appended after the controller groups, so they
                 // share one selection and one action index.
-                controlItems.AddRange(buttonsView.Controles);
-                controlItems.AddRange(axesView.Controles);
-                controlItems.AddRange(encoderView.Controles);
+                controlItems.AddRange(mixerView.Controles);
+                controlItems.AddRange(channelInfoView.Controles);
+                controlItems.AddRange(optionsView.Controles);
 
                 foreach (var item in controlItems)
                 {
@@ -479,9 +479,9 @@ namespace Holders
                 }
 
 
-                encoderView.UpdateVisibility(configuracion);
-                buttonsView.ApplyState(configuracion);
-                axesView.HandleSettingsChanged(configuracion);
+                optionsView.UpdateVisibility(configuracion);
+                mixerView.ApplyState(configuracion);
+                channelInfoView.HandleSettingsChanged(configuracion);
                 settingsView.ApplyState(configuracion);
             }
         }
@@ -497,7 +497,7 @@ namespace Holders
             SelectControl(null);
         }
 
-        public void RemoveMappings()
+        public void StoreMappings()
         {
             // Mapeados is rebuilt from scratch: only items that currently have a control are kept.
             // Entries for actions with no item here are dropped.
@@ -514,7 +514,7 @@ namespace Holders
                 }
             }
 
-            settingsView.RemoveMappings(configuracion);
+            settingsView.StoreSettings(configuracion);
         }
 
         public void ResetActiveState()
@@ -525,7 +525,7 @@ namespace Holders
             settingsView.ResetActiveState();
         }
 
-        public void ActivateSelected()
+        public void UnmapSelected()
         {
             if (selectedItem != null)
             {
@@ -539,14 +539,14 @@ namespace Holders
                 {
                     if (selectedItem.Mapeado != null)
                     {
-                        int value;
+                        int slot;
 
                         if(
-                            Core.Modelo.Accion.TryParseSuffixedKey(selectedItem.Mapeado.Accion.Key, Messages.Get(42809), out value
+                            Core.Modelo.Accion.TryParseSuffixedKey(selectedItem.Mapeado.Accion.Key, Messages.Get(42809), out slot
                         )
                         )
                         {
-                            layers.ReleaseSlot(value);
+                            layers.ReleaseSlot(slot);
                         }
                     }
                 }
@@ -558,9 +558,9 @@ namespace Holders
 
         protected virtual void SelectControl(ControlItem control)
         {
-            // Paging starts from whether the axis tab is showing. An action name with the slot
-            // suffix overrides this.
-            bool value = (tabs.SelectedItem == tabAxis ? 1 : 0) == KeyFactory.GetInt(31936);
+            // Paging starts from whether the channel info tab is showing. An action name with the
+            // slot suffix overrides this.
+            bool paging = (tabs.SelectedItem == tabChannelInfo ? 1 : 0) == KeyFactory.GetInt(31936);
 
             // The selection changes only when the mode allows it, or when clearing. Paging and
             // ControlSelected are still applied in every mode.
@@ -573,7 +573,7 @@ namespace Holders
 
                     if (Core.Modelo.Accion.TryParseSuffixedKey(mapeado.Accion.Key, Messages.Get(42809), out slot))
                     {
-                        value = KeyFactory.GetInt(31940) != 0;
+                        paging = KeyFactory.GetInt(31940) != 0;
                     }
                 }
 
@@ -588,7 +588,7 @@ namespace Holders
 
             if (layers != null)
             {
-                layers.PagingEnabled = value;
+                layers.PagingEnabled = paging;
             }
 
             if (ControlSelected != null)
@@ -621,9 +621,9 @@ namespace Holders
 
         internal SaveResult SaveMappings()
         {
-            // RemoveMappings runs first, so conflicts are checked against the list rebuilt from
+            // StoreMappings runs first, so conflicts are checked against the list rebuilt from
             // the items.
-            RemoveMappings();
+            StoreMappings();
             var result = (SaveResult)KeyFactory.GetInt(31948);
             // Old conflict flags are cleared before recomputing, so an item no longer in conflict
             // loses its highlight.

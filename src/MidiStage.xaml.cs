@@ -9,7 +9,7 @@ namespace Holders
     using System.Windows.Controls.Ribbon;
     using System.Windows.Media;
 
-    public partial class MainWindow2 : Window
+    public partial class EditorWindow : Window
     {
         // Fields
         public static readonly DependencyProperty EsModoSeleccionableProperty;
@@ -22,7 +22,7 @@ namespace Holders
         private bool closingForced;
 
         // Methods
-        public MainWindow2(bool openOnStart = false)
+        public EditorWindow(bool openOnStart = false)
         {
             // InitializeComponent must run first: setting Modo below writes to Editor, which
             // exists only once the XAML has been loaded.
@@ -42,7 +42,7 @@ namespace Holders
             this.MainRibbon.Loaded += new RoutedEventHandler(this.Ribbon_Loaded);
         }
 
-        static MainWindow2()
+        static EditorWindow()
         {
             // New instances start as selectable (true) until Modo is first assigned.
             EsModoSeleccionableProperty = DependencyProperty.Register("EsModoSeleccionable", typeof(bool), typeof(Window), new PropertyMetadata(true));
@@ -110,7 +110,7 @@ namespace Holders
             this.Editor.ControlSelected += new EventHandler(this.Editor_ControlSelected);
             this.Editor.Changed += new EventHandler(this.Editor_Changed);
             this.LoadConfigurations();
-            this.ApplyColor();
+            this.UpdateRibbon();
             if (this.openOnStart)
             {
                 // Queued on the dispatcher so that the start-up dialog opens after Loaded has
@@ -129,25 +129,25 @@ namespace Holders
             // The resource key on each line, not the control's name, decides the text shown.
             this.AppMenu.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.MenuRibbonAplicacion");
             RibbonHelper.Refresh(this.AppMenu);
-            this.SaveMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.NuevaConfiguracionItem");
-            this.NewMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.AbrirConfiguracionItem");
-            this.OpenMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ImportarConfiguracionItem");
-            this.SaveAsMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ExportarConfiguracionItem");
+            this.NewConfigurationMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.NuevaConfiguracionItem");
+            this.OpenConfigurationMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.AbrirConfiguracionItem");
+            this.ImportMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ImportarConfiguracionItem");
+            this.ExportMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ExportarConfiguracionItem");
             this.ExitMenuItem.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.CerrarProgramaItem");
             this.MainTab.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.RibbonTabPrincipal");
             this.FileGroup.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.RibbonGroupConfiguracion");
-            this.ValidateButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.AsistenteConfiguracionRapidaButton");
+            this.SaveButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.AsistenteConfiguracionRapidaButton");
             this.EditGroup.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.RibbonGroupHerramientas");
-            this.ApplyButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.BuscarEquipoDispositivoButton");
-            this.InsertButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.NuevoDispositivoButton");
-            this.RemoveButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.EditarDispositivoButton");
+            this.EditConfigurationButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.BuscarEquipoDispositivoButton");
+            this.ResetMappingsButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.NuevoDispositivoButton");
+            this.DeleteConfigurationButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.EditarDispositivoButton");
             this.ToolsGroup.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.RibbonGroupOpciones");
-            this.SingleModeToggle.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ModoRellenoButton");
-            this.MultipleModeToggle.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ModoRellenoEquipoButton");
-            this.ReadOnlyToggle.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.AlineacionAbsolutaButton");
+            this.FillModeToggle.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ModoRellenoButton");
+            this.GroupFillModeToggle.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ModoRellenoEquipoButton");
+            this.AlignmentModeToggle.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.AlineacionAbsolutaButton");
             this.ViewGroup.Header = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.RibbonGroupVistas");
-            this.ColorButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.VistaUsuarioButton");
-            this.RefreshButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.VistaTecnicaButton");
+            this.ConfigureControlButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.VistaUsuarioButton");
+            this.UnmapButton.Label = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.VistaTecnicaButton");
             this.StatusLabel.Content = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.LabelMensajeActualizacion");
         }
 
@@ -158,7 +158,7 @@ namespace Holders
 
         private void Editor_ControlSelected(object sender, EventArgs e)
         {
-            this.ApplyColor();
+            this.UpdateRibbon();
             this.ShowHelp();
         }
 
@@ -273,8 +273,8 @@ namespace Holders
             this.currentConfiguration = configuration;
             this.Editor.Configuracion = configuration;
             this.Modo = EditorMode.Selection;
-            this.ApplyColor();
-            // This runs after Modo and ApplyColor, so a freshly loaded configuration always starts
+            this.UpdateRibbon();
+            // This runs after Modo and UpdateRibbon, so a freshly loaded configuration always starts
             // clean, in Selection mode.
             this.ConfiguracionModificada = false;
             if (this.currentConfiguration != null)
@@ -293,8 +293,8 @@ namespace Holders
             if (!e.Cancel)
             {
                 ControllerConfigWindow window = new ControllerConfigWindow(this, null);
-                bool? nullable = window.ShowDialog();
-                if (nullable == true)
+                bool? accepted = window.ShowDialog();
+                if (accepted == true)
                 {
                     // The new configuration is written to the profile immediately, before it is
                     // loaded, so it persists even if the user never saves its mappings.
@@ -306,12 +306,12 @@ namespace Holders
             }
         }
 
-        private void SaveMenuItem_Click(object sender, RoutedEventArgs e)
+        private void NewConfigurationMenuItem_Click(object sender, RoutedEventArgs e)
         {
             this.CreateConfiguration();
         }
 
-        private void NewMenuItem_Click(object sender, RoutedEventArgs e)
+        private void OpenConfigurationMenuItem_Click(object sender, RoutedEventArgs e)
         {
             CancelEventArgs args = new CancelEventArgs();
             this.ConfirmDiscardChanges(args);
@@ -331,8 +331,8 @@ namespace Holders
                 else
                 {
                     ConfigurationSelectorWindow window = new ConfigurationSelectorWindow(this);
-                    bool? nullable = window.ShowDialog();
-                    if (nullable == true)
+                    bool? accepted = window.ShowDialog();
+                    if (accepted == true)
                     {
                         this.LoadConfiguration((ConfiguracionXR) window.SelectedConfiguration);
                     }
@@ -340,12 +340,12 @@ namespace Holders
             }
         }
 
-        private void ApplyButton_Click(object sender, RoutedEventArgs e)
+        private void EditConfigurationButton_Click(object sender, RoutedEventArgs e)
         {
-            this.Editor.RemoveMappings();
+            this.Editor.StoreMappings();
             ControllerConfigWindow window = new ControllerConfigWindow(this, this.currentConfiguration);
-            bool? nullable = window.ShowDialog();
-            if (nullable == true)
+            bool? accepted = window.ShowDialog();
+            if (accepted == true)
             {
                 // LoadConfiguration clears the modified flag, so it has to be raised again
                 // afterwards to mark the edited configuration as unsaved.
@@ -385,7 +385,7 @@ namespace Holders
             }
         }
 
-        private void ValidateButton_Click(object sender, RoutedEventArgs e)
+        private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
             bool failed;
             // The failure flag is only needed by ConfirmDiscardChanges. Here, the dialogs already
@@ -413,39 +413,39 @@ namespace Holders
             }
         }
 
-        private void MultipleModeToggle_Click(object sender, RoutedEventArgs e)
+        private void GroupFillModeToggle_Click(object sender, RoutedEventArgs e)
         {
             // This latch is what lets ShowHelp move past the introduction. Only loading a
             // configuration clears it.
             this.groupFillSelected = true;
             this.Modo = EditorMode.GroupFill;
-            this.ApplyColor();
+            this.UpdateRibbon();
         }
 
-        private void SingleModeToggle_Click(object sender, RoutedEventArgs e)
+        private void FillModeToggle_Click(object sender, RoutedEventArgs e)
         {
             this.Modo = EditorMode.Fill;
-            this.ApplyColor();
+            this.UpdateRibbon();
         }
 
-        private void ReadOnlyToggle_Click(object sender, RoutedEventArgs e)
+        private void AlignmentModeToggle_Click(object sender, RoutedEventArgs e)
         {
             this.Modo = EditorMode.Alignment;
-            this.ApplyColor();
+            this.UpdateRibbon();
         }
 
-        private void RefreshButton_Click(object sender, RoutedEventArgs e)
+        private void UnmapButton_Click(object sender, RoutedEventArgs e)
         {
-            this.Editor.ActivateSelected();
+            this.Editor.UnmapSelected();
         }
 
-        private void ColorButton_Click(object sender, RoutedEventArgs e)
+        private void ConfigureControlButton_Click(object sender, RoutedEventArgs e)
         {
             ControlItem selected = this.Editor.CtrlSeleccionado;
             if (selected != null)
             {
-                bool? nullable = new MidiConfigWindow(this, this.Editor.DispositivosEntrada, selected).ShowDialog();
-                if (nullable == true)
+                bool? accepted = new MidiConfigWindow(this, this.Editor.DispositivosEntrada, selected).ShowDialog();
+                if (accepted == true)
                 {
                     // The colour is read back from the configuration after the dialog, not taken
                     // from the dialog itself.
@@ -459,7 +459,7 @@ namespace Holders
             }
         }
 
-        private void InsertButton_Click(object sender, RoutedEventArgs e)
+        private void ResetMappingsButton_Click(object sender, RoutedEventArgs e)
         {
             string text = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.PerderCambiosConfiguracion");
             text = string.Format(text, this.currentConfiguration.Nombre);
@@ -470,7 +470,7 @@ namespace Holders
             }
         }
 
-        private void RemoveButton_Click(object sender, RoutedEventArgs e)
+        private void DeleteConfigurationButton_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -496,15 +496,15 @@ namespace Holders
         /// Brings the ribbon in line with the editor: the toggles show the current mode, and the
         /// commands that need a configuration, or a selected control, are enabled only then.
         /// </summary>
-        private void ApplyColor()
+        private void UpdateRibbon()
         {
             bool loaded = this.currentConfiguration != null;
-            this.SingleModeToggle.IsChecked = this.mode == EditorMode.Fill;
-            this.MultipleModeToggle.IsChecked = this.mode == EditorMode.GroupFill;
-            this.ReadOnlyToggle.IsChecked = this.mode == EditorMode.Alignment;
-            this.ValidateButton.IsEnabled = this.ApplyButton.IsEnabled = this.InsertButton.IsEnabled = this.RemoveButton.IsEnabled = loaded;
-            this.SingleModeToggle.IsEnabled = this.MultipleModeToggle.IsEnabled = this.ReadOnlyToggle.IsEnabled = this.RefreshButton.IsEnabled = loaded;
-            this.ColorButton.IsEnabled = this.Editor.CtrlSeleccionado != null;
+            this.FillModeToggle.IsChecked = this.mode == EditorMode.Fill;
+            this.GroupFillModeToggle.IsChecked = this.mode == EditorMode.GroupFill;
+            this.AlignmentModeToggle.IsChecked = this.mode == EditorMode.Alignment;
+            this.SaveButton.IsEnabled = this.EditConfigurationButton.IsEnabled = this.ResetMappingsButton.IsEnabled = this.DeleteConfigurationButton.IsEnabled = loaded;
+            this.FillModeToggle.IsEnabled = this.GroupFillModeToggle.IsEnabled = this.AlignmentModeToggle.IsEnabled = this.UnmapButton.IsEnabled = loaded;
+            this.ConfigureControlButton.IsEnabled = this.Editor.CtrlSeleccionado != null;
         }
 
         private void UpdateTitle()
@@ -554,13 +554,13 @@ namespace Holders
             }
         }
 
-        private void OpenMenuItem_Click(object sender, RoutedEventArgs e)
+        private void ImportMenuItem_Click(object sender, RoutedEventArgs e)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Filter = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
             openFileDialog.FileName = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.NombreArchivoPorDefecto");
-            bool? nullable = openFileDialog.ShowDialog();
-            if (nullable == true)
+            bool? accepted = openFileDialog.ShowDialog();
+            if (accepted == true)
             {
                 bool proceed = true;
                 DeviceProfile profile = null;
@@ -589,8 +589,8 @@ namespace Holders
                     {
                         window.Configuraciones.Add(configuracion);
                     }
-                    nullable = window.ShowDialog();
-                    if (nullable == true)
+                    accepted = window.ShowDialog();
+                    if (accepted == true)
                     {
                         try
                         {
@@ -648,18 +648,18 @@ namespace Holders
             }
         }
 
-        private void SaveAsMenuItem_Click(object sender, RoutedEventArgs e)
+        private void ExportMenuItem_Click(object sender, RoutedEventArgs e)
         {
             ConfigurationWindow window = new ConfigurationWindow(this);
             window.Modo = ConfigurationWindow.WindowMode.Standard;
-            bool? nullable = window.ShowDialog();
-            if (nullable == true)
+            bool? accepted = window.ShowDialog();
+            if (accepted == true)
             {
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 saveFileDialog.Filter = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.ArchivosConfiguracion");
                 saveFileDialog.FileName = VirtualControllerMap.Tables.ResourceManager.GetString("ObdaVia.NombreArchivoPorDefecto");
-                nullable = saveFileDialog.ShowDialog();
-                if (nullable == true)
+                accepted = saveFileDialog.ShowDialog();
+                if (accepted == true)
                 {
                     try
                     {
@@ -683,9 +683,9 @@ namespace Holders
 
         private void OpenConfigurationOnStart()
         {
-            // Start-up opening reuses the handler of SaveMenuItem, which creates a new
+            // Start-up opening reuses the handler of NewConfigurationMenuItem, which creates a new
             // configuration.
-            this.SaveMenuItem_Click(this, new RoutedEventArgs());
+            this.NewConfigurationMenuItem_Click(this, new RoutedEventArgs());
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Holders
     /// </summary>
     public static class WindowOwner
     {
-        public static void InheritApp(Window window, Window parent)
+        public static void SetOwner(Window window, Window parent)
         {
             window.Owner = parent;
         }
@@ -20,7 +20,7 @@ namespace Holders
     {
         public static void Apply(Window window, string caption)
         {
-            SettingHolder.Invoke(window, caption);
+            window.Title = caption;
         }
     }
 }
