@@ -30,15 +30,15 @@ namespace Holders
 					if (_node is XmlElement)
 					{
 						XmlElement _element = (XmlElement)_node;
-						string _key = StaticHolder034.Invoke(_element);
-						if (DefaultHolder118.AreEqual(ElementValueReader.Invoke(_element), Messages.Get(8182)))
+						string _key = _element.LocalName;
+						if (_element.NamespaceURI != Messages.Get(8182))
 						{
 							return _element;
 						}
-						SingletonHolder113.Invoke(_reference_details, _element);
+						_reference_details.Add(_element);
 						// The key is rewritten before matching, so the lists below compare against
 						// the rewritten form. The first list that matches wins.
-						_key = SharedHolder104.Invoke(_key);
+						_key = _key.ToUpper();
 						if (KeyMatchesAny(_key, 8173, 9766, 9806, 9818, 9862, 9745, 9775, 5573, 9790))
 						{
 							MergeElement2(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
@@ -63,7 +63,7 @@ namespace Holders
 						{
 							_node = MergeNodeSequence(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
 						}
-						ListRemover.Invoke(_reference_details, InstanceHolder121.Invoke(_reference_details) - KeyFactory.Get(4324));
+						_reference_details.RemoveAt(_reference_details.Count - KeyFactory.Get(4324));
 					}
 				}
 			}
@@ -73,7 +73,7 @@ namespace Holders
 		{
 			foreach (int _message_id in _message_ids)
 			{
-				if (StringEqualityChecker.AreEqual(_key, Messages.Get(_message_id)))
+				if (_key == Messages.Get(_message_id))
 				{
 					return true;
 				}
@@ -82,16 +82,16 @@ namespace Holders
 		}
 		private static void AppendOptionalTextChild(XmlElement _document_element, string _string)
 		{
-			XmlElement _element = XmlElementFactory.Invoke(InstanceHolder95.Invoke(_document_element), null, Messages.Get(12795), namespaceUri);
-			SharedHolder102.Invoke(_document_element, _element);
+			XmlElement _element = _document_element.OwnerDocument.CreateElement(null, Messages.Get(12795), namespaceUri);
+			_document_element.AppendChild(_element);
 			// Only on this match are a text node and a second element of the same name appended.
 			// Otherwise just the one element is added.
-			if (StringEqualityChecker.AreEqual(_string, Messages.Get(9965)))
+			if (_string == Messages.Get(9965))
 			{
-				XmlText _text = Marker060.Invoke(InstanceHolder95.Invoke(_document_element), Messages.Get(12814));
-				SharedHolder102.Invoke(_document_element, _text);
-				_element = XmlElementFactory.Invoke(InstanceHolder95.Invoke(_document_element), null, Messages.Get(12795), namespaceUri);
-				SharedHolder102.Invoke(_document_element, _element);
+				XmlText _text = _document_element.OwnerDocument.CreateTextNode(Messages.Get(12814));
+				_document_element.AppendChild(_text);
+				_element = _document_element.OwnerDocument.CreateElement(null, Messages.Get(12795), namespaceUri);
+				_document_element.AppendChild(_element);
 			}
 		}
 	}

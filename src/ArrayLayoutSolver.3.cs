@@ -12,12 +12,12 @@ namespace Holders
          // taken.
          bool hasElement = KeyFactory.GetInt(4328) != 0;
          XmlNode currentChild;
-         for (currentChild = StaticHolder094.Invoke(source); currentChild != null; currentChild = currentChild.NextSibling)
+         for (currentChild = source.FirstChild; currentChild != null; currentChild = currentChild.NextSibling)
          {
             if (currentChild is XmlElement)
             {
                // The scan stops at the first child element whose name IsSecondary accepts.
-               if (ReservedNameChecks.IsSecondary(SharedHolder104.Invoke(StaticHolder034.Invoke((XmlElement)currentChild))))
+               if (ReservedNameChecks.IsSecondary(((XmlElement)currentChild).LocalName.ToUpper()))
                {
                   hasElement = KeyFactory.GetInt(4332) != 0;
                   break;
@@ -36,11 +36,11 @@ namespace Holders
          // The wrapper gets elementSettings, while its children are merged with the returned
          // childSettings.
          Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-         XmlElement target = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, Messages.Get(7234), ArrayLayoutSolver.namespaceUri);
+         XmlElement target = parent.OwnerDocument.CreateElement(null, Messages.Get(7234), ArrayLayoutSolver.namespaceUri);
          ApplySettings(target, elementSettings, KeyFactory.GetInt(4336) != 0);
          // If the wrapper fails validation, the children are written straight into parent and no
          // wrapper is added.
-         if (!ElementValidator.Invoke(target))
+         if (!target.HasAttributes)
          {
             target = parent;
          }
@@ -48,7 +48,7 @@ namespace Holders
          XmlNode currentChild2;
          // TransformNode returns the last sibling it consumed, so it can take a run of siblings in
          // one call. The loop resumes after that node and ends on null.
-         for (currentChild2 = StaticHolder094.Invoke(source); currentChild2 != null; currentChild2 = currentChild2 != null ? currentChild2.NextSibling : null)
+         for (currentChild2 = source.FirstChild; currentChild2 != null; currentChild2 = currentChild2 != null ? currentChild2.NextSibling : null)
          {
             currentChild2 = TransformNode(target, currentChild2, childSettings, xmlSettings, elementStack);
          }
@@ -65,10 +65,10 @@ namespace Holders
       {
          Hashtable elementSettings;
          Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-         XmlElement xmlElement = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, Messages.Get(7182), ArrayLayoutSolver.namespaceUri);
+         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(7182), ArrayLayoutSolver.namespaceUri);
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4340) != 0);
          XmlNode currentChild;
-         for (currentChild = StaticHolder094.Invoke(source); currentChild != null; currentChild = currentChild.NextSibling)
+         for (currentChild = source.FirstChild; currentChild != null; currentChild = currentChild.NextSibling)
          {
             MergeNode(xmlElement, currentChild, childSettings, xmlSettings, elementStack);
          }
@@ -77,7 +77,7 @@ namespace Holders
       }
       private static XmlNode MergeNodeSequence(XmlElement parent, XmlNode node, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
       {
-         XmlElement xmlElement = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, Messages.Get(7182), ArrayLayoutSolver.namespaceUri);
+         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(7182), ArrayLayoutSolver.namespaceUri);
          XmlNode xmlNode = null;
          XmlNode nextSibling;
          // Walks siblings from node until an element that IsSecondary accepts, which is left for
@@ -93,14 +93,14 @@ namespace Holders
             else if (node is XmlText)
             {
                // Text whose processed length does not exceed the threshold is dropped.
-               if (LengthAccess.Invoke(SharedHolder332.Invoke(InstanceHolder63.Invoke(node))) > KeyFactory.GetInt(4344))
+               if (node.Value.Trim().Length > KeyFactory.GetInt(4344))
                {
-                  AppendTrimmedText(xmlElement, InstanceHolder63.Invoke(node));
+                  AppendTrimmedText(xmlElement, node.Value);
                }
             }
             else if (node is XmlElement)
             {
-               if (ReservedNameChecks.IsSecondary(SharedHolder104.Invoke(StaticHolder034.Invoke((XmlElement)node))))
+               if (ReservedNameChecks.IsSecondary(((XmlElement)node).LocalName.ToUpper()))
                {
                   break;
                }
@@ -109,11 +109,11 @@ namespace Holders
             }
 
             xmlNode = node;
-            nextSibling = NextSiblingAccessor.Invoke(node);
+            nextSibling = node.NextSibling;
          }
 
          // An empty wrapper is never appended.
-         if (StaticHolder094.Invoke(xmlElement) != null)
+         if (xmlElement.FirstChild != null)
          {
             parent.AppendChild(xmlElement);
          }
@@ -132,7 +132,7 @@ namespace Holders
 
          if (node is XmlText)
          {
-            AppendTrimmedText(parent, InstanceHolder63.Invoke(node));
+            AppendTrimmedText(parent, node.Value);
             return;
          }
 
@@ -140,24 +140,24 @@ namespace Holders
          {
             XmlElement xmlElement = (XmlElement)node;
             // Skipped elements return before the stack push, so no pop is needed for them.
-            if (DefaultHolder118.Test(ElementValueReader.Invoke(xmlElement), Messages.Get(8182)))
+            if (xmlElement.NamespaceURI != Messages.Get(8182))
             {
                return;
             }
 
-            string elementName = SharedHolder104.Invoke(StaticHolder034.Invoke(xmlElement));
+            string elementName = xmlElement.LocalName.ToUpper();
             // The element stays on the stack while its subtree is merged, and is removed again at
             // the end of this block.
-            SingletonHolder113.Invoke(elementStack, xmlElement);
-            if (StringEqualityChecker.Test(elementName, Messages.Get(9542)))
+            elementStack.Add(xmlElement);
+            if (elementName == Messages.Get(9542))
             {
                AppendMergedElement(parent, xmlElement, settings, xmlSettings, elementStack);
             }
-            else if (StringEqualityChecker.Test(elementName, Messages.Get(9970)))
+            else if (elementName == Messages.Get(9970))
             {
                MergeElement(parent, xmlElement, settings, xmlSettings, elementStack);
             }
-            else if (StringEqualityChecker.Test(elementName, Messages.Get(9942)) || StringEqualityChecker.Test(elementName, Messages.Get(9965)))
+            else if (elementName == Messages.Get(9942) || elementName == Messages.Get(9965))
             {
                AppendOptionalTextChild(parent, elementName);
             }
@@ -166,20 +166,20 @@ namespace Holders
                AppendMergedElement(parent, xmlElement, settings, xmlSettings, elementStack);
             }
 
-            ListRemover.Invoke(elementStack, InstanceHolder121.Invoke(elementStack) - KeyFactory.GetInt(4348));
+            elementStack.RemoveAt(elementStack.Count - KeyFactory.GetInt(4348));
          }
       }
       private static void AppendMergedElement(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
       {
          bool flag = KeyFactory.GetInt(4352) != 0;
-         for (XmlNode xmlNode = StaticHolder094.Invoke(source); xmlNode != null; xmlNode = xmlNode.NextSibling)
+         for (XmlNode xmlNode = source.FirstChild; xmlNode != null; xmlNode = xmlNode.NextSibling)
          {
             if (xmlNode is XmlElement)
             {
-               string xmlNodeElementName = SharedHolder104.Invoke(StaticHolder034.Invoke((XmlElement)xmlNode));
+               string xmlNodeElementName = ((XmlElement)xmlNode).LocalName.ToUpper();
                // Any structural child (primary, secondary or one of the three named elements)
                // selects the other wrapper name.
-               if (!ReservedNameChecks.IsPrimary(xmlNodeElementName) && !ReservedNameChecks.IsSecondary(xmlNodeElementName) && !StringEqualityChecker.Test(xmlNodeElementName, Messages.Get(9970)) && !StringEqualityChecker.Test(xmlNodeElementName, Messages.Get(9942)) && !StringEqualityChecker.Test(xmlNodeElementName, Messages.Get(9965)))
+               if (!ReservedNameChecks.IsPrimary(xmlNodeElementName) && !ReservedNameChecks.IsSecondary(xmlNodeElementName) && xmlNodeElementName != Messages.Get(9970) && xmlNodeElementName != Messages.Get(9942) && xmlNodeElementName != Messages.Get(9965))
                {
                   continue;
                }
@@ -192,9 +192,9 @@ namespace Holders
          string text = flag ? Messages.Get(7116) : Messages.Get(7109);
          Hashtable elementSettings;
          Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-         XmlElement xmlElement = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, text, ArrayLayoutSolver.namespaceUri);
+         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, text, ArrayLayoutSolver.namespaceUri);
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4360) != 0);
-         for (XmlNode xmlNode2 = StaticHolder094.Invoke(source); xmlNode2 != null; xmlNode2 = xmlNode2.NextSibling)
+         for (XmlNode xmlNode2 = source.FirstChild; xmlNode2 != null; xmlNode2 = xmlNode2.NextSibling)
          {
             MergeNode(xmlElement, xmlNode2, childSettings, xmlSettings, elementStack);
          }
@@ -203,24 +203,24 @@ namespace Holders
       }
       private static void AppendTrimmedText(XmlElement target, string text)
       {
-         for (int i = KeyFactory.GetInt(4364); i < LengthAccess.Invoke(text); i += KeyFactory.GetInt(4376))
+         for (int i = KeyFactory.GetInt(4364); i < text.Length; i += KeyFactory.GetInt(4376))
          {
             // A matching character causes text to be rebuilt from a slice. The index is moved back
             // because positions after it no longer line up with the old string.
-            if (DefaultHolder442.Test(StaticHolder071.Invoke(text, i)))
+            if (char.IsControl(text[i]))
             {
                string originalText = text;
                int index = i;
                i = index - KeyFactory.GetInt(4368);
-               text = StringSlicer.Invoke(originalText, index, KeyFactory.GetInt(4372));
+               text = originalText.Remove(index, KeyFactory.GetInt(4372));
             }
          }
 
-         text = Marker072.Invoke(text, (char)KeyFactory.GetInt(4380), (char)KeyFactory.GetInt(4384));
+         text = text.Replace((char)KeyFactory.GetInt(4380), (char)KeyFactory.GetInt(4384));
          // Only text longer than the threshold is added as a child node.
-         if (LengthAccess.Invoke(text) > KeyFactory.GetInt(4388))
+         if (text.Length > KeyFactory.GetInt(4388))
          {
-            SharedHolder102.Invoke(target, Marker060.Invoke(InstanceHolder95.Invoke(target), text));
+            target.AppendChild(target.OwnerDocument.CreateTextNode(text));
          }
 
       }
@@ -236,25 +236,25 @@ namespace Holders
 
          Hashtable elementSettings;
          Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-         XmlElement xmlElement = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, Messages.Get(12868), ArrayLayoutSolver.namespaceUri);
+         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(12868), ArrayLayoutSolver.namespaceUri);
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4392) != 0);
          char[] separators = new char[KeyFactory.GetInt(4396)];
          separators[KeyFactory.GetInt(4400)] = (char)KeyFactory.GetInt(4404);
-         string[] pHolderList = SharedHolder04.Invoke(text, separators);
+         string[] pHolderList = text.Split(separators);
          // The first part is written only if it is non-empty after processing.
-         if (pHolderList.Length != 0 && LengthAccess.Invoke(SharedHolder332.Invoke(pHolderList[KeyFactory.GetInt(4408)])) > KeyFactory.GetInt(4412))
+         if (pHolderList.Length != 0 && pHolderList[KeyFactory.GetInt(4408)].Trim().Length > KeyFactory.GetInt(4412))
          {
-            SharedHolder1042.Invoke(xmlElement, Messages.Get(12887), SharedHolder332.Invoke(pHolderList[KeyFactory.GetInt(4416)]));
+            xmlElement.SetAttribute(Messages.Get(12887), pHolderList[KeyFactory.GetInt(4416)].Trim());
          }
 
          // The second part is written only when the split yields exactly the expected number of
          // parts.
-         if (pHolderList.Length == KeyFactory.GetInt(4420) && LengthAccess.Invoke(SharedHolder332.Invoke(pHolderList[KeyFactory.GetInt(4424)])) > KeyFactory.GetInt(4428))
+         if (pHolderList.Length == KeyFactory.GetInt(4420) && pHolderList[KeyFactory.GetInt(4424)].Trim().Length > KeyFactory.GetInt(4428))
          {
-            SharedHolder1042.Invoke(xmlElement, Messages.Get(12910), SharedHolder332.Invoke(pHolderList[KeyFactory.GetInt(4432)]));
+            xmlElement.SetAttribute(Messages.Get(12910), pHolderList[KeyFactory.GetInt(4432)].Trim());
          }
 
-         for (XmlNode xmlNode = StaticHolder094.Invoke(source); xmlNode != null; xmlNode = xmlNode.NextSibling)
+         for (XmlNode xmlNode = source.FirstChild; xmlNode != null; xmlNode = xmlNode.NextSibling)
          {
             MergeNode(xmlElement, xmlNode, childSettings, xmlSettings, elementStack);
          }
@@ -264,7 +264,7 @@ namespace Holders
       private static void TrackLeadingComment(XmlComment comment, XmlElement parent)
       {
          // This marker always replaces the cached element, even with null.
-         if (StringEqualityChecker.Test(InstanceHolder63.Invoke(comment), Messages.Get(12931)))
+         if (comment.Value == Messages.Get(12931))
          {
             cachedElement = parent;
             return;
@@ -272,7 +272,7 @@ namespace Holders
 
          // This marker records only the first non-null parent and never overwrites an existing
          // one.
-         if (StringEqualityChecker.Test(InstanceHolder63.Invoke(comment), Messages.Get(12958)) && cachedElement == null && parent != null)
+         if (comment.Value == Messages.Get(12958) && cachedElement == null && parent != null)
          {
             cachedElement = parent;
          }

@@ -10,27 +10,27 @@ namespace Holders {
         private static double ComputeMaxWidth(XmlElement element, ArrayList values, ArrayList widths, double offset, XmlSettings settings) {
             double maxWidth = KeyFactory.GetDouble(4556);
             bool valid = KeyFactory.GetInt(4564) != 0;
-            if (!NodeHasChildren.Invoke(element)) {
+            if (!element.HasChildNodes) {
                 return maxWidth;
             }
             // Clears span counts left by an earlier call so they cannot block columns here. The
             // reset at the end leaves the lists cleared for the next caller.
             ResetWidths(widths);
-            XmlNode child = StaticHolder094.Invoke(element);
+            XmlNode child = element.FirstChild;
             while (child != null & valid) {
-                string name = SharedHolder104.Invoke(StaticHolder034.Invoke(child));
+                string name = child.LocalName.ToUpper();
                 // Only children with this name are measured as rows. A child with the other name
                 // below stops the walk and turns the result into the fallback.
-                if (StringEqualityChecker.Evaluate(name, Messages.GetString(9527))) {
+                if (name == Messages.GetString(9527)) {
                     double width = ComputeColumnWidth((XmlElement)child, values, widths, maxWidth, settings);
                     if (width > maxWidth) {
                         maxWidth = width;
                     }
                 }
-                else if (StringEqualityChecker.Evaluate(name, Messages.GetString(9532))) {
+                else if (name == Messages.GetString(9532)) {
                     valid = KeyFactory.GetInt(4568) != 0;
                 }
-                child = NextSiblingAccessor.Invoke(child);
+                child = child.NextSibling;
             }
             ResetWidths(widths);
             if (!valid) {
@@ -40,44 +40,44 @@ namespace Holders {
         }
 
         private static double ComputeColumnWidth(XmlElement row, ArrayList values, ArrayList widths, double offset, XmlSettings settings) {
-            if (!NodeHasChildren.Invoke(row)) {
+            if (!row.HasChildNodes) {
                 return KeyFactory.GetDouble(4580);
             }
             double itemWidth;
             bool valid = KeyFactory.GetInt(4588) != 0;
             double cursor = KeyFactory.GetDouble(4592);
-            XmlNode child = StaticHolder094.Invoke(row);
+            XmlNode child = row.FirstChild;
             int index = KeyFactory.GetInt(4600);
             double result = KeyFactory.GetDouble(4604);
 
             // Before placing anything, steps past leading columns still covered from rows above.
             // Each one it steps past uses up one row of its span, and the cursor moves to the
             // next column's start, if one is known.
-            if (index < InstanceHolder76.Invoke(widths) && (double)InstanceHolder77.Invoke(values, index) == cursor) {
-                while (index < InstanceHolder76.Invoke(widths) && (int)InstanceHolder77.Invoke(widths, index) > KeyFactory.GetInt(4620)) {
-                    InstanceHolder152.Invoke(widths, index, (int)InstanceHolder77.Invoke(widths, index) - KeyFactory.GetInt(4612));
+            if (index < widths.Count && (double)values[index] == cursor) {
+                while (index < widths.Count && (int)widths[index] > KeyFactory.GetInt(4620)) {
+                    widths[index] = (int)widths[index] - KeyFactory.GetInt(4612);
                     index += KeyFactory.GetInt(4616);
-                    cursor = index < InstanceHolder76.Invoke(values) ? (double)InstanceHolder77.Invoke(values, index) : cursor;
+                    cursor = index < values.Count ? (double)values[index] : cursor;
                 }
             }
 
             while (child != null & valid) {
                 // Every entry of values is cast to double, so values must hold only doubles.
                 ReadAllValues(values);
-                string name = SharedHolder104.Invoke(StaticHolder034.Invoke(child));
-                if (StringEqualityChecker.Evaluate(name, Messages.GetString(9532))) {
+                string name = child.LocalName.ToUpper();
+                if (name == Messages.GetString(9532)) {
                     // Inside the known columns, the column start is replaced only when the cursor
                     // lies before it. Past them, a new column and a fresh count are added, so both
                     // lists grow together.
-                    if (index < InstanceHolder76.Invoke(values)) {
-                        if (cursor < (double)InstanceHolder77.Invoke(values, index)) {
-                            SharedHolder45.Invoke(values, index, cursor);
-                            SharedHolder45.Invoke(widths, index, KeyFactory.GetInt(4624));
+                    if (index < values.Count) {
+                        if (cursor < (double)values[index]) {
+                            values.Insert(index, cursor);
+                            widths.Insert(index, KeyFactory.GetInt(4624));
                         }
                     }
                     else {
-                        InstanceHolder98.Invoke(values, cursor);
-                        InstanceHolder98.Invoke(widths, KeyFactory.GetInt(4628));
+                        values.Add(cursor);
+                        widths.Add(KeyFactory.GetInt(4628));
                     }
                     itemWidth = ReadWidthAttribute((XmlElement)child);
                     // An item without a usable width makes the whole row unplaceable.
@@ -89,17 +89,17 @@ namespace Holders {
                         if (spanEnd != KeyFactory.GetInt(4640)) {
                             // Marks every column the item spans as covered for the rows below it.
                             for (int i = index; i < spanEnd; i += KeyFactory.GetInt(4648)) {
-                                InstanceHolder152.Invoke(widths, i, span - KeyFactory.GetInt(4644));
+                                widths[i] = span - KeyFactory.GetInt(4644);
                             }
                             // Jumps past the spanned columns, then skips any covered columns that
                             // start where this item ends.
                             index = spanEnd;
                             cursor += itemWidth;
-                            if (index < InstanceHolder76.Invoke(widths) && (double)InstanceHolder77.Invoke(values, index) == cursor) {
-                                while (index < InstanceHolder76.Invoke(widths) && (int)InstanceHolder77.Invoke(widths, index) > KeyFactory.GetInt(4660)) {
-                                    InstanceHolder152.Invoke(widths, index, (int)InstanceHolder77.Invoke(widths, index) - KeyFactory.GetInt(4652));
+                            if (index < widths.Count && (double)values[index] == cursor) {
+                                while (index < widths.Count && (int)widths[index] > KeyFactory.GetInt(4660)) {
+                                    widths[index] = (int)widths[index] - KeyFactory.GetInt(4652);
                                     index += KeyFactory.GetInt(4656);
-                                    cursor = index < InstanceHolder76.Invoke(values) ? (double)InstanceHolder77.Invoke(values, index) : cursor;
+                                    cursor = index < values.Count ? (double)values[index] : cursor;
                                 }
                             }
                         }
@@ -111,7 +111,7 @@ namespace Holders {
                     }
                 }
 
-                child = NextSiblingAccessor.Invoke(child);
+                child = child.NextSibling;
             }
 
             // An unplaceable row reports the fallback instead of its partial width.
@@ -129,7 +129,7 @@ namespace Holders {
             string text = FindNodeValue(element, Messages.GetString(13085));
             int span = default;
             if (text != null) {
-                if (!SharedHolder96.Evaluate(text, ref span)) {
+                if (!int.TryParse(text, out span)) {
                     span = KeyFactory.GetInt(4680);
                 }
             }
@@ -144,10 +144,10 @@ namespace Holders {
         /// KeyFactory value that the loop condition tests for.
         /// </summary>
         private static int FindSpanEnd(int start, double width, ArrayList values, ArrayList widths) {
-            double startValue = (double)InstanceHolder77.Invoke(values, start);
+            double startValue = (double)values[start];
             int index = start + KeyFactory.GetInt(4688);
-            while (index != KeyFactory.GetInt(4704) && index < InstanceHolder76.Invoke(values) && (double)InstanceHolder77.Invoke(values, index) < startValue + width) {
-                if ((int)InstanceHolder77.Invoke(widths, index) > KeyFactory.GetInt(4692)) {
+            while (index != KeyFactory.GetInt(4704) && index < values.Count && (double)values[index] < startValue + width) {
+                if ((int)widths[index] > KeyFactory.GetInt(4692)) {
                     index = KeyFactory.GetInt(4696);
                 }
                 else {
@@ -158,14 +158,14 @@ namespace Holders {
         }
 
         private static void ResetWidths(ArrayList widths) {
-            for (int i = KeyFactory.GetInt(4708); i < InstanceHolder76.Invoke(widths); i += KeyFactory.GetInt(4716)) {
-                InstanceHolder152.Invoke(widths, i, KeyFactory.GetInt(4712));
+            for (int i = KeyFactory.GetInt(4708); i < widths.Count; i += KeyFactory.GetInt(4716)) {
+                widths[i] = KeyFactory.GetInt(4712);
             }
         }
 
         private static void FillZeros(ArrayList widths, int count) {
             for (int i = KeyFactory.GetInt(4720); i < count; i += KeyFactory.GetInt(4728)) {
-                int added = InstanceHolder98.Invoke(widths, KeyFactory.GetInt(4724));
+                int added = widths.Add(KeyFactory.GetInt(4724));
             }
         }
 
@@ -207,16 +207,16 @@ namespace Holders {
             int index = start;
             total = KeyFactory.GetDouble(4780);
             double step = KeyFactory.GetDouble(4788);
-            for (; total < width && index < InstanceHolder76.Invoke(values) - KeyFactory.GetInt(4804); index += KeyFactory.GetInt(4800)) {
-                step = (double)InstanceHolder77.Invoke(values, index + KeyFactory.GetInt(4796)) - (double)InstanceHolder77.Invoke(values, index);
+            for (; total < width && index < values.Count - KeyFactory.GetInt(4804); index += KeyFactory.GetInt(4800)) {
+                step = (double)values[index + KeyFactory.GetInt(4796)] - (double)values[index];
                 total += step;
             }
             return index - start;
         }
 
         private static void ReadAllValues(ArrayList values) {
-            for (int i = KeyFactory.GetInt(4808); i < InstanceHolder76.Invoke(values); i += KeyFactory.GetInt(4812)) {
-                _ = (double)InstanceHolder77.Invoke(values, i);
+            for (int i = KeyFactory.GetInt(4808); i < values.Count; i += KeyFactory.GetInt(4812)) {
+                _ = (double)values[i];
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows;
 using System.Xml;
 namespace Holders
@@ -20,23 +21,23 @@ namespace Holders
             TryParseSeconds(topText, out top);
             double bottom;
             TryParseSeconds(bottomText, out bottom);
-            left = SharedHolder49.Invoke(left, KeyFactory.GetDouble(5112));
-            right = SharedHolder49.Invoke(right, KeyFactory.GetDouble(5120));
-            top = SharedHolder49.Invoke(top, KeyFactory.GetDouble(5128));
-            bottom = SharedHolder49.Invoke(bottom, KeyFactory.GetDouble(5136));
-            // Short forms need opposite edges to match, compared after the SharedHolder49 step
+            left = Math.Max(left, KeyFactory.GetDouble(5112));
+            right = Math.Max(right, KeyFactory.GetDouble(5120));
+            top = Math.Max(top, KeyFactory.GetDouble(5128));
+            bottom = Math.Max(bottom, KeyFactory.GetDouble(5136));
+            // Short forms need opposite edges to match, compared after the Math.Max step
             // rather than as raw text.
             if (left == right && top == bottom)
             {
                 if (left == top)
                 {
                     // All four equal: one value, e.g. edges 5,5,5,5 give 5.
-                    value = SwitchCatalog.Invoke(ref left);
+                    value = left.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
                     // Horizontal value, then separator, then vertical, e.g. 4,4,2,2 give 4 and 2.
-                    value = JoinHolder.Invoke(left, Messages.Get(13930), top);
+                    value = string.Concat(left, Messages.Get(13930), top);
                 }
             }
             else
@@ -50,23 +51,23 @@ namespace Holders
                 parts[KeyFactory.GetInt32(5164)] = right;
                 parts[KeyFactory.GetInt32(5168)] = Messages.Get(13930);
                 parts[KeyFactory.GetInt32(5172)] = bottom;
-                value = SharedHolder55.Invoke(parts);
+                value = string.Concat(parts);
             }
 
-            SharedHolder1042.Execute(element, attributeName, value);
+            element.SetAttribute(attributeName, value);
         }
 
         private static void WriteConvertibleProperty(System.Xml.XmlElement element, System.Windows.DependencyProperty property, string value)
         {
-            TypeConverter converter = DefaultHolder03.Invoke(Marker087.Execute(property));
+            TypeConverter converter = TypeDescriptor.GetConverter(property.PropertyType);
             // A failed conversion lands in the empty catch, so the attribute is left out and
             // saving goes on.
             try
             {
-                if (Marker069.Execute(converter, value) != null)
+                if (converter.ConvertFromInvariantString(value) != null)
                 {
                     // The original text is written, not the converted value.
-                    SharedHolder1042.Execute(element, NameHolder.Execute(property), value);
+                    element.SetAttribute(property.Name, value);
                 }
             }
             catch (System.Exception)

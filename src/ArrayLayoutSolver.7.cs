@@ -14,98 +14,98 @@ namespace Holders
         {
             // Copy into a new table so that inheritedSettings itself is never changed by this
             // method.
-            Hashtable merged = DefaultHolder73.CreateTable();
-            IDictionaryEnumerator enumerator = DictionaryEnumeratorSource.GetEnumerator(inheritedSettings);
-            while (SingletonHolder73.MoveNext(enumerator))
+            Hashtable merged = new Hashtable();
+            IDictionaryEnumerator enumerator = inheritedSettings.GetEnumerator();
+            while (enumerator.MoveNext())
             {
-                TableWriter.SetItem(merged, KeyReader.GetKey(enumerator), SharedHolder29.GetValue(enumerator));
+                merged[enumerator.Key] = enumerator.Value;
             }
 
             // Every comparison below uses this normalized name, not the raw element name.
-            string name = SharedHolder104.Normalize(StaticHolder034.GetName(element));
+            string name = element.LocalName.ToUpper();
             // Assigned before any branch, so callers always get a table, which stays empty when no
             // branch matches and the collector adds nothing.
-            sectionSettings = DefaultHolder73.CreateTable();
+            sectionSettings = new Hashtable();
 
             // Only the first matching branch applies. A name that matches none adds nothing here.
-            if (StringEqualityChecker.AreEqual(name, Messages.GetString(9637))
-                || StringEqualityChecker.AreEqual(name, Messages.GetString(4938))
-                || StringEqualityChecker.AreEqual(name, Messages.GetString(5239)))
+            if (name == Messages.GetString(9637)
+                || name == Messages.GetString(4938)
+                || name == Messages.GetString(5239))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(81), Messages.GetString(4938));
+                sectionSettings[Messages.GetString(81)] = Messages.GetString(4938);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9584))
-                || StringEqualityChecker.AreEqual(name, Messages.GetString(4987))
-                || StringEqualityChecker.AreEqual(name, Messages.GetString(9715))
-                || StringEqualityChecker.AreEqual(name, Messages.GetString(9630)))
+            else if (name == Messages.GetString(9584)
+                || name == Messages.GetString(4987)
+                || name == Messages.GetString(9715)
+                || name == Messages.GetString(9630))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(102), Messages.GetString(4987));
+                sectionSettings[Messages.GetString(102)] = Messages.GetString(4987);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9735))
-                || StringEqualityChecker.AreEqual(name, Messages.GetString(5422)))
+            else if (name == Messages.GetString(9735)
+                || name == Messages.GetString(5422))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(13100), Messages.GetString(1524));
+                sectionSettings[Messages.GetString(13100)] = Messages.GetString(1524);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(30)))
+            else if (name == Messages.GetString(30))
             {
                 // The key is added only when a value is found; otherwise merged keeps any
                 // inherited value for it.
                 string nodeValue = FindNodeValue(element, Messages.GetString(227));
                 if (nodeValue != null)
                 {
-                    TableWriter.SetItem(sectionSettings, Messages.GetString(227), nodeValue);
+                    sectionSettings[Messages.GetString(227)] = nodeValue;
                 }
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9684))
-                || StringEqualityChecker.AreEqual(name, Messages.GetString(9862)))
+            else if (name == Messages.GetString(9684)
+                || name == Messages.GetString(9862))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(39), Messages.GetString(13933));
-                TableWriter.SetItem(sectionSettings, Messages.GetString(62), Messages.GetString(13956));
-                TableWriter.SetItem(sectionSettings, Messages.GetString(352), Messages.GetString(13963));
+                sectionSettings[Messages.GetString(39)] = Messages.GetString(13933);
+                sectionSettings[Messages.GetString(62)] = Messages.GetString(13956);
+                sectionSettings[Messages.GetString(352)] = Messages.GetString(13963);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9745)))
+            else if (name == Messages.GetString(9745))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(535), Messages.GetString(13972));
+                sectionSettings[Messages.GetString(535)] = Messages.GetString(13972);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9827)))
+            else if (name == Messages.GetString(9827))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(62), Messages.GetString(13977));
+                sectionSettings[Messages.GetString(62)] = Messages.GetString(13977);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9832)))
+            else if (name == Messages.GetString(9832))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(62), Messages.GetString(13986));
+                sectionSettings[Messages.GetString(62)] = Messages.GetString(13986);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9837)))
+            else if (name == Messages.GetString(9837))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(62), Messages.GetString(13995));
+                sectionSettings[Messages.GetString(62)] = Messages.GetString(13995);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9842)))
+            else if (name == Messages.GetString(9842))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(62), Messages.GetString(14004));
+                sectionSettings[Messages.GetString(62)] = Messages.GetString(14004);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9847)))
+            else if (name == Messages.GetString(9847))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(62), Messages.GetString(14013));
+                sectionSettings[Messages.GetString(62)] = Messages.GetString(14013);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9852)))
+            else if (name == Messages.GetString(9852))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(62), Messages.GetString(14022));
+                sectionSettings[Messages.GetString(62)] = Messages.GetString(14022);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9902)))
+            else if (name == Messages.GetString(9902))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(1368), Messages.GetString(5252));
+                sectionSettings[Messages.GetString(1368)] = Messages.GetString(5252);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9857)))
+            else if (name == Messages.GetString(9857))
             {
-                TableWriter.SetItem(sectionSettings, Messages.GetString(1368), Messages.GetString(5287));
+                sectionSettings[Messages.GetString(1368)] = Messages.GetString(5287);
             }
-            else if (StringEqualityChecker.AreEqual(name, Messages.GetString(9970)))
+            else if (name == Messages.GetString(9970))
             {
                 // These three keys are written whatever FindNodeValue returns, including null,
                 // unlike the single lookup above.
-                TableWriter.SetItem(sectionSettings, Messages.GetString(13341), FindNodeValue(element, Messages.GetString(13341)));
-                TableWriter.SetItem(sectionSettings, Messages.GetString(425), FindNodeValue(element, Messages.GetString(425)));
-                TableWriter.SetItem(sectionSettings, Messages.GetString(436), FindNodeValue(element, Messages.GetString(436)));
+                sectionSettings[Messages.GetString(13341)] = FindNodeValue(element, Messages.GetString(13341));
+                sectionSettings[Messages.GetString(425)] = FindNodeValue(element, Messages.GetString(425));
+                sectionSettings[Messages.GetString(436)] = FindNodeValue(element, Messages.GetString(436));
             }
 
             // The collector runs after the name-based values are set, so it sees them in
@@ -114,10 +114,10 @@ namespace Holders
 
             // Section values are written after the inherited ones, so for a key present in both,
             // the section's value is the last one written into merged.
-            enumerator = DictionaryEnumeratorSource.GetEnumerator(sectionSettings);
-            while (SingletonHolder73.MoveNext(enumerator))
+            enumerator = sectionSettings.GetEnumerator();
+            while (enumerator.MoveNext())
             {
-                TableWriter.SetItem(merged, KeyReader.GetKey(enumerator), SharedHolder29.GetValue(enumerator));
+                merged[enumerator.Key] = enumerator.Value;
             }
             return merged;
         }

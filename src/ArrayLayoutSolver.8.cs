@@ -1,3 +1,6 @@
+using System.Diagnostics;
+using System.Globalization;
+using System.Threading;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -11,25 +14,25 @@ namespace Holders
             {
                 // The key is transformed once here so that it matches entry names, which get the
                 // same transform before comparison.
-                key = SharedHolder104.Invoke(key);
+                key = key.ToUpper();
                 string entriesText = text;
                 char[] entrySeparators = new char[KeyFactory.GetInt32(5356)];
                 entrySeparators[KeyFactory.GetInt32(5360)] = (char) KeyFactory.GetInt32(5364);
-                string[] entries = SharedHolder04.Invoke(entriesText, entrySeparators);
+                string[] entries = entriesText.Split(entrySeparators);
                 for (int index = KeyFactory.GetInt32(5368); index < entries.Length; index += KeyFactory.GetInt32(5396))
                 {
                     string entry = entries[index];
                     char[] pairSeparators = new char[KeyFactory.GetInt32(5372)];
                     pairSeparators[KeyFactory.GetInt32(5376)] = (char) KeyFactory.GetInt32(5380);
-                    string[] parts = SharedHolder04.Invoke(entry, pairSeparators);
+                    string[] parts = entry.Split(pairSeparators);
                     if (parts.Length == KeyFactory.GetInt32(5384))
                     {
                         // Only entries that split into exactly the expected number of parts are
                         // considered. The first matching entry wins, and later duplicates are
                         // never reached.
-                        if (StringEqualityChecker.Execute(SharedHolder104.Invoke(SharedHolder332.Invoke(parts[KeyFactory.GetInt32(5388)])), key))
+                        if (parts[KeyFactory.GetInt32(5388)].Trim().ToUpper() == key)
                         {
-                            return SharedHolder332.Invoke(parts[KeyFactory.GetInt32(5392)]);
+                            return parts[KeyFactory.GetInt32(5392)].Trim();
                         }
                     }
                 }
@@ -45,14 +48,14 @@ namespace Holders
             seconds = KeyFactory.GetDouble(5400);
             if (text != null)
             {
-                // The same SharedHolder104 transform is applied to the lookup key and to entry
+                // The same ToUpper transform is applied to the lookup key and to entry
                 // names, so comparisons are made on transformed forms on both sides.
-                text = SharedHolder104.Invoke(SharedHolder332.Invoke(text));
-                if (InstanceHolder62.Invoke(text, Messages.Get(5229)))
+                text = text.Trim().ToUpper();
+                if (text.EndsWith(Messages.Get(5229)))
                 {
                     // The matched suffix is cut off by length before the numeric part is parsed.
-                    text = SingletonHolder81.Invoke(text, KeyFactory.GetInt32(5408), LengthAccess.Invoke(text) - KeyFactory.GetInt32(5412));
-                    if (DoubleParser.Execute(text, ref seconds))
+                    text = text.Substring(KeyFactory.GetInt32(5408), text.Length - KeyFactory.GetInt32(5412));
+                    if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
                     {
                         seconds = seconds * KeyFactory.GetDouble(5416) / KeyFactory.GetDouble(5424);
                     }
@@ -61,18 +64,18 @@ namespace Holders
                         seconds = KeyFactory.GetDouble(5432);
                     }
                 }
-                else if (InstanceHolder62.Invoke(text, Messages.Get(1330)))
+                else if (text.EndsWith(Messages.Get(1330)))
                 {
-                    text = SingletonHolder81.Invoke(text, KeyFactory.GetInt32(5440), LengthAccess.Invoke(text) - KeyFactory.GetInt32(5444));
-                    if (!DoubleParser.Execute(text, ref seconds))
+                    text = text.Substring(KeyFactory.GetInt32(5440), text.Length - KeyFactory.GetInt32(5444));
+                    if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
                     {
                         seconds = KeyFactory.GetDouble(5448);
                     }
                 }
-                else if (InstanceHolder62.Invoke(text, Messages.Get(5249)))
+                else if (text.EndsWith(Messages.Get(5249)))
                 {
-                    text = SingletonHolder81.Invoke(text, KeyFactory.GetInt32(5456), LengthAccess.Invoke(text) - KeyFactory.GetInt32(5460));
-                    if (!DoubleParser.Execute(text, ref seconds))
+                    text = text.Substring(KeyFactory.GetInt32(5456), text.Length - KeyFactory.GetInt32(5460));
+                    if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
                     {
                         seconds = KeyFactory.GetDouble(5464);
                     }
@@ -83,15 +86,15 @@ namespace Holders
                     bool parsed = TryParseSeconds(Messages.Get(14004), out factor);
                     seconds = factor * (seconds / KeyFactory.GetDouble(5480));
                 }
-                else if (!DoubleParser.Execute(text, ref seconds))
+                else if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
                 {
                     seconds = KeyFactory.GetDouble(5488);
                 }
             }
 
-            // Success depends only on the final seconds value passed through StaticHolder055.
+            // Success depends only on the final seconds value passed through double.IsNaN.
             // Fallback values assigned after failed parses therefore also decide the result.
-            return (StaticHolder055.Execute(seconds) ? 1 : 0) == KeyFactory.GetInt32(5496);
+            return (double.IsNaN(seconds) ? 1 : 0) == KeyFactory.GetInt32(5496);
         }
 
         private static string PassThrough(string value)
@@ -101,14 +104,14 @@ namespace Holders
 
         private static void CopyElementAttributes(XmlElement source, XmlElement target)
         {
-            SharedHolder1042.Invoke(target, Messages.Get(6268), Messages.Get(14031));
-            SharedHolder1042.Invoke(target, Messages.Get(6299), Messages.Get(14046));
+            target.SetAttribute(Messages.Get(6268), Messages.Get(14031));
+            target.SetAttribute(Messages.Get(6299), Messages.Get(14046));
             // The first two attributes are always written. This one is copied only when the source
             // has a value.
             string value = FindNodeValue(source, Messages.Get(13085));
             if (value != null)
             {
-                SharedHolder1042.Invoke(target, Messages.Get(6574), value);
+                target.SetAttribute(Messages.Get(6574), value);
             }
         }
     }
@@ -129,15 +132,15 @@ namespace Holders
                 object[] parts = new object[KeyFactory.GetInt32(5500)];
                 object[] target = parts;
                 int slot = KeyFactory.GetInt32(5504);
-                int tick = SharedHolder01.Invoke(Marker012.Execute());
-                target[slot] = StaticHolder092.Execute(ref tick);
+                int tick = Thread.CurrentThread.ManagedThreadId;
+                target[slot] = tick.ToString();
                 // The same text from Messages.Get(5878) separates the fields on both sides of the
                 // middle part.
                 parts[KeyFactory.GetInt32(5508)] = Messages.Get(5878);
-                parts[KeyFactory.GetInt32(5512)] = InstanceHolder252.Execute();
+                parts[KeyFactory.GetInt32(5512)] = ZenbeviaUtils.Utils.UnixTimestampMS;
                 parts[KeyFactory.GetInt32(5516)] = Messages.Get(5878);
                 parts[KeyFactory.GetInt32(5520)] = message;
-                TraceWriter.Execute(SharedHolder55.Execute(parts));
+                Trace.WriteLine(string.Concat(parts));
             }
         }
     }
@@ -149,16 +152,16 @@ namespace Holders
             string pairText = pair;
             char[] separators = new char[KeyFactory.GetInt32(5524)];
             separators[KeyFactory.GetInt32(5528)] = (char) KeyFactory.GetInt32(5532);
-            string[] parts = SharedHolder04.Invoke(pairText, separators);
+            string[] parts = pairText.Split(separators);
             // Pairs that do not split into exactly the expected count are dropped silently.
             if (parts.Length == KeyFactory.GetInt32(5536))
             {
-                // A pair is added only when IconCatalog.Execute returns false for both parts.
-                if (!IconCatalog.Execute(parts[KeyFactory.GetInt32(5540)]))
+                // A pair is added only when neither part is null or empty.
+                if (!string.IsNullOrEmpty(parts[KeyFactory.GetInt32(5540)]))
                 {
-                    if (!IconCatalog.Execute(parts[KeyFactory.GetInt32(5544)]))
+                    if (!string.IsNullOrEmpty(parts[KeyFactory.GetInt32(5544)]))
                     {
-                        ErrorCatalog.Invoke(result, parts[KeyFactory.GetInt32(5548)], parts[KeyFactory.GetInt32(5552)]);
+                        result[parts[KeyFactory.GetInt32(5548)]] = parts[KeyFactory.GetInt32(5552)];
                     }
                 }
             }
@@ -166,14 +169,14 @@ namespace Holders
 
         internal static Dictionary<string, string> Parse(string query)
         {
-            Dictionary<string, string> result = SingletonHolder12.Execute();
+            Dictionary<string, string> result = new Dictionary<string, string>();
             // These three texts are removed from the whole query before splitting, so they never
             // reach any key or value.
-            query = StringReplacer.Invoke(StringReplacer.Invoke(StringReplacer.Invoke(query, Messages.Get(1365), ""), Messages.Get(14172), ""), Messages.Get(14175), "");
+            query = query.Replace(Messages.Get(1365), "").Replace(Messages.Get(14172), "").Replace(Messages.Get(14175), "");
             string queryText = query;
             char[] separators = new char[KeyFactory.GetInt32(5556)];
             separators[KeyFactory.GetInt32(5560)] = (char) KeyFactory.GetInt32(5564);
-            string[] pairs = SharedHolder04.Invoke(queryText, separators);
+            string[] pairs = queryText.Split(separators);
             for (int index = KeyFactory.GetInt32(5568); index < pairs.Length; index += KeyFactory.GetInt32(5572))
             {
                 string pair = pairs[index];

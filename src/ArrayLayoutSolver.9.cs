@@ -62,13 +62,13 @@ namespace Holders
         {
             Hashtable elementSettings;
             Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-            for (XmlNode child = StaticHolder094.Invoke(source); child != null; child = NextSiblingAccessor.Invoke(child))
+            for (XmlNode child = source.FirstChild; child != null; child = child.NextSibling)
             {
                 if (child is XmlElement)
                 {
-                    SingletonHolder113.Invoke(elementStack, (XmlElement)child);
+                    elementStack.Add((XmlElement)child);
                     MergeUnmatchedElement(parent, (XmlElement)child, childSettings, xmlSettings, elementStack);
-                    ListRemover.Invoke(elementStack, InstanceHolder121.Invoke(elementStack) - 1);
+                    elementStack.RemoveAt(elementStack.Count - 1);
                 }
             }
         }
@@ -81,22 +81,22 @@ namespace Holders
         {
             Hashtable elementSettings;
             Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-            XmlElement table = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, Messages.Get(7355), namespaceUri);
+            XmlElement table = parent.OwnerDocument.CreateElement(null, Messages.Get(7355), namespaceUri);
             ApplySettings(table, elementSettings, true);
             ArrayList columnEdges = SelectOptimalColumns(source, xmlSettings);
             ApplyRowSpans(source, table, columnEdges, childSettings, xmlSettings, elementStack);
-            XmlNode node = StaticHolder094.Invoke(source);
+            XmlNode node = source.FirstChild;
             while (node != null)
             {
                 if (node.LocalName == Messages.GetString(9494))
                 {
                     // A row group: its rows are merged under the group's own settings.
-                    SingletonHolder113.Invoke(elementStack, (XmlElement)node);
+                    elementStack.Add((XmlElement)node);
                     Hashtable groupSettings;
                     Hashtable groupChildSettings = MergeSectionSettings((XmlElement)node, childSettings, out groupSettings, xmlSettings, elementStack);
-                    ProcessColumnGroup(table, StaticHolder094.Invoke(node), groupChildSettings, columnEdges, xmlSettings, elementStack);
-                    ListRemover.Invoke(elementStack, InstanceHolder121.Invoke(elementStack) - 1);
-                    node = NextSiblingAccessor.Invoke(node);
+                    ProcessColumnGroup(table, node.FirstChild, groupChildSettings, columnEdges, xmlSettings, elementStack);
+                    elementStack.RemoveAt(elementStack.Count - 1);
+                    node = node.NextSibling;
                 }
                 else
                 {
@@ -104,7 +104,7 @@ namespace Holders
                     node = ProcessColumnGroup(table, node, childSettings, columnEdges, xmlSettings, elementStack);
                 }
             }
-            if (NodeHasChildren.Invoke(table))
+            if (table.HasChildNodes)
             {
                 parent.AppendChild(table);
             }
@@ -149,7 +149,7 @@ namespace Holders
         {
             foreach (int id in ids)
             {
-                if (StringEqualityChecker.AreEqual(name, Messages.Get(id)))
+                if (name == Messages.Get(id))
                 {
                     return true;
                 }
@@ -177,12 +177,12 @@ namespace Holders
             {
                 return;
             }
-            foreach (string entry in SharedHolder04.Invoke(text, new[] { (char)KeyFactory.GetInt32(5364) }))
+            foreach (string entry in text.Split(new[] { (char)KeyFactory.GetInt32(5364) }))
             {
-                string[] parts = SharedHolder04.Invoke(entry, new[] { (char)KeyFactory.GetInt32(5380) });
+                string[] parts = entry.Split(new[] { (char)KeyFactory.GetInt32(5380) });
                 if (parts.Length == KeyFactory.GetInt32(5384))
                 {
-                    TableWriter.SetItem(sectionSettings, SharedHolder104.Invoke(SharedHolder332.Invoke(parts[KeyFactory.GetInt32(5388)])), SharedHolder332.Invoke(parts[KeyFactory.GetInt32(5392)]));
+                    sectionSettings[parts[KeyFactory.GetInt32(5388)].Trim().ToUpper()] = parts[KeyFactory.GetInt32(5392)].Trim();
                 }
             }
         }

@@ -1,4 +1,5 @@
 namespace Holders {
+    using System.Collections;
     using System.Collections.Generic;
     using System.IO;
     using System.Runtime.Remoting;
@@ -72,11 +73,11 @@ namespace Holders {
         private static string namespaceUri;
 
         static ArrayLayoutSolver() {
-            List<string> names = ListFactory.Create();
-            PageTextCatalog.Invoke(names, Messages.Get(5897));
-            PageTextCatalog.Invoke(names, Messages.Get(7327));
-            PageTextCatalog.Invoke(names, Messages.Get(7355));
-            PageTextCatalog.Invoke(names, Messages.Get(7234));
+            List<string> names = new List<string>();
+            names.Add(Messages.Get(5897));
+            names.Add(Messages.Get(7327));
+            names.Add(Messages.Get(7355));
+            names.Add(Messages.Get(7234));
             preservedNames = names;
             namespaceUri = Messages.Get(14057);
         }
@@ -90,21 +91,21 @@ namespace Holders {
             // Each root name is also one of the names placed in preservedNames by the static
             // constructor.
             string rootName = isDevice ? Messages.Get(5897) : Messages.Get(7234);
-            XmlElement result = XmlElementFactory.Invoke(CellCatalog.Create(), null, rootName, namespaceUri);
+            XmlElement result = (new XmlDocument()).CreateElement(null, rootName, namespaceUri);
             XmlSettings settings = new XmlSettings(source);
-            List<XmlElement> collected = DefaultHolder46.Create(KeyFactory.Get(4084));
+            List<XmlElement> collected = new List<XmlElement>(KeyFactory.Get(4084));
             // cachedElement is static and shared by every call. It is cleared here, before
             // TransformNode runs, so no element left from an earlier call is seen.
             cachedElement = null;
-            TransformNode(result, source, DefaultHolder73.Create(), settings, collected);
+            TransformNode(result, source, new Hashtable(), settings, collected);
             if (!isDevice) {
                 // Only presets are narrowed. A device result keeps the whole copied tree.
                 result = ResolveTarget(result);
             }
             // The attribute is set after narrowing so it lands on the element that is actually
             // returned.
-            SharedHolder1042.Invoke(result, Messages.Get(12739), Messages.Get(12758));
-            return XmlTextAccess.Invoke(result);
+            result.SetAttribute(Messages.Get(12739), Messages.Get(12758));
+            return result.OuterXml;
         }
 
         /// <summary>
@@ -112,13 +113,13 @@ namespace Holders {
         /// includes an element with no children.
         /// </summary>
         public static string FindNodeValue(XmlElement element, string name) {
-            // Both this name and each child name below go through SharedHolder104, so both sides
+            // Both this name and each child name below go through ToUpper, so both sides
             // are compared in the same form.
-            name = SharedHolder104.Invoke(name);
+            name = name.ToUpper();
             int index = KeyFactory.Get(4088);
-            while (index < ClockCatalog.Invoke(InstanceHolder52.Invoke(element))) {
-                if (StringEqualityChecker.AreEqual(SharedHolder104.Invoke(SharedHolder602.Invoke(NodeListAccess.Invoke(InstanceHolder52.Invoke(element), index))), name)) {
-                    return InstanceHolder63.Invoke(NodeListAccess.Invoke(InstanceHolder52.Invoke(element), index));
+            while (index < element.Attributes.Count) {
+                if (element.Attributes[index].LocalName.ToUpper() == name) {
+                    return element.Attributes[index].Value;
                 }
                 index += KeyFactory.Get(4092);
             }
@@ -130,8 +131,8 @@ namespace Holders {
         /// at the start and the other at the end is returned unchanged.
         /// </summary>
         internal static string StripWrapper(string value) {
-            if (SingletonHolderFive.Invoke(value, Messages.Get(1365)) && InstanceHolder62.Invoke(value, Messages.Get(1365)) || SingletonHolderFive.Invoke(value, Messages.Get(12775)) && InstanceHolder62.Invoke(value, Messages.Get(12775))) {
-                value = SharedHolder332.Invoke(SingletonHolder81.Invoke(value, KeyFactory.Get(4096), LengthAccess.Invoke(value) - KeyFactory.Get(4100)));
+            if (value.StartsWith(Messages.Get(1365)) && value.EndsWith(Messages.Get(1365)) || value.StartsWith(Messages.Get(12775)) && value.EndsWith(Messages.Get(12775))) {
+                value = value.Substring(KeyFactory.Get(4096), value.Length - KeyFactory.Get(4100)).Trim();
             }
             return value;
         }

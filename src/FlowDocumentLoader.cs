@@ -23,7 +23,7 @@ namespace Holders
             {
                 FlowDocument document = XamlReader.Load(memoryStream) as FlowDocument;
                 richTextBox.Document = document;
-                Marker007.Invoke(richTextBox);
+                richTextBox.ScrollToHome();
             }
             finally
             {

@@ -30,8 +30,8 @@ namespace Holders {
 		public void LoadElement(XmlElement element) {
 			// Elements matching the first name are ignored whole; those matching the second are parsed
 			// as rule text, and others are walked.
-			if (!StringEqualityChecker.c8b8955ad74c1cb7bc866b2314c43275f(SharedHolder104.cbdeb2808645d989f6cf0c908ad1ce69d(StaticHolder034.cbdeb2808645d989f6cf0c908ad1ce69d(element)), Messages.cf05c16bbbb368e3bf42decd475542c05(5859))) {
-				if (DefaultHolder118.c8b8955ad74c1cb7bc866b2314c43275f(SharedHolder104.cbdeb2808645d989f6cf0c908ad1ce69d(StaticHolder034.cbdeb2808645d989f6cf0c908ad1ce69d(element)), Messages.cf05c16bbbb368e3bf42decd475542c05(16))) {
+			if (element.LocalName.ToUpper() != Messages.cf05c16bbbb368e3bf42decd475542c05(5859)) {
+				if (element.LocalName.ToUpper() != Messages.cf05c16bbbb368e3bf42decd475542c05(16)) {
 					// Children are loaded in document order, so rules further down add later
 					// entries and win in FindMatchingValue.
 					for (XmlNode child = element.FirstChild; child != null; child = child.NextSibling) {
@@ -45,7 +45,7 @@ namespace Holders {
 						// Rules may sit in comments as well as text; these are joined into one
 						// buffer before parsing.
 						if (child is XmlText || child is XmlComment) {
-							InstanceHolder103.cbdeb2808645d989f6cf0c908ad1ce69d(text, CleanText(InstanceHolder63.cbdeb2808645d989f6cf0c908ad1ce69d(child)));
+							text.Append(CleanText(child.Value));
 						}
 					}
 
@@ -93,16 +93,16 @@ namespace Holders {
 		/// there.
 		/// </summary>
 		private string CleanText(string value) {
-			int e = InstanceHolder83.cbdeb2808645d989f6cf0c908ad1ce69d(value, Messages.cf05c16bbbb368e3bf42decd475542c05(5868));
+			int e = value.IndexOf(Messages.cf05c16bbbb368e3bf42decd475542c05(5868));
 			if (e < KeyFactory.c035b4ff836bed9af58c1348e95092974(1764)) {
 				return value;
 			}
-			int am = SharedHolder792.cbdeb2808645d989f6cf0c908ad1ce69d(value, Messages.cf05c16bbbb368e3bf42decd475542c05(5873), e + KeyFactory.c035b4ff836bed9af58c1348e95092974(1768));
+			int am = value.IndexOf(Messages.cf05c16bbbb368e3bf42decd475542c05(5873), e + KeyFactory.c035b4ff836bed9af58c1348e95092974(1768));
 			if (am < KeyFactory.c035b4ff836bed9af58c1348e95092974(1772)) {
-				return SingletonHolder81.cbdeb2808645d989f6cf0c908ad1ce69d(value, KeyFactory.c035b4ff836bed9af58c1348e95092974(1776), e);
+				return value.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1776), e);
 			}
-			return OptionCatalog.c8b8955ad74c1cb7bc866b2314c43275f(SingletonHolder81.cbdeb2808645d989f6cf0c908ad1ce69d(value, KeyFactory.c035b4ff836bed9af58c1348e95092974(1780), e), Messages.cf05c16bbbb368e3bf42decd475542c05(5878),
-				CleanText(Marker014.cbdeb2808645d989f6cf0c908ad1ce69d(value, am + KeyFactory.c035b4ff836bed9af58c1348e95092974(1784))));
+			return string.Concat(value.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1780), e), Messages.cf05c16bbbb368e3bf42decd475542c05(5878),
+				CleanText(value.Substring(am + KeyFactory.c035b4ff836bed9af58c1348e95092974(1784))));
 		}
 
 		/// <summary>
@@ -110,8 +110,8 @@ namespace Holders {
 		/// first accepted pair.
 		/// </summary>
 		public void AddEntries(string from, string to) {
-			from = SharedHolder104.cbdeb2808645d989f6cf0c908ad1ce69d(SharedHolder332.cbdeb2808645d989f6cf0c908ad1ce69d(from));
-			to = SharedHolder104.cbdeb2808645d989f6cf0c908ad1ce69d(SharedHolder332.cbdeb2808645d989f6cf0c908ad1ce69d(to));
+			from = from.Trim().ToUpper();
+			to = to.Trim().ToUpper();
 			if (from.Length == 0 || to.Length == 0) {
 				return;
 			}
@@ -127,7 +127,7 @@ namespace Holders {
 			// Duplicates are kept, and the newest is found first.
 			string[] parts = source.Split(separators);
 			for (int i = KeyFactory.c035b4ff836bed9af58c1348e95092974(1800); i < parts.Length; i += KeyFactory.c035b4ff836bed9af58c1348e95092974(1808)) {
-				string part = SharedHolder332.cbdeb2808645d989f6cf0c908ad1ce69d(parts[i]);
+				string part = parts[i].Trim();
 				if (part.Length > KeyFactory.c035b4ff836bed9af58c1348e95092974(1804)) {
 					entries.Add(new ConfigEntry(part, to));
 				}
@@ -148,7 +148,7 @@ namespace Holders {
 					// Only the last segment of the stored Key is tested.
 					string[] parts = entries[e].Key.Split(separators);
 					int last = parts.Length - KeyFactory.c035b4ff836bed9af58c1348e95092974(1828);
-					string part = SharedHolder332.cbdeb2808645d989f6cf0c908ad1ce69d(parts[last]);
+					string part = parts[last].Trim();
 					// The element is picked by counting back from the end of elements, so the list
 					// must be long enough or the indexer throws.
 					if (Matches(part, elements[elements.Count - KeyFactory.c035b4ff836bed9af58c1348e95092974(1832)])) {
@@ -168,40 +168,40 @@ namespace Holders {
 
 			// The first marker takes precedence. When both appear, the second is not looked for in
 			// its own right.
-			int e = SharedHolder14.cbdeb2808645d989f6cf0c908ad1ce69d(from, (char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1848));
-			int am = SharedHolder14.cbdeb2808645d989f6cf0c908ad1ce69d(from, (char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1852));
+			int e = from.IndexOf((char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1848));
+			int am = from.IndexOf((char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1852));
 			string an = null;
 			string ao = null;
 			string ap = null;
 			if (e >= KeyFactory.c035b4ff836bed9af58c1348e95092974(1856)) {
 				if (e > KeyFactory.c035b4ff836bed9af58c1348e95092974(1860)) {
-					ap = SingletonHolder81.cbdeb2808645d989f6cf0c908ad1ce69d(from, KeyFactory.c035b4ff836bed9af58c1348e95092974(1864), e);
+					ap = from.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1864), e);
 				}
-				an = Marker014.cbdeb2808645d989f6cf0c908ad1ce69d(from, e + KeyFactory.c035b4ff836bed9af58c1348e95092974(1868));
+				an = from.Substring(e + KeyFactory.c035b4ff836bed9af58c1348e95092974(1868));
 			} else if (am >= KeyFactory.c035b4ff836bed9af58c1348e95092974(1872)) {
 				if (am > KeyFactory.c035b4ff836bed9af58c1348e95092974(1876)) {
-					ap = SingletonHolder81.cbdeb2808645d989f6cf0c908ad1ce69d(from, KeyFactory.c035b4ff836bed9af58c1348e95092974(1880), am);
+					ap = from.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1880), am);
 				}
-				ao = Marker014.cbdeb2808645d989f6cf0c908ad1ce69d(from, am + KeyFactory.c035b4ff836bed9af58c1348e95092974(1884));
+				ao = from.Substring(am + KeyFactory.c035b4ff836bed9af58c1348e95092974(1884));
 			} else {
 				ap = from;
 			}
 
 			// Each part that is present is tested in turn, and the first that differs returns at once.
 			if (ap != null) {
-				if (DefaultHolder118.c8b8955ad74c1cb7bc866b2314c43275f(ap, StaticHolder034.cbdeb2808645d989f6cf0c908ad1ce69d(element))) {
+				if (ap != element.LocalName) {
 					return KeyFactory.c035b4ff836bed9af58c1348e95092974(1888) != 0;
 				}
 			}
 
 			if (ao != null) {
-				if (DefaultHolder118.c8b8955ad74c1cb7bc866b2314c43275f(ArrayLayoutSolver.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5881)), ao)) {
+				if (ArrayLayoutSolver.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5881)) != ao) {
 					return KeyFactory.c035b4ff836bed9af58c1348e95092974(1892) != 0;
 				}
 			}
 
 			if (an != null) {
-				if (DefaultHolder118.c8b8955ad74c1cb7bc866b2314c43275f(ArrayLayoutSolver.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5886)), an)) {
+				if (ArrayLayoutSolver.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5886)) != an) {
 					return KeyFactory.c035b4ff836bed9af58c1348e95092974(1896) != 0;
 				}
 			}
