@@ -9,13 +9,13 @@ namespace Holders
     public class FlowDocumentLoader
     {
         /// <summary>
-        /// The text passes through ArrayLayoutSolver.TransformXml before parsing. It must then be
+        /// The text passes through HtmlToXamlConverter.TransformXml before parsing. It must then be
         /// XAML with a FlowDocument root, otherwise the cast yields null.
         /// </summary>
         public static void LoadRichText(RichTextBox richTextBox,
             string text)
         {
-            text = ArrayLayoutSolver.TransformXml(text,
+            text = HtmlToXamlConverter.TransformXml(text,
                 KeyFactory.GetValue(5576) != 0);
             MemoryStream memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(text));
 

@@ -195,13 +195,13 @@ namespace Holders {
 			}
 
 			if (ao != null) {
-				if (ArrayLayoutSolver.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5881)) != ao) {
+				if (HtmlToXamlConverter.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5881)) != ao) {
 					return KeyFactory.c035b4ff836bed9af58c1348e95092974(1892) != 0;
 				}
 			}
 
 			if (an != null) {
-				if (ArrayLayoutSolver.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5886)) != an) {
+				if (HtmlToXamlConverter.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5886)) != an) {
 					return KeyFactory.c035b4ff836bed9af58c1348e95092974(1896) != 0;
 				}
 			}

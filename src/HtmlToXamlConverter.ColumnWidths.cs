@@ -2,7 +2,7 @@ using System.Collections;
 using System.Xml;
 
 namespace Holders {
-    public static partial class ArrayLayoutSolver {
+    public static partial class HtmlToXamlConverter {
         /// <summary>
         /// Sizes the grid as its widest row. widths holds, per column, how many more rows an
         /// earlier span still covers. values and widths are indexed together, one entry per column.

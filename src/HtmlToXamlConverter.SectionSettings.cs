@@ -4,7 +4,7 @@ namespace Holders
     using System.Collections.Generic;
     using System.Xml;
 
-    public static partial class ArrayLayoutSolver
+    public static partial class HtmlToXamlConverter
     {
         /// <summary>
         /// Returns inherited settings overlaid with this section's settings. The section-only

@@ -7,7 +7,7 @@ using System.Xml;
 
 namespace Holders
 {
-    public static partial class ArrayLayoutSolver
+    public static partial class HtmlToXamlConverter
     {
         /// <summary>
         /// Writes each setting whose key, letters only, names a property of the element kind
@@ -167,7 +167,7 @@ namespace Holders
         public static void Collect(XmlElement element, string name, XmlSettings settings, Hashtable sectionSettings, List<XmlElement> elements)
         {
             AddEntries(sectionSettings, settings.FindMatchingValue(name, elements));
-            AddEntries(sectionSettings, ArrayLayoutSolver.FindNodeValue(element, Messages.GetString(16)));
+            AddEntries(sectionSettings, HtmlToXamlConverter.FindNodeValue(element, Messages.GetString(16)));
         }
 
         // The same entry and pair separators as the style text read by FindKeyValue.

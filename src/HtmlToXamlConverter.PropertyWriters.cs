@@ -5,7 +5,7 @@ using System.Windows;
 using System.Xml;
 namespace Holders
 {
-    public static partial class ArrayLayoutSolver
+    public static partial class HtmlToXamlConverter
     {
         /// <summary>
         /// Writes one attribute from four edge texts, using the shortest form the values allow.

@@ -4,7 +4,7 @@ using System.Xml;
 
 namespace Holders
 {
-   public static partial class ArrayLayoutSolver
+   public static partial class HtmlToXamlConverter
    {
       private static void MergeElement2(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
       {
@@ -36,7 +36,7 @@ namespace Holders
          // The wrapper gets elementSettings, while its children are merged with the returned
          // childSettings.
          Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-         XmlElement target = parent.OwnerDocument.CreateElement(null, Messages.Get(7234), ArrayLayoutSolver.namespaceUri);
+         XmlElement target = parent.OwnerDocument.CreateElement(null, Messages.Get(7234), HtmlToXamlConverter.namespaceUri);
          ApplySettings(target, elementSettings, KeyFactory.GetInt(4336) != 0);
          // If the wrapper fails validation, the children are written straight into parent and no
          // wrapper is added.
@@ -65,7 +65,7 @@ namespace Holders
       {
          Hashtable elementSettings;
          Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(7182), ArrayLayoutSolver.namespaceUri);
+         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(7182), HtmlToXamlConverter.namespaceUri);
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4340) != 0);
          XmlNode currentChild;
          for (currentChild = source.FirstChild; currentChild != null; currentChild = currentChild.NextSibling)
@@ -77,7 +77,7 @@ namespace Holders
       }
       private static XmlNode MergeNodeSequence(XmlElement parent, XmlNode node, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
       {
-         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(7182), ArrayLayoutSolver.namespaceUri);
+         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(7182), HtmlToXamlConverter.namespaceUri);
          XmlNode xmlNode = null;
          XmlNode nextSibling;
          // Walks siblings from node until an element that IsSecondary accepts, which is left for
@@ -192,7 +192,7 @@ namespace Holders
          string text = flag ? Messages.Get(7116) : Messages.Get(7109);
          Hashtable elementSettings;
          Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, text, ArrayLayoutSolver.namespaceUri);
+         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, text, HtmlToXamlConverter.namespaceUri);
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4360) != 0);
          for (XmlNode xmlNode2 = source.FirstChild; xmlNode2 != null; xmlNode2 = xmlNode2.NextSibling)
          {
@@ -236,7 +236,7 @@ namespace Holders
 
          Hashtable elementSettings;
          Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(12868), ArrayLayoutSolver.namespaceUri);
+         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(12868), HtmlToXamlConverter.namespaceUri);
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4392) != 0);
          char[] separators = new char[KeyFactory.GetInt(4396)];
          separators[KeyFactory.GetInt(4400)] = (char)KeyFactory.GetInt(4404);

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace Holders
 {
-	public static partial class ArrayLayoutSolver
+	public static partial class HtmlToXamlConverter
 	{
 		/// <summary>
 		/// Routes one node by kind. The result replaces the node only for text and for keys that go

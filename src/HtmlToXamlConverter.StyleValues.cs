@@ -6,7 +6,7 @@ using System.Xml;
 
 namespace Holders
 {
-    public static partial class ArrayLayoutSolver
+    public static partial class HtmlToXamlConverter
     {
         private static string FindKeyValue(string text, string key)
         {

@@ -7,7 +7,7 @@ namespace Holders {
     using System.Runtime.Remoting.Proxies;
     using System.Xml;
 
-    public static partial class ArrayLayoutSolver {
+    public static partial class HtmlToXamlConverter {
         private static XmlElement cachedElement;
         private static List<string> preservedNames;
         public static string Text01;
@@ -72,7 +72,7 @@ namespace Holders {
         public static string Text60;
         private static string namespaceUri;
 
-        static ArrayLayoutSolver() {
+        static HtmlToXamlConverter() {
             List<string> names = new List<string>();
             names.Add(Messages.Get(5897));
             names.Add(Messages.Get(7327));

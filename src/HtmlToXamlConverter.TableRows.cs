@@ -6,7 +6,7 @@ using System.Globalization;
 
 namespace Holders
 {
-    public static partial class ArrayLayoutSolver
+    public static partial class HtmlToXamlConverter
     {
         private static void ApplyRowSpans(XmlElement aSourceElement, XmlElement aResultElement, ArrayList aColumnEdges, Hashtable aParts, XmlSettings aSettings, List<XmlElement> aMeasureList)
         {
