@@ -58,16 +58,16 @@ namespace Holders
         /// <summary>
         /// A list: each child element becomes one paragraph in parent, under the list's settings.
         /// </summary>
-        private static void MergeChildren(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+        private static void MergeChildren(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
         {
             Hashtable elementSettings;
-            Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
+            Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
             for (XmlNode child = source.FirstChild; child != null; child = child.NextSibling)
             {
                 if (child is XmlElement)
                 {
                     elementStack.Add((XmlElement)child);
-                    MergeUnmatchedElement(parent, (XmlElement)child, childSettings, xmlSettings, elementStack);
+                    MergeUnmatchedElement(parent, (XmlElement)child, childSettings, styleSheet, elementStack);
                     elementStack.RemoveAt(elementStack.Count - 1);
                 }
             }
@@ -77,14 +77,14 @@ namespace Holders
         /// A table: its columns are measured, then its row groups and rows are written into one
         /// element. Returns the table itself, the last node consumed.
         /// </summary>
-        private static XmlNode FindAndMergeChild(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+        private static XmlNode FindAndMergeChild(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
         {
             Hashtable elementSettings;
-            Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
+            Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
             XmlElement table = parent.OwnerDocument.CreateElement(null, Messages.Get(7355), namespaceUri);
             ApplySettings(table, elementSettings, true);
-            ArrayList columnEdges = SelectOptimalColumns(source, xmlSettings);
-            ApplyRowSpans(source, table, columnEdges, childSettings, xmlSettings, elementStack);
+            ArrayList columnEdges = SelectOptimalColumns(source, styleSheet);
+            ApplyRowSpans(source, table, columnEdges, childSettings, styleSheet, elementStack);
             XmlNode node = source.FirstChild;
             while (node != null)
             {
@@ -93,15 +93,15 @@ namespace Holders
                     // A row group: its rows are merged under the group's own settings.
                     elementStack.Add((XmlElement)node);
                     Hashtable groupSettings;
-                    Hashtable groupChildSettings = MergeSectionSettings((XmlElement)node, childSettings, out groupSettings, xmlSettings, elementStack);
-                    ProcessColumnGroup(table, node.FirstChild, groupChildSettings, columnEdges, xmlSettings, elementStack);
+                    Hashtable groupChildSettings = MergeSectionSettings((XmlElement)node, childSettings, out groupSettings, styleSheet, elementStack);
+                    ProcessColumnGroup(table, node.FirstChild, groupChildSettings, columnEdges, styleSheet, elementStack);
                     elementStack.RemoveAt(elementStack.Count - 1);
                     node = node.NextSibling;
                 }
                 else
                 {
                     // Rows straight under the table run up to the next row group.
-                    node = ProcessColumnGroup(table, node, childSettings, columnEdges, xmlSettings, elementStack);
+                    node = ProcessColumnGroup(table, node, childSettings, columnEdges, styleSheet, elementStack);
                 }
             }
             if (table.HasChildNodes)
@@ -114,7 +114,7 @@ namespace Holders
         /// <summary>
         /// An image: nothing is written, as the program ships no image its texts could name.
         /// </summary>
-        private static void MergeElement(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+        private static void MergeElement(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
         {
         }
 
@@ -164,9 +164,9 @@ namespace Holders
     /// </summary>
     internal static class ResultCollector
     {
-        public static void Collect(XmlElement element, string name, XmlSettings settings, Hashtable sectionSettings, List<XmlElement> elements)
+        public static void Collect(XmlElement element, string name, StyleSheet styleSheet, Hashtable sectionSettings, List<XmlElement> elements)
         {
-            AddEntries(sectionSettings, settings.FindMatchingValue(name, elements));
+            AddEntries(sectionSettings, styleSheet.FindMatchingValue(name, elements));
             AddEntries(sectionSettings, HtmlToXamlConverter.FindNodeValue(element, Messages.GetString(16)));
         }
 

@@ -7,7 +7,7 @@ namespace Holders {
         /// Sizes the grid as its widest row. widths holds, per column, how many more rows an
         /// earlier span still covers. values and widths are indexed together, one entry per column.
         /// </summary>
-        private static double ComputeMaxWidth(XmlElement element, ArrayList values, ArrayList widths, double offset, XmlSettings settings) {
+        private static double ComputeMaxWidth(XmlElement element, ArrayList values, ArrayList widths, double offset, StyleSheet styleSheet) {
             double maxWidth = KeyFactory.GetDouble(4556);
             bool valid = KeyFactory.GetInt(4564) != 0;
             if (!element.HasChildNodes) {
@@ -22,7 +22,7 @@ namespace Holders {
                 // Only children with this name are measured as rows. A child with the other name
                 // below stops the walk and turns the result into the fallback.
                 if (name == Messages.GetString(9527)) {
-                    double width = ComputeColumnWidth((XmlElement)child, values, widths, maxWidth, settings);
+                    double width = ComputeColumnWidth((XmlElement)child, values, widths, maxWidth, styleSheet);
                     if (width > maxWidth) {
                         maxWidth = width;
                     }
@@ -39,7 +39,7 @@ namespace Holders {
             return maxWidth;
         }
 
-        private static double ComputeColumnWidth(XmlElement row, ArrayList values, ArrayList widths, double offset, XmlSettings settings) {
+        private static double ComputeColumnWidth(XmlElement row, ArrayList values, ArrayList widths, double offset, StyleSheet styleSheet) {
             if (!row.HasChildNodes) {
                 return KeyFactory.GetDouble(4580);
             }

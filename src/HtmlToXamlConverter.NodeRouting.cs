@@ -13,7 +13,7 @@ namespace Holders
 		/// Routes one node by kind. The result replaces the node only for text and for keys that go
 		/// through FindAndMergeChild or MergeNodeSequence. Other nodes come back as given.
 		/// </summary>
-		private static XmlNode TransformNode(XmlElement _document_element, XmlNode _node, Hashtable _extension_namespace_dict, XmlSettings _extension_namespace, List<XmlElement> _reference_details)
+		private static XmlNode TransformNode(XmlElement _parent, XmlNode _node, Hashtable _settings, StyleSheet _style_sheet, List<XmlElement> _element_stack)
 		{
 			if (_node is XmlComment)
 			{
@@ -23,7 +23,7 @@ namespace Holders
 			{
 				if (_node is XmlText)
 				{
-					_node = MergeNodeSequence(_document_element, _node, _extension_namespace_dict, _extension_namespace, _reference_details);
+					_node = MergeNodeSequence(_parent, _node, _settings, _style_sheet, _element_stack);
 				}
 				else
 				{
@@ -35,35 +35,35 @@ namespace Holders
 						{
 							return _element;
 						}
-						_reference_details.Add(_element);
+						_element_stack.Add(_element);
 						// The key is rewritten before matching, so the lists below compare against
 						// the rewritten form. The first list that matches wins.
 						_key = _key.ToUpper();
 						if (KeyMatchesAny(_key, 8173, 9766, 9806, 9818, 9862, 9745, 9775, 5573, 9790))
 						{
-							MergeElement2(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+							MergeElement2(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						else if (KeyMatchesAny(_key, 9491, 9827, 9832, 9837, 9842, 9847, 9852, 12778, 9880, 9476, 9813, 9481, 9897))
 						{
-							MergeUnmatchedElement(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+							MergeUnmatchedElement(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						else if (KeyMatchesAny(_key, 9857, 9902, 9799, 4597))
 						{
-							MergeChildren(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+							MergeChildren(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						else if (KeyMatchesAny(_key, 9486))
 						{
-							_node = FindAndMergeChild(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+							_node = FindAndMergeChild(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						else if (KeyMatchesAny(_key, 9970))
 						{
-							MergeElement(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+							MergeElement(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						else if (!KeyMatchesAny(_key, 9869, 16, 10003, 10070, 10202, 10176))
 						{
-							_node = MergeNodeSequence(_document_element, _element, _extension_namespace_dict, _extension_namespace, _reference_details);
+							_node = MergeNodeSequence(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
-						_reference_details.RemoveAt(_reference_details.Count - KeyFactory.Get(4324));
+						_element_stack.RemoveAt(_element_stack.Count - KeyFactory.Get(4324));
 					}
 				}
 			}
@@ -80,18 +80,18 @@ namespace Holders
 			}
 			return false;
 		}
-		private static void AppendOptionalTextChild(XmlElement _document_element, string _string)
+		private static void AppendOptionalTextChild(XmlElement _parent, string _string)
 		{
-			XmlElement _element = _document_element.OwnerDocument.CreateElement(null, Messages.Get(12795), namespaceUri);
-			_document_element.AppendChild(_element);
+			XmlElement _element = _parent.OwnerDocument.CreateElement(null, Messages.Get(12795), namespaceUri);
+			_parent.AppendChild(_element);
 			// Only on this match are a text node and a second element of the same name appended.
 			// Otherwise just the one element is added.
 			if (_string == Messages.Get(9965))
 			{
-				XmlText _text = _document_element.OwnerDocument.CreateTextNode(Messages.Get(12814));
-				_document_element.AppendChild(_text);
-				_element = _document_element.OwnerDocument.CreateElement(null, Messages.Get(12795), namespaceUri);
-				_document_element.AppendChild(_element);
+				XmlText _text = _parent.OwnerDocument.CreateTextNode(Messages.Get(12814));
+				_parent.AppendChild(_text);
+				_element = _parent.OwnerDocument.CreateElement(null, Messages.Get(12795), namespaceUri);
+				_parent.AppendChild(_element);
 			}
 		}
 	}

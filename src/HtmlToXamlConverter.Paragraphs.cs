@@ -6,7 +6,7 @@ namespace Holders
 {
    public static partial class HtmlToXamlConverter
    {
-      private static void MergeElement2(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      private static void MergeElement2(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
          // Only direct element children are checked; text and comments never decide which path is
          // taken.
@@ -28,14 +28,14 @@ namespace Holders
          // Without such a child, the whole source goes through the plain wrapper path instead.
          if (!hasElement)
          {
-            MergeUnmatchedElement(parent, source, settings, xmlSettings, elementStack);
+            MergeUnmatchedElement(parent, source, settings, styleSheet, elementStack);
             return;
          }
 
          Hashtable elementSettings;
          // The wrapper gets elementSettings, while its children are merged with the returned
          // childSettings.
-         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
+         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
          XmlElement target = parent.OwnerDocument.CreateElement(null, Messages.Get(7234), HtmlToXamlConverter.namespaceUri);
          ApplySettings(target, elementSettings, KeyFactory.GetInt(4336) != 0);
          // If the wrapper fails validation, the children are written straight into parent and no
@@ -50,7 +50,7 @@ namespace Holders
          // one call. The loop resumes after that node and ends on null.
          for (currentChild2 = source.FirstChild; currentChild2 != null; currentChild2 = currentChild2 != null ? currentChild2.NextSibling : null)
          {
-            currentChild2 = TransformNode(target, currentChild2, childSettings, xmlSettings, elementStack);
+            currentChild2 = TransformNode(target, currentChild2, childSettings, styleSheet, elementStack);
          }
 
          // The wrapper is attached only after it has been filled, and only when it is distinct
@@ -61,21 +61,21 @@ namespace Holders
          }
 
       }
-      private static void MergeUnmatchedElement(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      private static void MergeUnmatchedElement(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
          Hashtable elementSettings;
-         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
+         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
          XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(7182), HtmlToXamlConverter.namespaceUri);
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4340) != 0);
          XmlNode currentChild;
          for (currentChild = source.FirstChild; currentChild != null; currentChild = currentChild.NextSibling)
          {
-            MergeNode(xmlElement, currentChild, childSettings, xmlSettings, elementStack);
+            MergeNode(xmlElement, currentChild, childSettings, styleSheet, elementStack);
          }
 
          parent.AppendChild(xmlElement);
       }
-      private static XmlNode MergeNodeSequence(XmlElement parent, XmlNode node, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      private static XmlNode MergeNodeSequence(XmlElement parent, XmlNode node, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
          XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(7182), HtmlToXamlConverter.namespaceUri);
          XmlNode xmlNode = null;
@@ -105,7 +105,7 @@ namespace Holders
                   break;
                }
 
-               MergeNode(xmlElement, (XmlElement)node, settings, xmlSettings, elementStack);
+               MergeNode(xmlElement, (XmlElement)node, settings, styleSheet, elementStack);
             }
 
             xmlNode = node;
@@ -122,7 +122,7 @@ namespace Holders
          // walk. The caller continues from its next sibling.
          return xmlNode;
       }
-      private static void MergeNode(XmlElement parent, XmlNode node, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      private static void MergeNode(XmlElement parent, XmlNode node, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
          if (node is XmlComment)
          {
@@ -151,11 +151,11 @@ namespace Holders
             elementStack.Add(xmlElement);
             if (elementName == Messages.Get(9542))
             {
-               AppendMergedElement(parent, xmlElement, settings, xmlSettings, elementStack);
+               AppendMergedElement(parent, xmlElement, settings, styleSheet, elementStack);
             }
             else if (elementName == Messages.Get(9970))
             {
-               MergeElement(parent, xmlElement, settings, xmlSettings, elementStack);
+               MergeElement(parent, xmlElement, settings, styleSheet, elementStack);
             }
             else if (elementName == Messages.Get(9942) || elementName == Messages.Get(9965))
             {
@@ -163,13 +163,13 @@ namespace Holders
             }
             else if (ReservedNameChecks.IsPrimary(elementName) || ReservedNameChecks.IsSecondary(elementName))
             {
-               AppendMergedElement(parent, xmlElement, settings, xmlSettings, elementStack);
+               AppendMergedElement(parent, xmlElement, settings, styleSheet, elementStack);
             }
 
             elementStack.RemoveAt(elementStack.Count - KeyFactory.GetInt(4348));
          }
       }
-      private static void AppendMergedElement(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      private static void AppendMergedElement(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
          bool flag = KeyFactory.GetInt(4352) != 0;
          for (XmlNode xmlNode = source.FirstChild; xmlNode != null; xmlNode = xmlNode.NextSibling)
@@ -191,12 +191,12 @@ namespace Holders
 
          string text = flag ? Messages.Get(7116) : Messages.Get(7109);
          Hashtable elementSettings;
-         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
+         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
          XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, text, HtmlToXamlConverter.namespaceUri);
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4360) != 0);
          for (XmlNode xmlNode2 = source.FirstChild; xmlNode2 != null; xmlNode2 = xmlNode2.NextSibling)
          {
-            MergeNode(xmlElement, xmlNode2, childSettings, xmlSettings, elementStack);
+            MergeNode(xmlElement, xmlNode2, childSettings, styleSheet, elementStack);
          }
 
          parent.AppendChild(xmlElement);
@@ -224,18 +224,18 @@ namespace Holders
          }
 
       }
-      private static void MergeDelimitedElement(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+      private static void MergeDelimitedElement(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
          string text = FindNodeValue(source, Messages.Get(12859));
          // Without the delimited value, the element is merged as an ordinary element.
          if (text == null)
          {
-            AppendMergedElement(parent, source, settings, xmlSettings, elementStack);
+            AppendMergedElement(parent, source, settings, styleSheet, elementStack);
             return;
          }
 
          Hashtable elementSettings;
-         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
+         Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
          XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(12868), HtmlToXamlConverter.namespaceUri);
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4392) != 0);
          char[] separators = new char[KeyFactory.GetInt(4396)];
@@ -256,7 +256,7 @@ namespace Holders
 
          for (XmlNode xmlNode = source.FirstChild; xmlNode != null; xmlNode = xmlNode.NextSibling)
          {
-            MergeNode(xmlElement, xmlNode, childSettings, xmlSettings, elementStack);
+            MergeNode(xmlElement, xmlNode, childSettings, styleSheet, elementStack);
          }
 
          parent.AppendChild(xmlElement);

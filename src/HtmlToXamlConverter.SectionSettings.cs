@@ -10,7 +10,7 @@ namespace Holders
         /// Returns inherited settings overlaid with this section's settings. The section-only
         /// entries are also returned through sectionSettings.
         /// </summary>
-        private static Hashtable MergeSectionSettings(XmlElement element, Hashtable inheritedSettings, out Hashtable sectionSettings, XmlSettings settings, List<XmlElement> elements)
+        private static Hashtable MergeSectionSettings(XmlElement element, Hashtable inheritedSettings, out Hashtable sectionSettings, StyleSheet styleSheet, List<XmlElement> elements)
         {
             // Copy into a new table so that inheritedSettings itself is never changed by this
             // method.
@@ -110,7 +110,7 @@ namespace Holders
 
             // The collector runs after the name-based values are set, so it sees them in
             // sectionSettings, and anything it adds there is also merged below.
-            ResultCollector.Collect(element, name, settings, sectionSettings, elements);
+            ResultCollector.Collect(element, name, styleSheet, sectionSettings, elements);
 
             // Section values are written after the inherited ones, so for a key present in both,
             // the section's value is the last one written into merged.

@@ -8,7 +8,7 @@ namespace Holders
 {
     public static partial class HtmlToXamlConverter
     {
-        private static void ApplyRowSpans(XmlElement aSourceElement, XmlElement aResultElement, ArrayList aColumnEdges, Hashtable aParts, XmlSettings aSettings, List<XmlElement> aMeasureList)
+        private static void ApplyRowSpans(XmlElement aSourceElement, XmlElement aResultElement, ArrayList aColumnEdges, Hashtable aParts, StyleSheet aStyleSheet, List<XmlElement> aMeasureList)
         {
             if (null != aColumnEdges)
             {
@@ -34,11 +34,11 @@ namespace Holders
             {
                 if (lSourceNode.LocalName == "part")
                 {
-                    ProcessChildRows(aResultElement, ((XmlElement)lSourceNode), aParts, aSettings, aMeasureList);
+                    ProcessChildRows(aResultElement, ((XmlElement)lSourceNode), aParts, aStyleSheet, aMeasureList);
                 }
                 else if (lSourceNode.LocalName == "part-group")
                 {
-                    ProcessCellRow(aResultElement, ((XmlElement)lSourceNode), aParts, aSettings, aMeasureList);
+                    ProcessCellRow(aResultElement, ((XmlElement)lSourceNode), aParts, aStyleSheet, aMeasureList);
                 }
                 else if (lSourceNode is XmlElement)
                 {
@@ -51,10 +51,10 @@ namespace Holders
             }
         }
 
-        private static void ProcessChildRows(XmlElement aResultElement, XmlElement aSourceElement, Hashtable aParts, XmlSettings aSettings, List<XmlElement> aMeasureList)
+        private static void ProcessChildRows(XmlElement aResultElement, XmlElement aSourceElement, Hashtable aParts, StyleSheet aStyleSheet, List<XmlElement> aMeasureList)
         {
             Hashtable lDestMeasuresByPartNumber;
-            Hashtable lDestMeasuresByMeasureLocal = MergeSectionSettings(aSourceElement, aParts, out lDestMeasuresByPartNumber, aSettings, aMeasureList);
+            Hashtable lDestMeasuresByMeasureLocal = MergeSectionSettings(aSourceElement, aParts, out lDestMeasuresByPartNumber, aStyleSheet, aMeasureList);
             XmlNode lSourceNode = aSourceElement.FirstChild;
             while (null != lSourceNode)
             {
@@ -64,25 +64,25 @@ namespace Holders
                     {
                         // Nested groups get the table merged for this part, not the caller's
                         // aParts.
-                        ProcessCellRow(aResultElement, ((XmlElement)lSourceNode), lDestMeasuresByMeasureLocal, aSettings, aMeasureList);
+                        ProcessCellRow(aResultElement, ((XmlElement)lSourceNode), lDestMeasuresByMeasureLocal, aStyleSheet, aMeasureList);
                     }
                 }
                 lSourceNode = lSourceNode.NextSibling;
             }
         }
 
-        private static void ProcessCellRow(XmlElement aResultElement, XmlElement aSourceElement, Hashtable aParts, XmlSettings aSettings, List<XmlElement> aMeasureList)
+        private static void ProcessCellRow(XmlElement aResultElement, XmlElement aSourceElement, Hashtable aParts, StyleSheet aStyleSheet, List<XmlElement> aMeasureList)
         {
             Hashtable lDestMeasuresByPartNumber;
             // The merged table is discarded; a "measure" element is always appended, whether or
             // not the group has content.
-            MergeSectionSettings(aSourceElement, aParts, out lDestMeasuresByPartNumber, aSettings, aMeasureList);
+            MergeSectionSettings(aSourceElement, aParts, out lDestMeasuresByPartNumber, aStyleSheet, aMeasureList);
 
             XmlElement lNewChild = (XmlElement)aResultElement.OwnerDocument.CreateNode(XmlNodeType.Element, "measure", namespaceUri);
             aResultElement.AppendChild(lNewChild);
         }
 
-        private static XmlNode ProcessColumnGroup(XmlElement aResultElement, XmlNode aStartNode, Hashtable aParts, ArrayList aColumnEdges, XmlSettings aSettings, List<XmlElement> aElementStack)
+        private static XmlNode ProcessColumnGroup(XmlElement aResultElement, XmlNode aStartNode, Hashtable aParts, ArrayList aColumnEdges, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
         {
             XmlNode lSourceNode = aStartNode;
             ArrayList lRowSpans = null;
@@ -103,8 +103,8 @@ namespace Holders
                     // below must stay paired with it.
                     aElementStack.Add((XmlElement)lSourceNode);
                     Hashtable lGroupByNumber;
-                    Hashtable lGroupParts = MergeSectionSettings((XmlElement)lSourceNode, aParts, out lGroupByNumber, aSettings, aElementStack);
-                    ProcessSpannedCells(lNewGroup, lSourceNode.FirstChild, lGroupParts, aColumnEdges, lRowSpans, aSettings, aElementStack);
+                    Hashtable lGroupParts = MergeSectionSettings((XmlElement)lSourceNode, aParts, out lGroupByNumber, aStyleSheet, aElementStack);
+                    ProcessSpannedCells(lNewGroup, lSourceNode.FirstChild, lGroupParts, aColumnEdges, lRowSpans, aStyleSheet, aElementStack);
                     if (lNewGroup.HasChildNodes)
                     {
                         aResultElement.AppendChild(lNewGroup);
@@ -117,7 +117,7 @@ namespace Holders
                     XmlElement lNewGroup = (XmlElement)aResultElement.OwnerDocument.CreateNode(XmlNodeType.Element, Messages.GetString(7310), namespaceUri);
                     // Starts at the node itself and continues from the node where the cells
                     // stopped, so no NextSibling is taken here.
-                    lSourceNode = ProcessSpannedCells(lNewGroup, lSourceNode, aParts, aColumnEdges, lRowSpans, aSettings, aElementStack);
+                    lSourceNode = ProcessSpannedCells(lNewGroup, lSourceNode, aParts, aColumnEdges, lRowSpans, aStyleSheet, aElementStack);
                     if (lNewGroup.HasChildNodes)
                     {
                         aResultElement.AppendChild(lNewGroup);
@@ -137,7 +137,7 @@ namespace Holders
         /// null), so the caller can resume there. aRowSpans holds, per column, how many more rows
         /// an earlier cell still covers.
         /// </summary>
-        private static XmlNode ProcessSpannedCells(XmlElement aResultElement, XmlNode aStartNode, Hashtable aParts, ArrayList aColumnEdges, ArrayList aRowSpans, XmlSettings aSettings, List<XmlElement> aElementStack)
+        private static XmlNode ProcessSpannedCells(XmlElement aResultElement, XmlNode aStartNode, Hashtable aParts, ArrayList aColumnEdges, ArrayList aRowSpans, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
         {
             XmlNode lSourceNode = aStartNode;
             double lWidth = 0;
@@ -155,7 +155,7 @@ namespace Holders
                     XmlElement lNewRow = (XmlElement)aResultElement.OwnerDocument.CreateNode(XmlNodeType.Element, Messages.GetString(7327), namespaceUri);
                     aElementStack.Add((XmlElement)lSourceNode);
                     Hashtable lResultMeasures;
-                    Hashtable lResultMeasuresByMeasureLocal = MergeSectionSettings((XmlElement)lSourceNode, aParts, out lResultMeasures, aSettings, aElementStack);
+                    Hashtable lResultMeasuresByMeasureLocal = MergeSectionSettings((XmlElement)lSourceNode, aParts, out lResultMeasures, aStyleSheet, aElementStack);
                     CopyElementAttributes((XmlElement)lSourceNode, lNewRow);
 
                     if (null != aColumnEdges)
@@ -186,7 +186,7 @@ namespace Holders
                         lColumnIndex += lColumnSpan;
                     }
 
-                    AppendRemainingNodes(lNewRow, lSourceNode.FirstChild, lResultMeasuresByMeasureLocal, aSettings, aElementStack);
+                    AppendRemainingNodes(lNewRow, lSourceNode.FirstChild, lResultMeasuresByMeasureLocal, aStyleSheet, aElementStack);
                     if (lNewRow.HasChildNodes)
                     {
                         aResultElement.AppendChild(lNewRow);
@@ -202,12 +202,12 @@ namespace Holders
             return lSourceNode;
         }
 
-        private static void AppendRemainingNodes(XmlElement aResultElement, XmlNode aStartNode, Hashtable aParts, XmlSettings aSettings, List<XmlElement> aElementStack)
+        private static void AppendRemainingNodes(XmlElement aResultElement, XmlNode aStartNode, Hashtable aParts, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
         {
             XmlNode lSourceNode = aStartNode;
             while (null != lSourceNode)
             {
-                lSourceNode = TransformNode(aResultElement, lSourceNode, aParts, aSettings, aElementStack);
+                lSourceNode = TransformNode(aResultElement, lSourceNode, aParts, aStyleSheet, aElementStack);
                 // TransformNode returns the last node it consumed; continuing from its sibling
                 // avoids handling a node twice.
                 lSourceNode = (null != lSourceNode) ? lSourceNode.NextSibling : null;
@@ -218,7 +218,7 @@ namespace Holders
         /// Returns null when the table is empty, when a cell-level node sits directly under it, or
         /// when a width helper reports -1. A null result sends callers down the span-free path.
         /// </summary>
-        private static ArrayList SelectOptimalColumns(XmlElement aTableElement, XmlSettings aSettings)
+        private static ArrayList SelectOptimalColumns(XmlElement aTableElement, StyleSheet aStyleSheet)
         {
             if (!aTableElement.HasChildNodes)
             {
@@ -236,7 +236,7 @@ namespace Holders
                 string lName = lSourceNode.LocalName;
                 if (lName == Messages.GetString(9494))
                 {
-                    double lWidth = ComputeMaxWidth((XmlElement)lSourceNode, lColumnEdges, lColumnWidths, lMaxWidth, aSettings);
+                    double lWidth = ComputeMaxWidth((XmlElement)lSourceNode, lColumnEdges, lColumnWidths, lMaxWidth, aStyleSheet);
                     // lMaxWidth never drops below 0, so a -1 result always reaches the else
                     // branch.
                     if (lWidth > lMaxWidth)
@@ -250,7 +250,7 @@ namespace Holders
                 }
                 else if (lName == Messages.GetString(9527))
                 {
-                    double lWidth = ComputeColumnWidth((XmlElement)lSourceNode, lColumnEdges, lColumnWidths, lMaxWidth, aSettings);
+                    double lWidth = ComputeColumnWidth((XmlElement)lSourceNode, lColumnEdges, lColumnWidths, lMaxWidth, aStyleSheet);
                     if (lWidth > lMaxWidth)
                     {
                         lMaxWidth = lWidth;

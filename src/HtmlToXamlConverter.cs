@@ -92,12 +92,12 @@ namespace Holders {
             // constructor.
             string rootName = isDevice ? Messages.Get(5897) : Messages.Get(7234);
             XmlElement result = (new XmlDocument()).CreateElement(null, rootName, namespaceUri);
-            XmlSettings settings = new XmlSettings(source);
+            StyleSheet styleSheet = new StyleSheet(source);
             List<XmlElement> collected = new List<XmlElement>(KeyFactory.Get(4084));
             // cachedElement is static and shared by every call. It is cleared here, before
             // TransformNode runs, so no element left from an earlier call is seen.
             cachedElement = null;
-            TransformNode(result, source, new Hashtable(), settings, collected);
+            TransformNode(result, source, new Hashtable(), styleSheet, collected);
             if (!isDevice) {
                 // Only presets are narrowed. A device result keeps the whole copied tree.
                 result = ResolveTarget(result);

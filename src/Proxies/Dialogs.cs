@@ -11,7 +11,7 @@ using System.Windows.Controls;
 using System.Xml;
 
 // Call proxies of the dialogs, the info windows and the HTML-to-FlowDocument converter
-// (HtmlToXamlConverter, XmlSettings, FlowDocumentLoader): each wraps the one call its callers make.
+// (HtmlToXamlConverter, StyleSheet, FlowDocumentLoader): each wraps the one call its callers make.
 namespace Holders
 {
     internal static class PageTextCatalog

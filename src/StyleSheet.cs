@@ -5,23 +5,23 @@ using System.Collections.Generic;
 namespace Holders {
 
 	/// <summary>
-	/// Shared state and logic for a Find&Replace.
+	/// The style rules read from the document's style elements.
 	/// </summary>
-	internal class XmlSettings {
+	internal class StyleSheet {
 
 		// Helper class.
-		private class ConfigEntry {
+		private class StyleRule {
 			public string Key;			  // From.
 			public string Value;			  // To, if any.
-			public ConfigEntry(string from, string to) {
+			public StyleRule(string from, string to) {
 				Key  = from;
 				Value = to;
 			}
 		}
 
-		private List<ConfigEntry> entries = null;
+		private List<StyleRule> rules = null;
 
-		public XmlSettings(XmlElement element) {
+		public StyleSheet(XmlElement element) {
 			if (element != null) {
 				LoadElement(element);
 			}
@@ -33,7 +33,7 @@ namespace Holders {
 			if (element.LocalName.ToUpper() != Messages.cf05c16bbbb368e3bf42decd475542c05(5859)) {
 				if (element.LocalName.ToUpper() != Messages.cf05c16bbbb368e3bf42decd475542c05(16)) {
 					// Children are loaded in document order, so rules further down add later
-					// entries and win in FindMatchingValue.
+					// rules and win in FindMatchingValue.
 					for (XmlNode child = element.FirstChild; child != null; child = child.NextSibling) {
 						if (child is XmlElement) {
 							LoadElement((XmlElement)child);
@@ -49,7 +49,7 @@ namespace Holders {
 						}
 					}
 
-					// Later entries will apply later.
+					// Later rules will apply later.
 					int pos = KeyFactory.c035b4ff836bed9af58c1348e95092974(1712);
 					while (pos < text.Length) {
 						int start = pos;
@@ -70,7 +70,7 @@ namespace Holders {
 								pos += KeyFactory.c035b4ff836bed9af58c1348e95092974(1740);
 							}
 
-							// Only pairs whose span passes this length check become entries.
+							// Only pairs whose span passes this length check become rules.
 							if (pos - separator > KeyFactory.c035b4ff836bed9af58c1348e95092974(1748)) {
 								// Got a From, To pair.
 								AddEntries(text.ToString(start, separator - start), text.ToString(separator + KeyFactory.c035b4ff836bed9af58c1348e95092974(1752), pos - separator - KeyFactory.c035b4ff836bed9af58c1348e95092974(1756)));
@@ -93,16 +93,16 @@ namespace Holders {
 		/// there.
 		/// </summary>
 		private string CleanText(string value) {
-			int e = value.IndexOf(Messages.cf05c16bbbb368e3bf42decd475542c05(5868));
-			if (e < KeyFactory.c035b4ff836bed9af58c1348e95092974(1764)) {
+			int start = value.IndexOf(Messages.cf05c16bbbb368e3bf42decd475542c05(5868));
+			if (start < KeyFactory.c035b4ff836bed9af58c1348e95092974(1764)) {
 				return value;
 			}
-			int am = value.IndexOf(Messages.cf05c16bbbb368e3bf42decd475542c05(5873), e + KeyFactory.c035b4ff836bed9af58c1348e95092974(1768));
-			if (am < KeyFactory.c035b4ff836bed9af58c1348e95092974(1772)) {
-				return value.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1776), e);
+			int end = value.IndexOf(Messages.cf05c16bbbb368e3bf42decd475542c05(5873), start + KeyFactory.c035b4ff836bed9af58c1348e95092974(1768));
+			if (end < KeyFactory.c035b4ff836bed9af58c1348e95092974(1772)) {
+				return value.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1776), start);
 			}
-			return string.Concat(value.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1780), e), Messages.cf05c16bbbb368e3bf42decd475542c05(5878),
-				CleanText(value.Substring(am + KeyFactory.c035b4ff836bed9af58c1348e95092974(1784))));
+			return string.Concat(value.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1780), start), Messages.cf05c16bbbb368e3bf42decd475542c05(5878),
+				CleanText(value.Substring(end + KeyFactory.c035b4ff836bed9af58c1348e95092974(1784))));
 		}
 
 		/// <summary>
@@ -115,8 +115,8 @@ namespace Holders {
 			if (from.Length == 0 || to.Length == 0) {
 				return;
 			}
-			if (entries == null) {
-				entries = new List<ConfigEntry>();
+			if (rules == null) {
+				rules = new List<StyleRule>();
 			}
 
 			// Add the entry(s).
@@ -129,7 +129,7 @@ namespace Holders {
 			for (int i = KeyFactory.c035b4ff836bed9af58c1348e95092974(1800); i < parts.Length; i += KeyFactory.c035b4ff836bed9af58c1348e95092974(1808)) {
 				string part = parts[i].Trim();
 				if (part.Length > KeyFactory.c035b4ff836bed9af58c1348e95092974(1804)) {
-					entries.Add(new ConfigEntry(part, to));
+					rules.Add(new StyleRule(part, to));
 				}
 			}
 		}
@@ -139,20 +139,20 @@ namespace Holders {
 		/// or null if none matches.
 		/// </summary>
 		public string FindMatchingValue(string key, List<XmlElement> elements) {
-			// With no entries loaded, every lookup returns null.
-			if (entries != null) {
-				// Reverse order; newest entries override.
-				for (int e = entries.Count - KeyFactory.c035b4ff836bed9af58c1348e95092974(1812); e >= KeyFactory.c035b4ff836bed9af58c1348e95092974(1840); e -= KeyFactory.c035b4ff836bed9af58c1348e95092974(1836)) {
+			// With no rules loaded, every lookup returns null.
+			if (rules != null) {
+				// Reverse order; newest rules override.
+				for (int i = rules.Count - KeyFactory.c035b4ff836bed9af58c1348e95092974(1812); i >= KeyFactory.c035b4ff836bed9af58c1348e95092974(1840); i -= KeyFactory.c035b4ff836bed9af58c1348e95092974(1836)) {
 					char[] separators = new char[KeyFactory.c035b4ff836bed9af58c1348e95092974(1816)];
 					separators[KeyFactory.c035b4ff836bed9af58c1348e95092974(1820)] = (char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1824);
 					// Only the last segment of the stored Key is tested.
-					string[] parts = entries[e].Key.Split(separators);
+					string[] parts = rules[i].Key.Split(separators);
 					int last = parts.Length - KeyFactory.c035b4ff836bed9af58c1348e95092974(1828);
 					string part = parts[last].Trim();
 					// The element is picked by counting back from the end of elements, so the list
 					// must be long enough or the indexer throws.
 					if (Matches(part, elements[elements.Count - KeyFactory.c035b4ff836bed9af58c1348e95092974(1832)])) {
-						return entries[e].Value;
+						return rules[i].Value;
 					}
 				}
 			}
@@ -168,40 +168,40 @@ namespace Holders {
 
 			// The first marker takes precedence. When both appear, the second is not looked for in
 			// its own right.
-			int e = from.IndexOf((char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1848));
-			int am = from.IndexOf((char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1852));
-			string an = null;
-			string ao = null;
-			string ap = null;
-			if (e >= KeyFactory.c035b4ff836bed9af58c1348e95092974(1856)) {
-				if (e > KeyFactory.c035b4ff836bed9af58c1348e95092974(1860)) {
-					ap = from.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1864), e);
+			int firstMarker = from.IndexOf((char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1848));
+			int secondMarker = from.IndexOf((char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1852));
+			string firstMarkerPart = null;
+			string secondMarkerPart = null;
+			string namePart = null;
+			if (firstMarker >= KeyFactory.c035b4ff836bed9af58c1348e95092974(1856)) {
+				if (firstMarker > KeyFactory.c035b4ff836bed9af58c1348e95092974(1860)) {
+					namePart = from.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1864), firstMarker);
 				}
-				an = from.Substring(e + KeyFactory.c035b4ff836bed9af58c1348e95092974(1868));
-			} else if (am >= KeyFactory.c035b4ff836bed9af58c1348e95092974(1872)) {
-				if (am > KeyFactory.c035b4ff836bed9af58c1348e95092974(1876)) {
-					ap = from.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1880), am);
+				firstMarkerPart = from.Substring(firstMarker + KeyFactory.c035b4ff836bed9af58c1348e95092974(1868));
+			} else if (secondMarker >= KeyFactory.c035b4ff836bed9af58c1348e95092974(1872)) {
+				if (secondMarker > KeyFactory.c035b4ff836bed9af58c1348e95092974(1876)) {
+					namePart = from.Substring(KeyFactory.c035b4ff836bed9af58c1348e95092974(1880), secondMarker);
 				}
-				ao = from.Substring(am + KeyFactory.c035b4ff836bed9af58c1348e95092974(1884));
+				secondMarkerPart = from.Substring(secondMarker + KeyFactory.c035b4ff836bed9af58c1348e95092974(1884));
 			} else {
-				ap = from;
+				namePart = from;
 			}
 
 			// Each part that is present is tested in turn, and the first that differs returns at once.
-			if (ap != null) {
-				if (ap != element.LocalName) {
+			if (namePart != null) {
+				if (namePart != element.LocalName) {
 					return KeyFactory.c035b4ff836bed9af58c1348e95092974(1888) != 0;
 				}
 			}
 
-			if (ao != null) {
-				if (HtmlToXamlConverter.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5881)) != ao) {
+			if (secondMarkerPart != null) {
+				if (HtmlToXamlConverter.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5881)) != secondMarkerPart) {
 					return KeyFactory.c035b4ff836bed9af58c1348e95092974(1892) != 0;
 				}
 			}
 
-			if (an != null) {
-				if (HtmlToXamlConverter.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5886)) != an) {
+			if (firstMarkerPart != null) {
+				if (HtmlToXamlConverter.FindNodeValue(element, Messages.cf05c16bbbb368e3bf42decd475542c05(5886)) != firstMarkerPart) {
 					return KeyFactory.c035b4ff836bed9af58c1348e95092974(1896) != 0;
 				}
 			}
