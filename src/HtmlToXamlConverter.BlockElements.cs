@@ -58,7 +58,7 @@ namespace Holders
         /// <summary>
         /// A list: each child element becomes one paragraph in parent, under the list's settings.
         /// </summary>
-        private static void MergeChildren(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
+        private static void MergeList(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
         {
             Hashtable elementSettings;
             Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
@@ -67,7 +67,7 @@ namespace Holders
                 if (child is XmlElement)
                 {
                     elementStack.Add((XmlElement)child);
-                    MergeUnmatchedElement(parent, (XmlElement)child, childSettings, styleSheet, elementStack);
+                    MergeParagraph(parent, (XmlElement)child, childSettings, styleSheet, elementStack);
                     elementStack.RemoveAt(elementStack.Count - 1);
                 }
             }
@@ -77,7 +77,7 @@ namespace Holders
         /// A table: its columns are measured, then its row groups and rows are written into one
         /// element. Returns the table itself, the last node consumed.
         /// </summary>
-        private static XmlNode FindAndMergeChild(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
+        private static XmlNode MergeTable(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
         {
             Hashtable elementSettings;
             Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
@@ -114,7 +114,7 @@ namespace Holders
         /// <summary>
         /// An image: nothing is written, as the program ships no image its texts could name.
         /// </summary>
-        private static void MergeElement(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
+        private static void MergeImage(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
         {
         }
 
@@ -127,22 +127,22 @@ namespace Holders
         }
     }
 
-    /// <summary>Name tests of the source markup: inline (primary) and block (secondary) elements.</summary>
+    /// <summary>Name tests of the source markup: inline and block elements.</summary>
     internal static class ReservedNameChecks
     {
         // The inline names are the ones whose formatting MergeSectionSettings reads, and the link.
-        private static readonly int[] primary = { 9637, 4938, 5239, 9584, 4987, 9715, 9630, 9735, 5422, 30, 9684, 9542 };
+        private static readonly int[] inlineNames = { 9637, 4938, 5239, 9584, 4987, 9715, 9630, 9735, 5422, 30, 9684, 9542 };
         // The block names are the ones TransformNode routes to a block builder.
-        private static readonly int[] secondary = { 8173, 9766, 9806, 9818, 9862, 9745, 9775, 5573, 9790, 9491, 9827, 9832, 9837, 9842, 9847, 9852, 12778, 9880, 9476, 9813, 9481, 9897, 9857, 9902, 9799, 4597, 9486 };
+        private static readonly int[] blockNames = { 8173, 9766, 9806, 9818, 9862, 9745, 9775, 5573, 9790, 9491, 9827, 9832, 9837, 9842, 9847, 9852, 12778, 9880, 9476, 9813, 9481, 9897, 9857, 9902, 9799, 4597, 9486 };
 
-        public static bool IsPrimary(string name)
+        public static bool IsInline(string name)
         {
-            return IsOneOf(name, primary);
+            return IsOneOf(name, inlineNames);
         }
 
-        public static bool IsSecondary(string name)
+        public static bool IsBlock(string name)
         {
-            return IsOneOf(name, secondary);
+            return IsOneOf(name, blockNames);
         }
 
         private static bool IsOneOf(string name, int[] ids)
@@ -162,7 +162,7 @@ namespace Holders
     /// Reads an element's style entries into its section settings: first the style-sheet rules
     /// that match it, then its own style attribute, so its own entries win.
     /// </summary>
-    internal static class ResultCollector
+    internal static class StyleCollector
     {
         public static void Collect(XmlElement element, string name, StyleSheet styleSheet, Hashtable sectionSettings, List<XmlElement> elements)
         {

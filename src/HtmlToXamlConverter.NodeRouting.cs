@@ -11,7 +11,7 @@ namespace Holders
 	{
 		/// <summary>
 		/// Routes one node by kind. The result replaces the node only for text and for keys that go
-		/// through FindAndMergeChild or MergeNodeSequence. Other nodes come back as given.
+		/// through MergeTable or MergeImplicitParagraph. Other nodes come back as given.
 		/// </summary>
 		private static XmlNode TransformNode(XmlElement _parent, XmlNode _node, Hashtable _settings, StyleSheet _style_sheet, List<XmlElement> _element_stack)
 		{
@@ -23,7 +23,7 @@ namespace Holders
 			{
 				if (_node is XmlText)
 				{
-					_node = MergeNodeSequence(_parent, _node, _settings, _style_sheet, _element_stack);
+					_node = MergeImplicitParagraph(_parent, _node, _settings, _style_sheet, _element_stack);
 				}
 				else
 				{
@@ -41,27 +41,27 @@ namespace Holders
 						_key = _key.ToUpper();
 						if (KeyMatchesAny(_key, 8173, 9766, 9806, 9818, 9862, 9745, 9775, 5573, 9790))
 						{
-							MergeElement2(_parent, _element, _settings, _style_sheet, _element_stack);
+							MergeSection(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						else if (KeyMatchesAny(_key, 9491, 9827, 9832, 9837, 9842, 9847, 9852, 12778, 9880, 9476, 9813, 9481, 9897))
 						{
-							MergeUnmatchedElement(_parent, _element, _settings, _style_sheet, _element_stack);
+							MergeParagraph(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						else if (KeyMatchesAny(_key, 9857, 9902, 9799, 4597))
 						{
-							MergeChildren(_parent, _element, _settings, _style_sheet, _element_stack);
+							MergeList(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						else if (KeyMatchesAny(_key, 9486))
 						{
-							_node = FindAndMergeChild(_parent, _element, _settings, _style_sheet, _element_stack);
+							_node = MergeTable(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						else if (KeyMatchesAny(_key, 9970))
 						{
-							MergeElement(_parent, _element, _settings, _style_sheet, _element_stack);
+							MergeImage(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						else if (!KeyMatchesAny(_key, 9869, 16, 10003, 10070, 10202, 10176))
 						{
-							_node = MergeNodeSequence(_parent, _element, _settings, _style_sheet, _element_stack);
+							_node = MergeImplicitParagraph(_parent, _element, _settings, _style_sheet, _element_stack);
 						}
 						_element_stack.RemoveAt(_element_stack.Count - KeyFactory.Get(4324));
 					}

@@ -6,7 +6,7 @@ namespace Holders
 {
    public static partial class HtmlToXamlConverter
    {
-      private static void MergeElement2(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
+      private static void MergeSection(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
          // Only direct element children are checked; text and comments never decide which path is
          // taken.
@@ -16,8 +16,8 @@ namespace Holders
          {
             if (currentChild is XmlElement)
             {
-               // The scan stops at the first child element whose name IsSecondary accepts.
-               if (ReservedNameChecks.IsSecondary(((XmlElement)currentChild).LocalName.ToUpper()))
+               // The scan stops at the first child element whose name IsBlock accepts.
+               if (ReservedNameChecks.IsBlock(((XmlElement)currentChild).LocalName.ToUpper()))
                {
                   hasElement = KeyFactory.GetInt(4332) != 0;
                   break;
@@ -28,7 +28,7 @@ namespace Holders
          // Without such a child, the whole source goes through the plain wrapper path instead.
          if (!hasElement)
          {
-            MergeUnmatchedElement(parent, source, settings, styleSheet, elementStack);
+            MergeParagraph(parent, source, settings, styleSheet, elementStack);
             return;
          }
 
@@ -61,7 +61,7 @@ namespace Holders
          }
 
       }
-      private static void MergeUnmatchedElement(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
+      private static void MergeParagraph(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
          Hashtable elementSettings;
          Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
@@ -70,17 +70,17 @@ namespace Holders
          XmlNode currentChild;
          for (currentChild = source.FirstChild; currentChild != null; currentChild = currentChild.NextSibling)
          {
-            MergeNode(xmlElement, currentChild, childSettings, styleSheet, elementStack);
+            MergeInline(xmlElement, currentChild, childSettings, styleSheet, elementStack);
          }
 
          parent.AppendChild(xmlElement);
       }
-      private static XmlNode MergeNodeSequence(XmlElement parent, XmlNode node, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
+      private static XmlNode MergeImplicitParagraph(XmlElement parent, XmlNode node, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
          XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, Messages.Get(7182), HtmlToXamlConverter.namespaceUri);
          XmlNode xmlNode = null;
          XmlNode nextSibling;
-         // Walks siblings from node until an element that IsSecondary accepts, which is left for
+         // Walks siblings from node until an element that IsBlock accepts, which is left for
          // the caller.
          for (; node != null; node = nextSibling)
          {
@@ -100,12 +100,12 @@ namespace Holders
             }
             else if (node is XmlElement)
             {
-               if (ReservedNameChecks.IsSecondary(((XmlElement)node).LocalName.ToUpper()))
+               if (ReservedNameChecks.IsBlock(((XmlElement)node).LocalName.ToUpper()))
                {
                   break;
                }
 
-               MergeNode(xmlElement, (XmlElement)node, settings, styleSheet, elementStack);
+               MergeInline(xmlElement, (XmlElement)node, settings, styleSheet, elementStack);
             }
 
             xmlNode = node;
@@ -122,7 +122,7 @@ namespace Holders
          // walk. The caller continues from its next sibling.
          return xmlNode;
       }
-      private static void MergeNode(XmlElement parent, XmlNode node, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
+      private static void MergeInline(XmlElement parent, XmlNode node, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
          if (node is XmlComment)
          {
@@ -155,13 +155,13 @@ namespace Holders
             }
             else if (elementName == Messages.Get(9970))
             {
-               MergeElement(parent, xmlElement, settings, styleSheet, elementStack);
+               MergeImage(parent, xmlElement, settings, styleSheet, elementStack);
             }
             else if (elementName == Messages.Get(9942) || elementName == Messages.Get(9965))
             {
                AppendOptionalTextChild(parent, elementName);
             }
-            else if (ReservedNameChecks.IsPrimary(elementName) || ReservedNameChecks.IsSecondary(elementName))
+            else if (ReservedNameChecks.IsInline(elementName) || ReservedNameChecks.IsBlock(elementName))
             {
                AppendMergedElement(parent, xmlElement, settings, styleSheet, elementStack);
             }
@@ -177,9 +177,9 @@ namespace Holders
             if (xmlNode is XmlElement)
             {
                string xmlNodeElementName = ((XmlElement)xmlNode).LocalName.ToUpper();
-               // Any structural child (primary, secondary or one of the three named elements)
+               // Any structural child (inline, block or one of the three named elements)
                // selects the other wrapper name.
-               if (!ReservedNameChecks.IsPrimary(xmlNodeElementName) && !ReservedNameChecks.IsSecondary(xmlNodeElementName) && xmlNodeElementName != Messages.Get(9970) && xmlNodeElementName != Messages.Get(9942) && xmlNodeElementName != Messages.Get(9965))
+               if (!ReservedNameChecks.IsInline(xmlNodeElementName) && !ReservedNameChecks.IsBlock(xmlNodeElementName) && xmlNodeElementName != Messages.Get(9970) && xmlNodeElementName != Messages.Get(9942) && xmlNodeElementName != Messages.Get(9965))
                {
                   continue;
                }
@@ -196,7 +196,7 @@ namespace Holders
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4360) != 0);
          for (XmlNode xmlNode2 = source.FirstChild; xmlNode2 != null; xmlNode2 = xmlNode2.NextSibling)
          {
-            MergeNode(xmlElement, xmlNode2, childSettings, styleSheet, elementStack);
+            MergeInline(xmlElement, xmlNode2, childSettings, styleSheet, elementStack);
          }
 
          parent.AppendChild(xmlElement);
@@ -256,7 +256,7 @@ namespace Holders
 
          for (XmlNode xmlNode = source.FirstChild; xmlNode != null; xmlNode = xmlNode.NextSibling)
          {
-            MergeNode(xmlElement, xmlNode, childSettings, styleSheet, elementStack);
+            MergeInline(xmlElement, xmlNode, childSettings, styleSheet, elementStack);
          }
 
          parent.AppendChild(xmlElement);

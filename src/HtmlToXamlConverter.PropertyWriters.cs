@@ -14,13 +14,13 @@ namespace Holders
         {
             string value;
             double left;
-            TryParseSeconds(leftText, out left);
+            TryParseLength(leftText, out left);
             double right;
-            TryParseSeconds(rightText, out right);
+            TryParseLength(rightText, out right);
             double top;
-            TryParseSeconds(topText, out top);
+            TryParseLength(topText, out top);
             double bottom;
-            TryParseSeconds(bottomText, out bottom);
+            TryParseLength(bottomText, out bottom);
             left = Math.Max(left, KeyFactory.GetDouble(5112));
             right = Math.Max(right, KeyFactory.GetDouble(5120));
             top = Math.Max(top, KeyFactory.GetDouble(5128));

@@ -110,7 +110,7 @@ namespace Holders
 
             // The collector runs after the name-based values are set, so it sees them in
             // sectionSettings, and anything it adds there is also merged below.
-            ResultCollector.Collect(element, name, styleSheet, sectionSettings, elements);
+            StyleCollector.Collect(element, name, styleSheet, sectionSettings, elements);
 
             // Section values are written after the inherited ones, so for a key present in both,
             // the section's value is the last one written into merged.

@@ -42,10 +42,10 @@ namespace Holders
             return null;
         }
 
-        private static bool TryParseSeconds(string text, out double seconds)
+        private static bool TryParseLength(string text, out double length)
         {
             // A default is set up front so the out parameter is assigned even when text is null.
-            seconds = KeyFactory.GetDouble(5400);
+            length = KeyFactory.GetDouble(5400);
             if (text != null)
             {
                 // The same ToUpper transform is applied to the lookup key and to entry
@@ -55,46 +55,46 @@ namespace Holders
                 {
                     // The matched suffix is cut off by length before the numeric part is parsed.
                     text = text.Substring(KeyFactory.GetInt32(5408), text.Length - KeyFactory.GetInt32(5412));
-                    if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out length))
                     {
-                        seconds = seconds * KeyFactory.GetDouble(5416) / KeyFactory.GetDouble(5424);
+                        length = length * KeyFactory.GetDouble(5416) / KeyFactory.GetDouble(5424);
                     }
                     else
                     {
-                        seconds = KeyFactory.GetDouble(5432);
+                        length = KeyFactory.GetDouble(5432);
                     }
                 }
                 else if (text.EndsWith(Messages.Get(1330)))
                 {
                     text = text.Substring(KeyFactory.GetInt32(5440), text.Length - KeyFactory.GetInt32(5444));
-                    if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out length))
                     {
-                        seconds = KeyFactory.GetDouble(5448);
+                        length = KeyFactory.GetDouble(5448);
                     }
                 }
                 else if (text.EndsWith(Messages.Get(5249)))
                 {
                     text = text.Substring(KeyFactory.GetInt32(5456), text.Length - KeyFactory.GetInt32(5460));
-                    if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out length))
                     {
-                        seconds = KeyFactory.GetDouble(5464);
+                        length = KeyFactory.GetDouble(5464);
                     }
                     double factor = KeyFactory.GetDouble(5472);
                     // factor is always overwritten by parsing a fixed text through this same
                     // method, so this branch scales the parsed magnitude by whatever that text
                     // yields. Its success flag is not consulted.
-                    bool parsed = TryParseSeconds(Messages.Get(14004), out factor);
-                    seconds = factor * (seconds / KeyFactory.GetDouble(5480));
+                    bool parsed = TryParseLength(Messages.Get(14004), out factor);
+                    length = factor * (length / KeyFactory.GetDouble(5480));
                 }
-                else if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                else if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out length))
                 {
-                    seconds = KeyFactory.GetDouble(5488);
+                    length = KeyFactory.GetDouble(5488);
                 }
             }
 
-            // Success depends only on the final seconds value passed through double.IsNaN.
+            // Success depends only on the final length value passed through double.IsNaN.
             // Fallback values assigned after failed parses therefore also decide the result.
-            return (double.IsNaN(seconds) ? 1 : 0) == KeyFactory.GetInt32(5496);
+            return (double.IsNaN(length) ? 1 : 0) == KeyFactory.GetInt32(5496);
         }
 
         private static string PassThrough(string value)

@@ -8,7 +8,7 @@ namespace Holders
 {
     public static partial class HtmlToXamlConverter
     {
-        private static void ApplyRowSpans(XmlElement aSourceElement, XmlElement aResultElement, ArrayList aColumnEdges, Hashtable aParts, StyleSheet aStyleSheet, List<XmlElement> aMeasureList)
+        private static void ApplyRowSpans(XmlElement aSourceElement, XmlElement aResultElement, ArrayList aColumnEdges, Hashtable aSettings, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
         {
             if (null != aColumnEdges)
             {
@@ -34,11 +34,11 @@ namespace Holders
             {
                 if (lSourceNode.LocalName == "part")
                 {
-                    ProcessChildRows(aResultElement, ((XmlElement)lSourceNode), aParts, aStyleSheet, aMeasureList);
+                    ProcessChildRows(aResultElement, ((XmlElement)lSourceNode), aSettings, aStyleSheet, aElementStack);
                 }
                 else if (lSourceNode.LocalName == "part-group")
                 {
-                    ProcessCellRow(aResultElement, ((XmlElement)lSourceNode), aParts, aStyleSheet, aMeasureList);
+                    ProcessCellRow(aResultElement, ((XmlElement)lSourceNode), aSettings, aStyleSheet, aElementStack);
                 }
                 else if (lSourceNode is XmlElement)
                 {
@@ -51,10 +51,10 @@ namespace Holders
             }
         }
 
-        private static void ProcessChildRows(XmlElement aResultElement, XmlElement aSourceElement, Hashtable aParts, StyleSheet aStyleSheet, List<XmlElement> aMeasureList)
+        private static void ProcessChildRows(XmlElement aResultElement, XmlElement aSourceElement, Hashtable aSettings, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
         {
-            Hashtable lDestMeasuresByPartNumber;
-            Hashtable lDestMeasuresByMeasureLocal = MergeSectionSettings(aSourceElement, aParts, out lDestMeasuresByPartNumber, aStyleSheet, aMeasureList);
+            Hashtable lElementSettings;
+            Hashtable lChildSettings = MergeSectionSettings(aSourceElement, aSettings, out lElementSettings, aStyleSheet, aElementStack);
             XmlNode lSourceNode = aSourceElement.FirstChild;
             while (null != lSourceNode)
             {
@@ -63,26 +63,26 @@ namespace Holders
                     if (lSourceNode.LocalName == "part-group")
                     {
                         // Nested groups get the table merged for this part, not the caller's
-                        // aParts.
-                        ProcessCellRow(aResultElement, ((XmlElement)lSourceNode), lDestMeasuresByMeasureLocal, aStyleSheet, aMeasureList);
+                        // aSettings.
+                        ProcessCellRow(aResultElement, ((XmlElement)lSourceNode), lChildSettings, aStyleSheet, aElementStack);
                     }
                 }
                 lSourceNode = lSourceNode.NextSibling;
             }
         }
 
-        private static void ProcessCellRow(XmlElement aResultElement, XmlElement aSourceElement, Hashtable aParts, StyleSheet aStyleSheet, List<XmlElement> aMeasureList)
+        private static void ProcessCellRow(XmlElement aResultElement, XmlElement aSourceElement, Hashtable aSettings, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
         {
-            Hashtable lDestMeasuresByPartNumber;
+            Hashtable lElementSettings;
             // The merged table is discarded; a "measure" element is always appended, whether or
             // not the group has content.
-            MergeSectionSettings(aSourceElement, aParts, out lDestMeasuresByPartNumber, aStyleSheet, aMeasureList);
+            MergeSectionSettings(aSourceElement, aSettings, out lElementSettings, aStyleSheet, aElementStack);
 
             XmlElement lNewChild = (XmlElement)aResultElement.OwnerDocument.CreateNode(XmlNodeType.Element, "measure", namespaceUri);
             aResultElement.AppendChild(lNewChild);
         }
 
-        private static XmlNode ProcessColumnGroup(XmlElement aResultElement, XmlNode aStartNode, Hashtable aParts, ArrayList aColumnEdges, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
+        private static XmlNode ProcessColumnGroup(XmlElement aResultElement, XmlNode aStartNode, Hashtable aSettings, ArrayList aColumnEdges, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
         {
             XmlNode lSourceNode = aStartNode;
             ArrayList lRowSpans = null;
@@ -102,9 +102,9 @@ namespace Holders
                     // Push before merging so nested calls see this node on the stack; the pop
                     // below must stay paired with it.
                     aElementStack.Add((XmlElement)lSourceNode);
-                    Hashtable lGroupByNumber;
-                    Hashtable lGroupParts = MergeSectionSettings((XmlElement)lSourceNode, aParts, out lGroupByNumber, aStyleSheet, aElementStack);
-                    ProcessSpannedCells(lNewGroup, lSourceNode.FirstChild, lGroupParts, aColumnEdges, lRowSpans, aStyleSheet, aElementStack);
+                    Hashtable lGroupSettings;
+                    Hashtable lGroupChildSettings = MergeSectionSettings((XmlElement)lSourceNode, aSettings, out lGroupSettings, aStyleSheet, aElementStack);
+                    ProcessSpannedCells(lNewGroup, lSourceNode.FirstChild, lGroupChildSettings, aColumnEdges, lRowSpans, aStyleSheet, aElementStack);
                     if (lNewGroup.HasChildNodes)
                     {
                         aResultElement.AppendChild(lNewGroup);
@@ -117,7 +117,7 @@ namespace Holders
                     XmlElement lNewGroup = (XmlElement)aResultElement.OwnerDocument.CreateNode(XmlNodeType.Element, Messages.GetString(7310), namespaceUri);
                     // Starts at the node itself and continues from the node where the cells
                     // stopped, so no NextSibling is taken here.
-                    lSourceNode = ProcessSpannedCells(lNewGroup, lSourceNode, aParts, aColumnEdges, lRowSpans, aStyleSheet, aElementStack);
+                    lSourceNode = ProcessSpannedCells(lNewGroup, lSourceNode, aSettings, aColumnEdges, lRowSpans, aStyleSheet, aElementStack);
                     if (lNewGroup.HasChildNodes)
                     {
                         aResultElement.AppendChild(lNewGroup);
@@ -137,7 +137,7 @@ namespace Holders
         /// null), so the caller can resume there. aRowSpans holds, per column, how many more rows
         /// an earlier cell still covers.
         /// </summary>
-        private static XmlNode ProcessSpannedCells(XmlElement aResultElement, XmlNode aStartNode, Hashtable aParts, ArrayList aColumnEdges, ArrayList aRowSpans, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
+        private static XmlNode ProcessSpannedCells(XmlElement aResultElement, XmlNode aStartNode, Hashtable aSettings, ArrayList aColumnEdges, ArrayList aRowSpans, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
         {
             XmlNode lSourceNode = aStartNode;
             double lWidth = 0;
@@ -154,8 +154,8 @@ namespace Holders
                 {
                     XmlElement lNewRow = (XmlElement)aResultElement.OwnerDocument.CreateNode(XmlNodeType.Element, Messages.GetString(7327), namespaceUri);
                     aElementStack.Add((XmlElement)lSourceNode);
-                    Hashtable lResultMeasures;
-                    Hashtable lResultMeasuresByMeasureLocal = MergeSectionSettings((XmlElement)lSourceNode, aParts, out lResultMeasures, aStyleSheet, aElementStack);
+                    Hashtable lCellSettings;
+                    Hashtable lCellChildSettings = MergeSectionSettings((XmlElement)lSourceNode, aSettings, out lCellSettings, aStyleSheet, aElementStack);
                     CopyElementAttributes((XmlElement)lSourceNode, lNewRow);
 
                     if (null != aColumnEdges)
@@ -171,8 +171,8 @@ namespace Holders
 
                         double lStartEdge = (double)aColumnEdges[lColumnIndex];
                         lWidth = ReadWidthAttribute((XmlElement)lSourceNode);
-                        lColumnSpan = CountItemsWithin(lColumnIndex, lWidth, aColumnEdges);
-                        int lRowSpan = GetColumnSpan((XmlElement)lSourceNode);
+                        lColumnSpan = CountColumnsWithin(lColumnIndex, lWidth, aColumnEdges);
+                        int lRowSpan = GetRowSpan((XmlElement)lSourceNode);
                         lNewRow.SetAttribute(Messages.GetString(6553), lColumnSpan.ToString());
 
                         for (int i = lColumnIndex; i < lColumnIndex + lColumnSpan; i += 1)
@@ -186,7 +186,7 @@ namespace Holders
                         lColumnIndex += lColumnSpan;
                     }
 
-                    AppendRemainingNodes(lNewRow, lSourceNode.FirstChild, lResultMeasuresByMeasureLocal, aStyleSheet, aElementStack);
+                    AppendRemainingNodes(lNewRow, lSourceNode.FirstChild, lCellChildSettings, aStyleSheet, aElementStack);
                     if (lNewRow.HasChildNodes)
                     {
                         aResultElement.AppendChild(lNewRow);
@@ -202,12 +202,12 @@ namespace Holders
             return lSourceNode;
         }
 
-        private static void AppendRemainingNodes(XmlElement aResultElement, XmlNode aStartNode, Hashtable aParts, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
+        private static void AppendRemainingNodes(XmlElement aResultElement, XmlNode aStartNode, Hashtable aSettings, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
         {
             XmlNode lSourceNode = aStartNode;
             while (null != lSourceNode)
             {
-                lSourceNode = TransformNode(aResultElement, lSourceNode, aParts, aStyleSheet, aElementStack);
+                lSourceNode = TransformNode(aResultElement, lSourceNode, aSettings, aStyleSheet, aElementStack);
                 // TransformNode returns the last node it consumed; continuing from its sibling
                 // avoids handling a node twice.
                 lSourceNode = (null != lSourceNode) ? lSourceNode.NextSibling : null;
