@@ -165,7 +165,7 @@ namespace Holders {
 
         private static void FillZeros(ArrayList rowSpans, int count) {
             for (int i = KeyFactory.GetInt(4720); i < count; i += KeyFactory.GetInt(4728)) {
-                int added = rowSpans.Add(KeyFactory.GetInt(4724));
+                rowSpans.Add(KeyFactory.GetInt(4724));
             }
         }
 

@@ -80,13 +80,13 @@ namespace Holders
 			}
 			return false;
 		}
-		private static void AppendOptionalTextChild(XmlElement _parent, string _string)
+		private static void AppendOptionalTextChild(XmlElement _parent, string _name)
 		{
 			XmlElement _element = _parent.OwnerDocument.CreateElement(null, Messages.Get(12795), namespaceUri);
 			_parent.AppendChild(_element);
 			// Only on this match are a text node and a second element of the same name appended.
 			// Otherwise just the one element is added.
-			if (_string == Messages.Get(9965))
+			if (_name == Messages.Get(9965))
 			{
 				XmlText _text = _parent.OwnerDocument.CreateTextNode(Messages.Get(12814));
 				_parent.AppendChild(_text);

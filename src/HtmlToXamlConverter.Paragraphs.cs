@@ -171,7 +171,7 @@ namespace Holders
       }
       private static void AppendMergedElement(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
       {
-         bool flag = KeyFactory.GetInt(4352) != 0;
+         bool hasStructuralChild = KeyFactory.GetInt(4352) != 0;
          for (XmlNode xmlNode = source.FirstChild; xmlNode != null; xmlNode = xmlNode.NextSibling)
          {
             if (xmlNode is XmlElement)
@@ -184,15 +184,15 @@ namespace Holders
                   continue;
                }
 
-               flag = KeyFactory.GetInt(4356) != 0;
+               hasStructuralChild = KeyFactory.GetInt(4356) != 0;
                break;
             }
          }
 
-         string text = flag ? Messages.Get(7116) : Messages.Get(7109);
+         string wrapperName = hasStructuralChild ? Messages.Get(7116) : Messages.Get(7109);
          Hashtable elementSettings;
          Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
-         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, text, HtmlToXamlConverter.namespaceUri);
+         XmlElement xmlElement = parent.OwnerDocument.CreateElement(null, wrapperName, HtmlToXamlConverter.namespaceUri);
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4360) != 0);
          for (XmlNode xmlNode2 = source.FirstChild; xmlNode2 != null; xmlNode2 = xmlNode2.NextSibling)
          {
@@ -240,18 +240,18 @@ namespace Holders
          ApplySettings(xmlElement, elementSettings, KeyFactory.GetInt(4392) != 0);
          char[] separators = new char[KeyFactory.GetInt(4396)];
          separators[KeyFactory.GetInt(4400)] = (char)KeyFactory.GetInt(4404);
-         string[] pHolderList = text.Split(separators);
+         string[] parts = text.Split(separators);
          // The first part is written only if it is non-empty after processing.
-         if (pHolderList.Length != 0 && pHolderList[KeyFactory.GetInt(4408)].Trim().Length > KeyFactory.GetInt(4412))
+         if (parts.Length != 0 && parts[KeyFactory.GetInt(4408)].Trim().Length > KeyFactory.GetInt(4412))
          {
-            xmlElement.SetAttribute(Messages.Get(12887), pHolderList[KeyFactory.GetInt(4416)].Trim());
+            xmlElement.SetAttribute(Messages.Get(12887), parts[KeyFactory.GetInt(4416)].Trim());
          }
 
          // The second part is written only when the split yields exactly the expected number of
          // parts.
-         if (pHolderList.Length == KeyFactory.GetInt(4420) && pHolderList[KeyFactory.GetInt(4424)].Trim().Length > KeyFactory.GetInt(4428))
+         if (parts.Length == KeyFactory.GetInt(4420) && parts[KeyFactory.GetInt(4424)].Trim().Length > KeyFactory.GetInt(4428))
          {
-            xmlElement.SetAttribute(Messages.Get(12910), pHolderList[KeyFactory.GetInt(4432)].Trim());
+            xmlElement.SetAttribute(Messages.Get(12910), parts[KeyFactory.GetInt(4432)].Trim());
          }
 
          for (XmlNode xmlNode = source.FirstChild; xmlNode != null; xmlNode = xmlNode.NextSibling)

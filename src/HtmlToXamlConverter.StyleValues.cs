@@ -15,10 +15,9 @@ namespace Holders
                 // The key is transformed once here so that it matches entry names, which get the
                 // same transform before comparison.
                 key = key.ToUpper();
-                string entriesText = text;
                 char[] entrySeparators = new char[KeyFactory.GetInt32(5356)];
                 entrySeparators[KeyFactory.GetInt32(5360)] = (char) KeyFactory.GetInt32(5364);
-                string[] entries = entriesText.Split(entrySeparators);
+                string[] entries = text.Split(entrySeparators);
                 for (int index = KeyFactory.GetInt32(5368); index < entries.Length; index += KeyFactory.GetInt32(5396))
                 {
                     string entry = entries[index];
@@ -83,7 +82,7 @@ namespace Holders
                     // factor is always overwritten by parsing a fixed text through this same
                     // method, so this branch scales the parsed magnitude by whatever that text
                     // yields. Its success flag is not consulted.
-                    bool parsed = TryParseLength(Messages.Get(14004), out factor);
+                    TryParseLength(Messages.Get(14004), out factor);
                     length = factor * (length / KeyFactory.GetDouble(5480));
                 }
                 else if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out length))
@@ -130,10 +129,7 @@ namespace Holders
             if (enabled)
             {
                 object[] parts = new object[KeyFactory.GetInt32(5500)];
-                object[] target = parts;
-                int slot = KeyFactory.GetInt32(5504);
-                int tick = Thread.CurrentThread.ManagedThreadId;
-                target[slot] = tick.ToString();
+                parts[KeyFactory.GetInt32(5504)] = Thread.CurrentThread.ManagedThreadId.ToString();
                 // The same text from Messages.Get(5878) separates the fields on both sides of the
                 // middle part.
                 parts[KeyFactory.GetInt32(5508)] = Messages.Get(5878);
@@ -149,10 +145,9 @@ namespace Holders
     {
         private static void AddPair(Dictionary<string, string> result, string pair)
         {
-            string pairText = pair;
             char[] separators = new char[KeyFactory.GetInt32(5524)];
             separators[KeyFactory.GetInt32(5528)] = (char) KeyFactory.GetInt32(5532);
-            string[] parts = pairText.Split(separators);
+            string[] parts = pair.Split(separators);
             // Pairs that do not split into exactly the expected count are dropped silently.
             if (parts.Length == KeyFactory.GetInt32(5536))
             {
@@ -173,10 +168,9 @@ namespace Holders
             // These three texts are removed from the whole query before splitting, so they never
             // reach any key or value.
             query = query.Replace(Messages.Get(1365), "").Replace(Messages.Get(14172), "").Replace(Messages.Get(14175), "");
-            string queryText = query;
             char[] separators = new char[KeyFactory.GetInt32(5556)];
             separators[KeyFactory.GetInt32(5560)] = (char) KeyFactory.GetInt32(5564);
-            string[] pairs = queryText.Split(separators);
+            string[] pairs = query.Split(separators);
             for (int index = KeyFactory.GetInt32(5568); index < pairs.Length; index += KeyFactory.GetInt32(5572))
             {
                 string pair = pairs[index];

@@ -120,12 +120,11 @@ namespace Holders {
 			}
 
 			// Add the entry(s).
-			string source = from;
 			char[] separators = new char[KeyFactory.c035b4ff836bed9af58c1348e95092974(1788)];
 			separators[KeyFactory.c035b4ff836bed9af58c1348e95092974(1792)] = (char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1796);
 			// Each non-empty part of From becomes its own entry sharing the same To, in order.
 			// Duplicates are kept, and the newest is found first.
-			string[] parts = source.Split(separators);
+			string[] parts = from.Split(separators);
 			for (int i = KeyFactory.c035b4ff836bed9af58c1348e95092974(1800); i < parts.Length; i += KeyFactory.c035b4ff836bed9af58c1348e95092974(1808)) {
 				string part = parts[i].Trim();
 				if (part.Length > KeyFactory.c035b4ff836bed9af58c1348e95092974(1804)) {
