@@ -19,8 +19,8 @@ namespace Holders
         bool nueva = false;
 
         List<int> channels;
-        List<ModelosControladoresMIDIEnum> compatibles;
-        Dictionary<string, bool> linencenses;
+        List<ModelosControladoresMIDIEnum> modelos;
+        Dictionary<string, bool> habilitados;
 
         public ControllerConfigWindow(Window owner, ConfiguracionXR configuracion)
         {
@@ -36,15 +36,15 @@ namespace Holders
             if (configuracion != null)
             {
                 channels       = configuracion.GetControllerChannelIds();
-                compatibles    = configuracion.GetControllerModels();
+                modelos = configuracion.GetControllerModels();
                 // Controllers that share a name keep the first one's flag.
-                linencenses    = configuracion.ControladoresMIDI.GroupBy(c => c.Nombre).ToDictionary(g => g.Key, g => g.First().Habilitado);
+                habilitados = configuracion.ControladoresMIDI.GroupBy(c => c.Nombre).ToDictionary(g => g.Key, g => g.First().Habilitado);
             }
             else
             {
                 channels = new List<int>();
-                compatibles = new List<ModelosControladoresMIDIEnum>();
-                linencenses = new Dictionary<string, bool>();
+                modelos = new List<ModelosControladoresMIDIEnum>();
+                habilitados = new Dictionary<string, bool>();
             }
 
             InitializeLocComponents();
@@ -109,13 +109,13 @@ namespace Holders
         {
             // Handlers are attached before FillDataComponents so that the values it sets refresh
             // the channel layers and list visibility.
-            cmbModeloMezcladora.SelectionChanged += cmbBoxConfigurador_SelectionChanged;
+            cmbModeloMezcladora.SelectionChanged += cmbModeloMezcladora_SelectionChanged;
             foreach (FaderPanel ctrl in ControlesStrips)
             {
                 ctrl.ValueChanged += UpdateListVisibility;
             }
-            numStrips.ValueChanged += Change_nCanales;
-            numBotones.ValueChanged += Change_nCanales3;
+            numStrips.ValueChanged += numStrips_ValueChanged;
+            numBotones.ValueChanged += numBotones_ValueChanged;
 
             // The placeholder lets FillDataComponents read default values. nueva is decided here,
             // not in the constructor.
@@ -134,8 +134,8 @@ namespace Holders
             }
 
             // Attached after filling, so the selections made while filling do not switch panels.
-            lstStripsCanales.SelectionChanged += SongName_Got_Focus;
-            lstBotonesCanales.SelectionChanged += SongName_Got_Focus;
+            lstStripsCanales.SelectionChanged += lstCanales_SelectionChanged;
+            lstBotonesCanales.SelectionChanged += lstCanales_SelectionChanged;
             ActionCollection.ConfigChanged += OnConfigChanged;
             CargarTextos();
 
@@ -149,11 +149,11 @@ namespace Holders
             // Attached last so that the list labels follow the names as the user types.
             foreach (FaderPanel ctrl in ControlesStrips)
             {
-                ctrl.nameTextBox.TextChanged += Change_nCanales;
+                ctrl.nameTextBox.TextChanged += NombreControlador_TextChanged;
             }
             foreach (MidiMappingView ctrl in ControlesBotones)
             {
-                ctrl.NameTextBox.TextChanged += Change_nCanales;
+                ctrl.NameTextBox.TextChanged += NombreControlador_TextChanged;
             }
         }
 
@@ -200,18 +200,18 @@ namespace Holders
             }
         }
 
-        private void cmbBoxConfigurador_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void cmbModeloMezcladora_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             RellenarCapasCanales();
             cmbCapasCanales.IsEnabled = cmbModeloMezcladora.SelectedItem != null;
         }
 
-        private void Change_nCanales(object sender, TextChangedEventArgs e)
+        private void NombreControlador_TextChanged(object sender, TextChangedEventArgs e)
         {
             ActualizarNombresControladores();
         }
 
-        private void SongName_Got_Focus(object sender, SelectionChangedEventArgs e)
+        private void lstCanales_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Clearing the other list's selection raises this event with nothing added. Without
             // this check the panel lookup would run with index -1.
@@ -251,16 +251,16 @@ namespace Holders
 
             if (sender == lstStripsCanales)
             {
-                int iit = lstStripsCanales.SelectedIndex;
-                ControlesStrips[iit].Visibility = Visibility.Visible;
+                int indice = lstStripsCanales.SelectedIndex;
+                ControlesStrips[indice].Visibility = Visibility.Visible;
                 lstBotonesCanales.SelectedItem = null;
                 return;
             }
 
             if (sender == lstBotonesCanales)
             {
-                int iit = lstBotonesCanales.SelectedIndex;
-                ControlesBotones[iit].Visibility = Visibility.Visible;
+                int indice = lstBotonesCanales.SelectedIndex;
+                ControlesBotones[indice].Visibility = Visibility.Visible;
                 lstStripsCanales.SelectedItem = null;
             }
         }
@@ -293,7 +293,7 @@ namespace Holders
             lblCapasEfectos.Content = LanguageResourceHelper.Get("LID_SVAL_CapasEfectos");
         }
 
-        private void Change_nCanales(object sender, RoutedPropertyChangedEventArgs<object> e)
+        private void numStrips_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
             int valor = numStrips.Value.GetValueOrDefault();
             // If the selected strip is now beyond the count, selection moves to the last remaining
@@ -305,14 +305,14 @@ namespace Holders
             UpdateListVisibility();
         }
 
-        private void Change_nCanales3(object sender, RoutedPropertyChangedEventArgs<object> e)
+        private void numBotones_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-            int hilit = numBotones.Value.GetValueOrDefault();
-            if (hilit > 0)
+            int nBotones = numBotones.Value.GetValueOrDefault();
+            if (nBotones > 0)
             {
-                if (lstBotonesCanales.SelectedIndex >= hilit)
+                if (lstBotonesCanales.SelectedIndex >= nBotones)
                 {
-                    lstBotonesCanales.SelectedIndex = hilit - 1;
+                    lstBotonesCanales.SelectedIndex = nBotones - 1;
                 }
             }
             else
@@ -331,41 +331,40 @@ namespace Holders
         private void UpdateListVisibility()
         {
             FaderPanel[] strips = ControlesStrips;
-            ListBoxItem[] hilit = ListBoxItemsStrips;
-            ListBoxItem[] hilit2;
+            ListBoxItem[] itemsStrips = ListBoxItemsStrips;
+            ListBoxItem[] itemsBotones;
 
-            for (int i = 0; i < hilit.Length; i++)
+            for (int i = 0; i < itemsStrips.Length; i++)
             {
-                ListBoxItem Item = hilit[i];
-                int j = i;
-                Item.Visibility = j < numStrips.Value.GetValueOrDefault(0) ? Visibility.Visible : Visibility.Hidden;
+                ListBoxItem item = itemsStrips[i];
+                item.Visibility = i < numStrips.Value.GetValueOrDefault(0) ? Visibility.Visible : Visibility.Hidden;
             }
 
-            hilit2 = ListBoxItemsBotones;
+            itemsBotones = ListBoxItemsBotones;
 
-            int idx = numBotones.Value.GetValueOrDefault(0);
+            int nBotones = numBotones.Value.GetValueOrDefault(0);
             for (int i = 0; i < ControlesBotones.Length; i++)
             {
-                hilit2[i].Visibility = (i < idx) ? Visibility.Visible : Visibility.Hidden;
+                itemsBotones[i].Visibility = (i < nBotones) ? Visibility.Visible : Visibility.Hidden;
             }
-            lstBotonesCanales.Visibility = (idx > 0) ? Visibility.Visible : Visibility.Hidden;
+            lstBotonesCanales.Visibility = (nBotones > 0) ? Visibility.Visible : Visibility.Hidden;
 
             // Sums the channels of the active strips only. For example, strips of 8 and 4 channels
             // give 12, and the text receives 11.
-            int val = 0;
+            int nCanales = 0;
             for (int i = 0; i < numStrips.Value.GetValueOrDefault(); i++)
             {
-                val += strips[i].NumeroFaders;
+                nCanales += strips[i].NumeroFaders;
             }
 
             string texto;
-            if (val == 0)
+            if (nCanales == 0)
             {
-                texto = String.Format(LanguageResourceHelper.Get("LID_SVAL_CanalesAsignadosNinguno"), val);
+                texto = String.Format(LanguageResourceHelper.Get("LID_SVAL_CanalesAsignadosNinguno"), nCanales);
             }
             else
             {
-                texto = String.Format(LanguageResourceHelper.Get("LID_SVAL_CanalesAsignados"), val - 1);
+                texto = String.Format(LanguageResourceHelper.Get("LID_SVAL_CanalesAsignados"), nCanales - 1);
             }
             lblCanalSeleccionado.Content = texto;
         }
@@ -392,9 +391,9 @@ namespace Holders
                 // Names are compared case-insensitively against the other configurations. The one
                 // being edited is skipped by reference, and a new one's placeholder is not in the
                 // list.
-                foreach (ConfiguracionXR i in AppConfig.DeviceProfile.Configurations)
+                foreach (ConfiguracionXR otra in AppConfig.DeviceProfile.Configurations)
                 {
-                    if (i != configuracion && i.Nombre.Trim().ToLower() == nombre.ToLower())
+                    if (otra != configuracion && otra.Nombre.Trim().ToLower() == nombre.ToLower())
                     {
                         error = LanguageResourceHelper.Get("LID_SVAL_Error22");
                         break;
@@ -455,31 +454,31 @@ namespace Holders
 
                 // Every active controller, strips and buttons together, must use a distinct input
                 // device.
-                List<string> hilit3 = new List<string>();
-                foreach (MidiControllerSettings i in controladores)
+                List<string> entradas = new List<string>();
+                foreach (MidiControllerSettings controlador in controladores)
                 {
-                    string entrada = i.NombreDispositivo;
-                    if (entrada != null && hilit3.Contains(entrada))
+                    string entrada = controlador.NombreDispositivo;
+                    if (entrada != null && entradas.Contains(entrada))
                     {
                         error = LanguageResourceHelper.Get("LID_SVAL_Error28");
                         break;
                     }
-                    hilit3.Add(entrada);
+                    entradas.Add(entrada);
                 }
 
                 if (error == null)
                 {
                     // The same rule applies to output devices.
-                    List<string> hilit4 = new List<string>();
-                    foreach (MidiControllerSettings i in controladores)
+                    List<string> salidas = new List<string>();
+                    foreach (MidiControllerSettings controlador in controladores)
                     {
-                        string salida = i.NombreDispositivoSalida;
-                        if (salida != null && hilit4.Contains(salida))
+                        string salida = controlador.NombreDispositivoSalida;
+                        if (salida != null && salidas.Contains(salida))
                         {
                             error = LanguageResourceHelper.Get("LID_SVAL_Error35");
                             break;
                         }
-                        hilit4.Add(salida);
+                        salidas.Add(salida);
                     }
                 }
             }
@@ -558,9 +557,9 @@ namespace Holders
                         // Compared by position over the old list only. Models added beyond its
                         // length do not set the flag by themselves.
                         List<ModelosControladoresMIDIEnum> modelosNuevos = configuracion.GetControllerModels();
-                        for (int i = 0; i < compatibles.Count(); i++)
+                        for (int i = 0; i < modelos.Count(); i++)
                         {
-                            if (i >= modelosNuevos.Count() || compatibles[i] != modelosNuevos[i])
+                            if (i >= modelosNuevos.Count() || modelos[i] != modelosNuevos[i])
                             {
                                 modelosCambiados = true;
                                 break;
@@ -572,7 +571,7 @@ namespace Holders
                         foreach (ControladorMIDI controlador in configuracion.ControladoresMIDI)
                         {
                             bool habilitado;
-                            if (linencenses.TryGetValue(controlador.Nombre, out habilitado))
+                            if (habilitados.TryGetValue(controlador.Nombre, out habilitado))
                             {
                                 if (controlador.Habilitado != habilitado && (int)controlador.Zona == 0)
                                 {
@@ -616,7 +615,7 @@ namespace Holders
                         }
                     }
 
-                    DialogResult = new bool?(true);
+                    DialogResult = true;
                     Close();
                 }
             }
@@ -627,7 +626,7 @@ namespace Holders
             }
         }
 
-        private void ImgPlus_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void imgAyuda_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             new VentanaAyuda(this).Show();
         }
