@@ -51,7 +51,7 @@ namespace Holders
                 listaCanalesMIDI.Add(canal);
             }
 
-            ControlComboBox.ItemsSource = listaCanalesMIDI;
+            ChannelComboBox.ItemsSource = listaCanalesMIDI;
             List<string> listaValores = new List<string>();
             listaValores.Add(Messages.FromCode(115817));
 
@@ -61,8 +61,8 @@ namespace Holders
             {
                 listaValores.Add((valor + 1).ToString());
             }
-            MessageComboBox.ItemsSource = listaValores;
-            MessageComboBox.SelectedIndex = 0;
+            ValueComboBox.ItemsSource = listaValores;
+            ValueComboBox.SelectedIndex = 0;
 
             List<string> listaTeclas = new List<string>();
 
@@ -80,7 +80,7 @@ namespace Holders
             KeyComboBox.ItemsSource = listaTeclas;
             NoteOnRadio.Checked += vsiGuardarComoActivar;
             ControlChangeRadio.Checked += vsiGuardarComoActivar;
-            NoteOffRadio.Checked += vsiGuardarComoActivar;
+            PitchBendRadio.Checked += vsiGuardarComoActivar;
             // The order matters. The radio handlers are attached before values are loaded, and the
             // device-locking rules run after loading so they override the stored mode, device and
             // message kind. The final refresh then reflects the result.
@@ -114,17 +114,17 @@ namespace Holders
         {
             bool midi = MidiModeRadio.IsChecked == true;
             bool numero = midi && (NoteOnRadio.IsChecked == true || ControlChangeRadio.IsChecked == true);
-            bool rango = midi && (NoteOnRadio.IsChecked == true || NoteOffRadio.IsChecked == true);
-            foreach (UIElement fila in new UIElement[] { MidiModeBorder, ChannelBorder, DeviceBorder, DeviceLabelBorder, ControlBorder, ControlLabelBorder, NoteOnBorder, NoteBorder })
+            bool rango = midi && (NoteOnRadio.IsChecked == true || PitchBendRadio.IsChecked == true);
+            foreach (UIElement fila in new UIElement[] { DeviceLabelBorder, DeviceBorder, ChannelLabelBorder, ChannelBorder, MessageTypeLabelBorder, MessageTypeBorder, ValueLabelBorder, ValueBorder })
             {
                 fila.Visibility = midi ? Visibility.Visible : Visibility.Collapsed;
             }
-            MessageBorder.Visibility = (numero || rango) ? Visibility.Visible : Visibility.Collapsed;
-            ValueBorder.Visibility = ChannelNumberBorder.Visibility = numero ? Visibility.Visible : Visibility.Collapsed;
-            MinValueBorder.Visibility = MinValueTextBorder.Visibility = rango ? Visibility.Visible : Visibility.Collapsed;
-            MaxValueBorder.Visibility = MaxValueTextBorder.Visibility = rango ? Visibility.Visible : Visibility.Collapsed;
+            DetailsBorder.Visibility = (numero || rango) ? Visibility.Visible : Visibility.Collapsed;
+            NumberLabelBorder.Visibility = NumberBorder.Visibility = numero ? Visibility.Visible : Visibility.Collapsed;
+            MinValueLabelBorder.Visibility = MinValueBorder.Visibility = rango ? Visibility.Visible : Visibility.Collapsed;
+            MaxValueLabelBorder.Visibility = MaxValueBorder.Visibility = rango ? Visibility.Visible : Visibility.Collapsed;
             Visibility teclado = KeyboardModeRadio.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
-            ChannelNumberTextBorder.Visibility = KeyBorder.Visibility = KeyBorderSecond.Visibility = teclado;
+            KeyLabelBorder.Visibility = KeyBorder.Visibility = ModifiersBorder.Visibility = teclado;
         }
 
         private void vsiGuardarComoActivar(object sender, RoutedEventArgs e)
@@ -156,16 +156,16 @@ namespace Holders
             HeaderLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(1);
             MidiModeRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(2);
             KeyboardModeRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(3);
-            ChannelLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(4);
-            DeviceLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(5);
-            ControlLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(6);
+            DeviceLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(4);
+            ChannelLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(5);
+            MessageTypeLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(6);
             NoteOnRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(7);
-            NoteOffRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(8);
+            PitchBendRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(8);
             ControlChangeRadio.Content = VirtualControllerMap.Actions2.Textos.Obtener(9);
-            ValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(10);
-            MinValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(11);
-            MaxValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(12);
-            ChannelNumberLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(13);
+            DetailsLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(10);
+            NumberLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(11);
+            MinValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(12);
+            MaxValueLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(13);
             KeyLabel.Content = VirtualControllerMap.Actions2.Textos.Obtener(14);
             OkButton.Content = VirtualControllerMap.Actions2.Textos.Obtener(15);
             CancelButton.Content = VirtualControllerMap.Actions2.Textos.Obtener(16);
@@ -196,26 +196,25 @@ namespace Holders
                     DeviceComboBox.SelectedItem = dispositivo as ControlHandler;
                     // Only channels 0 to 15 are listed, so a stored channel outside that range
                     // leaves the combo empty.
-                    ControlComboBox.SelectedItem = controlMIDI.Canal;
+                    ChannelComboBox.SelectedItem = controlMIDI.Canal;
 
                     NoteOnRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.NoteOnOff);
                     // The second radio stands for Status_PitchWheel and the third for
                     // Status_Program. vsiActualizarTipoControlador writes the same pairs back, so
                     // both places must change together.
-                    NoteOffRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.PitchBend);
+                    PitchBendRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.PitchBend);
                     ControlChangeRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.ControlChange);
 
-                    // The box names do not match what they hold: MinValueTextBox carries Note,
-                    // MaxValueTextBox carries ValorMinimo and ChannelNumberTextBox carries
-                    // ValorMaximo. Saving and checking read them the same way, so any change must
-                    // move all three places together.
-                    MinValueTextBox.Text = Convert.ToString(controlMIDI.Direccion.GetValueOrDefault(0));
-                    MaxValueTextBox.Text = Convert.ToString(controlMIDI.ValorMin.GetValueOrDefault(0));
-                    ChannelNumberTextBox.Text = Convert.ToString(controlMIDI.ValorMax.GetValueOrDefault(127));
-                    // Index 0 of MessageComboBox is the caption entry meaning no value, so a null
+                    // NumberTextBox carries the note or controller number (Direccion), MinValueTextBox
+                    // ValorMin and MaxValueTextBox ValorMax. Saving and checking read them the same
+                    // way, so any change must move all three places together.
+                    NumberTextBox.Text = Convert.ToString(controlMIDI.Direccion.GetValueOrDefault(0));
+                    MinValueTextBox.Text = Convert.ToString(controlMIDI.ValorMin.GetValueOrDefault(0));
+                    MaxValueTextBox.Text = Convert.ToString(controlMIDI.ValorMax.GetValueOrDefault(127));
+                    // Index 0 of ValueComboBox is the caption entry meaning no value, so a null
                     // Valor selects it. Index n shows the text n, e.g. index 5 shows "5" and saves
                     // Valor 5.
-                    MessageComboBox.SelectedIndex = controlMIDI.Valor.GetValueOrDefault();
+                    ValueComboBox.SelectedIndex = controlMIDI.Valor.GetValueOrDefault();
                     return;
                 }
 
@@ -259,10 +258,10 @@ namespace Holders
             {
                 if (MidiModeRadio.IsChecked == true)
                 {
-                    string numero = MinValueTextBox.Text.Trim();
-                    string minimo = MaxValueTextBox.Text.Trim();
-                    string maximo = ChannelNumberTextBox.Text.Trim();
-                    bool minimoVisible = MinValueBorder.Visibility == Visibility.Visible;
+                    string numero = NumberTextBox.Text.Trim();
+                    string minimo = MinValueTextBox.Text.Trim();
+                    string maximo = MaxValueTextBox.Text.Trim();
+                    bool minimoVisible = MinValueLabelBorder.Visibility == Visibility.Visible;
 
                     if (DeviceComboBox.SelectedIndex < 0)
                     {
@@ -270,7 +269,7 @@ namespace Holders
                     }
                     if (sError == null)
                     {
-                        if (ControlComboBox.SelectedIndex < 0)
+                        if (ChannelComboBox.SelectedIndex < 0)
                         {
                             sError = VirtualControllerMap.Actions2.Textos.Obtener(20);
                         }
@@ -300,7 +299,7 @@ namespace Holders
                                 }
                             }
                         }
-                        else if (NoteOffRadio.IsChecked == true)
+                        else if (PitchBendRadio.IsChecked == true)
                         {
                             if ((minimoVisible && string.IsNullOrEmpty(minimo)) || string.IsNullOrEmpty(maximo))
                             {
@@ -368,14 +367,14 @@ namespace Holders
                 // name in SourcesByName. Both must stay the same string, or a saved port will not
                 // be found again.
                 controlMIDI.IdDispositivo = ((ControlHandler)DeviceComboBox.SelectedItem).Caption;
-                controlMIDI.Canal = Convert.ToInt32(ControlComboBox.SelectedValue);
+                controlMIDI.Canal = Convert.ToInt32(ChannelComboBox.SelectedValue);
 
 
                 if (NoteOnRadio.IsChecked == true)
                 {
                     controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.NoteOnOff;
                 }
-                else if (NoteOffRadio.IsChecked == true)
+                else if (PitchBendRadio.IsChecked == true)
                 {
                     controlMIDI.TipoMensajeMIDI = Core.Modelo.TiposMensajesMIDIEnum.PitchBend;
                 }
@@ -385,11 +384,11 @@ namespace Holders
                 }
 
                 // Each field is saved only when its row is visible, so a hidden row stores null
-                // rather than the box text. The Note row is ValueBorder, the minimum row
-                // MinValueBorder and the maximum row MaxValueBorder.
-                controlMIDI.Direccion = (ValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(MinValueTextBox.Text);
-                controlMIDI.ValorMin = (MinValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(MaxValueTextBox.Text);
-                controlMIDI.ValorMax = (MaxValueBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(ChannelNumberTextBox.Text);
+                // rather than the box text. The number row is NumberLabelBorder, the minimum row
+                // MinValueLabelBorder and the maximum row MaxValueLabelBorder.
+                controlMIDI.Direccion = (NumberLabelBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(NumberTextBox.Text);
+                controlMIDI.ValorMin = (MinValueLabelBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(MinValueTextBox.Text);
+                controlMIDI.ValorMax = (MaxValueLabelBorder.Visibility != Visibility.Visible) ? (int?)null : Convert.ToInt32(MaxValueTextBox.Text);
 
                 // Program messages always store the full 0 to 127 range, whatever the range boxes
                 // held.
@@ -401,7 +400,7 @@ namespace Holders
                 
                 // Index 0 saves null, which makes a stored Valor of 0 indistinguishable from no
                 // value.
-                controlMIDI.Valor = (MessageComboBox.SelectedIndex != 0) ? MessageComboBox.SelectedIndex : (int?)null;
+                controlMIDI.Valor = (ValueComboBox.SelectedIndex != 0) ? ValueComboBox.SelectedIndex : (int?)null;
                 this.accion.Mapeado.Control = controlMIDI;
                 // A numbered slot is bound through regla as well as on the action itself.
                 if (accionId.HasValue)
@@ -454,10 +453,10 @@ namespace Holders
                     // be changed. Only the program-change case leaves the channel editable.
                     if (tipoControladora == TiposControladorasMIDIEnum.GenericoSintetizadorNS7)
                     {
-                        ControlComboBox.IsEnabled = false;
+                        ChannelComboBox.IsEnabled = false;
                         if (accion is KeyboardControlInfo)
                         {
-                            NoteOffRadio.IsChecked = true;
+                            PitchBendRadio.IsChecked = true;
                         }
                         else if (accion.Mapeado.Accion.IsSpecialAction())
                         {
@@ -466,10 +465,10 @@ namespace Holders
                         else
                         {
                             ControlChangeRadio.IsChecked = true;
-                            ControlComboBox.IsEnabled = true;
+                            ChannelComboBox.IsEnabled = true;
                         }
                         ControlChangeRadio.IsEnabled = false;
-                        NoteOffRadio.IsEnabled = false;
+                        PitchBendRadio.IsEnabled = false;
                         NoteOnRadio.IsEnabled = false;
                         return;
                     }
@@ -482,7 +481,7 @@ namespace Holders
                             ControlChangeRadio.IsEnabled = false;
                             return;
                         }
-                        NoteOffRadio.IsEnabled = false;
+                        PitchBendRadio.IsEnabled = false;
                         return;
                     }
                 }
@@ -490,7 +489,7 @@ namespace Holders
             else
             {
                 // Outside a SelectedControl, the pitch-wheel option is never offered.
-                NoteOffRadio.IsEnabled = false;
+                PitchBendRadio.IsEnabled = false;
             }
         }
        
