@@ -37,14 +37,13 @@ namespace Holders
         private void MidiConfigWindow_Loaded(object sender, RoutedEventArgs e)
         {
             // Only input sources are offered, sorted by the device's display name.
-            var listaPuertosMidi = regla.Sources.OfType<ControlHandler>();
-            listaPuertosMIDI = listaPuertosMidi
+            listaPuertosMIDI = regla.Sources.OfType<ControlHandler>()
                 .Where((c) => (c.Source == Priority.Normal))
                 .OrderBy((c) => (c.Settings.Nombre))
                 .ToList<ValueControlBase>();
             DeviceComboBox.ItemsSource = listaPuertosMIDI;
-            KeyboardModeRadio.Checked += vsiMostrarComboMidi;
-            MidiModeRadio.Checked += vsiMostrarComboMidi;
+            KeyboardModeRadio.Checked += ModoRadio_Checked;
+            MidiModeRadio.Checked += ModoRadio_Checked;
             List<int> listaCanalesMIDI = new List<int>();
             for (int canal = 0; canal <= 15; canal += 1)
             {
@@ -78,16 +77,16 @@ namespace Holders
             }
             listaTeclas.Sort();
             KeyComboBox.ItemsSource = listaTeclas;
-            NoteOnRadio.Checked += vsiGuardarComoActivar;
-            ControlChangeRadio.Checked += vsiGuardarComoActivar;
-            PitchBendRadio.Checked += vsiGuardarComoActivar;
+            NoteOnRadio.Checked += TipoMensajeRadio_Checked;
+            ControlChangeRadio.Checked += TipoMensajeRadio_Checked;
+            PitchBendRadio.Checked += TipoMensajeRadio_Checked;
             // The order matters. The radio handlers are attached before values are loaded, and the
             // device-locking rules run after loading so they override the stored mode, device and
             // message kind. The final refresh then reflects the result.
             Inicializar();
             CargarValores();
-            vsiActualizarActivarPresetPrograma();
-            vsiRefrescarPuertoMIDI();
+            vsiBloquearSegunControlSeleccionado();
+            vsiRefrescarFilas();
             // Captions are re-applied whenever saved settings change while the dialog is open.
             ActionCollection.GuardadoCambiado += OnGuardadoCambiado;
             vsiAplicarTextos();
@@ -110,7 +109,7 @@ namespace Holders
         /// the number row for note and control messages and the range rows for note and pitch
         /// messages; the key and its modifiers for the keyboard.
         /// </summary>
-        private void vsiRefrescarPuertoMIDI()
+        private void vsiRefrescarFilas()
         {
             bool midi = MidiModeRadio.IsChecked == true;
             bool numero = midi && (NoteOnRadio.IsChecked == true || ControlChangeRadio.IsChecked == true);
@@ -127,18 +126,18 @@ namespace Holders
             KeyLabelBorder.Visibility = KeyBorder.Visibility = ModifiersBorder.Visibility = teclado;
         }
 
-        private void vsiGuardarComoActivar(object sender, RoutedEventArgs e)
+        private void TipoMensajeRadio_Checked(object sender, RoutedEventArgs e)
         {
-            vsiRefrescarPuertoMIDI();
+            vsiRefrescarFilas();
         }
 
 
         #region AlCambiarValores
 
 
-        private void vsiMostrarComboMidi(object sender, RoutedEventArgs e)
+        private void ModoRadio_Checked(object sender, RoutedEventArgs e)
         {
-            vsiRefrescarPuertoMIDI();
+            vsiRefrescarFilas();
         }
 
         private void OnGuardadoCambiado(object sender, ConfigChangedEventArgs e)
@@ -200,7 +199,7 @@ namespace Holders
 
                     NoteOnRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.NoteOnOff);
                     // The second radio stands for Status_PitchWheel and the third for
-                    // Status_Program. vsiActualizarTipoControlador writes the same pairs back, so
+                    // Status_Program. vsiGuardarControl writes the same pairs back, so
                     // both places must change together.
                     PitchBendRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.PitchBend);
                     ControlChangeRadio.IsChecked = (controlMIDI.TipoMensajeMIDI == TiposMensajesMIDIEnum.ControlChange);
@@ -340,14 +339,14 @@ namespace Holders
             if (vsiVerificarErrores())
             {
 
-                vsiActualizarTipoControlador();
+                vsiGuardarControl();
                 // Setting DialogResult only works when the window was opened with ShowDialog.
                 DialogResult = true;
                 this.Close();
             }
         }
 
-        private void vsiActualizarTipoControlador()
+        private void vsiGuardarControl()
         {
             ControlMIDI controlMIDI = null;
             ControlTeclado controlTeclado = null;
@@ -427,7 +426,7 @@ namespace Holders
         /// is locked to that control's source. If no listed port has that source's name, the loaded
         /// device stays selected but cannot be changed.
         /// </summary>
-        private void vsiActualizarActivarPresetPrograma()
+        private void vsiBloquearSegunControlSeleccionado()
         {
             SelectedControl controlSeleccionado = accion.FindAncestor<SelectedControl>();
             if (controlSeleccionado != null)
