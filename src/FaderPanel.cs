@@ -24,16 +24,16 @@ namespace Holders
             if (DesignerProperties.GetIsInDesignMode(this))
                 return;
 
-            this.panelBorder.Visibility = Visibility.Hidden;
+            this.descriptionBorder.Visibility = Visibility.Hidden;
 
             // The colorBorder background binds to Color through this DataContext.
             DataContext = this;
             this.faderCountUpDown.ValueChanged += this.OnFaderValueChanged;
 
-            this.firstComboBox.ItemsSource = MidiOption.ControlOptions;
-            this.secondComboBox.ItemsSource = MidiOption.ValueOptions;
-            this.settingsComboBox.ItemsSource = MidiControllerPreset.Presets;
-            this.settingsComboBox.SelectionChanged += new SelectionChangedEventHandler(settingsComboBox_SelectionChanged);
+            this.inputComboBox.ItemsSource = MidiOption.ControlOptions;
+            this.outputComboBox.ItemsSource = MidiOption.ValueOptions;
+            this.presetComboBox.ItemsSource = MidiControllerPreset.Presets;
+            this.presetComboBox.SelectionChanged += new SelectionChangedEventHandler(presetComboBox_SelectionChanged);
 
             // The settings handler is already attached here, but clearing the selection gives it a
             // null preset, so it returns early.
@@ -45,7 +45,7 @@ namespace Holders
 
             LoadLabels();
 
-            this.firstComboBox.SelectionChanged += new SelectionChangedEventHandler(OnFirstComboBoxSelectionChanged);
+            this.inputComboBox.SelectionChanged += new SelectionChangedEventHandler(OnInputComboBoxSelectionChanged);
         }
 
         /// <summary>
@@ -80,22 +80,22 @@ namespace Holders
         public void ResetControls()
         {
             this.nameTextBox.Text = String.Empty;
-            this.settingsComboBox.SelectedItem = null;
-            this.firstComboBox.SelectedItem = null;
-            this.secondComboBox.SelectedItem = null;
+            this.presetComboBox.SelectedItem = null;
+            this.inputComboBox.SelectedItem = null;
+            this.outputComboBox.SelectedItem = null;
             this.faderCountUpDown.Value = 2;
-            this.invertCheckBox.IsChecked = false;
-            this.pitchCheckBox.IsChecked = false;
-            this.resetCheckBox.IsChecked = false;
-            this.lockCheckBox.IsChecked = false;
-            this.muteCheckBox.IsChecked = false;
-            this.soloCheckBox.IsChecked = false;
+            this.encodersCheckBox.IsChecked = false;
+            this.motorizedFadersCheckBox.IsChecked = false;
+            this.lcdsCheckBox.IsChecked = false;
+            this.metersCheckBox.IsChecked = false;
+            this.timecodeCheckBox.IsChecked = false;
+            this.assignmentCheckBox.IsChecked = false;
             this.onRadioButton.IsChecked = false;
             this.offRadioButton.IsChecked = false;
 
-            this.firstBorder.Visibility = Visibility.Collapsed;
-            this.secondBorder.Visibility = Visibility.Collapsed;
-            this.panelBorder.Visibility = Visibility.Hidden;
+            this.aftertouchInfoBorder.Visibility = Visibility.Collapsed;
+            this.aftertouchBorder.Visibility = Visibility.Collapsed;
+            this.descriptionBorder.Visibility = Visibility.Hidden;
             // Dropping the stored settings makes the next getter call build a new object.
             controladorMIDI = null;
         }
@@ -110,22 +110,22 @@ namespace Holders
                 // overwrites the switches, radios and fader count. The lines below then restore
                 // the saved values, so they must stay after this one.
                 MidiControllerPreset preset = MidiControllerPreset.FindByModel(value.Modelo);
-                this.settingsComboBox.SelectedItem = preset;
+                this.presetComboBox.SelectedItem = preset;
 
                 this.onRadioButton.IsChecked = value.Aftertouch;
                 this.offRadioButton.IsChecked = !value.Aftertouch;
                 this.nameTextBox.Text = value.Nombre;
                 this.faderCountUpDown.Value = value.NumeroFaders;
 
-                this.firstComboBox.SelectedItem = MidiOption.ControlOptions.FirstOrDefault(item => item.Key == value.NombreDispositivo);
-                this.secondComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == value.NombreDispositivoSalida);
+                this.inputComboBox.SelectedItem = MidiOption.ControlOptions.FirstOrDefault(item => item.Key == value.NombreDispositivo);
+                this.outputComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == value.NombreDispositivoSalida);
 
-                this.invertCheckBox.IsChecked = value.Encoders;
-                this.pitchCheckBox.IsChecked = value.FadersMotorizados;
-                this.resetCheckBox.IsChecked = value.LCDs;
-                this.lockCheckBox.IsChecked = value.Meters;
-                this.muteCheckBox.IsChecked = value.TimecodeDisplay;
-                this.soloCheckBox.IsChecked = value.AssignmentDisplay;
+                this.encodersCheckBox.IsChecked = value.Encoders;
+                this.motorizedFadersCheckBox.IsChecked = value.FadersMotorizados;
+                this.lcdsCheckBox.IsChecked = value.LCDs;
+                this.metersCheckBox.IsChecked = value.Meters;
+                this.timecodeCheckBox.IsChecked = value.TimecodeDisplay;
+                this.assignmentCheckBox.IsChecked = value.AssignmentDisplay;
 
                 // value.Color must be a string that ColorConverter can parse, such as "#FFFF0000".
                 // The getter writes it back in that "#AARRGGBB" form.
@@ -144,10 +144,10 @@ namespace Holders
                 settings.Nombre = this.nameTextBox.Text;
                 // The casts need a selection in all three combo boxes, so ValidateInput should
                 // return null before this getter is read.
-                settings.NombreDispositivo = ((MidiOption)this.firstComboBox.SelectedItem).Key;
-                settings.NombreDispositivoSalida = ((MidiOption)this.secondComboBox.SelectedItem).Key;
+                settings.NombreDispositivo = ((MidiOption)this.inputComboBox.SelectedItem).Key;
+                settings.NombreDispositivoSalida = ((MidiOption)this.outputComboBox.SelectedItem).Key;
 
-                MidiControllerPreset preset = (MidiControllerPreset)this.settingsComboBox.SelectedItem;
+                MidiControllerPreset preset = (MidiControllerPreset)this.presetComboBox.SelectedItem;
                 settings.Modelo = preset.Model;
                 settings.TipoControladoraMIDI = preset.ControllerType;
 
@@ -155,12 +155,12 @@ namespace Holders
                 // stored as false.
                 settings.Aftertouch = this.onRadioButton.IsChecked ?? false;
                 settings.NumeroFaders = this.faderCountUpDown.Value ?? 0;
-                settings.Encoders = this.invertCheckBox.IsChecked ?? false;
-                settings.FadersMotorizados = this.pitchCheckBox.IsChecked ?? false;
-                settings.LCDs = this.resetCheckBox.IsChecked ?? false;
-                settings.Meters = this.lockCheckBox.IsChecked ?? false;
-                settings.TimecodeDisplay = this.muteCheckBox.IsChecked ?? false;
-                settings.AssignmentDisplay = this.soloCheckBox.IsChecked ?? false;
+                settings.Encoders = this.encodersCheckBox.IsChecked ?? false;
+                settings.FadersMotorizados = this.motorizedFadersCheckBox.IsChecked ?? false;
+                settings.LCDs = this.lcdsCheckBox.IsChecked ?? false;
+                settings.Meters = this.metersCheckBox.IsChecked ?? false;
+                settings.TimecodeDisplay = this.timecodeCheckBox.IsChecked ?? false;
+                settings.AssignmentDisplay = this.assignmentCheckBox.IsChecked ?? false;
 
                 // Color must hold a SolidColorBrush by now, because the bound background is read
                 // back through this cast.
@@ -171,14 +171,14 @@ namespace Holders
             }
         }
 
-        private void OnFirstComboBoxSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void OnInputComboBoxSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            MidiOption selectedOption = this.firstComboBox.SelectedItem as MidiOption;
+            MidiOption selectedOption = this.inputComboBox.SelectedItem as MidiOption;
             if (selectedOption != null)
             {
-                // If the second list has no matching Key, FirstOrDefault yields null and the
-                // second selection is cleared.
-                this.secondComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == selectedOption.Key);
+                // If the output list has no matching Key, FirstOrDefault yields null and the
+                // output selection is cleared.
+                this.outputComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == selectedOption.Key);
             }
         }
 
@@ -194,13 +194,13 @@ namespace Holders
         public void LoadLabels()
         {
             this.captionLabel.Content = VirtualControllerMap.Actions2.Textos[0];
-            this.typeLabel.Content = VirtualControllerMap.Actions2.Textos[1];
-            this.firstComboLabel.Content = VirtualControllerMap.Actions2.Textos[2];
+            this.inputLabel.Content = VirtualControllerMap.Actions2.Textos[1];
+            this.outputLabel.Content = VirtualControllerMap.Actions2.Textos[2];
             this.nameLabel.Content = VirtualControllerMap.Actions2.Textos[3];
             this.colorLabel.Content = VirtualControllerMap.Actions2.Textos[4];
             this.faderCountLabel.Content = VirtualControllerMap.Actions2.Textos[5];
-            this.invertLabel.Content = VirtualControllerMap.Actions2.Textos[6];
-            this.soloLabel.Content = VirtualControllerMap.Actions2.Textos[7];
+            this.encodersLabel.Content = VirtualControllerMap.Actions2.Textos[6];
+            this.assignmentLabel.Content = VirtualControllerMap.Actions2.Textos[7];
             this.zoneLabel.Content = VirtualControllerMap.Actions2.Textos[8];
             this.onRadioButton.Content = VirtualControllerMap.Actions2.Textos[9];
             this.offRadioButton.Content = VirtualControllerMap.Actions2.Textos[10];
@@ -208,7 +208,7 @@ namespace Holders
             this.descriptionTextBlock.Text = VirtualControllerMap.Actions2.Textos[12];
         }
 
-        private void settingsComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void presetComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             CambiarConfiguracionEstaticaControlador();
         }
@@ -219,7 +219,7 @@ namespace Holders
         internal void OnFaderValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
             if (this.ValueChanged != null)
-                this.ValueChanged((object)this, EventArgs.Empty);
+                this.ValueChanged(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -231,30 +231,30 @@ namespace Holders
             string texto = null;
 
             if (string.IsNullOrEmpty(this.nameTextBox.Text))
-                texto = string.Format(VirtualControllerMap.Actions2.Textos[13], (object)this.Orden);
+                texto = string.Format(VirtualControllerMap.Actions2.Textos[13], this.Orden);
 
-            if (texto == null && this.settingsComboBox.SelectedIndex < 0)
-                texto = string.Format(VirtualControllerMap.Actions2.Textos[14], (object)this.Orden);
+            if (texto == null && this.presetComboBox.SelectedIndex < 0)
+                texto = string.Format(VirtualControllerMap.Actions2.Textos[14], this.Orden);
 
             // The aftertouch choice is required only while onRadioButton is enabled.
             if (texto == null && this.onRadioButton.IsEnabled)
             {
                 if (this.onRadioButton.IsChecked != true && this.offRadioButton.IsChecked != true)
-                    texto = string.Format(VirtualControllerMap.Actions2.Textos[15], (object)this.Orden);
+                    texto = string.Format(VirtualControllerMap.Actions2.Textos[15], this.Orden);
             }
 
-            if (texto == null && this.firstComboBox.SelectedIndex < 0)
-                texto = string.Format(VirtualControllerMap.Actions2.Textos[16], (object)this.Orden);
+            if (texto == null && this.inputComboBox.SelectedIndex < 0)
+                texto = string.Format(VirtualControllerMap.Actions2.Textos[16], this.Orden);
 
-            if (texto == null && this.secondComboBox.SelectedIndex < 0)
-                texto = string.Format(VirtualControllerMap.Actions2.Textos[17], (object)this.Orden);
+            if (texto == null && this.outputComboBox.SelectedIndex < 0)
+                texto = string.Format(VirtualControllerMap.Actions2.Textos[17], this.Orden);
 
             if (texto == null)
             {
                 // An empty spinner or a count below 2 is rejected, whatever Minimum the preset
                 // set.
                 if (this.faderCountUpDown.Value == null || this.faderCountUpDown.Value < 2)
-                    texto = string.Format(VirtualControllerMap.Actions2.Textos[18], (object)this.Orden);
+                    texto = string.Format(VirtualControllerMap.Actions2.Textos[18], this.Orden);
             }
 
             return texto;
@@ -262,25 +262,25 @@ namespace Holders
 
         private void CambiarConfiguracionEstaticaControlador()
         {
-            MidiControllerPreset preset = (MidiControllerPreset)this.settingsComboBox.SelectedItem;
+            MidiControllerPreset preset = (MidiControllerPreset)this.presetComboBox.SelectedItem;
             // The preset is null when the selection is cleared, for example by ResetControls.
             if (preset == null)
                 return;
 
             // Each switch takes its checked and enabled state from the preset, replacing what the
             // user chose.
-            this.invertCheckBox.IsChecked = preset.IsEnabled;
-            this.invertCheckBox.IsEnabled = preset.IsInverted;
-            this.pitchCheckBox.IsChecked = preset.IsRelative;
-            this.pitchCheckBox.IsEnabled = preset.IsLocked;
-            this.resetCheckBox.IsChecked = preset.IsToggle;
-            this.resetCheckBox.IsEnabled = preset.IsMuted;
-            this.lockCheckBox.IsChecked = preset.IsAbsolute;
-            this.lockCheckBox.IsEnabled = preset.IsSmoothed;
-            this.muteCheckBox.IsChecked = preset.IsHidden;
-            this.muteCheckBox.IsEnabled = preset.IsVisible;
-            this.soloCheckBox.IsChecked = preset.IsPolyphonic;
-            this.soloCheckBox.IsEnabled = preset.IsActive;
+            this.encodersCheckBox.IsChecked = preset.IsEnabled;
+            this.encodersCheckBox.IsEnabled = preset.IsInverted;
+            this.motorizedFadersCheckBox.IsChecked = preset.IsRelative;
+            this.motorizedFadersCheckBox.IsEnabled = preset.IsLocked;
+            this.lcdsCheckBox.IsChecked = preset.IsToggle;
+            this.lcdsCheckBox.IsEnabled = preset.IsMuted;
+            this.metersCheckBox.IsChecked = preset.IsAbsolute;
+            this.metersCheckBox.IsEnabled = preset.IsSmoothed;
+            this.timecodeCheckBox.IsChecked = preset.IsHidden;
+            this.timecodeCheckBox.IsEnabled = preset.IsVisible;
+            this.assignmentCheckBox.IsChecked = preset.IsPolyphonic;
+            this.assignmentCheckBox.IsEnabled = preset.IsActive;
 
             // Without preset limits the range is 1 to 8. A preset with Value 4 fixes the spinner
             // at 4 and disables it.
@@ -290,30 +290,30 @@ namespace Holders
                 this.faderCountUpDown.Value = preset.Value;
             this.faderCountUpDown.IsEnabled = !preset.Value.HasValue;
 
-            this.firstBorder.Visibility = preset.UsesAftertouch ? Visibility.Visible : Visibility.Collapsed;
-            this.secondBorder.Visibility = preset.UsesAftertouch ? Visibility.Visible : Visibility.Collapsed;
+            this.aftertouchInfoBorder.Visibility = preset.UsesAftertouch ? Visibility.Visible : Visibility.Collapsed;
+            this.aftertouchBorder.Visibility = preset.UsesAftertouch ? Visibility.Visible : Visibility.Collapsed;
             this.onRadioButton.IsChecked = preset.UsesAftertouch;
             this.offRadioButton.IsChecked = !preset.UsesAftertouch;
 
             // The description panel shows only for MCUXTPOWERED.
-            this.panelBorder.Visibility = preset.Model == ModelosControladoresMIDIEnum.MCUXTPOWERED ? Visibility.Visible : Visibility.Hidden;
+            this.descriptionBorder.Visibility = preset.Model == ModelosControladoresMIDIEnum.MCUXTPOWERED ? Visibility.Visible : Visibility.Hidden;
         }
 
         private MidiControllerSettings controladorMIDI;
 
-        private void addImage_Clicked(object sender, MouseButtonEventArgs e)
+        private void documentImage_Clicked(object sender, MouseButtonEventArgs e)
         {
             // The dialog result is not used; the owner window keeps the dialog on top of the
             // panel's window.
             bool? b = new DocumentWindow(Window.GetWindow(this)).ShowDialog();
         }
 
-        private void configImage_Clicked(object sender, MouseButtonEventArgs e)
+        private void infoImage_Clicked(object sender, MouseButtonEventArgs e)
         {
             bool? b = new InfoWindow(Window.GetWindow(this)).ShowDialog();
         }
 
-        private void deleteImage_Clicked(object sender, MouseButtonEventArgs e)
+        private void controllerInfoImage_Clicked(object sender, MouseButtonEventArgs e)
         {
             bool? b = new ControllerInfoWindow(Window.GetWindow(this), ModelosControladoresMIDIEnum.MCUXTPOWERED).ShowDialog();
         }
