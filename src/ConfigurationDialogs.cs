@@ -58,8 +58,8 @@ namespace Holders
             return Key;
         }
 
-        public static readonly List<MidiOption> ControlOptions = MidiInputPort.Names.Select(k => new MidiOption(k)).ToList();
+        public static readonly List<MidiOption> InputOptions = MidiInputPort.Names.Select(k => new MidiOption(k)).ToList();
 
-        public static readonly List<MidiOption> ValueOptions = MidiOutputPort.Names.Select(k => new MidiOption(k)).ToList();
+        public static readonly List<MidiOption> OutputOptions = MidiOutputPort.Names.Select(k => new MidiOption(k)).ToList();
     }
 }

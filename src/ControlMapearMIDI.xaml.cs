@@ -37,8 +37,8 @@ namespace Holders
 
             // Lets the XAML binding {Binding Color} on ColorBorder resolve against this control.
             DataContext = this;
-            ControlComboBox.ItemsSource = MidiOption.ControlOptions;
-            ValueComboBox.ItemsSource = MidiOption.ValueOptions;
+            ControlComboBox.ItemsSource = MidiOption.InputOptions;
+            ValueComboBox.ItemsSource = MidiOption.OutputOptions;
             ZoneComboBox.ItemsSource = MidiControllerPreset.Presets;
             ZoneComboBox.SelectionChanged += ZoneComboBox_SelectionChanged;
             ResetControls();
@@ -97,10 +97,10 @@ namespace Holders
                 controladorMidi = wrapControladorMidi;
                 NameTextBox.Text = wrapControladorMidi.Nombre;
 
-                ControlComboBox.SelectedItem = MidiOption.ControlOptions.Where(x => x.Key == wrapControladorMidi.NombreDispositivo).FirstOrDefault();
+                ControlComboBox.SelectedItem = MidiOption.InputOptions.Where(x => x.Key == wrapControladorMidi.NombreDispositivo).FirstOrDefault();
                 // Must follow the control selection, whose handler overwrites ValueComboBox with
                 // the option of the same key.
-                ValueComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == wrapControladorMidi.NombreDispositivoSalida).FirstOrDefault();
+                ValueComboBox.SelectedItem = MidiOption.OutputOptions.Where(x => x.Key == wrapControladorMidi.NombreDispositivoSalida).FirstOrDefault();
 
                 // Changing the preset runs ApplyPreset, which resets both radio buttons. The radio
                 // lines must stay after this line, or the stored MapeadoAbierto is lost.
@@ -122,7 +122,7 @@ namespace Holders
             // If no value option shares the key, FirstOrDefault gives null and the value selection
             // is cleared.
             if (seleccionado != null)
-                ValueComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == seleccionado.Key).FirstOrDefault();
+                ValueComboBox.SelectedItem = MidiOption.OutputOptions.Where(x => x.Key == seleccionado.Key).FirstOrDefault();
         }
 
         private void OnConfigChanged(object sender, ConfigChangedEventArgs e)

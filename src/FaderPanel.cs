@@ -30,8 +30,8 @@ namespace Holders
             DataContext = this;
             this.faderCountUpDown.ValueChanged += this.OnFaderValueChanged;
 
-            this.inputComboBox.ItemsSource = MidiOption.ControlOptions;
-            this.outputComboBox.ItemsSource = MidiOption.ValueOptions;
+            this.inputComboBox.ItemsSource = MidiOption.InputOptions;
+            this.outputComboBox.ItemsSource = MidiOption.OutputOptions;
             this.presetComboBox.ItemsSource = MidiControllerPreset.Presets;
             this.presetComboBox.SelectionChanged += new SelectionChangedEventHandler(presetComboBox_SelectionChanged);
 
@@ -117,8 +117,8 @@ namespace Holders
                 this.nameTextBox.Text = value.Nombre;
                 this.faderCountUpDown.Value = value.NumeroFaders;
 
-                this.inputComboBox.SelectedItem = MidiOption.ControlOptions.FirstOrDefault(item => item.Key == value.NombreDispositivo);
-                this.outputComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == value.NombreDispositivoSalida);
+                this.inputComboBox.SelectedItem = MidiOption.InputOptions.FirstOrDefault(item => item.Key == value.NombreDispositivo);
+                this.outputComboBox.SelectedItem = MidiOption.OutputOptions.FirstOrDefault(item => item.Key == value.NombreDispositivoSalida);
 
                 this.encodersCheckBox.IsChecked = value.Encoders;
                 this.motorizedFadersCheckBox.IsChecked = value.FadersMotorizados;
@@ -178,7 +178,7 @@ namespace Holders
             {
                 // If the output list has no matching Key, FirstOrDefault yields null and the
                 // output selection is cleared.
-                this.outputComboBox.SelectedItem = MidiOption.ValueOptions.FirstOrDefault(item => item.Key == selectedOption.Key);
+                this.outputComboBox.SelectedItem = MidiOption.OutputOptions.FirstOrDefault(item => item.Key == selectedOption.Key);
             }
         }
 
