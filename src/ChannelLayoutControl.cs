@@ -11,7 +11,7 @@ namespace Holders
     {
         private ConfiguracionXR configuracion;
 
-        private Dictionary<EvbeRo.ControladorVirtual.CanalesEnum, string> dict;
+        private Dictionary<EvbeRo.ControladorVirtual.CanalesEnum, string> etiquetas;
 
         private List<CanalesEnum> canales;
 
@@ -35,7 +35,7 @@ namespace Holders
         public int IdCustomLayout
         {
             get { return _idCustomLayout; }
-            set { _idCustomLayout = value; ChannelLabel.Content = "Layout: " + value; }
+            set { _idCustomLayout = value; LayoutLabel.Content = "Layout: " + value; }
         }
 
 
@@ -45,13 +45,13 @@ namespace Holders
         }
 
         /// <summary>
-        /// Texts 0 to 2 fill the Configure, Reset and Remove buttons. These texts are set only when
+        /// Texts 0 to 2 fill the Configure, AddBlank and Remove buttons. These texts are set only when
         /// ConfigChanged fires.
         /// </summary>
         private void UpdateButtonContents()
         {
             ConfigureButton.Content = VirtualControllerMap.Actions2.Texts[0];
-            ResetButton.Content = VirtualControllerMap.Actions2.Texts[1];
+            AddBlankButton.Content = VirtualControllerMap.Actions2.Texts[1];
             RemoveButton.Content = VirtualControllerMap.Actions2.Texts[2];
         }
 
@@ -63,27 +63,27 @@ namespace Holders
 
             this.ChannelPanel.Children.Clear();
 
-            dict = new Dictionary<CanalesEnum, string>();
+            etiquetas = new Dictionary<CanalesEnum, string>();
             // Every channel the picker can return gets a label: its name, unless set below.
-            foreach (CanalesEnum canal in Enum.GetValues(typeof(CanalesEnum))) dict[canal] = canal.ToString();
+            foreach (CanalesEnum canal in Enum.GetValues(typeof(CanalesEnum))) etiquetas[canal] = canal.ToString();
 
-            dict[CanalesEnum.Blank] = "-";
-            dict[CanalesEnum.Canal1] = "CH1";
-            dict[CanalesEnum.Canal2] = "CH2";
-            dict[CanalesEnum.Canal3] = "CH3";
-            dict[CanalesEnum.Canal4] = "CH4";
-            dict[CanalesEnum.Canal5] = "CH5";
-            dict[CanalesEnum.Canal6] = "CH6";
-            dict[CanalesEnum.Canal7] = "CH7";
-            dict[CanalesEnum.Canal8] = "CH8";
-            dict[CanalesEnum.Canal9] = "CH9";
-            dict[CanalesEnum.Canal10] = "CH10";
-            dict[CanalesEnum.Canal11] = "CH11";
-            dict[CanalesEnum.Canal12] = "CH12";
-            dict[CanalesEnum.Canal13] = "CH13";
-            dict[CanalesEnum.Canal14] = "CH14";
-            dict[CanalesEnum.Canal15] = "CH15";
-            dict[CanalesEnum.Canal16] = "CH16";
+            etiquetas[CanalesEnum.Blank] = "-";
+            etiquetas[CanalesEnum.Canal1] = "CH1";
+            etiquetas[CanalesEnum.Canal2] = "CH2";
+            etiquetas[CanalesEnum.Canal3] = "CH3";
+            etiquetas[CanalesEnum.Canal4] = "CH4";
+            etiquetas[CanalesEnum.Canal5] = "CH5";
+            etiquetas[CanalesEnum.Canal6] = "CH6";
+            etiquetas[CanalesEnum.Canal7] = "CH7";
+            etiquetas[CanalesEnum.Canal8] = "CH8";
+            etiquetas[CanalesEnum.Canal9] = "CH9";
+            etiquetas[CanalesEnum.Canal10] = "CH10";
+            etiquetas[CanalesEnum.Canal11] = "CH11";
+            etiquetas[CanalesEnum.Canal12] = "CH12";
+            etiquetas[CanalesEnum.Canal13] = "CH13";
+            etiquetas[CanalesEnum.Canal14] = "CH14";
+            etiquetas[CanalesEnum.Canal15] = "CH15";
+            etiquetas[CanalesEnum.Canal16] = "CH16";
 
             ActionCollection.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
 
@@ -120,7 +120,7 @@ namespace Holders
         /// <summary>
         /// Empties the whole layout, not just the selection, and reports the change.
         /// </summary>
-        public void ClearSelection()
+        public void ClearLayout()
         {
             ChannelPanel.Children.Clear();
             canales.Clear();
@@ -131,7 +131,7 @@ namespace Holders
 
         /// <summary>
         /// canales and ChannelPanel.Children are kept parallel: slot i in one is button i in the
-        /// other. Each label is the channel name followed by its 1-based position, so a NINGUNO
+        /// other. Each label is the channel name followed by its 1-based position, so a Blank
         /// slot in third place reads "-3".
         /// </summary>
         private void UpdateButtonLabels()
@@ -139,10 +139,10 @@ namespace Holders
             int index = 0;
             foreach (var item in this.ChannelPanel.Children)
             {
-                ToggleButton b = item as ToggleButton;
-                if (b != null)
+                ToggleButton boton = item as ToggleButton;
+                if (boton != null)
                 {
-                    ((TextBlock)b.Content).Text = dict[canales[index]] + (index + 1);
+                    ((TextBlock)boton.Content).Text = etiquetas[canales[index]] + (index + 1);
                 }
                 index += 1;
             }
@@ -154,12 +154,12 @@ namespace Holders
         private void AddButton(CanalesEnum canal)
         {
             var toggleButton = new ToggleButton();
-            var myTextBlock = new TextBlock();
-            myTextBlock.TextAlignment = TextAlignment.Center;
-            toggleButton.Content = myTextBlock;
+            var textBlock = new TextBlock();
+            textBlock.TextAlignment = TextAlignment.Center;
+            toggleButton.Content = textBlock;
             toggleButton.Width = 50;
             toggleButton.Height = 50;
-            var index = this.ChannelPanel.Children.Add(toggleButton);
+            this.ChannelPanel.Children.Add(toggleButton);
             toggleButton.Click += new RoutedEventHandler(ChannelButton_Click);
         }
 
@@ -203,7 +203,7 @@ namespace Holders
             if (result == true)
             {
                 List<CanalesEnum> selected = selectWindow.Canales;
-                // Walks backwards so RemoveAt does not shift slots not yet visited. NINGUNO slots
+                // Walks backwards so RemoveAt does not shift slots not yet visited. Blank slots
                 // are always kept, whatever the dialog returned.
                 for (int i = canales.Count - 1; i >= 0; i--)
                 {
@@ -240,7 +240,7 @@ namespace Holders
             }
         }
 
-        void ResetButton_Click(object sender, RoutedEventArgs e)
+        void AddBlankButton_Click(object sender, RoutedEventArgs e)
         {
             canales.Add(CanalesEnum.Blank);
             AddButton(CanalesEnum.Blank);
@@ -268,11 +268,11 @@ namespace Holders
             {
                 // The slot is removed and reinserted at the same index in both lists, so they stay
                 // in step. Moving index 2 up puts it at index 1.
-                CanalesEnum t = canales[lastIndexButtonPressed];
+                CanalesEnum canal = canales[lastIndexButtonPressed];
                 canales.RemoveAt(lastIndexButtonPressed);
                 this.ChannelPanel.Children.RemoveAt(lastIndexButtonPressed);
                 lastIndexButtonPressed -= 1;
-                canales.Insert(lastIndexButtonPressed, t);
+                canales.Insert(lastIndexButtonPressed, canal);
                 this.ChannelPanel.Children.Insert(lastIndexButtonPressed, lastClicked);
                 UpdateButtonLabels();
                 RaiseLayoutChanged();
@@ -284,11 +284,11 @@ namespace Holders
             // The last slot is Children.Count - 1, so it cannot move further down.
             if (lastClicked != null && lastIndexButtonPressed < (this.ChannelPanel.Children.Count - 1))
             {
-                CanalesEnum t = canales[lastIndexButtonPressed];
+                CanalesEnum canal = canales[lastIndexButtonPressed];
                 canales.RemoveAt(lastIndexButtonPressed);
                 this.ChannelPanel.Children.RemoveAt(lastIndexButtonPressed);
                 lastIndexButtonPressed += 1;
-                canales.Insert(lastIndexButtonPressed, t);
+                canales.Insert(lastIndexButtonPressed, canal);
                 this.ChannelPanel.Children.Insert(lastIndexButtonPressed, lastClicked);
                 UpdateButtonLabels();
                 RaiseLayoutChanged();
