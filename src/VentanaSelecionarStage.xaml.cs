@@ -18,7 +18,7 @@ namespace Holders
     {
         private List<ControladorVirtual.CanalesEnum> canalesElegidos;
 
-        private Dictionary<ControladorVirtual.CanalesEnum, ToggleButton> canalesSelectore;
+        private Dictionary<ControladorVirtual.CanalesEnum, ToggleButton> selectoresCanales;
 
         public ChannelSelectWindow()
         {
@@ -55,92 +55,92 @@ namespace Holders
 
             // Maps each channel value to its toggle. Add throws on a duplicate key, so every
             // channel must appear exactly once.
-            this.canalesSelectore = new Dictionary<ControladorVirtual.CanalesEnum, ToggleButton>();
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal1, ChannelToggle01);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal2, ChannelToggle02);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal3, ChannelToggle03);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal4, ChannelToggle04);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal5, ChannelToggle05);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal6, ChannelToggle06);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal7, ChannelToggle07);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal8, ChannelToggle08);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal9, ChannelToggle09);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal10, ChannelToggle10);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal11, ChannelToggle11);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal12, ChannelToggle12);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal13, ChannelToggle13);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal14, ChannelToggle14);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal15, ChannelToggle15);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal16, ChannelToggle16);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal17, ChannelToggle17);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal18, ChannelToggle18);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal19, ChannelToggle19);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal20, ChannelToggle20);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal21, ChannelToggle21);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal22, ChannelToggle22);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal23, ChannelToggle23);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal24, ChannelToggle24);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal25, ChannelToggle25);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal26, ChannelToggle26);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal27, ChannelToggle27);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal28, ChannelToggle28);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal29, ChannelToggle29);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal30, ChannelToggle30);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal31, ChannelToggle31);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Canal32, ChannelToggle32);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux, ChannelToggle33);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux1, ChannelToggle34);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux2, ChannelToggle35);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux3, ChannelToggle36);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux4, ChannelToggle37);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux5, ChannelToggle38);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux6, ChannelToggle39);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux7, ChannelToggle40);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.Aux8, ChannelToggle41);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX1L, ChannelToggle42);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX1R, ChannelToggle43);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX2L, ChannelToggle44);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX2R, ChannelToggle45);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX3L, ChannelToggle46);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX3R, ChannelToggle47);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX4L, ChannelToggle48);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX4R, ChannelToggle49);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX1, ChannelToggle50);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX2, ChannelToggle51);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX3, ChannelToggle52);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.FX4, ChannelToggle53);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus1, ChannelToggle54);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus2, ChannelToggle55);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus3, ChannelToggle56);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus4, ChannelToggle57);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus5, ChannelToggle58);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus6, ChannelToggle59);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus7, ChannelToggle60);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus8, ChannelToggle61);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus9, ChannelToggle62);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus10, ChannelToggle63);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus11, ChannelToggle64);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterBus12, ChannelToggle65);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterFX1, ChannelToggle66);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterFX2, ChannelToggle67);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterFX3, ChannelToggle68);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterFX4, ChannelToggle69);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMainLR, ChannelToggle70);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA1, ChannelToggle71);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA2, ChannelToggle72);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA3, ChannelToggle73);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA4, ChannelToggle74);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA5, ChannelToggle75);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA6, ChannelToggle76);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA7, ChannelToggle77);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.DCA8, ChannelToggle78);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix1, ChannelToggle79);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix2, ChannelToggle80);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix3, ChannelToggle81);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix4, ChannelToggle82);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix5, ChannelToggle83);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMatrix6, ChannelToggle84);
-            this.canalesSelectore.Add(ControladorVirtual.CanalesEnum.MasterMC, ChannelToggle85);
+            this.selectoresCanales = new Dictionary<ControladorVirtual.CanalesEnum, ToggleButton>();
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal1, ChannelToggle01);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal2, ChannelToggle02);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal3, ChannelToggle03);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal4, ChannelToggle04);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal5, ChannelToggle05);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal6, ChannelToggle06);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal7, ChannelToggle07);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal8, ChannelToggle08);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal9, ChannelToggle09);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal10, ChannelToggle10);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal11, ChannelToggle11);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal12, ChannelToggle12);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal13, ChannelToggle13);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal14, ChannelToggle14);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal15, ChannelToggle15);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal16, ChannelToggle16);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal17, ChannelToggle17);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal18, ChannelToggle18);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal19, ChannelToggle19);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal20, ChannelToggle20);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal21, ChannelToggle21);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal22, ChannelToggle22);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal23, ChannelToggle23);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal24, ChannelToggle24);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal25, ChannelToggle25);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal26, ChannelToggle26);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal27, ChannelToggle27);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal28, ChannelToggle28);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal29, ChannelToggle29);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal30, ChannelToggle30);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal31, ChannelToggle31);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Canal32, ChannelToggle32);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Aux, ChannelToggle33);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Aux1, ChannelToggle34);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Aux2, ChannelToggle35);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Aux3, ChannelToggle36);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Aux4, ChannelToggle37);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Aux5, ChannelToggle38);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Aux6, ChannelToggle39);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Aux7, ChannelToggle40);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.Aux8, ChannelToggle41);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX1L, ChannelToggle42);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX1R, ChannelToggle43);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX2L, ChannelToggle44);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX2R, ChannelToggle45);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX3L, ChannelToggle46);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX3R, ChannelToggle47);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX4L, ChannelToggle48);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX4R, ChannelToggle49);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX1, ChannelToggle50);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX2, ChannelToggle51);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX3, ChannelToggle52);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.FX4, ChannelToggle53);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus1, ChannelToggle54);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus2, ChannelToggle55);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus3, ChannelToggle56);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus4, ChannelToggle57);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus5, ChannelToggle58);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus6, ChannelToggle59);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus7, ChannelToggle60);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus8, ChannelToggle61);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus9, ChannelToggle62);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus10, ChannelToggle63);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus11, ChannelToggle64);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterBus12, ChannelToggle65);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterFX1, ChannelToggle66);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterFX2, ChannelToggle67);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterFX3, ChannelToggle68);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterFX4, ChannelToggle69);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterMainLR, ChannelToggle70);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.DCA1, ChannelToggle71);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.DCA2, ChannelToggle72);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.DCA3, ChannelToggle73);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.DCA4, ChannelToggle74);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.DCA5, ChannelToggle75);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.DCA6, ChannelToggle76);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.DCA7, ChannelToggle77);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.DCA8, ChannelToggle78);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterMatrix1, ChannelToggle79);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterMatrix2, ChannelToggle80);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterMatrix3, ChannelToggle81);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterMatrix4, ChannelToggle82);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterMatrix5, ChannelToggle83);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterMatrix6, ChannelToggle84);
+            this.selectoresCanales.Add(ControladorVirtual.CanalesEnum.MasterMC, ChannelToggle85);
 
             if (configuracion.ModeloMezclador == ModeloMezcladorDigitalEnum.XR12)
             {
@@ -149,11 +149,11 @@ namespace Holders
                 // or the cast throws.
                 for (int i = 0; i < 4; i += 3)
                 {
-                    ControladorVirtual.CanalesEnum cev = (ControladorVirtual.CanalesEnum)(25 + i);
-                    ToggleButton tb = canalesSelectore[cev];
+                    ControladorVirtual.CanalesEnum canal = (ControladorVirtual.CanalesEnum)(25 + i);
+                    ToggleButton selector = selectoresCanales[canal];
 
-                    Grid.SetRow((Border)tb.Parent, 2);
-                    Grid.SetColumn((Border)tb.Parent, 12 + i);
+                    Grid.SetRow((Border)selector.Parent, 2);
+                    Grid.SetColumn((Border)selector.Parent, 12 + i);
                 }
 
                 // Asks the grid to measure again after its children have moved cells.
@@ -162,7 +162,7 @@ namespace Holders
 
             // Toggles the model doesn't support are collapsed, not removed, so they stay in the
             // map and can still be set.
-            foreach (var kvp in canalesSelectore)
+            foreach (var kvp in selectoresCanales)
             {
                 kvp.Value.Visibility = ChannelRules.IsChannelAvailable(configuracion.ModeloMezclador, kvp.Key) ? Visibility.Visible : Visibility.Collapsed;
             }
@@ -206,7 +206,7 @@ namespace Holders
         /// </summary>
         private void buttonOK_Click(object sender, RoutedEventArgs e)
         {
-            CloseAdvanced();
+            LeerToggles();
             this.DialogResult = true;
             this.Close();
         }
@@ -217,21 +217,21 @@ namespace Holders
         }
 
         /// <summary>
-        /// Clears every toggle first, so only channels in Canales end up checked. noStage has no
+        /// Clears every toggle first, so only channels in Canales end up checked. Blank has no
         /// toggle and is skipped. Any other value that is not a key in the map throws.
         /// </summary>
         private void ActualizarToggles()
         {
-            foreach (ToggleButton tb in this.canalesSelectore.Values)
+            foreach (ToggleButton selector in this.selectoresCanales.Values)
             {
-                tb.IsChecked = false;
+                selector.IsChecked = false;
             }
 
-            foreach (ControladorVirtual.CanalesEnum cev in this.Canales)
+            foreach (ControladorVirtual.CanalesEnum canal in this.Canales)
             {
-                if (cev != ControladorVirtual.CanalesEnum.Blank)
+                if (canal != ControladorVirtual.CanalesEnum.Blank)
                 {
-                    this.canalesSelectore[cev].IsChecked = true;
+                    this.selectoresCanales[canal].IsChecked = true;
                 }
             }
         }
@@ -240,21 +240,21 @@ namespace Holders
         /// Rebuilds Canales from the toggles in enum declaration order, not in the order the user
         /// clicked. An empty result is returned when nothing is ticked.
         /// </summary>
-        private void CloseAdvanced()
+        private void LeerToggles()
         {
             this.Canales.Clear();
 
-            foreach (ControladorVirtual.CanalesEnum cev in Enum.GetValues(typeof(ControladorVirtual.CanalesEnum)))
+            foreach (ControladorVirtual.CanalesEnum canal in Enum.GetValues(typeof(ControladorVirtual.CanalesEnum)))
             {
-                if (this.canalesSelectore.ContainsKey(cev))
+                if (this.selectoresCanales.ContainsKey(canal))
                 {
-                    // noStage and the enum's default value are never returned, even if a toggle is
+                    // Blank and the enum's default value are never returned, even if a toggle is
                     // mapped to them.
-                    if (cev != ControladorVirtual.CanalesEnum.Blank && cev != default(ControladorVirtual.CanalesEnum))
+                    if (canal != ControladorVirtual.CanalesEnum.Blank && canal != default(ControladorVirtual.CanalesEnum))
                     {
-                        if (this.canalesSelectore[cev].IsChecked == true)
+                        if (this.selectoresCanales[canal].IsChecked == true)
                         {
-                            this.Canales.Add(cev);
+                            this.Canales.Add(canal);
                         }
                     }
                 }
