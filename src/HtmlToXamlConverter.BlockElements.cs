@@ -123,7 +123,7 @@ namespace Holders
         /// </summary>
         private static XmlElement ResolveTarget(XmlElement result)
         {
-            return cachedElement != null ? cachedElement : result;
+            return fragmentElement != null ? fragmentElement : result;
         }
     }
 

@@ -17,7 +17,7 @@ namespace Holders
 		{
 			if (_node is XmlComment)
 			{
-				TrackLeadingComment((XmlComment)_node, null);
+				TrackFragmentMarker((XmlComment)_node, null);
 			}
 			else
 			{

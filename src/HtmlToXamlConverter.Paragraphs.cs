@@ -88,7 +88,7 @@ namespace Holders
             {
                // Comments here are tracked with a null parent, so they can clear the cached
                // element but never set it.
-               TrackLeadingComment((XmlComment)node, null);
+               TrackFragmentMarker((XmlComment)node, null);
             }
             else if (node is XmlText)
             {
@@ -126,7 +126,7 @@ namespace Holders
       {
          if (node is XmlComment)
          {
-            TrackLeadingComment((XmlComment)node, parent);
+            TrackFragmentMarker((XmlComment)node, parent);
             return;
          }
 
@@ -261,20 +261,20 @@ namespace Holders
 
          parent.AppendChild(xmlElement);
       }
-      private static void TrackLeadingComment(XmlComment comment, XmlElement parent)
+      private static void TrackFragmentMarker(XmlComment comment, XmlElement parent)
       {
          // This marker always replaces the cached element, even with null.
          if (comment.Value == Messages.Get(12931))
          {
-            cachedElement = parent;
+            fragmentElement = parent;
             return;
          }
 
          // This marker records only the first non-null parent and never overwrites an existing
          // one.
-         if (comment.Value == Messages.Get(12958) && cachedElement == null && parent != null)
+         if (comment.Value == Messages.Get(12958) && fragmentElement == null && parent != null)
          {
-            cachedElement = parent;
+            fragmentElement = parent;
          }
 
       }

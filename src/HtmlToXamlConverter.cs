@@ -8,7 +8,7 @@ namespace Holders {
     using System.Xml;
 
     public static partial class HtmlToXamlConverter {
-        private static XmlElement cachedElement;
+        private static XmlElement fragmentElement;
         private static List<string> preservedNames;
         public static string Text01;
         public static string Text02;
@@ -94,9 +94,9 @@ namespace Holders {
             XmlElement result = (new XmlDocument()).CreateElement(null, rootName, namespaceUri);
             StyleSheet styleSheet = new StyleSheet(source);
             List<XmlElement> collected = new List<XmlElement>(KeyFactory.Get(4084));
-            // cachedElement is static and shared by every call. It is cleared here, before
+            // fragmentElement is static and shared by every call. It is cleared here, before
             // TransformNode runs, so no element left from an earlier call is seen.
-            cachedElement = null;
+            fragmentElement = null;
             TransformNode(result, source, new Hashtable(), styleSheet, collected);
             if (!isDevice) {
                 // Only presets are narrowed. A device result keeps the whole copied tree.
