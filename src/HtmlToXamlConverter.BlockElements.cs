@@ -83,8 +83,8 @@ namespace Holders
             Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
             XmlElement table = parent.OwnerDocument.CreateElement(null, Messages.Get(7355), namespaceUri);
             ApplySettings(table, elementSettings, true);
-            ArrayList columnEdges = SelectOptimalColumns(source, styleSheet);
-            ApplyRowSpans(source, table, columnEdges, childSettings, styleSheet, elementStack);
+            ArrayList columnEdges = MeasureColumnEdges(source, styleSheet);
+            WriteColumns(source, table, columnEdges, childSettings, styleSheet, elementStack);
             XmlNode node = source.FirstChild;
             while (node != null)
             {

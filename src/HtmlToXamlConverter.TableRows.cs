@@ -8,7 +8,7 @@ namespace Holders
 {
     public static partial class HtmlToXamlConverter
     {
-        private static void ApplyRowSpans(XmlElement aSourceElement, XmlElement aResultElement, ArrayList aColumnEdges, Hashtable aSettings, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
+        private static void WriteColumns(XmlElement aSourceElement, XmlElement aResultElement, ArrayList aColumnEdges, Hashtable aSettings, StyleSheet aStyleSheet, List<XmlElement> aElementStack)
         {
             if (null != aColumnEdges)
             {
@@ -218,7 +218,7 @@ namespace Holders
         /// Returns null when the table is empty, when a cell-level node sits directly under it, or
         /// when a width helper reports -1. A null result sends callers down the span-free path.
         /// </summary>
-        private static ArrayList SelectOptimalColumns(XmlElement aTableElement, StyleSheet aStyleSheet)
+        private static ArrayList MeasureColumnEdges(XmlElement aTableElement, StyleSheet aStyleSheet)
         {
             if (!aTableElement.HasChildNodes)
             {
