@@ -73,7 +73,7 @@ namespace Holders
             if (ConfigurationList.SelectedItems.Count == 0)
             {
                 // The dialog stays open with no result until something is chosen.
-                MessageBoxResult resultado = MessageBox.Show(this, "Debe seleccionar al menos un elemento.");
+                MessageBox.Show(this, "Debe seleccionar al menos un elemento.");
                 return;
             }
             this.Configuraciones = new List<Configuracion>();

@@ -305,17 +305,17 @@ namespace Holders
         {
             // The dialog result is not used; the owner window keeps the dialog on top of the
             // panel's window.
-            bool? b = new DocumentWindow(Window.GetWindow(this)).ShowDialog();
+            new DocumentWindow(Window.GetWindow(this)).ShowDialog();
         }
 
         private void infoImage_Clicked(object sender, MouseButtonEventArgs e)
         {
-            bool? b = new InfoWindow(Window.GetWindow(this)).ShowDialog();
+            new InfoWindow(Window.GetWindow(this)).ShowDialog();
         }
 
         private void controllerInfoImage_Clicked(object sender, MouseButtonEventArgs e)
         {
-            bool? b = new ControllerInfoWindow(Window.GetWindow(this), ModelosControladoresMIDIEnum.MCUXTPOWERED).ShowDialog();
+            new ControllerInfoWindow(Window.GetWindow(this), ModelosControladoresMIDIEnum.MCUXTPOWERED).ShowDialog();
         }
     }
 }

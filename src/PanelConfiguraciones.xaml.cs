@@ -172,7 +172,7 @@ namespace Holders
             for (int i = 0; i < total; i++)
             {
                 MidiControllerSettings ctrl = (MidiControllerSettings)configuracion.ControladoresMIDI[i];
-                if ((int)ctrl.Zona == 0)
+                if (ctrl.Zona == ZonasControladoresEnum.FaderBank)
                 {
                     strips.Add(ctrl);
                 }
@@ -573,7 +573,7 @@ namespace Holders
                             bool habilitado;
                             if (habilitados.TryGetValue(controlador.Nombre, out habilitado))
                             {
-                                if (controlador.Habilitado != habilitado && (int)controlador.Zona == 0)
+                                if (controlador.Habilitado != habilitado && controlador.Zona == ZonasControladoresEnum.FaderBank)
                                 {
                                     habilitacionCambiada = true;
                                 }
