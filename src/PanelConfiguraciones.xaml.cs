@@ -289,7 +289,7 @@ namespace Holders
             btnCancelar.Content = LanguageResourceHelper.Get("LID_SVAL_Cancelar");
             grpControladoresMIDI.Header = LanguageResourceHelper.Get("LID_SVAL_ControladoresMIDI");
             lblModeloMezcladoraCombo.Content = LanguageResourceHelper.Get("LID_SVAL_ModeloMezcladora");
-            lblModeloControladores.Content = LanguageResourceHelper.Get("LID_SVAL_CapasCanales");
+            lblCapasCanales.Content = LanguageResourceHelper.Get("LID_SVAL_CapasCanales");
             lblCapasEfectos.Content = LanguageResourceHelper.Get("LID_SVAL_CapasEfectos");
         }
 
@@ -366,7 +366,7 @@ namespace Holders
             {
                 texto = String.Format(LanguageResourceHelper.Get("LID_SVAL_CanalesAsignados"), nCanales - 1);
             }
-            lblCanalSeleccionado.Content = texto;
+            lblCanalesAsignados.Content = texto;
         }
         #endregion
 
