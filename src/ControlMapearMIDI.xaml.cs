@@ -37,8 +37,8 @@ namespace Holders
 
             // Lets the XAML binding {Binding Color} on ColorBorder resolve against this control.
             DataContext = this;
-            InputPortComboBox.ItemsSource = MidiOption.ControlOptions;
-            OutputPortComboBox.ItemsSource = MidiOption.ValueOptions;
+            InputPortComboBox.ItemsSource = MidiOption.InputOptions;
+            OutputPortComboBox.ItemsSource = MidiOption.OutputOptions;
             PresetComboBox.ItemsSource = MidiControllerPreset.Presets;
             PresetComboBox.SelectionChanged += PresetComboBox_SelectionChanged;
             ResetControls();
@@ -97,10 +97,10 @@ namespace Holders
                 controladorMidi = controlador;
                 NameTextBox.Text = controlador.Nombre;
 
-                InputPortComboBox.SelectedItem = MidiOption.ControlOptions.Where(x => x.Key == controlador.NombreDispositivo).FirstOrDefault();
+                InputPortComboBox.SelectedItem = MidiOption.InputOptions.Where(x => x.Key == controlador.NombreDispositivo).FirstOrDefault();
                 // Must follow the control selection, whose handler overwrites OutputPortComboBox with
                 // the option of the same key.
-                OutputPortComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == controlador.NombreDispositivoSalida).FirstOrDefault();
+                OutputPortComboBox.SelectedItem = MidiOption.OutputOptions.Where(x => x.Key == controlador.NombreDispositivoSalida).FirstOrDefault();
 
                 // Changing the preset runs ApplyPreset, which resets both radio buttons. The radio
                 // lines must stay after this line, or the stored MapeadoAbierto is lost.
@@ -122,7 +122,7 @@ namespace Holders
             // If no value option shares the key, FirstOrDefault gives null and the value selection
             // is cleared.
             if (seleccionado != null)
-                OutputPortComboBox.SelectedItem = MidiOption.ValueOptions.Where(x => x.Key == seleccionado.Key).FirstOrDefault();
+                OutputPortComboBox.SelectedItem = MidiOption.OutputOptions.Where(x => x.Key == seleccionado.Key).FirstOrDefault();
         }
 
         private void OnConfigChanged(object sender, ConfigChangedEventArgs e)

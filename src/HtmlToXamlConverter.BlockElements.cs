@@ -7,7 +7,7 @@ using System.Xml;
 
 namespace Holders
 {
-    public static partial class ArrayLayoutSolver
+    public static partial class HtmlToXamlConverter
     {
         /// <summary>
         /// Writes each setting whose key, letters only, names a property of the element kind
@@ -58,17 +58,17 @@ namespace Holders
         /// <summary>
         /// A list: each child element becomes one paragraph in parent, under the list's settings.
         /// </summary>
-        private static void MergeChildren(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+        private static void MergeList(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
         {
             Hashtable elementSettings;
-            Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-            for (XmlNode child = StaticHolder094.Invoke(source); child != null; child = NextSiblingAccessor.Invoke(child))
+            Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
+            for (XmlNode child = source.FirstChild; child != null; child = child.NextSibling)
             {
                 if (child is XmlElement)
                 {
-                    SingletonHolder113.Invoke(elementStack, (XmlElement)child);
-                    MergeUnmatchedElement(parent, (XmlElement)child, childSettings, xmlSettings, elementStack);
-                    ListRemover.Invoke(elementStack, InstanceHolder121.Invoke(elementStack) - 1);
+                    elementStack.Add((XmlElement)child);
+                    MergeParagraph(parent, (XmlElement)child, childSettings, styleSheet, elementStack);
+                    elementStack.RemoveAt(elementStack.Count - 1);
                 }
             }
         }
@@ -77,34 +77,34 @@ namespace Holders
         /// A table: its columns are measured, then its row groups and rows are written into one
         /// element. Returns the table itself, the last node consumed.
         /// </summary>
-        private static XmlNode FindAndMergeChild(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+        private static XmlNode MergeTable(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
         {
             Hashtable elementSettings;
-            Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, xmlSettings, elementStack);
-            XmlElement table = XmlElementFactory.Invoke(InstanceHolder95.Invoke(parent), null, Messages.Get(7355), namespaceUri);
+            Hashtable childSettings = MergeSectionSettings(source, settings, out elementSettings, styleSheet, elementStack);
+            XmlElement table = parent.OwnerDocument.CreateElement(null, Messages.Get(7355), namespaceUri);
             ApplySettings(table, elementSettings, true);
-            ArrayList columnEdges = SelectOptimalColumns(source, xmlSettings);
-            ApplyRowSpans(source, table, columnEdges, childSettings, xmlSettings, elementStack);
-            XmlNode node = StaticHolder094.Invoke(source);
+            ArrayList columnEdges = MeasureColumnEdges(source, styleSheet);
+            WriteColumns(source, table, columnEdges, childSettings, styleSheet, elementStack);
+            XmlNode node = source.FirstChild;
             while (node != null)
             {
                 if (node.LocalName == Messages.GetString(9494))
                 {
                     // A row group: its rows are merged under the group's own settings.
-                    SingletonHolder113.Invoke(elementStack, (XmlElement)node);
+                    elementStack.Add((XmlElement)node);
                     Hashtable groupSettings;
-                    Hashtable groupChildSettings = MergeSectionSettings((XmlElement)node, childSettings, out groupSettings, xmlSettings, elementStack);
-                    ProcessColumnGroup(table, StaticHolder094.Invoke(node), groupChildSettings, columnEdges, xmlSettings, elementStack);
-                    ListRemover.Invoke(elementStack, InstanceHolder121.Invoke(elementStack) - 1);
-                    node = NextSiblingAccessor.Invoke(node);
+                    Hashtable groupChildSettings = MergeSectionSettings((XmlElement)node, childSettings, out groupSettings, styleSheet, elementStack);
+                    ProcessColumnGroup(table, node.FirstChild, groupChildSettings, columnEdges, styleSheet, elementStack);
+                    elementStack.RemoveAt(elementStack.Count - 1);
+                    node = node.NextSibling;
                 }
                 else
                 {
                     // Rows straight under the table run up to the next row group.
-                    node = ProcessColumnGroup(table, node, childSettings, columnEdges, xmlSettings, elementStack);
+                    node = ProcessColumnGroup(table, node, childSettings, columnEdges, styleSheet, elementStack);
                 }
             }
-            if (NodeHasChildren.Invoke(table))
+            if (table.HasChildNodes)
             {
                 parent.AppendChild(table);
             }
@@ -114,7 +114,7 @@ namespace Holders
         /// <summary>
         /// An image: nothing is written, as the program ships no image its texts could name.
         /// </summary>
-        private static void MergeElement(XmlElement parent, XmlElement source, Hashtable settings, XmlSettings xmlSettings, List<XmlElement> elementStack)
+        private static void MergeImage(XmlElement parent, XmlElement source, Hashtable settings, StyleSheet styleSheet, List<XmlElement> elementStack)
         {
         }
 
@@ -123,33 +123,33 @@ namespace Holders
         /// </summary>
         private static XmlElement ResolveTarget(XmlElement result)
         {
-            return cachedElement != null ? cachedElement : result;
+            return fragmentElement != null ? fragmentElement : result;
         }
     }
 
-    /// <summary>Name tests of the source markup: inline (primary) and block (secondary) elements.</summary>
+    /// <summary>Name tests of the source markup: inline and block elements.</summary>
     internal static class ReservedNameChecks
     {
         // The inline names are the ones whose formatting MergeSectionSettings reads, and the link.
-        private static readonly int[] primary = { 9637, 4938, 5239, 9584, 4987, 9715, 9630, 9735, 5422, 30, 9684, 9542 };
+        private static readonly int[] inlineNames = { 9637, 4938, 5239, 9584, 4987, 9715, 9630, 9735, 5422, 30, 9684, 9542 };
         // The block names are the ones TransformNode routes to a block builder.
-        private static readonly int[] secondary = { 8173, 9766, 9806, 9818, 9862, 9745, 9775, 5573, 9790, 9491, 9827, 9832, 9837, 9842, 9847, 9852, 12778, 9880, 9476, 9813, 9481, 9897, 9857, 9902, 9799, 4597, 9486 };
+        private static readonly int[] blockNames = { 8173, 9766, 9806, 9818, 9862, 9745, 9775, 5573, 9790, 9491, 9827, 9832, 9837, 9842, 9847, 9852, 12778, 9880, 9476, 9813, 9481, 9897, 9857, 9902, 9799, 4597, 9486 };
 
-        public static bool IsPrimary(string name)
+        public static bool IsInline(string name)
         {
-            return IsOneOf(name, primary);
+            return IsOneOf(name, inlineNames);
         }
 
-        public static bool IsSecondary(string name)
+        public static bool IsBlock(string name)
         {
-            return IsOneOf(name, secondary);
+            return IsOneOf(name, blockNames);
         }
 
         private static bool IsOneOf(string name, int[] ids)
         {
             foreach (int id in ids)
             {
-                if (StringEqualityChecker.AreEqual(name, Messages.Get(id)))
+                if (name == Messages.Get(id))
                 {
                     return true;
                 }
@@ -162,12 +162,12 @@ namespace Holders
     /// Reads an element's style entries into its section settings: first the style-sheet rules
     /// that match it, then its own style attribute, so its own entries win.
     /// </summary>
-    internal static class ResultCollector
+    internal static class StyleCollector
     {
-        public static void Collect(XmlElement element, string name, XmlSettings settings, Hashtable sectionSettings, List<XmlElement> elements)
+        public static void Collect(XmlElement element, string name, StyleSheet styleSheet, Hashtable sectionSettings, List<XmlElement> elements)
         {
-            AddEntries(sectionSettings, settings.FindMatchingValue(name, elements));
-            AddEntries(sectionSettings, ArrayLayoutSolver.FindNodeValue(element, Messages.GetString(16)));
+            AddEntries(sectionSettings, styleSheet.FindMatchingValue(name, elements));
+            AddEntries(sectionSettings, HtmlToXamlConverter.FindNodeValue(element, Messages.GetString(16)));
         }
 
         // The same entry and pair separators as the style text read by FindKeyValue.
@@ -177,12 +177,12 @@ namespace Holders
             {
                 return;
             }
-            foreach (string entry in SharedHolder04.Invoke(text, new[] { (char)KeyFactory.GetInt32(5364) }))
+            foreach (string entry in text.Split(new[] { (char)KeyFactory.GetInt32(5364) }))
             {
-                string[] parts = SharedHolder04.Invoke(entry, new[] { (char)KeyFactory.GetInt32(5380) });
+                string[] parts = entry.Split(new[] { (char)KeyFactory.GetInt32(5380) });
                 if (parts.Length == KeyFactory.GetInt32(5384))
                 {
-                    TableWriter.SetItem(sectionSettings, SharedHolder104.Invoke(SharedHolder332.Invoke(parts[KeyFactory.GetInt32(5388)])), SharedHolder332.Invoke(parts[KeyFactory.GetInt32(5392)]));
+                    sectionSettings[parts[KeyFactory.GetInt32(5388)].Trim().ToUpper()] = parts[KeyFactory.GetInt32(5392)].Trim();
                 }
             }
         }
