@@ -147,7 +147,7 @@ namespace Holders
 
             // The handler is static, so this subscription holds no instance alive. Until the event
             // first fires, _effectNames stays null and EffectNames returns null.
-            TextTables.ConfigChanged += new ConfigChangedHandler(OnConfigChanged);
+            TextTables.ConfigurationChanged += new ConfigChangedHandler(OnConfigChanged);
         }
 
         /// <summary>
@@ -428,8 +428,8 @@ namespace Holders
             {
                 { (CapasEfectosEnum)ConstantTable.GetValue(20788), StringTable.GetString(110065) },
                 { (CapasEfectosEnum)ConstantTable.GetValue(20792), StringTable.GetString(110074) },
-                { (CapasEfectosEnum)ConstantTable.GetValue(20796), VirtualControllerMap.Tables.Labels[ConstantTable.GetValue(20800)] },
-                { (CapasEfectosEnum)ConstantTable.GetValue(20804), VirtualControllerMap.Tables.Labels[ConstantTable.GetValue(20808)] },
+                { (CapasEfectosEnum)ConstantTable.GetValue(20796), VirtualControllerMap.Tables.Textos[ConstantTable.GetValue(20800)] },
+                { (CapasEfectosEnum)ConstantTable.GetValue(20804), VirtualControllerMap.Tables.Textos[ConstantTable.GetValue(20808)] },
                 { (CapasEfectosEnum)ConstantTable.GetValue(20812), StringTable.GetString(32018) },
                 { (CapasEfectosEnum)ConstantTable.GetValue(20816), StringTable.GetString(110083) },
                 { (CapasEfectosEnum)ConstantTable.GetValue(20820), StringTable.GetString(110098) }

@@ -17,21 +17,21 @@ public class ConfigTests
         TextTables tables = NewTables(out CatalogTexts catalog, out TableTexts table);
         int raised = 0;
         ConfigChangedHandler handler = (sender, e) => raised++;
-        TextTables.GuardadoCambiado += handler;
+        TextTables.ConfigurationChanged += handler;
         try
         {
             TextTables.Load("Table");
-            Assert.Same(table.Textos, tables.Texts);
+            Assert.Same(table.Textos, tables.Textos);
             // An empty setting keeps the language and still refreshes the texts.
-            TextTables.Initialize("");
+            TextTables.Load("");
             Assert.Same(table.Textos, tables.Textos);
             TextTables.Load("Catalog");
-            Assert.Same(catalog.Textos, tables.Labels);
+            Assert.Same(catalog.Textos, tables.Textos);
             Assert.Equal(3, raised);
         }
         finally
         {
-            TextTables.GuardadoCambiado -= handler;
+            TextTables.ConfigurationChanged -= handler;
         }
     }
 
