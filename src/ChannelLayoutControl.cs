@@ -50,9 +50,9 @@ namespace Holders
         /// </summary>
         private void UpdateButtonContents()
         {
-            ConfigureButton.Content = VirtualControllerMap.Tables.Texts[0];
-            AddBlankButton.Content = VirtualControllerMap.Tables.Texts[1];
-            RemoveButton.Content = VirtualControllerMap.Tables.Texts[2];
+            ConfigureButton.Content = VirtualControllerMap.Tables.Textos[0];
+            AddBlankButton.Content = VirtualControllerMap.Tables.Textos[1];
+            RemoveButton.Content = VirtualControllerMap.Tables.Textos[2];
         }
 
         public ChannelLayoutControl()

@@ -68,7 +68,7 @@ namespace Holders
         void UpdateLabels()
         {
             // CONTROL LABEL estado
-           statusText.Text = VirtualControllerMap.Tables.Labels[0];
+           statusText.Text = VirtualControllerMap.Tables.Textos[0];
         }
 
         public void HandleSettingsChanged(ConfiguracionXR configuracion)

@@ -70,7 +70,7 @@ namespace Holders
 
 		private static String Lookup( Int32 token )
 		{
-			return VirtualControllerMap.Tables.Texts[KeyFactory.GetInt32( token )];
+			return VirtualControllerMap.Tables.Textos[KeyFactory.GetInt32( token )];
 		}
 
 		private void enableCheckBox_Click( object sender, RoutedEventArgs e )

@@ -52,9 +52,9 @@ namespace Holders {
     }
     private void RefreshTexts() {
       // Texts index 2 is the primary header, 1 the secondary header and 0 the description.
-      this.PrimaryGroup.Header = VirtualControllerMap.Tables.Texts[2];
-      this.SecondaryGroup.Header = VirtualControllerMap.Tables.Texts[1];
-      FlowDocumentLoader.LoadRichText(this.DescriptionBox, VirtualControllerMap.Tables.Texts[0]);
+      this.PrimaryGroup.Header = VirtualControllerMap.Tables.Textos[2];
+      this.SecondaryGroup.Header = VirtualControllerMap.Tables.Textos[1];
+      FlowDocumentLoader.LoadRichText(this.DescriptionBox, VirtualControllerMap.Tables.Textos[0]);
     }
     public void UpdateVisibility(ConfiguracionXR configuracion) {
       // Hidden keeps the primary group's space reserved, while Collapsed frees the secondary's;

@@ -213,7 +213,7 @@ namespace Holders
 
         private void ActualizarTitulo()
         {
-            this.Title = VirtualControllerMap.Tables.Nombres[0];
+            this.Title = VirtualControllerMap.Tables.Textos[0];
         }
 
         /// <summary>

@@ -195,11 +195,11 @@ namespace Holders
         {
             // Titles come from the current VirtualControllerMap.Tables items, not from the
             // profile captured at construction.
-            this.Group1.Header = VirtualControllerMap.Tables.Items[KeyFactory.GetValue(31276)];
-            this.Group2.Header = VirtualControllerMap.Tables.Items[KeyFactory.GetValue(31280)];
-            this.Group3.Header = VirtualControllerMap.Tables.Items[KeyFactory.GetValue(31284)];
-            this.Group4.Header = VirtualControllerMap.Tables.Items[KeyFactory.GetValue(31288)];
-            this.StatusLabel.Content = VirtualControllerMap.Tables.Items[KeyFactory.GetValue(31292)];
+            this.Group1.Header = VirtualControllerMap.Tables.Textos[KeyFactory.GetValue(31276)];
+            this.Group2.Header = VirtualControllerMap.Tables.Textos[KeyFactory.GetValue(31280)];
+            this.Group3.Header = VirtualControllerMap.Tables.Textos[KeyFactory.GetValue(31284)];
+            this.Group4.Header = VirtualControllerMap.Tables.Textos[KeyFactory.GetValue(31288)];
+            this.StatusLabel.Content = VirtualControllerMap.Tables.Textos[KeyFactory.GetValue(31292)];
         }
         
         /// <summary>
