@@ -45,8 +45,8 @@ namespace Holders
                 {
                     resetUI();
                 };
-                TextTables.ConfigChanged += alCambiar;
-                this.Closed += delegate { TextTables.ConfigChanged -= alCambiar; };
+                TextTables.ConfigurationChanged += alCambiar;
+                this.Closed += delegate { TextTables.ConfigurationChanged -= alCambiar; };
 
                 resetUI();
             };

@@ -46,7 +46,7 @@ namespace Holders
 
         /// <summary>
         /// Texts 0 to 2 fill the Configure, AddBlank and Remove buttons. These texts are set only when
-        /// ConfigChanged fires.
+        /// ConfigurationChanged fires.
         /// </summary>
         private void UpdateButtonContents()
         {
@@ -85,7 +85,7 @@ namespace Holders
             etiquetas[CanalesEnum.Canal15] = "CH15";
             etiquetas[CanalesEnum.Canal16] = "CH16";
 
-            TextTables.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
+            TextTables.ConfigurationChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
 
         }
 

@@ -42,7 +42,7 @@ namespace Holders
             }
 
             this.Loaded += new RoutedEventHandler(ControlInfoCanales_Loaded);
-            this.Unloaded += delegate { TextTables.ConfigChanged -= new ConfigChangedHandler(ActionCollection_ConfigChanged); };
+            this.Unloaded += delegate { TextTables.ConfigurationChanged -= new ConfigChangedHandler(ActionCollection_ConfigChanged); };
         }
 
         public List<ControlItem> Controles
@@ -54,7 +54,7 @@ namespace Holders
         }
         void ControlInfoCanales_Loaded(object sender, RoutedEventArgs e)
         {
-            TextTables.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
+            TextTables.ConfigurationChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
             // Fills the status text once on load, so it shows before the first configuration
             // change.
             UpdateLabels();

@@ -42,7 +42,7 @@ namespace Holders
             PresetComboBox.ItemsSource = MidiControllerPreset.Presets;
             PresetComboBox.SelectionChanged += PresetComboBox_SelectionChanged;
             ResetControls();
-            TextTables.ConfigChanged += new ConfigChangedHandler(OnConfigChanged);
+            TextTables.ConfigurationChanged += new ConfigChangedHandler(OnConfigChanged);
             UpdateLabels();
             InputPortComboBox.SelectionChanged += InputPortComboBox_SelectionChanged;
         }

@@ -40,8 +40,8 @@ namespace Holders
             ResetControls();
             this.faderCountUpDown.Value = 2;
 
-            this.Loaded += delegate { TextTables.ConfigChanged += new ConfigChangedHandler(MIDIConfig_ConfigCargada); LoadLabels(); };
-            this.Unloaded += delegate { TextTables.ConfigChanged -= new ConfigChangedHandler(MIDIConfig_ConfigCargada); };
+            this.Loaded += delegate { TextTables.ConfigurationChanged += new ConfigChangedHandler(MIDIConfig_ConfigCargada); LoadLabels(); };
+            this.Unloaded += delegate { TextTables.ConfigurationChanged -= new ConfigChangedHandler(MIDIConfig_ConfigCargada); };
 
             LoadLabels();
 

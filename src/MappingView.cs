@@ -123,7 +123,7 @@ namespace Holders
         void OnLoaded(object sender, RoutedEventArgs e)
         {
             PreviewMouseDown += new MouseButtonEventHandler(OnBackgroundMouseDown);
-            TextTables.ConfigChanged += new ConfigChangedHandler(OnConfigChanged);
+            TextTables.ConfigurationChanged += new ConfigChangedHandler(OnConfigChanged);
             UpdateTabs();
 
             settingsView.Changed += new EventHandler(OnSettingsChanged);
@@ -133,7 +133,7 @@ namespace Holders
         void OnUnloaded(object sender, RoutedEventArgs e)
         {
             PreviewMouseDown -= new MouseButtonEventHandler(OnBackgroundMouseDown);
-            TextTables.ConfigChanged -= new ConfigChangedHandler(OnConfigChanged);
+            TextTables.ConfigurationChanged -= new ConfigChangedHandler(OnConfigChanged);
             settingsView.Changed -= new EventHandler(OnSettingsChanged);
             tabs.SelectionChanged -= new SelectionChangedEventHandler(OnTabSelectionChanged);
         }

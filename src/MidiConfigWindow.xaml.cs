@@ -88,7 +88,7 @@ namespace Holders
             vsiBloquearSegunControlSeleccionado();
             vsiRefrescarFilas();
             // Captions are re-applied whenever saved settings change while the dialog is open.
-            TextTables.GuardadoCambiado += OnGuardadoCambiado;
+            TextTables.ConfigurationChanged += OnGuardadoCambiado;
             vsiAplicarTextos();
             
         }

@@ -36,7 +36,7 @@ namespace Holders {
       this.SecondaryOptionSix.Mapeado = new Core.Modelo.Mapeado(profile.Actions["NShortcutsTipo144Recibidos"], (Core.Modelo.Control)null);
       // Subscribing to config changes and the first text load wait until the panel is loaded.
       this.Loaded += this.OnLoaded;
-      this.Unloaded += delegate { TextTables.ConfigChanged -= new ConfigChangedHandler(this.OnConfigChanged); };
+      this.Unloaded += delegate { TextTables.ConfigurationChanged -= new ConfigChangedHandler(this.OnConfigChanged); };
     }
     public System.Collections.Generic.List<ControlItem> Controles {
       get {
@@ -44,7 +44,7 @@ namespace Holders {
       }
     }
     private void OnLoaded(object sender, System.Windows.RoutedEventArgs e) {
-      TextTables.ConfigChanged += new ConfigChangedHandler(this.OnConfigChanged);
+      TextTables.ConfigurationChanged += new ConfigChangedHandler(this.OnConfigChanged);
       this.RefreshTexts();
     }
     private void OnConfigChanged(object sender, ConfigChangedEventArgs e) {

@@ -136,7 +136,7 @@ namespace Holders
             // Attached after filling, so the selections made while filling do not switch panels.
             lstStripsCanales.SelectionChanged += lstCanales_SelectionChanged;
             lstBotonesCanales.SelectionChanged += lstCanales_SelectionChanged;
-            TextTables.ConfigChanged += OnConfigChanged;
+            TextTables.ConfigurationChanged += OnConfigChanged;
             CargarTextos();
 
             // Index 0 is selected before highlighting because HighlightListboxItem indexes the

@@ -156,7 +156,7 @@ namespace Holders
             AssignMapping(this.Control51, profile, string.Format(Messages.GetText(43361), ((EvbeRo.ControladorVirtual.AutomixGroupsEnum)(KeyFactory.GetValue(31556))).ToString()));
             AssignMapping(this.Control52, profile, string.Format(Messages.GetText(43361), ((EvbeRo.ControladorVirtual.AutomixGroupsEnum)(KeyFactory.GetValue(31560))).ToString()));
             this.Loaded += new System.Windows.RoutedEventHandler(this.OnLoaded);
-            this.Unloaded += delegate { TextTables.ConfigChanged -= new ConfigChangedHandler(this.OnConfigChanged); };
+            this.Unloaded += delegate { TextTables.ConfigurationChanged -= new ConfigChangedHandler(this.OnConfigChanged); };
         }
         
         /// <summary>
@@ -182,7 +182,7 @@ namespace Holders
         {
             // The handler is on a static event, so it keeps this view reachable while subscribed.
             // Texts are first filled here and then on every configuration change.
-            TextTables.ConfigChanged += new ConfigChangedHandler(this.OnConfigChanged);
+            TextTables.ConfigurationChanged += new ConfigChangedHandler(this.OnConfigChanged);
             this.RefreshTexts();
         }
         
