@@ -42,7 +42,7 @@ namespace Holders
             }
 
             this.Loaded += new RoutedEventHandler(ControlInfoCanales_Loaded);
-            this.Unloaded += delegate { TextTables.ConfigurationChanged -= new ConfigChangedHandler(ActionCollection_ConfigChanged); };
+            this.Unloaded += delegate { TextTables.ConfigurationChanged -= new ConfigChangedHandler(TextTables_ConfigurationChanged); };
         }
 
         public List<ControlItem> Controles
@@ -54,13 +54,13 @@ namespace Holders
         }
         void ControlInfoCanales_Loaded(object sender, RoutedEventArgs e)
         {
-            TextTables.ConfigurationChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
+            TextTables.ConfigurationChanged += new ConfigChangedHandler(TextTables_ConfigurationChanged);
             // Fills the status text once on load, so it shows before the first configuration
             // change.
             UpdateLabels();
         }
 
-        private void ActionCollection_ConfigChanged(object sender, ConfigChangedEventArgs e)
+        private void TextTables_ConfigurationChanged(object sender, ConfigChangedEventArgs e)
         {
             UpdateLabels();
         }

@@ -88,7 +88,7 @@ namespace Holders
             vsiBloquearSegunControlSeleccionado();
             vsiRefrescarFilas();
             // Captions are re-applied whenever saved settings change while the dialog is open.
-            TextTables.ConfigurationChanged += OnGuardadoCambiado;
+            TextTables.ConfigurationChanged += OnConfigurationChanged;
             vsiAplicarTextos();
             
         }
@@ -140,7 +140,7 @@ namespace Holders
             vsiRefrescarFilas();
         }
 
-        private void OnGuardadoCambiado(object sender, ConfigChangedEventArgs e)
+        private void OnConfigurationChanged(object sender, ConfigChangedEventArgs e)
         {
             vsiAplicarTextos();
         }
