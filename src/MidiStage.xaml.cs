@@ -100,7 +100,7 @@ namespace Holders
             // Subscribed before Initialize, so any change that Initialize raises already reaches
             // ApplyLocalization.
             TextTables.ConfigurationChanged += new ConfigChangedHandler(this.Configuration_Changed);
-            TextTables.Initialize(Convert.ToString(AppConfig.Settings["StartupOptions"]));
+            TextTables.Load(Convert.ToString(AppConfig.Settings["StartupOptions"]));
             // configWatcher must exist before anything sets ConfiguracionModificada, because that
             // rebuilds the title, which reads configWatcher.IsReadOnly. For this reason the editor
             // handlers are attached only after this point.
