@@ -151,23 +151,23 @@ namespace Holders
         /// </summary>
         private void vsiAplicarTextos()
         {
-            Title = VirtualControllerMap.Tables.Textos.Obtener(0);
-            HeaderLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(1);
-            MidiModeRadio.Content = VirtualControllerMap.Tables.Textos.Obtener(2);
-            KeyboardModeRadio.Content = VirtualControllerMap.Tables.Textos.Obtener(3);
-            DeviceLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(4);
-            ChannelLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(5);
-            MessageTypeLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(6);
-            NoteOnRadio.Content = VirtualControllerMap.Tables.Textos.Obtener(7);
-            PitchBendRadio.Content = VirtualControllerMap.Tables.Textos.Obtener(8);
-            ControlChangeRadio.Content = VirtualControllerMap.Tables.Textos.Obtener(9);
-            DetailsLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(10);
-            NumberLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(11);
-            MinValueLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(12);
-            MaxValueLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(13);
-            KeyLabel.Content = VirtualControllerMap.Tables.Textos.Obtener(14);
-            OkButton.Content = VirtualControllerMap.Tables.Textos.Obtener(15);
-            CancelButton.Content = VirtualControllerMap.Tables.Textos.Obtener(16);
+            Title = VirtualControllerMap.Tables.Textos.ObtenerTexto(0);
+            HeaderLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(1);
+            MidiModeRadio.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(2);
+            KeyboardModeRadio.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(3);
+            DeviceLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(4);
+            ChannelLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(5);
+            MessageTypeLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(6);
+            NoteOnRadio.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(7);
+            PitchBendRadio.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(8);
+            ControlChangeRadio.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(9);
+            DetailsLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(10);
+            NumberLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(11);
+            MinValueLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(12);
+            MaxValueLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(13);
+            KeyLabel.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(14);
+            OkButton.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(15);
+            CancelButton.Content = VirtualControllerMap.Tables.Textos.ObtenerTexto(16);
         }
 
         #endregion
@@ -239,7 +239,7 @@ namespace Holders
             // is shown.
             if ((KeyboardModeRadio.IsChecked != true) && (MidiModeRadio.IsChecked != true))
             {
-                sError = VirtualControllerMap.Tables.Textos.Obtener(17);
+                sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(17);
             }
 
             if (sError == null)
@@ -248,7 +248,7 @@ namespace Holders
                 {
                     if (KeyComboBox.SelectedIndex < 0)
                     {
-                        sError = VirtualControllerMap.Tables.Textos.Obtener(18);
+                        sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(18);
                     }
                 }
             }
@@ -264,13 +264,13 @@ namespace Holders
 
                     if (DeviceComboBox.SelectedIndex < 0)
                     {
-                        sError = VirtualControllerMap.Tables.Textos.Obtener(19);
+                        sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(19);
                     }
                     if (sError == null)
                     {
                         if (ChannelComboBox.SelectedIndex < 0)
                         {
-                            sError = VirtualControllerMap.Tables.Textos.Obtener(20);
+                            sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(20);
                         }
                     }
                     if (sError == null)
@@ -281,11 +281,11 @@ namespace Holders
                             {
                                 if (minimoVisible)
                                 {
-                                    sError = VirtualControllerMap.Tables.Textos.Obtener(21);
+                                    sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(21);
                                 }
                                 else
                                 {
-                                    sError = VirtualControllerMap.Tables.Textos.Obtener(22);
+                                    sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(22);
                                 }
                             }
                             else if (minimoVisible)
@@ -294,7 +294,7 @@ namespace Holders
                                 // is rejected.
                                 if (Convert.ToInt32(minimo) >= Convert.ToInt32(maximo))
                                 {
-                                    sError = VirtualControllerMap.Tables.Textos.Obtener(23);
+                                    sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(23);
                                 }
                             }
                         }
@@ -304,23 +304,23 @@ namespace Holders
                             {
                                 if (minimoVisible)
                                 {
-                                    sError = VirtualControllerMap.Tables.Textos.Obtener(24);
+                                    sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(24);
                                 }
                                 else
                                 {
-                                    sError = VirtualControllerMap.Tables.Textos.Obtener(25);
+                                    sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(25);
                                 }
                             }
                             else if (minimoVisible && Convert.ToInt32(minimo) >= Convert.ToInt32(maximo))
                             {
-                                sError = VirtualControllerMap.Tables.Textos.Obtener(26);
+                                sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(26);
                             }
                         }
                         else if (ControlChangeRadio.IsChecked == true)
                         {
                             if (string.IsNullOrEmpty(numero))
                             {
-                                sError = VirtualControllerMap.Tables.Textos.Obtener(27);
+                                sError = VirtualControllerMap.Tables.Textos.ObtenerTexto(27);
                             }
                         }
                     }
