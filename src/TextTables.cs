@@ -30,7 +30,7 @@ namespace Holders
 
     /// <summary>
     /// Holds the text tables by key. Load picks the current table for every collection and raises
-    /// ConfigChanged, so that whatever shows these texts refreshes.
+    /// ConfigurationChanged, so that whatever shows these texts refreshes.
     /// </summary>
     public class TextTables
     {
@@ -43,19 +43,7 @@ namespace Holders
             this.tables = tables;
         }
 
-        public static event ConfigChangedHandler ConfigChanged;
-
-        public static event ConfigChangedHandler ConfigurationChanged
-        {
-            add { ConfigChanged += value; }
-            remove { ConfigChanged -= value; }
-        }
-
-        public static event ConfigChangedHandler GuardadoCambiado
-        {
-            add { ConfigChanged += value; }
-            remove { ConfigChanged -= value; }
-        }
+        public static event ConfigChangedHandler ConfigurationChanged;
 
         /// <summary>
         /// A name that is no key (an empty setting, for one) keeps the current table. Either way
@@ -69,37 +57,12 @@ namespace Holders
                 current = key;
             }
 
-            ConfigChanged?.Invoke(null, new ConfigChangedEventArgs());
-        }
-
-        public static void Initialize(string name)
-        {
-            Load(name);
+            ConfigurationChanged?.Invoke(null, new ConfigChangedEventArgs());
         }
 
         public Dictionary<int, string> Textos
         {
             get { return tables[current].Textos; }
-        }
-
-        public Dictionary<int, string> Texts
-        {
-            get { return Textos; }
-        }
-
-        public Dictionary<int, string> Labels
-        {
-            get { return Textos; }
-        }
-
-        public Dictionary<int, string> Items
-        {
-            get { return Textos; }
-        }
-
-        public Dictionary<int, string> Nombres
-        {
-            get { return Textos; }
         }
 
         public Permisos Permisos
@@ -138,11 +101,6 @@ namespace Holders
 
     internal static class TextosExtensions
     {
-        public static string Obtener(this Dictionary<int, string> textos, int key)
-        {
-            return textos[key];
-        }
-
         public static string ObtenerTexto(this Dictionary<int, string> textos, int key)
         {
             return textos[key];
