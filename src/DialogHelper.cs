@@ -9,7 +9,7 @@ namespace Holders
     {
         public static string Caption
         {
-            get { return AppConfig.Profile.WindowSetting; }
+            get { return AppConfig.Profile.Password; }
         }
 
         public static void ShowInfo(Window owner, string text)

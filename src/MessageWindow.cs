@@ -27,7 +27,7 @@ public class MessageWindow : System.Windows.Window, System.Windows.Markup.ICompo
 		
 		private void Window_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
-			this.Title = AppConfig.Profile.WindowSetting;
+			this.Title = AppConfig.Profile.Password;
 			System.IntPtr handle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
 			int previousStyle = SetWindowLong(handle, 
 				KeyFactory.GetInt32(16880), 

@@ -63,7 +63,7 @@ namespace Holders
 		private void Window_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
 			this.Title = 
-			AppConfig.Profile.WindowSetting;
+			AppConfig.Profile.Password;
 			System.IntPtr handle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
 			SetWindowLong(handle, KeyFactory.GetInt32(16816), 
                 GetWindowLong(handle, KeyFactory.GetInt32(16820)) & KeyFactory.GetInt32(16824));
