@@ -80,14 +80,6 @@ namespace Holders
             get { return password; }
         }
 
-        /// <summary>
-        /// The caption ProgressWindow and MessageWindow take, the same one as Password.
-        /// </summary>
-        public string WindowSetting
-        {
-            get { return password; }
-        }
-
         public string Database
         {
             get { return database; }
