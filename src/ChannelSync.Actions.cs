@@ -65,7 +65,7 @@ namespace Holders
                 {
                     CanalesEnum? channel = null;
                     CapasCanalesEnum? layer = null;
-                    if (this.channelRules.HasLayer(this.channelLayer))
+                    if (this.channelRules.IsLayerVisible(this.channelLayer))
                     {
                         List<CanalesEnum> cameraChannels = this.channelRules.ChannelOrder;
                         if ((index - ConstantPool.GetInt(26504)) < this.stepCount)

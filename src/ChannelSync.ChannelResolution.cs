@@ -193,7 +193,7 @@ namespace Holders {
         private int GetLayerOffset(EvbeRo.ControladorVirtual.CapasCanalesEnum layer)
         {
             int offset = this.stepCount;
-            if (!this.channelRules.HasLayer(layer))
+            if (!this.channelRules.IsLayerVisible(layer))
             {
                 offset += KeyFactory.Get(25900);
             }

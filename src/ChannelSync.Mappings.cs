@@ -210,7 +210,7 @@ namespace Holders
         {
             try
             {
-                System.Boolean hasLayer = this.channelRules.HasLayer(this.channelLayer);
+                System.Boolean hasLayer = this.channelRules.IsLayerVisible(this.channelLayer);
                 System.Int32 layerOffset = this.GetLayerOffset(this.channelLayer);
                 System.Nullable<System.Int32> selectedIndex = default(System.Nullable<System.Int32>);
                 if (!hasLayer)

@@ -376,7 +376,7 @@ namespace Holders
         /// </summary>
         private bool IsLayerFilterEnabled()
         {
-            return channelRules.HasLayer(channelLayer);
+            return channelRules.IsLayerVisible(channelLayer);
         }
 
         private bool IsLayerFilterActive()
