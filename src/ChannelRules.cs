@@ -473,14 +473,6 @@ namespace Holders
         }
 
         /// <summary>
-        /// Same as IsLayerVisible.
-        /// </summary>
-        public bool HasLayer(CapasCanalesEnum layer)
-        {
-            return IsLayerVisible(layer);
-        }
-
-        /// <summary>
         /// Listed layers are always decided by the list. An unlisted layer is decided by its
         /// number: below the lower bound it gets a fixed answer, otherwise the answer depends on
         /// whether it lies past the upper bound.
