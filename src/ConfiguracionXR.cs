@@ -116,7 +116,7 @@ namespace Holders {
             return total;
         }
         
-        public List<int> GetControllerChannelIds() {
+        public List<int> GetControllerChannelCounts() {
             List<int> ids = new List<int>();
             foreach (ControladorMIDI controller in this.ControladoresMIDI) {
                 // Entries of other types are skipped rather than throwing. The order follows

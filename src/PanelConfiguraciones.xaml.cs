@@ -30,12 +30,12 @@ namespace Holders
             cmbModeloMezcladora.Items.Add(new KeyValuePair<ModeloMezcladorDigitalEnum, string>(ModeloMezcladorDigitalEnum.XAIR, LanguageResourceHelper.Get("LID_SVAL_XRModel1")));
             cmbModeloMezcladora.Items.Add(new KeyValuePair<ModeloMezcladorDigitalEnum, string>(ModeloMezcladorDigitalEnum.X32, LanguageResourceHelper.Get("LID_SVAL_XRModel2")));
 
-            // Snapshot of channel ids, controller models and per-name enabled flags, taken before
+            // Snapshot of channel counts, controller models and per-name enabled flags, taken before
             // any edit so that saving can tell what changed. A new configuration gets empty
             // snapshots, and the comparison is skipped for it.
             if (configuracion != null)
             {
-                channels       = configuracion.GetControllerChannelIds();
+                channels       = configuracion.GetControllerChannelCounts();
                 modelos = configuracion.GetControllerModels();
                 // Controllers that share a name keep the first one's flag.
                 habilitados = configuracion.ControladoresMIDI.GroupBy(c => c.Nombre).ToDictionary(g => g.Key, g => g.First().Habilitado);
@@ -539,8 +539,8 @@ namespace Holders
                     bool habilitacionCambiada = false;
                     if (!nueva)
                     {
-                        // Channel ids are compared by position, so a reorder counts as a change.
-                        List<int> canalesNuevos = configuracion.GetControllerChannelIds();
+                        // Channel counts are compared by position, so a reorder counts as a change.
+                        List<int> canalesNuevos = configuracion.GetControllerChannelCounts();
                         canalesCambiados = channels.Count != canalesNuevos.Count;
                         if (!canalesCambiados)
                         {

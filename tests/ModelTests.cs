@@ -132,7 +132,7 @@ public class ConfiguracionXRTests
         var stage = Stage();
         stage.ControladoresMIDI.Add(new ControladorMIDI { TipoControladoraMIDI = TiposControladorasMIDIEnum.ControladorVirtual });
 
-        Assert.Equal(new[] { 8, 4 }, stage.GetControllerChannelIds());
+        Assert.Equal(new[] { 8, 4 }, stage.GetControllerChannelCounts());
         Assert.Equal(11, stage.CalculateChannelTotal());
         Assert.Equal(new List<ModelosControladoresMIDIEnum> { ModelosControladoresMIDIEnum.XTouch, ModelosControladoresMIDIEnum.TrackOn }, stage.GetControllerModels());
     }
