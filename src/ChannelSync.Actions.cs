@@ -432,7 +432,7 @@ namespace Holders
                     {
                         // Not awaited, so this method returns before the delay ends and
                         // OnCompleted runs later as a continuation.
-                        Task task = Task.Delay(this.maxDelay.GetValueOrDefault()).ContinueWith(new Action<Task>(this.OnCompleted));
+                        Task.Delay(this.maxDelay.GetValueOrDefault()).ContinueWith(new Action<Task>(this.OnCompleted));
                         delayed = true;
                     }
                 }

@@ -185,8 +185,7 @@ namespace Holders
         {
             // Everything is done under syncRoot so other code that locks syncRoot does not see
             // bindingsByName half-updated.
-            object obj = this.syncRoot;
-            lock (obj)
+            lock (this.syncRoot)
             {
                 foreach (var item in this.configuration.Sources)
                 {

@@ -118,29 +118,29 @@ namespace Holders {
                                 last = this.LastValue;
                                 crossedBelow = value < last.GetValueOrDefault() & last.HasValue;
                             }
-                            int flag;
+                            int crossed;
                             if (crossedBelow)
                             {
-                                flag = NumericConstants.GetInt32(33188);
+                                crossed = NumericConstants.GetInt32(33188);
                             }
                             else
                             {
                                 previous = this.PreviousValue;
                                 last = this.LastValue;
                                 // The mirror case, upward past LastValue. Example: previous 0.2,
-                                // last 0.5, value 0.7 gives flag 1. A value that turns back before
-                                // reaching LastValue gives 0.
+                                // last 0.5, value 0.7 gives crossed 1. A value that turns back
+                                // before reaching LastValue gives 0.
                                 if (previous.GetValueOrDefault() < last.GetValueOrDefault() & (previous.HasValue & last.HasValue))
                                 {
                                     last = this.LastValue;
-                                    flag = value > last.GetValueOrDefault() & last.HasValue ? 1 : 0;
+                                    crossed = value > last.GetValueOrDefault() & last.HasValue ? 1 : 0;
                                 }
                                 else
                                 {
-                                    flag = NumericConstants.GetInt32(33184);
+                                    crossed = NumericConstants.GetInt32(33184);
                                 }
                             }
-                            result = flag != 0;
+                            result = crossed != 0;
                         }
                     }
                     // Enabled is rewritten on every call while enabled. Once it turns false, later

@@ -201,7 +201,7 @@ namespace Holders
             BuildEntries();
 
             controlOffsets = new Dictionary<string, int>();
-            // Each note-on controller gets the running sum of the earlier ControlCounts. With
+            // Each note-on controller gets the running sum of the earlier NumeroFaders. With
             // start s and counts 8 then 16, the offsets are s and s+8, and the next one would be
             // s+24.
             int desplazamiento = KeyFactory.GetValue(27380);
