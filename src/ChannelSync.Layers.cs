@@ -181,7 +181,7 @@ namespace Holders
         /// Records, for each binding set in the configuration, the keys whose state is true. Keys
         /// are only ever added, never removed, and each key is stored at most once per name.
         /// </summary>
-        private void PruneBindings()
+        private void RecordActiveKeys()
         {
             // Everything is done under syncRoot so other code that locks syncRoot does not see
             // bindingsByName half-updated.

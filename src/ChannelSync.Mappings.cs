@@ -69,7 +69,7 @@ namespace Holders
         {
             try
             {
-                this.LoadPageEntries();
+                this.ResetChannelStates();
                 this.RefreshChannelEntries();
                 this.UpdateLayerFilter();
                 VirtualControllerMap controllerMap = (VirtualControllerMap)AppConfig.Profile;
@@ -128,7 +128,7 @@ namespace Holders
             try
             {
                 ListMembershipFilter filter = new ListMembershipFilter();
-                this.LoadPageEntries();
+                this.ResetChannelStates();
                 this.LoadEffectEntries(reloadEntries);
                 VirtualControllerMap controllerMap = (VirtualControllerMap)AppConfig.Profile;
                 Core.Modelo.Accion action;

@@ -6,7 +6,7 @@ namespace Holders
 {
   internal partial class ChannelSync
   {
-    private void BuildPageMap()
+    private void BuildChannelStates()
     {
       // When disabled, the existing map is left untouched.
       if (!enabled) {
@@ -41,7 +41,7 @@ namespace Holders
       }
     }
 
-    private void LoadPageEntries() {
+    private void ResetChannelStates() {
       if (enabled) {
         System.Collections.Generic.List<string>.Enumerator keyEnumerator = new List<string>(channelStatesByName.Keys).GetEnumerator();
         try {
@@ -65,7 +65,7 @@ namespace Holders
       channelOffsets = new Dictionary<CapasCanalesEnum, int>();
       deviceIndex = NumericConstants.Get(25632);
       channel = (EvbeRo.ControladorVirtual.CanalesEnum)NumericConstants.Get(25636);
-      BuildPageMap();
+      BuildChannelStates();
       RaiseChanged();
       isRunning = NumericConstants.Get(25640) != 0;
       controlEntries = new List<ChannelWorker>();

@@ -538,7 +538,7 @@ namespace Holders
                 // A failed pass is dropped; the next one starts afresh.
                 try
                 {
-                    PruneBindings();
+                    RecordActiveKeys();
                     RefreshMappings();
                     ElapsedChecker checker = new ElapsedChecker();
                     checker.LastEventTime = lastEventTicks;
