@@ -19,19 +19,19 @@ namespace Holders
             this.layerWeights = new Dictionary<CapasEfectosEnum, int>();
             this.layerOffsets = new Dictionary<CapasEfectosEnum, int>();
             LayerEntry entry;
-            ChannelParameterKind[] controlesTodos = LayerEntry.GateParameters;
-            ChannelParameterKind[] controlesDato = LayerEntry.CompressorParameters;
-            ChannelParameterKind[] controlesPosicion = LayerEntry.EqBandParameters;
-            ChannelParameterKind[] controlesPower = LayerEntry.PreampParameters;
+            ChannelParameterKind[] gateParameters = LayerEntry.GateParameters;
+            ChannelParameterKind[] compressorParameters = LayerEntry.CompressorParameters;
+            ChannelParameterKind[] eqBandParameters = LayerEntry.EqBandParameters;
+            ChannelParameterKind[] preampParameters = LayerEntry.PreampParameters;
             // One more slot than stepCount per row. With stepCount 3, rowSize is 4.
             int rowSize = this.stepCount + 1;
             // Rounds up so a partial last row still counts. For example, 10 controls with rowSize 4
             // gives ceil(2.5) = 3.
-            this.layerWeights[CapasEfectosEnum.Gate] = Convert.ToInt32(Math.Ceiling((double)controlesTodos.Length / (double)rowSize));
+            this.layerWeights[CapasEfectosEnum.Gate] = Convert.ToInt32(Math.Ceiling((double)gateParameters.Length / (double)rowSize));
             this.layerOffsets[CapasEfectosEnum.Gate] = 0;
-            this.layerWeights[CapasEfectosEnum.Compresor] = Convert.ToInt32(Math.Ceiling((double)controlesDato.Length / (double)rowSize));
+            this.layerWeights[CapasEfectosEnum.Compresor] = Convert.ToInt32(Math.Ceiling((double)compressorParameters.Length / (double)rowSize));
             this.layerOffsets[CapasEfectosEnum.Compresor] = this.layerWeights[CapasEfectosEnum.Compresor];
-            this.layerWeights[CapasEfectosEnum.PreampHPF] = Convert.ToInt32(Math.Ceiling((double)controlesPower.Length / (double)rowSize));
+            this.layerWeights[CapasEfectosEnum.PreampHPF] = Convert.ToInt32(Math.Ceiling((double)preampParameters.Length / (double)rowSize));
             this.layerOffsets[CapasEfectosEnum.PreampHPF] = 0;
             foreach (CapasEfectosEnum capasEfectosEnum in Enum.GetValues(typeof(CapasEfectosEnum)))
             {
@@ -62,7 +62,7 @@ namespace Holders
                         {
                             if (this.channelRules.IsLayerChannelPairValid(capasCanalesEnum, canalesEnum))
                             {
-                                foreach (ChannelParameterKind parameter in controlesTodos)
+                                foreach (ChannelParameterKind parameter in gateParameters)
                                 {
                                     entry = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, parameter, null, null, null);
                                     // Dictionary.Add throws if a Label repeats.
@@ -76,7 +76,7 @@ namespace Holders
                         {
                             if (this.channelRules.CanRouteLeft(capasCanalesEnum, canalesEnum))
                             {
-                                foreach (ChannelParameterKind parameter in controlesPower)
+                                foreach (ChannelParameterKind parameter in preampParameters)
                                 {
                                     entry = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, parameter, null, null, null);
                                     this.entryIndex.Add(entry.Label, entry);
@@ -88,7 +88,7 @@ namespace Holders
                         {
                             if (this.channelRules.CanRouteRight(capasCanalesEnum, canalesEnum))
                             {
-                                foreach (ChannelParameterKind parameter in controlesDato)
+                                foreach (ChannelParameterKind parameter in compressorParameters)
                                 {
                                     entry = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, null, parameter, null, null, null);
                                     this.entryIndex.Add(entry.Label, entry);
@@ -123,7 +123,7 @@ namespace Holders
                                 int l = 0;
                                 for (int i = 1; i <= ultimaPosicion; i++)
                                 {
-                                    foreach (ChannelParameterKind parameter in controlesPosicion)
+                                    foreach (ChannelParameterKind parameter in eqBandParameters)
                                     {
                                         entry = new LayerEntry(this.channelRules, capasCanalesEnum, canalesEnum, new int?(i), parameter, null, null, null);
                                         this.entryIndex.Add(entry.Label, entry);
@@ -138,7 +138,7 @@ namespace Holders
                                     }
                                     // l counts how many slots have been filled since the last
                                     // padding.
-                                    l += controlesPosicion.Length;
+                                    l += eqBandParameters.Length;
                                     // Pads with null only when a row of position controls fits in
                                     // rowSize and adding one more row would go past rowSize. For
                                     // example, with 3 position controls and rowSize 5, after the
@@ -146,7 +146,7 @@ namespace Holders
                                     // 4, so two nulls are added and every row takes exactly
                                     // rowSize slots. If rowSize is smaller than the number of
                                     // position controls, no padding is ever added.
-                                    if (rowSize >= controlesPosicion.Length && rowSize < l + controlesPosicion.Length)
+                                    if (rowSize >= eqBandParameters.Length && rowSize < l + eqBandParameters.Length)
                                     {
                                         for (int m = l; m < rowSize; m++)
                                         {
