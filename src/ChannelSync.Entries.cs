@@ -117,7 +117,7 @@ namespace Holders {
                 channelEnumerator.Dispose();
             }
             outputEntries = new List<LayerEntry>();
-            AuxEntries = new List<LayerEntry>();
+            auxEntries = new List<LayerEntry>();
             // Output channels are gathered from the channel order, one layer's map and, if
             // present, a second layer's map, in that order.
             List<CanalesEnum> outputChannels = new List<CanalesEnum>();
@@ -150,10 +150,10 @@ namespace Holders {
                     // Each visible layer gets two aux entries, both with a fixed channel value.
                     entry = new LayerEntry(channelRules, layer, (CanalesEnum)KeyFactory.GetInt(25568), null, (ChannelParameterKind)KeyFactory.GetInt(25572), null, null, null);
                     entryIndex[entry.Label] = entry;
-                    AuxEntries.Add(entry);
+                    auxEntries.Add(entry);
                     entry = new LayerEntry(channelRules, layer, (CanalesEnum)KeyFactory.GetInt(25576), null, (ChannelParameterKind)KeyFactory.GetInt(25580), null, null, null);
                     entryIndex[entry.Label] = entry;
-                    AuxEntries.Add(entry);
+                    auxEntries.Add(entry);
                 }
             } finally {
                 layerEnumerator.Dispose();

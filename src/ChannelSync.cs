@@ -70,7 +70,7 @@ namespace Holders
         private Dictionary<CanalesEnum, ChannelSlot> channelSlots;
         private Dictionary<CapasCanalesEnum, ChannelSlot> channelValuesByLayer;
         private List<LayerEntry> outputEntries;
-        private List<LayerEntry> AuxEntries;
+        private List<LayerEntry> auxEntries;
         private Dictionary<string, bool> controlEnabledFlags;
         private long lastEventTicks;
         private bool processing;
