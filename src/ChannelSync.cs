@@ -70,7 +70,7 @@ namespace Holders
         private Dictionary<CanalesEnum, ChannelSlot> channelSlots;
         private Dictionary<CapasCanalesEnum, ChannelSlot> channelValuesByLayer;
         private List<LayerEntry> outputEntries;
-        private List<LayerEntry> AuxEntries;
+        private List<LayerEntry> auxEntries;
         private Dictionary<string, bool> controlEnabledFlags;
         private long lastEventTicks;
         private bool processing;
@@ -201,7 +201,7 @@ namespace Holders
             BuildEntries();
 
             controlOffsets = new Dictionary<string, int>();
-            // Each note-on controller gets the running sum of the earlier ControlCounts. With
+            // Each note-on controller gets the running sum of the earlier NumeroFaders. With
             // start s and counts 8 then 16, the offsets are s and s+8, and the next one would be
             // s+24.
             int desplazamiento = KeyFactory.GetValue(27380);
@@ -538,7 +538,7 @@ namespace Holders
                 // A failed pass is dropped; the next one starts afresh.
                 try
                 {
-                    PruneBindings();
+                    RecordActiveKeys();
                     RefreshMappings();
                     ElapsedChecker checker = new ElapsedChecker();
                     checker.LastEventTime = lastEventTicks;
