@@ -98,18 +98,18 @@ namespace Holders
                 NameTextBox.Text = controlador.Nombre;
 
                 InputPortComboBox.SelectedItem = MidiOption.InputOptions.Where(x => x.Key == controlador.NombreDispositivo).FirstOrDefault();
-                // Must follow the control selection, whose handler overwrites OutputPortComboBox with
+                // Must follow the input port selection, whose handler overwrites OutputPortComboBox with
                 // the option of the same key.
                 OutputPortComboBox.SelectedItem = MidiOption.OutputOptions.Where(x => x.Key == controlador.NombreDispositivoSalida).FirstOrDefault();
 
                 // Changing the preset runs ApplyPreset, which resets both radio buttons. The radio
-                // lines must stay after this line, or the stored MapeadoAbierto is lost.
+                // lines must stay after this line, or the stored Aftertouch is lost.
                 PresetComboBox.SelectedItem = MidiControllerPreset.FindByModel(controlador.Modelo);
 
                 AftertouchOnRadioButton.IsChecked = controlador.Aftertouch;
                 AftertouchOffRadioButton.IsChecked = controlador.Aftertouch == false;
 
-                // Throws if Ilustracion is null or not a colour string. The getter writes
+                // Throws if Color is null or not a colour string. The getter writes
                 // Color.ToString(), e.g. Transparent gives "#00FFFFFF", which converts back.
                 Color color = (Color) ColorConverter.ConvertFromString(controlador.Color);
                 Color = new SolidColorBrush(color);
@@ -119,7 +119,7 @@ namespace Holders
         private void InputPortComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var seleccionado = InputPortComboBox.SelectedItem as MidiOption;
-            // If no value option shares the key, FirstOrDefault gives null and the value selection
+            // If no output option shares the key, FirstOrDefault gives null and the output selection
             // is cleared.
             if (seleccionado != null)
                 OutputPortComboBox.SelectedItem = MidiOption.OutputOptions.Where(x => x.Key == seleccionado.Key).FirstOrDefault();
