@@ -42,7 +42,7 @@ namespace Holders
             }
 
             this.Loaded += new RoutedEventHandler(ControlInfoCanales_Loaded);
-            this.Unloaded += delegate { TextTables.ConfigChanged -= new ConfigChangedHandler(ActionCollection_ConfigChanged); };
+            this.Unloaded += delegate { TextTables.ConfigChanged -= new ConfigChangedHandler(OnConfigChanged); };
         }
 
         public List<ControlItem> Controles
@@ -54,13 +54,13 @@ namespace Holders
         }
         void ControlInfoCanales_Loaded(object sender, RoutedEventArgs e)
         {
-            TextTables.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
+            TextTables.ConfigChanged += new ConfigChangedHandler(OnConfigChanged);
             // Fills the status text once on load, so it shows before the first configuration
             // change.
             UpdateLabels();
         }
 
-        private void ActionCollection_ConfigChanged(object sender, ConfigChangedEventArgs e)
+        private void OnConfigChanged(object sender, ConfigChangedEventArgs e)
         {
             UpdateLabels();
         }
