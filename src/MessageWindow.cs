@@ -29,7 +29,7 @@ public class MessageWindow : System.Windows.Window, System.Windows.Markup.ICompo
 		{
 			this.Title = AppConfig.Profile.WindowSetting;
 			System.IntPtr handle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
-			int previousStyle = SetWindowLong(handle, 
+			SetWindowLong(handle, 
 				KeyFactory.GetInt32(16880), 
 				GetWindowLong
 				(handle, KeyFactory.GetInt32(16884)
