@@ -28,10 +28,10 @@ namespace Holders {
         /// </summary>
         public ControlItem[] Controles {
             get {
-                ControlItem[] ControlesLocales = new ControlItem[2];
-                ControlesLocales[0] = this.actionPanel.PulsadorFuente;
-                ControlesLocales[1] = this.actionPanel.PulsadorDestino;
-                return ControlesLocales;
+                ControlItem[] controles = new ControlItem[2];
+                controles[0] = this.actionPanel.PulsadorFuente;
+                controles[1] = this.actionPanel.PulsadorDestino;
+                return controles;
             }
         }
         
