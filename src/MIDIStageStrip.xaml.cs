@@ -33,7 +33,7 @@ namespace Holders
 
         private int _strip;
         private bool _master;
-        private bool _Clasic;
+        private bool _classic;
         private List<ControlItem> _controles;
 
 
@@ -53,7 +53,7 @@ namespace Holders
         {
             _strip = strip;
             _master = master;
-            _Clasic = modo;
+            _classic = modo;
             string title;
             if (_master){
                 title = "Master";
@@ -78,7 +78,7 @@ namespace Holders
             SoloBox.Actions = new ActionPair(profile.Actions["Solo" + strip], null);
 
             // Only the layout in use gets new actions. The hidden one keeps what it had.
-            if (_Clasic)
+            if (_classic)
             {
                 ClassicKnobPanel.SetActions(profile.Actions["KnobA" + strip], profile.Actions["KnobB" + strip]);
             }
@@ -90,7 +90,7 @@ namespace Holders
             // A new list on each call, so a list read earlier from Controles keeps the old
             // controls. The knob controls come first, then the four surfaces in fixed order.
             _controles = new List<ControlItem>();
-            if (_Clasic)
+            if (_classic)
             {
                 // Both knob views share one grid cell, so only one is shown.
                 ClassicKnobPanel.Visibility = System.Windows.Visibility.Visible;
