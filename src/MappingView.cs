@@ -412,7 +412,7 @@ namespace Holders
                         for (int index = KeyFactory.GetInt(31784); index < settings.NumeroFaders; index += KeyFactory.GetInt(31916))
                         {
                             var panel = new MIDIStageStrip();
-                            bool showLabel = KeyFactory.GetInt(31788) != 0;
+                            bool master = KeyFactory.GetInt(31788) != 0;
 
                             // Only the last controller gets the special border and padding on its
                             // last panels.
@@ -428,13 +428,13 @@ namespace Holders
                                     panel.BorderBrush = group.Background;
                                     panel.Padding = new Thickness(KeyFactory.GetDouble(31868), KeyFactory.GetDouble(31876), KeyFactory.GetDouble(31884), KeyFactory.GetDouble(31892));
                                     row.Margin = new Thickness(KeyFactory.GetDouble(31900));
-                                    showLabel = KeyFactory.GetInt(31908) != 0;
+                                    master = KeyFactory.GetInt(31908) != 0;
                                 }
                             }
 
                             // controlIndex is not reset per controller, so panel numbering runs on
                             // across all groups.
-                            panel.Update(controlIndex, showLabel, settings.Encoders);
+                            panel.Update(controlIndex, master, settings.Encoders);
                             row.Children.Add(panel);
                             controlItems.AddRange(panel.Controles);
                             controlIndex += KeyFactory.GetInt(31912);
