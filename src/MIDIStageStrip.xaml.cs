@@ -49,11 +49,11 @@ namespace Holders
         /// Can be called again: the fields, title, actions and control list are all replaced on
         /// each call.
         /// </summary>
-        public void Update(int strip, bool master, bool modo)
+        public void Update(int strip, bool master, bool classic)
         {
             _strip = strip;
             _master = master;
-            _classic = modo;
+            _classic = classic;
             string title;
             if (_master){
                 title = "Master";
