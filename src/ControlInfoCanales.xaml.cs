@@ -42,7 +42,7 @@ namespace Holders
             }
 
             this.Loaded += new RoutedEventHandler(ControlInfoCanales_Loaded);
-            this.Unloaded += delegate { TextTables.ConfigurationChanged -= new ConfigChangedHandler(TextTables_ConfigurationChanged); };
+            this.Unloaded += delegate { TextTables.ConfigurationChanged -= new ConfigChangedHandler(OnConfigChanged); };
         }
 
         public List<ControlItem> Controles
@@ -54,13 +54,13 @@ namespace Holders
         }
         void ControlInfoCanales_Loaded(object sender, RoutedEventArgs e)
         {
-            TextTables.ConfigurationChanged += new ConfigChangedHandler(TextTables_ConfigurationChanged);
+            TextTables.ConfigurationChanged += new ConfigChangedHandler(OnConfigChanged);
             // Fills the status text once on load, so it shows before the first configuration
             // change.
             UpdateLabels();
         }
 
-        private void TextTables_ConfigurationChanged(object sender, ConfigChangedEventArgs e)
+        private void OnConfigChanged(object sender, ConfigChangedEventArgs e)
         {
             UpdateLabels();
         }
@@ -68,7 +68,7 @@ namespace Holders
         void UpdateLabels()
         {
             // CONTROL LABEL estado
-           statusText.Text = VirtualControllerMap.Tables.Textos[0];
+           statusText.Text = VirtualControllerMap.Tables.Labels[0];
         }
 
         public void HandleSettingsChanged(ConfiguracionXR configuracion)
