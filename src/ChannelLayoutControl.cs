@@ -39,7 +39,7 @@ namespace Holders
         }
 
 
-        void ActionCollection_ConfigChanged(object sender, ConfigChangedEventArgs e)
+        void TextTables_ConfigChanged(object sender, ConfigChangedEventArgs e)
         {
             UpdateButtonContents();
         }
@@ -85,7 +85,7 @@ namespace Holders
             etiquetas[CanalesEnum.Canal15] = "CH15";
             etiquetas[CanalesEnum.Canal16] = "CH16";
 
-            TextTables.ConfigChanged += new ConfigChangedHandler(ActionCollection_ConfigChanged);
+            TextTables.ConfigChanged += new ConfigChangedHandler(TextTables_ConfigChanged);
 
         }
 
