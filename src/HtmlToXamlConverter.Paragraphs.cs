@@ -86,7 +86,7 @@ namespace Holders
          {
             if (node is XmlComment)
             {
-               // Comments here are tracked with a null parent, so they can clear the cached
+               // Comments here are tracked with a null parent, so they can clear the fragment
                // element but never set it.
                TrackFragmentMarker((XmlComment)node, null);
             }
@@ -263,7 +263,7 @@ namespace Holders
       }
       private static void TrackFragmentMarker(XmlComment comment, XmlElement parent)
       {
-         // This marker always replaces the cached element, even with null.
+         // This marker always replaces the fragment element, even with null.
          if (comment.Value == Messages.Get(12931))
          {
             fragmentElement = parent;

@@ -227,7 +227,7 @@ namespace Holders
 
             bool lValid = true;
             ArrayList lColumnEdges = new ArrayList();
-            ArrayList lColumnWidths = new ArrayList();
+            ArrayList lRowSpans = new ArrayList();
             XmlNode lSourceNode = aTableElement.FirstChild;
             double lMaxWidth = 0;
 
@@ -236,7 +236,7 @@ namespace Holders
                 string lName = lSourceNode.LocalName;
                 if (lName == Messages.GetString(9494))
                 {
-                    double lWidth = ComputeMaxWidth((XmlElement)lSourceNode, lColumnEdges, lColumnWidths, lMaxWidth, aStyleSheet);
+                    double lWidth = ComputeMaxWidth((XmlElement)lSourceNode, lColumnEdges, lRowSpans, lMaxWidth, aStyleSheet);
                     // lMaxWidth never drops below 0, so a -1 result always reaches the else
                     // branch.
                     if (lWidth > lMaxWidth)
@@ -250,7 +250,7 @@ namespace Holders
                 }
                 else if (lName == Messages.GetString(9527))
                 {
-                    double lWidth = ComputeColumnWidth((XmlElement)lSourceNode, lColumnEdges, lColumnWidths, lMaxWidth, aStyleSheet);
+                    double lWidth = ComputeColumnWidth((XmlElement)lSourceNode, lColumnEdges, lRowSpans, lMaxWidth, aStyleSheet);
                     if (lWidth > lMaxWidth)
                     {
                         lMaxWidth = lWidth;
