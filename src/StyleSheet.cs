@@ -73,7 +73,7 @@ namespace Holders {
 							// Only pairs whose span passes this length check become rules.
 							if (pos - separator > KeyFactory.c035b4ff836bed9af58c1348e95092974(1748)) {
 								// Got a From, To pair.
-								AddEntries(text.ToString(start, separator - start), text.ToString(separator + KeyFactory.c035b4ff836bed9af58c1348e95092974(1752), pos - separator - KeyFactory.c035b4ff836bed9af58c1348e95092974(1756)));
+								AddRules(text.ToString(start, separator - start), text.ToString(separator + KeyFactory.c035b4ff836bed9af58c1348e95092974(1752), pos - separator - KeyFactory.c035b4ff836bed9af58c1348e95092974(1756)));
 							}
 
 							// Step past the terminator only when one was found, so pos never
@@ -106,10 +106,10 @@ namespace Holders {
 		}
 
 		/// <summary>
-		/// Pairs with an empty From or To after cleanup add nothing. Entries stay null until the
+		/// Pairs with an empty From or To after cleanup add nothing. rules stays null until the
 		/// first accepted pair.
 		/// </summary>
-		public void AddEntries(string from, string to) {
+		public void AddRules(string from, string to) {
 			from = from.Trim().ToUpper();
 			to = to.Trim().ToUpper();
 			if (from.Length == 0 || to.Length == 0) {
@@ -119,7 +119,7 @@ namespace Holders {
 				rules = new List<StyleRule>();
 			}
 
-			// Add the entry(s).
+			// Add the rule(s).
 			char[] separators = new char[KeyFactory.c035b4ff836bed9af58c1348e95092974(1788)];
 			separators[KeyFactory.c035b4ff836bed9af58c1348e95092974(1792)] = (char)KeyFactory.c035b4ff836bed9af58c1348e95092974(1796);
 			// Each non-empty part of From becomes its own entry sharing the same To, in order.
