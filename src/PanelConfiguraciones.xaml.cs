@@ -36,9 +36,9 @@ namespace Holders
             if (configuracion != null)
             {
                 channels       = configuracion.GetControllerChannelIds();
-                modelos = configuracion.GetControllerModels();
+                modelos        = configuracion.GetControllerModels();
                 // Controllers that share a name keep the first one's flag.
-                habilitados = configuracion.ControladoresMIDI.GroupBy(c => c.Nombre).ToDictionary(g => g.Key, g => g.First().Habilitado);
+                habilitados    = configuracion.ControladoresMIDI.GroupBy(c => c.Nombre).ToDictionary(g => g.Key, g => g.First().Habilitado);
             }
             else
             {
