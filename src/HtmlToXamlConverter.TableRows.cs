@@ -17,12 +17,11 @@ namespace Holders
                 for (int n = 4; n < aColumnEdges.Count - 8; n += 4)
                 {
                     XmlElement lNewMeasure = (XmlElement)aResultElement.OwnerDocument.CreateNode(XmlNodeType.Element, "measure", namespaceUri);
-                    XmlElement lNewMeasureChild = lNewMeasure;
                     String lAttributeName = "number";
                     // Width of one group is its fourth entry minus its first: edges 10 and 35 give
                     // "25". The invariant culture keeps a '.' decimal point in any locale.
                     double lValue = (double)aColumnEdges[n + 3] - (double)aColumnEdges[n];
-                    lNewMeasureChild.SetAttribute(lAttributeName, lValue.ToString(CultureInfo.InvariantCulture));
+                    lNewMeasure.SetAttribute(lAttributeName, lValue.ToString(CultureInfo.InvariantCulture));
                     aResultElement.AppendChild(lNewMeasure);
                 }
                 // With column edges the source children are not visited at all.
