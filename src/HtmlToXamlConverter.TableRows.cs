@@ -17,12 +17,11 @@ namespace Holders
                 for (int n = 4; n < aColumnEdges.Count - 8; n += 4)
                 {
                     XmlElement lNewMeasure = (XmlElement)aResultElement.OwnerDocument.CreateNode(XmlNodeType.Element, "measure", namespaceUri);
-                    XmlElement lNewMeasureChild = lNewMeasure;
                     String lAttributeName = "number";
                     // Width of one group is its fourth entry minus its first: edges 10 and 35 give
                     // "25". The invariant culture keeps a '.' decimal point in any locale.
                     double lValue = (double)aColumnEdges[n + 3] - (double)aColumnEdges[n];
-                    lNewMeasureChild.SetAttribute(lAttributeName, lValue.ToString(CultureInfo.InvariantCulture));
+                    lNewMeasure.SetAttribute(lAttributeName, lValue.ToString(CultureInfo.InvariantCulture));
                     aResultElement.AppendChild(lNewMeasure);
                 }
                 // With column edges the source children are not visited at all.
@@ -227,7 +226,7 @@ namespace Holders
 
             bool lValid = true;
             ArrayList lColumnEdges = new ArrayList();
-            ArrayList lColumnWidths = new ArrayList();
+            ArrayList lRowSpans = new ArrayList();
             XmlNode lSourceNode = aTableElement.FirstChild;
             double lMaxWidth = 0;
 
@@ -236,7 +235,7 @@ namespace Holders
                 string lName = lSourceNode.LocalName;
                 if (lName == Messages.GetString(9494))
                 {
-                    double lWidth = ComputeMaxWidth((XmlElement)lSourceNode, lColumnEdges, lColumnWidths, lMaxWidth, aStyleSheet);
+                    double lWidth = ComputeMaxWidth((XmlElement)lSourceNode, lColumnEdges, lRowSpans, lMaxWidth, aStyleSheet);
                     // lMaxWidth never drops below 0, so a -1 result always reaches the else
                     // branch.
                     if (lWidth > lMaxWidth)
@@ -250,7 +249,7 @@ namespace Holders
                 }
                 else if (lName == Messages.GetString(9527))
                 {
-                    double lWidth = ComputeColumnWidth((XmlElement)lSourceNode, lColumnEdges, lColumnWidths, lMaxWidth, aStyleSheet);
+                    double lWidth = ComputeColumnWidth((XmlElement)lSourceNode, lColumnEdges, lRowSpans, lMaxWidth, aStyleSheet);
                     if (lWidth > lMaxWidth)
                     {
                         lMaxWidth = lWidth;
