@@ -20,12 +20,6 @@ namespace Holders
         protected double levelRatio;
         protected int levelOffset;
 
-        // XAirChannelListener's names for the same members.
-        protected DigitalMixer modeloMixer { get { return mixer; } set { mixer = value; } }
-        protected int modelo { get { return modelIndex; } set { modelIndex = value; } }
-        protected int[] ScaleYrange { get { return rangeByModel; } }
-        protected int[] CanalValor { get { return refreshValueByModel; } }
-
         public abstract bool Connect();
         public abstract void SetLevel(CapasCanalesEnum layer, CanalesEnum channel, bool force);
         public abstract void SetChannelPan(CapasCanalesEnum layer, CanalesEnum channel);
@@ -70,19 +64,9 @@ namespace Holders
             mixer.Send(first, second);
         }
 
-        protected void TransmitirPositivo(int first, int second)
-        {
-            SendMessage(first, second);
-        }
-
         protected bool TryReadRange(out int? first, out int? second)
         {
             return mixer.TryGetCoordinates(out first, out second);
-        }
-
-        protected bool ObtenerCoordenadas(out int? x, out int? y)
-        {
-            return TryReadRange(out x, out y);
         }
     }
 }

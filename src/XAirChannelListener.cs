@@ -7,7 +7,7 @@ namespace Holders
         private static int CANAL_COMIENZO_TABLA_NOMBRES;
 
         /// <summary>
-        /// Every Canal* array is indexed by modelo, so each one needs an entry for every model
+        /// Every Canal* array is indexed by modelIndex, so each one needs an entry for every model
         /// value Connect can pick.
         /// </summary>
         private int[] CanalRemote;
@@ -34,8 +34,8 @@ namespace Holders
         {
             // The casts to double matter, because integer division would truncate to zero for any
             // value below the range. For example, 64 over a range of 128 gives 0.5.
-            escalaX = (double)posicionX / ScaleXrange[modelo];
-            escalaY = (double)posicionY / ScaleYrange[modelo];
+            escalaX = (double)posicionX / ScaleXrange[modelIndex];
+            escalaY = (double)posicionY / rangeByModel[modelIndex];
             origen = posicionX;
         }
 
@@ -43,50 +43,50 @@ namespace Holders
         {
             // A new mixer object is built on every call. On failure it is set back to null, and
             // SetChannelPan and SelectLayer then send nothing.
-            modeloMixer = new DigitalMixer((EvbeRo.Modelo.ModeloMezcladorDigitalEnum)KeyFactory.GetInt(24536));
-            bool conectado = modeloMixer.TryConnect();
+            mixer = new DigitalMixer((EvbeRo.Modelo.ModeloMezcladorDigitalEnum)KeyFactory.GetInt(24536));
+            bool conectado = mixer.Connect();
             if (conectado)
             {
                 int? posicionX, posicionY;
-                System.Diagnostics.FileVersionInfo version = modeloMixer.VersionInfo;
-                // modelo starts from a default for the mixer type and is replaced only when the
-                // version checks match. For any other mixer type, modelo keeps the value it
+                System.Diagnostics.FileVersionInfo version = mixer.VersionInfo;
+                // modelIndex starts from a default for the mixer type and is replaced only when the
+                // version checks match. For any other mixer type, modelIndex keeps the value it
                 // already had.
-                if ((int)modeloMixer.MixerType == 0)
+                if ((int)mixer.MixerType == 0)
                 {
-                    modelo = KeyFactory.GetInt(24540);
+                    modelIndex = KeyFactory.GetInt(24540);
                     // This branch needs both version results to be equal, while the next accepts a
                     // second result at or above its threshold.
                     if (version.FileMajorPart == KeyFactory.GetInt(24544) && version.FileMinorPart == KeyFactory.GetInt(24548))
                     {
-                        modelo = KeyFactory.GetInt(24552);
+                        modelIndex = KeyFactory.GetInt(24552);
                     }
                     else if (version.FileMajorPart == KeyFactory.GetInt(24556) && version.FileMinorPart >= KeyFactory.GetInt(24560))
                     {
-                        modelo = KeyFactory.GetInt(24564);
+                        modelIndex = KeyFactory.GetInt(24564);
                     }
                 }
-                else if ((int)modeloMixer.MixerType == KeyFactory.GetInt(24568))
+                else if ((int)mixer.MixerType == KeyFactory.GetInt(24568))
                 {
-                    modelo = KeyFactory.GetInt(24572);
+                    modelIndex = KeyFactory.GetInt(24572);
                     if (version.FileMajorPart == KeyFactory.GetInt(24576) && version.FileMinorPart >= KeyFactory.GetInt(24580))
                     {
-                        modelo = KeyFactory.GetInt(24584);
+                        modelIndex = KeyFactory.GetInt(24584);
                     }
                 }
                 // conectado is reassigned here, so the return value also reports whether the
                 // coordinates were found. When they are not, the scales keep their earlier values.
-                conectado = ObtenerCoordenadas(out posicionX, out posicionY);
+                conectado = TryReadRange(out posicionX, out posicionY);
                 if (conectado)
                 {
-                    // This must come after modelo is chosen, since the scale ranges are looked up
+                    // This must come after modelIndex is chosen, since the scale ranges are looked up
                     // by it.
                     ObtenerScalesYNumeradores(posicionX.Value, posicionY.Value, out levelScale, out levelRatio, out levelOffset);
                 }
             }
             else
             {
-                modeloMixer = null;
+                mixer = null;
             }
             return conectado;
         }
@@ -98,16 +98,16 @@ namespace Holders
 
         public override void SetChannelPan(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal)
         {
-            if (modeloMixer != null)
+            if (mixer != null)
             {
                 int CanalXair = (int)ChannelRules.ToXairChannel(Canal);
-                TransmitirPositivo(Nombres[modelo, CanalXair], CanalRemote[modelo]);
+                SendMessage(Nombres[modelIndex, CanalXair], CanalRemote[modelIndex]);
             }
         }
 
         public override void SelectLayer(EvbeRo.ControladorVirtual.CapasCanalesEnum CapaRecibida)
         {
-            if (modeloMixer != null)
+            if (mixer != null)
             {
                 // The Bus7 to Bus12 and DCA layers send nothing.
                 switch (CapaRecibida)
@@ -125,41 +125,41 @@ namespace Holders
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.LR:
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.CustomLayout1:
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.CustomLayout2:
-                        TransmitirPositivo(CanalNRPN[modelo], CanalNRPN_MSB_LR[modelo]);
+                        SendMessage(CanalNRPN[modelIndex], CanalNRPN_MSB_LR[modelIndex]);
                         break;
                     // Buses come in pairs that share one MSB, with the odd bus sending
                     // CanalNRPN_Impar and the even bus CanalNRPN_Par. For example, Bus3 and Bus4
                     // both use CanalNRPN_MSB_3_4.
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus1:
-                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_1_2[modelo]);
+                        SendMessage(CanalNRPN_Impar[modelIndex], CanalNRPN_MSB_1_2[modelIndex]);
                         break;
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus2:
-                        TransmitirPositivo(CanalNRPN_Par[modelo], CanalNRPN_MSB_1_2[modelo]);
+                        SendMessage(CanalNRPN_Par[modelIndex], CanalNRPN_MSB_1_2[modelIndex]);
                         break;
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus3:
-                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_3_4[modelo]);
+                        SendMessage(CanalNRPN_Impar[modelIndex], CanalNRPN_MSB_3_4[modelIndex]);
                         break;
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus4:
-                        TransmitirPositivo(CanalNRPN_Par[modelo], CanalNRPN_MSB_3_4[modelo]);
+                        SendMessage(CanalNRPN_Par[modelIndex], CanalNRPN_MSB_3_4[modelIndex]);
                         break;
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus5:
-                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_5_6[modelo]);
+                        SendMessage(CanalNRPN_Impar[modelIndex], CanalNRPN_MSB_5_6[modelIndex]);
                         break;
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.Bus6:
-                        TransmitirPositivo(CanalNRPN_Par[modelo], CanalNRPN_MSB_5_6[modelo]);
+                        SendMessage(CanalNRPN_Par[modelIndex], CanalNRPN_MSB_5_6[modelIndex]);
                         break;
                     // Each FX layer uses CanalNRPN_Impar with its own MSB.
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.FX1:
-                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_FX1[modelo]);
+                        SendMessage(CanalNRPN_Impar[modelIndex], CanalNRPN_MSB_FX1[modelIndex]);
                         break;
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.FX2:
-                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_FX2[modelo]);
+                        SendMessage(CanalNRPN_Impar[modelIndex], CanalNRPN_MSB_FX2[modelIndex]);
                         break;
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.FX3:
-                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_FX3[modelo]);
+                        SendMessage(CanalNRPN_Impar[modelIndex], CanalNRPN_MSB_FX3[modelIndex]);
                         break;
                     case EvbeRo.ControladorVirtual.CapasCanalesEnum.FX4:
-                        TransmitirPositivo(CanalNRPN_Impar[modelo], CanalNRPN_MSB_FX4[modelo]);
+                        SendMessage(CanalNRPN_Impar[modelIndex], CanalNRPN_MSB_FX4[modelIndex]);
                         break;
                 }
 
@@ -167,34 +167,34 @@ namespace Holders
         }
 
         /// <summary>
-        /// Call these only once modelo holds a valid index, because they read CanalValor and their
-        /// arrays without checking modeloMixer.
+        /// Call these only once modelIndex holds a valid index, because they read refreshValueByModel and their
+        /// arrays without checking mixer.
         /// </summary>
         public void SendMasterLevel()
         {
-            TransmitirPositivo(CanalMaster[modelo], CanalValor[modelo]);
+            SendMessage(CanalMaster[modelIndex], refreshValueByModel[modelIndex]);
         }
 
         public void SendBusLevel()
         {
-            TransmitirPositivo(CanalBus[modelo], CanalValor[modelo]);
+            SendMessage(CanalBus[modelIndex], refreshValueByModel[modelIndex]);
         }
 
         public void SendFxLevel()
         {
-            TransmitirPositivo(CanalFx[modelo], CanalValor[modelo]);
+            SendMessage(CanalFx[modelIndex], refreshValueByModel[modelIndex]);
         }
         public void SendDcaLevel()
         {
-            TransmitirPositivo(CanalDca[modelo], CanalValor[modelo]);
+            SendMessage(CanalDca[modelIndex], refreshValueByModel[modelIndex]);
         }
         public void SendPanLevel()
         {
-            TransmitirPositivo(CanalPan[modelo], CanalValor[modelo]);
+            SendMessage(CanalPan[modelIndex], refreshValueByModel[modelIndex]);
         }
         public void SendMuteState()
         {
-            TransmitirPositivo(CanalMute[modelo], CanalValor[modelo]);
+            SendMessage(CanalMute[modelIndex], refreshValueByModel[modelIndex]);
         }
     }
 }

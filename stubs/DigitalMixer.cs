@@ -28,11 +28,6 @@ namespace Holders
             return false;
         }
 
-        public bool TryConnect()
-        {
-            return Connect();
-        }
-
         /// <summary>
         /// Where the editor's window stands, which the listeners scale their sends by; with no
         /// editor there is no window, so it answers false.
