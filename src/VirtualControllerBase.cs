@@ -127,13 +127,13 @@ Thread.Sleep(50);
 gate.DisableDeactivated(true);
 changed = true;
 lastChannel = channel;
-listener.SelectChannel(layer.GetValueOrDefault(), channel.Value);
+listener.SetChannelPan(layer.GetValueOrDefault(), channel.Value);
 }
 else if (effect.HasValue && channel.HasValue && channel != lastChannel) {
 gate.DisableDeactivated(true);
 changed = true;
 lastChannel = channel;
-listener.SelectEffectChannel(layer.GetValueOrDefault(), channel.Value, false);
+listener.SetLevel(layer.GetValueOrDefault(), channel.Value, false);
 }
 if (effect.HasValue && effect != lastEffect) {
 gate.DisableDeactivated(true);
