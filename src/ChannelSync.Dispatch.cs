@@ -339,7 +339,7 @@ namespace Holders
                     // importarPrecargas returns true.
                     if (activeChannelLayer.HasValue)
                     {
-                        channelListener.SelectChannel(activeChannelLayer.Value, channel);
+                        channelListener.SetChannelPan(activeChannelLayer.Value, channel);
                         if (importarPrecargas() && activeChannelLayer.HasValue)
                         {
                             channelListener.LoadPresets(activeChannelLayer.Value);
