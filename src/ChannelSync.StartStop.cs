@@ -105,7 +105,7 @@ namespace Holders
       if (channelListener != null) {
         channelListener.SetEffectLayer(effectLayer);
         Thread.Sleep(NumericConstants.Get(25676));
-        channelListener.SetChannelLayer(channelLayer, channel);
+        channelListener.SetChannelPan(channelLayer, channel);
       }
       SendEffectLabel();
     }
