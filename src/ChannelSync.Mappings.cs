@@ -110,11 +110,11 @@ namespace Holders
                     // a value. Otherwise it gets the raw channelLayer.
                     if (this.IsLayerFilterActive() && this.activeChannelLayer.HasValue)
                     {
-                        this.channelListener.SetChannelLayer(this.activeChannelLayer.Value);
+                        this.channelListener.SelectLayer(this.activeChannelLayer.Value);
                     }
                     else
                     {
-                        this.channelListener.SetChannelLayer(this.channelLayer);
+                        this.channelListener.SelectLayer(this.channelLayer);
                     }
                 }
             }
