@@ -190,7 +190,7 @@ namespace Holders
                 // is still sent.
                 if (this.channelListener != null & notifyListener)
                 {
-                    this.channelListener.SetEffectLayer(this.effectLayer);
+                    this.channelListener.SelectEffect(this.effectLayer);
                 }
 
                 this.SendEffectLabel();

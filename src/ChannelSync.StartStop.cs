@@ -103,7 +103,7 @@ namespace Holders
       RefreshLayers(NumericConstants.Get(25668) != 0, NumericConstants.Get(25672) != 0);
       ApplyChannelBindings();
       if (channelListener != null) {
-        channelListener.SetEffectLayer(effectLayer);
+        channelListener.SelectEffect(effectLayer);
         Thread.Sleep(NumericConstants.Get(25676));
         channelListener.SetChannelPan(channelLayer, channel);
       }
