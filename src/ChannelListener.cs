@@ -25,34 +25,9 @@ namespace Holders
         public abstract void SetChannelPan(CapasCanalesEnum layer, CanalesEnum channel);
         public abstract void SelectLayer(CapasCanalesEnum layer);
 
-        public void SelectChannel(CapasCanalesEnum layer, CanalesEnum channel)
-        {
-            SetChannelPan(layer, channel);
-        }
-
-        public void SetChannelLayer(CapasCanalesEnum layer, CanalesEnum channel)
-        {
-            SetChannelPan(layer, channel);
-        }
-
-        public void SetChannelLayer(CapasCanalesEnum layer)
-        {
-            SelectLayer(layer);
-        }
-
-        public void SelectEffectChannel(CapasCanalesEnum layer, CanalesEnum channel, bool force)
-        {
-            SetLevel(layer, channel, force);
-        }
-
         /// <summary>Neither editor has a send for effects or presets, so these send nothing.</summary>
         public virtual void SelectEffect(CapasEfectosEnum effect)
         {
-        }
-
-        public void SetEffectLayer(CapasEfectosEnum effect)
-        {
-            SelectEffect(effect);
         }
 
         public virtual void LoadPresets(CapasCanalesEnum layer)
