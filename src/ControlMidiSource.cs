@@ -15,14 +15,6 @@ namespace Holders
         {
         }
 
-        /// <summary>
-        /// The controller, as the transfer sees it.
-        /// </summary>
-        protected ControladorMIDI Device
-        {
-            get { return Settings; }
-        }
-
         public override bool StartServices()
         {
             bool ret = base.StartServices();

@@ -62,7 +62,7 @@ namespace Holders
             setupLines.Add(Messages.Get(42275));
             // The panel and ranged lines go in only for fader-bank controllers. The
             // other lines are sent either way.
-            if (Device.Zona == ZonasControladoresEnum.FaderBank)
+            if (Settings.Zona == ZonasControladoresEnum.FaderBank)
             {
                 setupLines.Add(Messages.Get(42306));
                 setupLines.Add(Messages.Get(42321));
