@@ -123,7 +123,7 @@ namespace Holders
 			listener = new UdpTransport( TransportType.Udp, IPAddress.Any, KeyFactory.GetInt32( 16976 ), false );
 			listener.IsGroupIPAddressSpecified = false;
 
-			listener.OnReceive += Listener_OnReceive;
+			listener.EntryReceived += Listener_OnReceive;
 
 			// The listener starts before the request goes out, so early replies are not lost.
 			listener.Start();
