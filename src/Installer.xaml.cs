@@ -126,7 +126,7 @@ namespace Holders
 			listener.EntryReceived += Listener_OnReceive;
 
 			// The listener starts before the request goes out, so early replies are not lost.
-			listener.Start();
+			listener.Open();
 
 			SharedSocket.Client = listener.Client;
 
@@ -151,7 +151,7 @@ namespace Holders
 				timer.Stop();
 				timer = null;
 
-				listener.Stop();
+				listener.Close();
 			}
 			catch ( Exception )
 			{ }
