@@ -128,7 +128,7 @@ namespace Holders
 			// The listener starts before the request goes out, so early replies are not lost.
 			listener.Open();
 
-			SharedSocket.Client = listener.Client;
+			TransportRegistry.Socket = listener.Socket;
 
 			var message = new ControlMessage( primaryEndPoint, Messages.Get( 44472 ), (MessageArguments)null );
 			message.Send( primaryEndPoint );
