@@ -18,16 +18,6 @@ namespace Holders
 		public static Socket Socket { get; set; }
 	}
 
-	/// <summary>The same shared send socket under the name the discovery dialog uses.</summary>
-	public static class SharedSocket
-	{
-		public static Socket Client
-		{
-			get { return TransportRegistry.Socket; }
-			set { TransportRegistry.Socket = value; }
-		}
-	}
-
 	/// <summary>The arguments of a message (int, float, string or byte[] blob), in order.</summary>
 	public class MessageArguments : List<Object>
 	{
@@ -236,20 +226,10 @@ namespace Holders
 		/// <summary>The bound socket while open, otherwise null.</summary>
 		public Socket Socket { get; private set; }
 
-		/// <summary>Same as Socket.</summary>
-		public Socket Client { get { return Socket; } }
-
 		public event EventHandler<SocketEventArgs> ConnectionChanged;
 
 		/// <summary>Raised on the receive thread for each message.</summary>
 		public event EventHandler<EntryEventArgs> EntryReceived;
-
-		/// <summary>Same as EntryReceived.</summary>
-		public event EventHandler<EntryEventArgs> OnReceive
-		{
-			add { EntryReceived += value; }
-			remove { EntryReceived -= value; }
-		}
 
 		public void Open()
 		{
@@ -275,10 +255,6 @@ namespace Holders
 			socket.Close();
 			ConnectionChanged?.Invoke( this, new SocketEventArgs( false ) );
 		}
-
-		public void Start() { Open(); }
-
-		public void Stop() { Close(); }
 
 		private void ReceiveLoop( Socket socket )
 		{
