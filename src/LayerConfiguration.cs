@@ -18,7 +18,7 @@ namespace Holders
         /// <summary>
         /// Fuentes de valores
         /// </summary>
-        private List<ValueControlBase> Mapeados;
+        private List<ValueControlBase> Fuentes;
         /// <summary>
         /// Fuentes de valores por nombre
         /// </summary>
@@ -108,7 +108,7 @@ namespace Holders
         {
             get
             {
-                return this.Mapeados;
+                return this.Fuentes;
             }
         }
         /// <summary>
@@ -181,7 +181,7 @@ namespace Holders
         public LayerConfiguration(Core.Modelo.Configuracion Configuracion, bool ActivoMIDISalidaModoHibrido = false)
         {
             PaginadoActivo = KeyFactory.Get(15964) != 0;
-            Mapeados = new List<ValueControlBase>();
+            Fuentes = new List<ValueControlBase>();
             ModoHibrido = ActivoMIDISalidaModoHibrido;
 
             ControlesPorCanal = new Dictionary<string, MappingEntry>();
@@ -237,7 +237,7 @@ namespace Holders
                         ControlesEntradaMIDI = new ControlHandler(IControladorMIDI);
                     }
 
-                    Mapeados.Add(ControlesEntradaMIDI);
+                    Fuentes.Add(ControlesEntradaMIDI);
 
                     //Asigna a sus canales los controles de los mapeados de página
                     string NombreMapeado = Messages.Get(42809).Insert(KeyFactory.Get(15988), string.Concat(Messages.Get(42809), Messages.Get(30633)));
@@ -255,7 +255,7 @@ namespace Holders
 
             //Fuentes por nombre
             this.FuentesPorNombre = new Dictionary<string, ValueControlBase>();
-            foreach (var IFuente in Mapeados)
+            foreach (var IFuente in Fuentes)
             {
                 if (!string.IsNullOrEmpty(IFuente.Caption))
                 {
@@ -273,11 +273,11 @@ namespace Holders
         {
             if (KeyboardHook.IsHookEnabled)
             {
-                Mapeados.Add(new RawKeyboardHook());
+                Fuentes.Add(new RawKeyboardHook());
             }
             else
             {
-                Mapeados.Add(new KeyboardHook());
+                Fuentes.Add(new KeyboardHook());
             }
         }
 
@@ -302,9 +302,9 @@ namespace Holders
             }
 
             //Arranca fuentes
-            if (this.Mapeados != null)
+            if (this.Fuentes != null)
             {
-                foreach (var Fuente in this.Mapeados)
+                foreach (var Fuente in this.Fuentes)
                 {
                     try
                     {
@@ -355,9 +355,9 @@ namespace Holders
         public override void Refresh()
         {
             isReadOnly = false;
-            if (this.Mapeados != null)
+            if (this.Fuentes != null)
             {
-                foreach (var Fuente in this.Mapeados)
+                foreach (var Fuente in this.Fuentes)
                 {
                     // The handler is unsubscribed before stopping, so values raised while a source
                     // stops are not forwarded.
@@ -432,7 +432,7 @@ namespace Holders
                 this.CanalVisible = Indice < 0 ? (int?)null : Indice + KeyFactory.Get(15960);
 
                 // Every ControlHandler source gets the new visible channel, including null.
-                foreach (var IControlador in this.Mapeados)
+                foreach (var IControlador in this.Fuentes)
                 {
                     ControlHandler IControladorMIDI;
                     if ((IControladorMIDI = IControlador as ControlHandler) != null)
