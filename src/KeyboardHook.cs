@@ -16,7 +16,7 @@ namespace Holders
         private static List<Key> nosProcesar = new List<Key> { Key.LeftCtrl, Key.RightCtrl, Key.LeftShift, Key.RightShift, Key.LeftAlt, Key.RightAlt };
         private Dictionary<Key, Core.Modelo.ControlTeclado> map = new Dictionary<Key, Core.Modelo.ControlTeclado>();
 
-        public static bool IsHookEnabled { get { return todas; } }
+        public static bool ProcessesAllKeys { get { return todas; } }
         public static List<Key> IgnoredKeys { get { return nosProcesar; } }
 
         public KeyboardHook()

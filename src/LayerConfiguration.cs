@@ -271,7 +271,7 @@ namespace Holders
         /// </summary>
         private void AgregarTeclado()
         {
-            if (KeyboardHook.IsHookEnabled)
+            if (KeyboardHook.ProcessesAllKeys)
             {
                 Fuentes.Add(new RawKeyboardHook());
             }
