@@ -145,7 +145,7 @@ if (changed) {
 // Waits after the mixer changes, then refreshes on the UI thread, since this worker cannot touch
 // the window.
 Thread.Sleep(100);
-Application.Current.Dispatcher.BeginInvoke(new Action(RefreshGate), new object[0]);
+Application.Current.Dispatcher.BeginInvoke(new Action(UpdateGate), new object[0]);
 }
 }
 }
@@ -251,9 +251,6 @@ effect = CapasEfectosEnum.DeltaSongSelect;
 }
 }
 return effect;
-}
-private void RefreshGate() {
-UpdateGate();
 }
 }
 }
