@@ -32,6 +32,10 @@ namespace Holders
 			this.controller.ResetLastRouting();
 		}
 		
+		/// <summary>
+		/// Set before the controller makes the editor take the focus: while set, losing the focus
+		/// does not switch following off.
+		/// </summary>
 		public bool DeshabilitarDeactivated
 		{
 			get
@@ -44,16 +48,7 @@ namespace Holders
 			}
 		}
 		
-		/// <summary>
-		/// Called before the controller makes the editor take the focus: while set, losing the focus
-		/// does not switch following off.
-		/// </summary>
-		internal void DisableDeactivated(bool disable)
-		{
-			this.DeshabilitarDeactivated = disable;
-		}
-
-		/// <summary>Takes the focus back once the editor has followed, and clears DisableDeactivated.</summary>
+		/// <summary>Takes the focus back once the editor has followed, and clears DeshabilitarDeactivated.</summary>
 		internal void Reactivate()
 		{
 			this.Activate();

@@ -110,7 +110,7 @@ bool selectChannel = effect != CapasEfectosEnum.IndexProgramChange;
 // stays.
 bool selectLayer = effect == CapasEfectosEnum.ProgramChange || channel == CanalesEnum.Canal15;
 if (selectLayer && layer.HasValue && layer != lastLayer) {
-gate.DisableDeactivated(true);
+gate.DeshabilitarDeactivated = true;
 changed = true;
 lastLayer = layer;
 listener.SelectLayer(layer.Value);
@@ -124,19 +124,19 @@ if (changed) {
 // to back.
 Thread.Sleep(50);
 }
-gate.DisableDeactivated(true);
+gate.DeshabilitarDeactivated = true;
 changed = true;
 lastChannel = channel;
 listener.SetChannelPan(layer.GetValueOrDefault(), channel.Value);
 }
 else if (effect.HasValue && channel.HasValue && channel != lastChannel) {
-gate.DisableDeactivated(true);
+gate.DeshabilitarDeactivated = true;
 changed = true;
 lastChannel = channel;
 listener.SetLevel(layer.GetValueOrDefault(), channel.Value, false);
 }
 if (effect.HasValue && effect != lastEffect) {
-gate.DisableDeactivated(true);
+gate.DeshabilitarDeactivated = true;
 changed = true;
 lastEffect = effect;
 listener.SelectEffect(effect.Value);
@@ -158,7 +158,7 @@ Thread.Sleep(10);
 }
 private void UpdateGate() {
 IsEnabled = true;
-gate.DisableDeactivated(true);
+gate.DeshabilitarDeactivated = true;
 gate.Reactivate();
 }
 public void Stop() {
