@@ -288,7 +288,6 @@ private readonly bool requestChannels;
 
             ControlMIDI midiControl = control as ControlMIDI;
             if (midiControl != null) {
-                Single input = value;
                 Single? range;
                 if (midiControl.ValorMax == null || midiControl.ValorMin == null) {
                     range = default(Single?);
@@ -301,7 +300,7 @@ private readonly bool requestChannels;
                     scaled = default(Single?);
                 }
                 else {
-                    scaled = input * range.Value;
+                    scaled = value * range.Value;
                 }
 
                 // Convert.ToInt32 turns a null scaled value into 0 and rounds halves to the even
