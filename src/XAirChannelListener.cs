@@ -91,7 +91,7 @@ namespace Holders
             return conectado;
         }
 
-        public override void SetLevel(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal, bool UsarModelosDefinidos)
+        public override void SetLevel(EvbeRo.ControladorVirtual.CapasCanalesEnum Capa, EvbeRo.ControladorVirtual.CanalesEnum Canal, bool Forzar)
         {
 
         }
