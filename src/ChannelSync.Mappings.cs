@@ -110,11 +110,11 @@ namespace Holders
                     // a value. Otherwise it gets the raw channelLayer.
                     if (this.IsLayerFilterActive() && this.activeChannelLayer.HasValue)
                     {
-                        this.channelListener.SetChannelLayer(this.activeChannelLayer.Value);
+                        this.channelListener.SelectLayer(this.activeChannelLayer.Value);
                     }
                     else
                     {
-                        this.channelListener.SetChannelLayer(this.channelLayer);
+                        this.channelListener.SelectLayer(this.channelLayer);
                     }
                 }
             }
@@ -190,7 +190,7 @@ namespace Holders
                 // is still sent.
                 if (this.channelListener != null & notifyListener)
                 {
-                    this.channelListener.SetEffectLayer(this.effectLayer);
+                    this.channelListener.SelectEffect(this.effectLayer);
                 }
 
                 this.SendEffectLabel();

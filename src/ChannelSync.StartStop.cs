@@ -103,9 +103,9 @@ namespace Holders
       RefreshLayers(NumericConstants.Get(25668) != 0, NumericConstants.Get(25672) != 0);
       ApplyChannelBindings();
       if (channelListener != null) {
-        channelListener.SetEffectLayer(effectLayer);
+        channelListener.SelectEffect(effectLayer);
         Thread.Sleep(NumericConstants.Get(25676));
-        channelListener.SetChannelLayer(channelLayer, channel);
+        channelListener.SetChannelPan(channelLayer, channel);
       }
       SendEffectLabel();
     }

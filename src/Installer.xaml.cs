@@ -123,12 +123,12 @@ namespace Holders
 			listener = new UdpTransport( TransportType.Udp, IPAddress.Any, KeyFactory.GetInt32( 16976 ), false );
 			listener.IsGroupIPAddressSpecified = false;
 
-			listener.OnReceive += Listener_OnReceive;
+			listener.EntryReceived += Listener_OnReceive;
 
 			// The listener starts before the request goes out, so early replies are not lost.
-			listener.Start();
+			listener.Open();
 
-			SharedSocket.Client = listener.Client;
+			TransportRegistry.Socket = listener.Socket;
 
 			var message = new ControlMessage( primaryEndPoint, Messages.Get( 44472 ), (MessageArguments)null );
 			message.Send( primaryEndPoint );
@@ -151,7 +151,7 @@ namespace Holders
 				timer.Stop();
 				timer = null;
 
-				listener.Stop();
+				listener.Close();
 			}
 			catch ( Exception )
 			{ }
