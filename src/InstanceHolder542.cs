@@ -1,6 +1,6 @@
 using System.Reflection;
 
-// The call proxy that EmbeddedResourceLoader makes for its own assembly.
+// The assembly that EmbeddedResourceLoader reads its own public key token from.
 namespace Holders
 {
     internal static class InstanceHolder542
